@@ -1,0 +1,10 @@
+using UnityEngine;
+using GameDataEditor;
+
+
+/// <summary>
+/// Declares no members.
+/// </summary>
+public class AotTypes : MonoBehaviour  {
+
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class BuyMgr : MonoBehaviour
+{
+	public UISprite BuyHeightAdjust;
+
+	public Transform Root;
+
+	public GameObject buyItempref;
+
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+
+	public void setScale(int H, float scale = 1f)
+	{
+		base.transform.localScale = new Vector3(scale, scale, scale);
+		BuyHeightAdjust.height = H;
+	}
+
+	public void toShow(List<goodsItemData> buybasketDataList)
+	{
+		base.gameObject.SetActive(true);
+		generatebuyItem(buybasketDataList);
+		GetComponent<TweenPosition>().PlayForward();
+	}
+
+	public void toClose()
+	{
+		BodyUIManager.getInstance().toRoateFront();
+		// Deactivation and clearing wait for TweenPosition_OnFinish, which acts only once the
+		// panel has moved below y -1000.
+		GetComponent<TweenPosition>().PlayReverse();
+		Resources.UnloadUnusedAssets();
+	}
+
+	public void TweenPosition_OnFinish()
+	{
+		if (base.transform.localPosition.y < -1000f)
+		{
+			base.gameObject.SetActive(false);
+			clearbuyItems();
+			Resources.UnloadUnusedAssets();
+		}
+		else
+		{
+		}
+	}
+
+	public void clearbuyItems()
+	{
+		myTools.DestroyChildFromParent(Root);
+	}
+
+	public void generatebuyItem(List<goodsItemData> _basketDataList)
+	{
+		clearbuyItems();
+		int num = 0;
+		for (int i = 0; i < _basketDataList.Count; i++)
+		{
+			num = i;
+			GameObject gameObject = UnityEngine.Object.Instantiate(buyItempref);
+			gameObject.transform.parent = Root;
+			gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+			// Rows stack 280 units downward; the third item sits at y = -560.
+			gameObject.transform.localPosition = new Vector3(0f, 0f - (float)i * 280f, 0f);
+			gameObject.GetComponent<buyItemSelf>().toInit(_basketDataList[i], i);
+		}
+	}
+
+	public void backBtn_OnClick()
+	{
+		toClose();
+	}
+}
