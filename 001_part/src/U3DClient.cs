@@ -160,7 +160,7 @@ class U3DClient
                     info = "";
                     // Registration is sent as soon as the connection opens. Progress and result
                     // packets are then read in RecvAndSend.
-                    U3DClient.GetInstance().SendPacket(MyServerData.PacketType.REGIST, GlobalData.clothinfo); //send registe server,
+                    U3DClient.GetInstance().SendPacket(MyServerData.PacketType.Register, GlobalData.clothinfo); //send registe server,
 
                     connected = true;
 
@@ -174,7 +174,7 @@ class U3DClient
                     {
                         Debug.Log("U3DClient>>>Global.clothinfo:" + GlobalData.clothinfo);
                         info = "";
-                        U3DClient.GetInstance().SendPacket(MyServerData.PacketType.REGIST, GlobalData.clothinfo); //send registe server,
+                        U3DClient.GetInstance().SendPacket(MyServerData.PacketType.Register, GlobalData.clothinfo); //send registe server,
                         full = false;
                         j++;
                     }
@@ -341,7 +341,7 @@ class U3DClient
         string[] domainipall = webIP;
         switch (p.packetType)
         {
-            case MyServerData.PacketType.FULLSERVER:           //full，change
+            case MyServerData.PacketType.Full:           //full，change
                 // While fewer than the known addresses have been tried, full triggers a reconnect
                 // to the next one. Otherwise the session ends with Error "full".
                 if (j < domainipall.Length)
@@ -357,7 +357,7 @@ class U3DClient
                     Debug.LogError("GlobalData.Error:" + GlobalData.Error);
                 }
                 break;
-            case MyServerData.PacketType.PROGRESS:            //progress bar ,register
+            case MyServerData.PacketType.Progress:            //progress bar ,register
                 // Progress is accepted only from the sender that answered registration. A mismatch
                 // ends the session.
                 if (toID == p.senderID)
@@ -382,7 +382,7 @@ class U3DClient
                     GlobalData.renderisDone = true;
                 }
                 break;
-            case MyServerData.PacketType.DONE:                //render done sucess,register
+            case MyServerData.PacketType.Done:                //render done sucess,register
                 if (toID == p.senderID)
                 {
                     AddInfo("Rendering Done,Download File from: " + p.info + "\n");
@@ -400,7 +400,7 @@ class U3DClient
                 // check.
                 toID = null;
                 break;
-            case MyServerData.PacketType.REGISTRESULT:     //renderring registe
+            case MyServerData.PacketType.Rendering:     //renderring registe
                 // The renderer that answered registration becomes the only accepted sender. The
                 // full-server state is reset.
                 toID = p.senderID;  //
