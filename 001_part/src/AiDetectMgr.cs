@@ -1,7 +1,6 @@
 using ServerData;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.UI;
 
 public class AiDetectMgr : MonoBehaviour {
 	public AiDetectOKMgr _aiDetectOKMgr;

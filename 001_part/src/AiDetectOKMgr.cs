@@ -418,7 +418,7 @@ public class AiDetectOKMgr : MonoBehaviour {
 	//保存身体数据到acpf数据库
 	private void savebodydata_nortevel()
 	{
-		string data = JsonUtility.ToJson(new ServerData.updateMobileDatajsonClass(){accesstoken = nortevelApi.accesstoken, pos = "changebodydata"});
+		string data = JsonUtility.ToJson(new updateMobileDatajsonClass(){accesstoken = nortevelApi.accesstoken, pos = "changebodydata"});
 		nortevelApi.getInstance().updateMobileData(data, (result) =>{
 			try
 			{
@@ -426,7 +426,7 @@ public class AiDetectOKMgr : MonoBehaviour {
 				if (result == "ERROR")
 					return;
 
-				ServerData.uDeClass _result = JsonUtility.FromJson<uDeClass>(result);
+				uDeClass _result = JsonUtility.FromJson<uDeClass>(result);
 
 				if (_result.resultCode == "200"){
 					//上传身体数据成功

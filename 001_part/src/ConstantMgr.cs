@@ -4,10 +4,6 @@ using System.Collections.Generic;
 using System;
 using System.IO;
 using LitJson;
-using UnityEngine.UI;
-using Ms;
-using Ms.Media;
-using Lzma4;
 
 /// <summary>
 /// Scene-wide holder of UI manager references, server endpoints and version strings; at startup it

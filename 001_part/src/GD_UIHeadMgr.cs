@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using LitJson;
 [System.Serializable]
 public class uiheadItemData

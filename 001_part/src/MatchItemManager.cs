@@ -1,11 +1,4 @@
-using com.shephertz.app42.gaming.multiplayer.client.events;
-using com.lanmetix.imac;
-using com.lanmetix.imac.asset;
 using LitJson;
-using QCoordinate;
-using QLight;
-using QSkeletal;
-using SLua;
 using System;
 using System.Collections;
 using System.Collections.Generic;

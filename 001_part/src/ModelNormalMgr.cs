@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using ServerData;
 using LitJson;
-using UnityEngine.Events;
 
 /// <summary>
 /// Per-sex lower (x) and upper (y) bounds for each body measurement. Only Height_limit is given a

@@ -1,6 +1,4 @@
 using UnityEngine;
-using MiniJSON;
-using UnityEngine.UI;
 
 /// <summary>
 /// Share panel. Every share button, like cancel, only closes it, and closing also turns the body

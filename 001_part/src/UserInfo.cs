@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using LitJson;
 
-using UnityEngine.Events;
 public class UserInfo : MonoBehaviour {
 
 

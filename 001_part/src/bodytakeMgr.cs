@@ -6,9 +6,7 @@ using System.IO;
 using System.Text;
 using System.Security.Cryptography.X509Certificates;
 using LitJson;
-using NorlaVoCOM_Eyes;
 using UnityEngine;
-using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 public class bodytakeMgr : MonoBehaviour

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 
 using System.Xml;//引入c#的xml解析类
-using UnityEngine.UI;
 using System.Xml.XPath;
 public partial class main : MonoBehaviour
 {

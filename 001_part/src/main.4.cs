@@ -1,7 +1,5 @@
 using UnityEngine;
-using UnityEngine.UI;
 using System;
-using ProMaterial;
 using UnityEngine.Networking;
 
 public partial class main : MonoBehaviour {

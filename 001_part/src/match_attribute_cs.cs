@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using Definition.DataStructure;
-using Lib.ServerCommunication.Request;
 
 /// <summary>
 /// One garment of an outfit together with its colour id.

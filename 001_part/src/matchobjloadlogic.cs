@@ -1,16 +1,10 @@
 using UnityEngine;
-using LoadModal;
 using System;
 using System.IO;
 
-using Object3D;
 using System.Text;
 
-using GarmentCacheData;
-using DllLoadUtils;
-using UnityEngine.UI;
 
-using PolySpatialLib;
 using System.Runtime.CompilerServices;
 
 //match objloadlogic

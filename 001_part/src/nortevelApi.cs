@@ -497,3 +497,4 @@ using UnityEngine.Networking;
             return string.Empty;
         }
     }
+namespace ServerData { }

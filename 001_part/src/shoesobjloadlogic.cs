@@ -1,8 +1,6 @@
 using UnityEngine;
-using LoadModal;
 using System;
 using System.IO;
-using Object3D;
 
 //shoes objloadlogic
 [Serializable]

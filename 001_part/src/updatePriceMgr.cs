@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Fetches the catalogue for one gender, gathers one render-info string per garment size and writes
