@@ -145,7 +145,7 @@ public class ClothBasketShow : MonoBehaviour {
 		postItemdata.buySizeId = preItemdata.buySizeId;
 		postItemdata.setColorValue(preItemdata.selfColorValue);
 		// When an atlas is already present, the sprite for the current colour shows at once and
-		// the loading label hides. Otherwise IsNeedShow stays true for ClothViewManager.
+		// the loading label hides. Otherwise IsNeedShow stays true for ClothBasketManger.
 		if (preItemdata.clothAtlas != null)
 		{
 			postItemdata.clothAtlas = preItemdata.clothAtlas;
@@ -158,18 +158,18 @@ public class ClothBasketShow : MonoBehaviour {
 			temSprite.spriteName = spriteNames[preItemdata.getSelfColorID()];
 			
 			button.transform.Find("Labelloading").gameObject.SetActive(false);
-			button.GetComponent<ClothViewManager>().IsNeedShow = false;
+			button.GetComponent<ClothBasketManger>().IsNeedShow = false;
 		}	
 		else
 		{
-			button.GetComponent<ClothViewManager>().IsNeedShow = true;
+			button.GetComponent<ClothBasketManger>().IsNeedShow = true;
 		}
 
 		// The delete mark and shaking follow Global.IsShowBasketX, so a view added in delete mode
 		// matches the others.
 		button.transform.Find("basketview_Button").gameObject.SetActive(Global.IsShowBasketX);
-	    button.GetComponent<ClothViewManager>().setShake(Global.IsShowBasketX);
-		button.GetComponent<ClothViewManager>().ClothItem = Global.G_ClothBasketListArr[GlobalData.SEX][count].selfClothItem;
+	    button.GetComponent<ClothBasketManger>().setShake(Global.IsShowBasketX);
+		button.GetComponent<ClothBasketManger>().ClothItem = Global.G_ClothBasketListArr[GlobalData.SEX][count].selfClothItem;
         // Linking the entry to its view lets clearData destroy it later.
         Global.G_ClothBasketListArr[GlobalData.SEX][count].selfBasketView = button;
 
@@ -199,12 +199,12 @@ public class ClothBasketShow : MonoBehaviour {
 			if(cstmgr.IsPad)
 			{				
 				Global.G_ClothBasketListArr[GlobalData.SEX][ibasket].selfBasketView.transform.localPosition = new Vector3 (localindex * 200f/AnchorTrans.localScale.x, 0,0);
-				Global.G_ClothBasketListArr[GlobalData.SEX][ibasket].selfBasketView.GetComponent<ClothViewManager>().initLocalPos = new Vector3 (localindex * 200f/AnchorTrans.localScale.x, 0,0);
+				Global.G_ClothBasketListArr[GlobalData.SEX][ibasket].selfBasketView.GetComponent<ClothBasketManger>().initLocalPos = new Vector3 (localindex * 200f/AnchorTrans.localScale.x, 0,0);
 			}
 			else
 			{
 				Global.G_ClothBasketListArr[GlobalData.SEX][ibasket].selfBasketView.transform.localPosition = new Vector3 (localindex * 140f/AnchorTrans.localScale.x, 0,0);
-				Global.G_ClothBasketListArr[GlobalData.SEX][ibasket].selfBasketView.GetComponent<ClothViewManager>().initLocalPos = new Vector3 (localindex * 140f/AnchorTrans.localScale.x, 0,0);
+				Global.G_ClothBasketListArr[GlobalData.SEX][ibasket].selfBasketView.GetComponent<ClothBasketManger>().initLocalPos = new Vector3 (localindex * 140f/AnchorTrans.localScale.x, 0,0);
 			}			
 			
 			curBasketViewTrans.GetComponent<cloth_attribute>().selfSizeId = curClothItem.GetComponent<cloth_attribute>().selfSizeId;	

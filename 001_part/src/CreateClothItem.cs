@@ -118,6 +118,11 @@ public class CreateClothItem : MonoBehaviour
 
     public static void MoveActiveListToFreelist()
     {
+        // Backwards, because each move takes the item off the active list.
+        for (int i = curManagerActiveList.Count - 1; i >= 0; i--)
+        {
+            curManagerActiveList[i].GetComponent<ClothItemAssetManager>().ClothItem.GetComponent<ClothItemManager>().moveAssetClothItem();
+        }
     }
 
     /// <summary>

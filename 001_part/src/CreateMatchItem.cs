@@ -5,6 +5,17 @@ using UnityEngine;
 
 public class CreateMatchItem : MonoBehaviour
 {
+	/// <summary>
+	/// The views SetMatchType shows: all outfits, bookmarks, outfits with a cloth, search results.
+	/// </summary>
+	public static class G_SearchmatchFlag
+	{
+		public const int match = 0;
+		public const int matchCollect = 1;
+		public const int matchLink = 2;
+		public const int matchSearch = 3;
+	}
+
 	public UnityEngine.GameObject ScrollRootPanel;
 
 	public UnityEngine.GameObject matchtakePanel;

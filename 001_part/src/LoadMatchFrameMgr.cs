@@ -89,10 +89,10 @@ public class LoadMatchFrameMgr
               curpath,
               (UnityDownLoad.LoadStateType result, Texture2D t2d) => {
 
-                  if (result == UnityDownLoad.LoadStateType.loadFinish)
+                  if (result == UnityDownLoad.LoadStateType.LoadSuccess)
                   {
                       // Count is shared by all frames, and finishState is set once the last of the
-                      // 18 reports loadFinish. Count is reset here and in toLoad.
+                      // 18 reports LoadSuccess. Count is reset here and in toLoad.
                       Count++;
 
                       if (Count == this._unityDownLoads.Length)
@@ -140,7 +140,7 @@ public class LoadMatchFrameMgr
             filepath,
             curpath,
             (UnityDownLoad.LoadStateType result, byte[] bytes) => {
-                if (result == UnityDownLoad.LoadStateType.loadFinish)
+                if (result == UnityDownLoad.LoadStateType.LoadSuccess)
                 {
                     Count++;
 

@@ -1184,7 +1184,7 @@ public class MatchMgr : MonoBehaviour, IMatchMgrInterface
         unityDownLoadTex_bg.toStartLoadTex(bghost, savepath, loadurl,
             (result, loadTex) =>
             {
-                if (result == UnityDownLoad.LoadStateType.SUCCESS)
+                if (result == UnityDownLoad.LoadStateType.LoadSuccess)
                 {
                 }
             }, true);

@@ -86,7 +86,7 @@ public class NoticeMgr : MonoBehaviour
 
         unityDownLoadTex.toStartLoadTex(mono, localurl, netWorkUrl, (UnityDownLoad.LoadStateType result, Texture2D loadTex) =>
         {
-            if (result == UnityDownLoad.LoadStateType.Suc)
+            if (result == UnityDownLoad.LoadStateType.LoadSuccess)
             {
                 selfTexture.mainTexture = loadTex;
                 selfTexture.width = loadTex.width;

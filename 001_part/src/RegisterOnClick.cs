@@ -120,7 +120,7 @@ public class RegisterOnClick : MonoBehaviour
                 if (ud.resultCode == "200")
                 {
                     UserInfo.setLoginType("nordedex");
-                    PhpApi.set_accesstoken(ud.resultObject.accesstoken, ud.resultObject.refreshtoken);
+                    nortevelApi.set_accesstoken(ud.resultObject.accesstoken, ud.resultObject.refreshtoken);
 
                     IsCanClickMsgBtn = true;
                     msgTime = 60;
@@ -136,7 +136,7 @@ public class RegisterOnClick : MonoBehaviour
 
                     string updateMobileDataString = JsonUtility.ToJson(new updateMobileDatajsonClass
                     {
-                        accesstoken = PhpApi.accesstoken,
+                        accesstoken = nortevelApi.accesstoken,
                         pos = "uniqloregister"
                     });
                     nortevelApi.getInstance().updateMobileData(updateMobileDataString, (string result2) =>

@@ -105,7 +105,7 @@ public class SetBgMgr : MonoBehaviour
         }
         unityDownLoadTex.toStartLoadTex(mono, localurl, netWorkUrl, (UnityDownLoad.LoadStateType result, Texture2D loadTex) =>
         {
-            if (result == UnityDownLoad.LoadStateType.Suc)
+            if (result == UnityDownLoad.LoadStateType.LoadSuccess)
             {
                 BGMaterial.mainTexture = loadTex;
             }

@@ -67,14 +67,14 @@ public class YS2Mgr : MonoBehaviour
                     if (ud.resultCode == "200")
                     {
                         UserInfo.setLoginType("nordedex");
-                        PhpApi.set_accesstoken(ud.resultObject.accesstoken, ud.resultObject.refreshtoken);
+                        nortevelApi.set_accesstoken(ud.resultObject.accesstoken, ud.resultObject.refreshtoken);
 
                         FindObjMgr.getConstant().ShowToastPanel("你的账号已转成示例品牌会员，请继续使用", new Vector3(-0, -300, 0));
 
                         LoginPanel.GetComponent<LoginMgr>().loginSuccess(mobileno);
                         string updateMobileDataString = JsonUtility.ToJson(new updateMobileDatajsonClass
                         {
-                            accesstoken = PhpApi.accesstoken,
+                            accesstoken = nortevelApi.accesstoken,
                             pos = "vfruniqloregister"
                         });
                         nortevelApi.getInstance().updateMobileData(updateMobileDataString, (string result2) =>

@@ -274,7 +274,7 @@ public class basketskuItemSelf : MonoBehaviour
 
         unityDownLoadTex.toStartLoadTex(_mb, localPath, url, (UnityDownLoad.LoadStateType result, Texture2D loadTex) =>
         {
-            if (result == UnityDownLoad.LoadStateType.SUCCEED)
+            if (result == UnityDownLoad.LoadStateType.LoadSuccess)
             {
                 this.iconTex = loadTex;
                 this.mainTex.mainTexture = iconTex;

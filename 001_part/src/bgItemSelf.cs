@@ -90,7 +90,7 @@ public class bgItemSelf : MonoBehaviour {
 
         unityDownLoadTex.toStartLoadTex(mb, localPath, url, (UnityDownLoad.LoadStateType result, Texture2D loadTex) =>
         {
-            if (result == UnityDownLoad.LoadStateType.SUCCEED)
+            if (result == UnityDownLoad.LoadStateType.LoadSuccess)
             {
                 // The tint is forced to opaque white so the loaded texture shows with no colour or
                 // transparency change.

@@ -114,7 +114,7 @@ public class bgMgr : MonoBehaviour
         unityDownLoadTex.toStartLoadTex(_MonoBehaviour, localSavePath, downloadurl, (UnityDownLoad.LoadStateType result, Texture2D loadTex) =>
         {
             // Only a successful load changes the quad, so a failure leaves the current background.
-            if (result == UnityDownLoad.LoadStateType.Sucess)
+            if (result == UnityDownLoad.LoadStateType.LoadSuccess)
             {
                 bgQuad.GetComponent<MeshRenderer>().material.mainTexture = loadTex;
             }

@@ -79,7 +79,7 @@ public class changPwdOnClick : MonoBehaviour
         if (UserInfo.LoginType == "nordedex")
         {
             updatePasswordjsonClass jClass = new updatePasswordjsonClass();
-            jClass.accesstoken = PhpApi.accesstoken;
+            jClass.accesstoken = nortevelApi.accesstoken;
             jClass.new_password = pwd;
             string jsonstring = JsonUtility.ToJson(jClass);
             nortevelApi.getInstance().updatePassword(jsonstring, (result) =>

@@ -192,7 +192,7 @@ public class goodsItemSelf : MonoBehaviour
         string imgURL = ConstantMgr.url_data + "clothes/" + this._goodsItemData.itemno + "/icons/" + this._goodsItemData.mainIcon;
         this.unityDownLoadTex.toStartLoadTex(constantMgr, localImgPath, imgURL, delegate (UnityDownLoad.LoadStateType result, Texture2D loadTex)
         {
-            bool flag5 = result == UnityDownLoad.LoadStateType.LOADTEX_FINISH_SUCCEED;
+            bool flag5 = result == UnityDownLoad.LoadStateType.LoadSuccess;
             if (flag5)
             {
                 // A full white tint shows the texture unchanged (255 maps to 1). On failure the

@@ -290,7 +290,7 @@ public partial class main : MonoBehaviour
 					// The coat goes back to its unfitted shape before the garment is fitted under
 					// it.
 					clothCoat.GetComponent<MeshFilter>().mesh.vertices = coatVerticals;
-					clothwww.GetComponent<MeshFilter>().mesh = coatINtop_toOne(clothCoat.GetComponent<MeshFilter>().mesh, clothwww.GetComponent<MeshFilter>().mesh, 0.01f);
+					clothwww.GetComponent<MeshFilter>().mesh = coatINtop_toOne_old(clothCoat.GetComponent<MeshFilter>().mesh, clothwww.GetComponent<MeshFilter>().mesh, 0.01f);
 					BodyUIManager.getInstance().toLegLess();
 				}
 			}
@@ -377,7 +377,7 @@ public partial class main : MonoBehaviour
 					coatVerticals = clothCoat.GetComponent<MeshFilter>().mesh.vertices;
 					// The top is reset to its unfitted vertices before the coat is fitted over it.
 					clothwww.GetComponent<MeshFilter>().mesh.vertices = tempCloth;
-					clothwww.GetComponent<MeshFilter>().mesh = coatINtop_toOne(clothCoat.GetComponent<MeshFilter>().mesh, clothwww.GetComponent<MeshFilter>().mesh, 0.01f);
+					clothwww.GetComponent<MeshFilter>().mesh = coatINtop_toOne_old(clothCoat.GetComponent<MeshFilter>().mesh, clothwww.GetComponent<MeshFilter>().mesh, 0.01f);
 					cloth_attribute component3 = clothwww.GetComponent<cloth_attribute>();
 					if ((component3.clothType.Contains("连衣裙") | component3.clothlabel.Contains("连衣裙")) | component3.clothlabel.Contains("连体"))
 					{
@@ -406,7 +406,7 @@ public partial class main : MonoBehaviour
 				{
 					tempCloth = clothwww.GetComponent<MeshFilter>().mesh.vertices;
 					clothCoat.GetComponent<MeshFilter>().mesh.vertices = coatVerticals;
-					clothwww.GetComponent<MeshFilter>().mesh = coatINtop_toOne(clothCoat.GetComponent<MeshFilter>().mesh, clothwww.GetComponent<MeshFilter>().mesh, 0.01f);
+					clothwww.GetComponent<MeshFilter>().mesh = coatINtop_toOne_old(clothCoat.GetComponent<MeshFilter>().mesh, clothwww.GetComponent<MeshFilter>().mesh, 0.01f);
 					cloth_attribute component4 = clothwww.GetComponent<cloth_attribute>();
 					if ((component4.clothType.Contains("连衣裙") | component4.clothlabel.Contains("连衣裙")) | component4.clothlabel.Contains("连体"))
 					{

@@ -798,7 +798,7 @@ public partial class main : MonoBehaviour
 		myTools.setBtnSprite(bodyBtn, "menufigure2");
 		bodyBtn.transform.GetComponentInChildren<UILabel>().color = myTools.getColor255To1(new Color(255f, 0f, 0f, 255f));
 		mainmenuPanel.GetComponent<mainpanelManager>().CloseAllChildPanel();
-		AllDressSetActive(flag: false);
+		AllDressSetActive(isActive: false);
 		BodyPanel.SetActive(value: true);
 		// Shifts the follow target left while the body panel is shown. exit_BodyState puts it back
 		// to x 0.
@@ -834,7 +834,7 @@ public partial class main : MonoBehaviour
 		}
 		else
 		{
-			AllDressSetActive(flag: true);
+			AllDressSetActive(isActive: true);
 		}
 		resetModelInfo(0f);
 		BodyUIManager.getInstance().toRoateFront();
@@ -875,7 +875,7 @@ public partial class main : MonoBehaviour
 
 	private void init_HomeState(string msg = "")
 	{
-		ClothBasket.GetComponent<AdjustBasketScroll>().PannelReset();
+		ClothBasket.GetComponent<JudgeScrollView>().PannelReset();
 		if (Doll != null)
 		{
 			Doll.SetActive(value: true);

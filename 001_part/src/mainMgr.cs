@@ -286,7 +286,7 @@ public class mainMgr : MonoBehaviour
             StartCoroutine(Loadheadmap(headidstr, tempheadmaptxtname));
         }
 
-        FindObjMgr.getConstantMgr()._UIShoesMgr.getShoesInfo(curSex);
+        FindObjMgr.getConstantMgr()._UIShoesMgr.getShoesInfo(curSex, true);
     }
 
     void resetBodyVertical()
@@ -378,7 +378,7 @@ public class mainMgr : MonoBehaviour
 
         if (!ismain)
         {
-            FindObjMgr.getConstantMgr()._basketSKUMgr.toShow();
+            FindObjMgr.getConstantMgr()._basketSKUMgr.toShow(null, true);
         }
     }
 

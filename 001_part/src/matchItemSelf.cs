@@ -317,13 +317,13 @@ public class matchItemSelf : MonoBehaviour
             _transform = transform;
         }
         // Thumbnails load within ±2 world units of the centre and are freed only past ±2.5 (CARD)
-        // or ±3 (MATCH). The gap between the two bands keeps a card sitting near the edge from
+        // or ±3 (TILE). The gap between the two bands keeps a card sitting near the edge from
         // loading and freeing on alternate refreshes.
         if(style == MatchMgr.MatchShowStyle.CARD && _transform.position.x > -2f && _transform.position.x < 2)
         {
             loadctr();
         }
-        else if(style == MatchMgr.MatchShowStyle.MATCH && _transform.position.y > -2.5f && _transform.position.y < 2)
+        else if(style == MatchMgr.MatchShowStyle.TILE && _transform.position.y > -2.5f && _transform.position.y < 2)
         {
             loadctr();
         }
@@ -343,7 +343,7 @@ public class matchItemSelf : MonoBehaviour
         {
             destroyTex();
         }
-        else if (style == MatchMgr.MatchShowStyle.MATCH && (_transform.position.y > 3f || _transform.position.y < -3))
+        else if (style == MatchMgr.MatchShowStyle.TILE && (_transform.position.y > 3f || _transform.position.y < -3))
         {
             destroyTex();
         }
@@ -392,7 +392,7 @@ public class matchItemSelf : MonoBehaviour
 		{
             switch (result)
             {
-                case UnityDownLoad.LoadStateType.Ok:
+                case UnityDownLoad.LoadStateType.LoadSuccess:
                     mainUITex.mainTexture = loadTex;
                     // Restores full white after the grey 230 placeholder tint set by destroyTex.
                     mainUITex.color = myTools.getColor255To1(new Color(255, 255, 255, 255));
@@ -560,7 +560,7 @@ public class matchItemSelf : MonoBehaviour
         {
             switch (result)
             {
-                case UnityDownLoad.LoadStateType.Ok:
+                case UnityDownLoad.LoadStateType.LoadSuccess:
 
                     break;
             }
@@ -761,12 +761,12 @@ public class matchItemSelf : MonoBehaviour
         {
             switch(result)
             {
-                case UnityDownLoad.LoadStateType.Ok:
+                case UnityDownLoad.LoadStateType.LoadSuccess:
                     StartCoroutine(LoadhumanAsync(loadTex));
                     break;
                 // LoadErrorState makes MainRun show the failure toast, close the loading overlay
                 // and restore the thumbnail.
-                case UnityDownLoad.LoadStateType.Error:
+                case UnityDownLoad.LoadStateType.LoadFailed:
                     curState = matchItemSelf.LoadErrorState;
                     break;
             }

@@ -148,7 +148,7 @@ public class matchobjloadlogic
 
         unityDownLoadBuffer.toStartLoadBuffer(_monoBehaviour, localPath, srcPath, (result, bytes) =>
         {
-            if (result == UnityDownLoad.LoadStateType.Sucess)
+            if (result == UnityDownLoad.LoadStateType.LoadSuccess)
             {
                 bool isCompression = false;
                 // "zip" or an empty model type means LZMA-compressed. Any other value is parsed as
@@ -179,7 +179,7 @@ public class matchobjloadlogic
                     IsLoadobjOK = true;
                 }
             }
-            else if (result == UnityDownLoad.LoadStateType.Error)
+            else if (result == UnityDownLoad.LoadStateType.LoadFailed)
             {
                 IsError = true;
                 State = "Error";
@@ -225,7 +225,7 @@ public class matchobjloadlogic
 
         unityDownLoadTex.toStartLoadTex(_monoBehaviour, localPath, filepath, (result, loadTex) =>
         {
-            if (result == UnityDownLoad.LoadStateType.Sucess)
+            if (result == UnityDownLoad.LoadStateType.LoadSuccess)
             {
                 curMainmap = loadTex;
 
@@ -250,7 +250,7 @@ public class matchobjloadlogic
                     IsLoadmapOK = true;
                 }
             }
-            else if (result == UnityDownLoad.LoadStateType.Error)
+            else if (result == UnityDownLoad.LoadStateType.LoadFailed)
             {
                 IsError = true;
                 State = "Error";

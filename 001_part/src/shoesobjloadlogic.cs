@@ -99,7 +99,7 @@ public class shoesobjloadlogic
 
         unityDownLoadBuffer_L.toStartLoadBuffer(_monoBehaviour, localPath, srcPath, (result, bytes) =>
         {
-            if (result == UnityDownLoad.LoadStateType.Sucess)
+            if (result == UnityDownLoad.LoadStateType.LoadSuccess)
             {
                 Stream stream = myTools.ByteToStream(bytes);
                 lOBJData_L = OBJLoader.LoadOBJ(stream);
@@ -121,7 +121,7 @@ public class shoesobjloadlogic
                     this.toFinishCallBack();
                 }
             }
-            else if (result == UnityDownLoad.LoadStateType.Error)
+            else if (result == UnityDownLoad.LoadStateType.LoadFailed)
             {
                 if (IsError == false)
                 {
@@ -149,7 +149,7 @@ public class shoesobjloadlogic
 
         unityDownLoadBuffer_R.toStartLoadBuffer(_monoBehaviour, localPath, srcPath, (result, bytes) =>
         {
-            if (result == UnityDownLoad.LoadStateType.Sucess)
+            if (result == UnityDownLoad.LoadStateType.LoadSuccess)
             {
                 Stream stream = myTools.ByteToStream(bytes);
                 lOBJData_R = OBJLoader.LoadOBJ(stream);
@@ -170,7 +170,7 @@ public class shoesobjloadlogic
                     this.toFinishCallBack();
                 }
             }
-            else if (result == UnityDownLoad.LoadStateType.Error)
+            else if (result == UnityDownLoad.LoadStateType.LoadFailed)
             {
                 if (IsError == false)
                 {
@@ -210,7 +210,7 @@ public class shoesobjloadlogic
 
         unityDownLoadTex.toStartLoadTex(_monoBehaviour, localPath, filepath, (result, loadTex) =>
         {
-            if (result == UnityDownLoad.LoadStateType.Sucess)
+            if (result == UnityDownLoad.LoadStateType.LoadSuccess)
             {
                 curMainmap = loadTex;
                 if (curMainmap == null)
@@ -229,7 +229,7 @@ public class shoesobjloadlogic
                     this.toFinishCallBack();
                 }
             }
-            else if (result == UnityDownLoad.LoadStateType.Error)
+            else if (result == UnityDownLoad.LoadStateType.LoadFailed)
             {
                 if (IsError == false)
                 {

@@ -74,7 +74,7 @@ public class uiheadItemSelf : MonoBehaviour
 
         unityDownLoadTex_headIcon.toStartLoadTex(_monoBehaviour, localPath, filepath, (result, loadTex) =>
         {
-            if (result == UnityDownLoad.LoadStateType.Sucess)
+            if (result == UnityDownLoad.LoadStateType.LoadSuccess)
             {
                 this.headUITex.mainTexture = loadTex;
             }
@@ -99,7 +99,7 @@ public class uiheadItemSelf : MonoBehaviour
 
         unityDownLoadTex_headmap.toStartLoadTex(_monoBehaviour, localPath, filepath, (result, loadTex) =>
         {
-            if (result == UnityDownLoad.LoadStateType.Sucess)
+            if (result == UnityDownLoad.LoadStateType.LoadSuccess)
             {
                 // The head is shown before the manager marks the selection. A failed download
                 // changes neither, and no message is shown.

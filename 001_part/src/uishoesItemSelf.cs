@@ -115,7 +115,7 @@ public class uishoesItemSelf : MonoBehaviour
 
         unityDownLoadTex.toStartLoadTex(_monoBehaviour, localPath, filepath, (result, loadTex) =>
         {
-            if (result == UnityDownLoad.LoadStateType.Sucess)
+            if (result == UnityDownLoad.LoadStateType.LoadSuccess)
             {
 		       this.headUITex.mainTexture = loadTex;
             }

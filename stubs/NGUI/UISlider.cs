@@ -1,0 +1,17 @@
+// Stand-in for NGUI's UISlider and UIScrollBar: a value kept between 0 and 1.
+using UnityEngine;
+
+public class UISlider : MonoBehaviour
+{
+    float mValue = 1f;
+
+    public float value
+    {
+        get { return mValue; }
+        set { mValue = Mathf.Clamp01(value); }
+    }
+}
+
+public class UIScrollBar : UISlider
+{
+}
