@@ -548,8 +548,9 @@ public class FittingTests
 
             goods.scanBtn_OnClick();
             goodsDetailSelf detail = FindObjMgr.getConstantMgr()._goodsDetailSelf;
-            Assert.True(Engine.RunUntil(() => detail.gameObject.activeSelf, 10));
+            Assert.True(Engine.RunUntil(() => detail._goodsItemData != null, 10));
             Assert.Equal("A7", detail._goodsItemData.itemno);
+            Assert.True(detail.gameObject.activeSelf);
             Assert.Equal(mainMgr.GoodsState, FindObjMgr.getMainMgr().curMainState);
             Assert.False(FindObjMgr.getQRScanManager().gameObject.activeSelf);
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
@@ -129,11 +130,21 @@ public class StandInServer
         return catalogue.Answer(funtype, args) ?? accounts.Answer(funtype, args) ?? services.Answer(funtype, form.Get("value"));
     }
 
+    /// <summary>
+    /// A repeated key takes its last value, as the app's servers read it (getJson_smsLogin sends
+    /// apiversion twice).
+    /// </summary>
     static JsonObject parse(string value)
     {
         try
         {
-            return JsonNode.Parse(value ?? "{}") as JsonObject ?? new JsonObject();
+            JsonObject args = new JsonObject();
+            using JsonDocument doc = JsonDocument.Parse(value ?? "{}");
+            foreach (JsonProperty p in doc.RootElement.EnumerateObject())
+            {
+                args[p.Name] = JsonNode.Parse(p.Value.GetRawText());
+            }
+            return args;
         }
         catch (Exception)
         {

@@ -54,7 +54,8 @@ namespace UnityEngine
         }
 
         /// What loading a scene does: the objects build makes get their fields filled, then Awake/OnEnable, once all exist.
-        public static void LoadScene(Action build)
+        /// arrange, if given, sets what the scene file would have set once the fields are filled (objects left inactive).
+        public static void LoadScene(Action build, Action arrange = null)
         {
             var pending = new List<Component>();
             loading = pending;
@@ -64,6 +65,7 @@ namespace UnityEngine
                 for (int i = 0; i < pending.Count; i++) Fill(pending[i]);
             }
             finally { loading = null; }
+            arrange?.Invoke();
             foreach (Component c in pending) Wake(c);
         }
 
@@ -127,6 +129,9 @@ namespace UnityEngine
             }
             return true;
         }
+
+        /// The scene's root objects (the start's screen and its taps walk down from them).
+        public static List<GameObject> RootObjects() { return all.FindAll(go => go.InScene && !go.destroyed && go.transform.parent == null); }
 
         /// The enabled MonoBehaviours on active objects in the scene, awake, in a fixed copy.
         static List<MonoBehaviour> Live()

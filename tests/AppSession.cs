@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using ServerStandIn;
+using UnityEngine;
+
+/// <summary>The README's two commands in one test: the server stand-in on a free port, then the app's start on it,
+/// with the user's lines carried out as the start carries them out.</summary>
+public sealed class AppSession : IDisposable
+{
+    public readonly StandInServer Server;
+    public readonly string Data;
+    public readonly StringWriter Output = new StringWriter();
+
+    public AppSession(string data = null)
+    {
+        Data = data ?? Path.Combine(Path.GetTempPath(), "fittingroom-test-" + Guid.NewGuid().ToString("N"));
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        Server = new StandInServer(port, Path.Combine(Data, "server"));
+        Server.Start();
+        Launch();
+    }
+
+    /// <summary>Starts the app again on the same data folder (a restart).</summary>
+    public void Launch()
+    {
+        AppStart.Launch(Server.Base, Path.Combine(Data, "app"));
+        Engine.RunFor(0.5f);
+    }
+
+    /// <summary>Carries out the lines and gives back what they printed.</summary>
+    public string Run(params string[] lines)
+    {
+        StringWriter text = new StringWriter();
+        foreach (string line in lines)
+            AppStart.Execute(line, text);
+        Output.Write(text);
+        return text.ToString();
+    }
+
+    /// <summary>Frames until the condition holds or the seconds run out.</summary>
+    public bool Until(Func<bool> done, float seconds = 10) { return Engine.RunUntil(done, seconds); }
+
+    public void Dispose()
+    {
+        Server.Stop();
+    }
+}
