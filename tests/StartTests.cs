@@ -9,7 +9,8 @@ public class StartTests
     {
         using (AppSession app = new AppSession())
         {
-            Assert.True(app.Until(() => NordedexApi.getInstance().uposturl.StartsWith(app.Server.Base)));
+            // The consent panel opens once the config has come from the server stand-in.
+            Assert.True(app.Until(() => Object.FindObjectOfType<FirstYSMgr>() != null));
             Assert.Contains("[FirstYSMgr]", app.Run("show"));
             string screen = app.Run("call FirstYSMgr.okBtn_OnClick", "call mainMgr.goodsBtn_OnClick", "wait 2", "show");
             Assert.DoesNotContain("[FirstYSMgr]", screen);
