@@ -20,6 +20,7 @@ public static class AppStart
             if (f.FieldType == typeof(string) && !f.IsLiteral && f.GetValue(null) is string url)
                 f.SetValue(null, url.Replace("https://shop.example", server).Replace("http://test.studio.example", server));
         Constant.webIP = Constant.TestwebIP = new[] { new Uri(server).Host };
+        bodytakeMgr.faceDetectHost = server;
         GameObject camera = null;
         Engine.LoadScene(() =>
         {
@@ -29,14 +30,137 @@ public static class AppStart
             camera.AddComponent<main>();
             camera.AddComponent<mainMgr>();
             camera.AddComponent<ConstantMgr>();
+            // Scene panels no code makes (the share panel and background strip, the AR panel and its recorder) and
+            // the UI root's "Anchor" that dialogs hang under.
+            foreach (Type t in new[] { typeof(ShareMgr), typeof(SharePanelManager), typeof(EasyARMgr), typeof(ARVideoMgr) })
+                new GameObject(t.Name, t).transform.SetParent(camera.transform);
+            new GameObject("Anchor").transform.SetParent(camera.transform);
         }, () =>
         {
-            // As in the scene, the app's panels (what shows and closes itself) wait hidden until the app opens them.
+            // The older screens' face panel carries its manager (its back button asks through the save dialog).
+            camera.GetComponent<main>().FacePanel.AddComponent<FacePanelManager>();
+            // As in the scene, the app's panels (what shows and closes itself, and the help overlay) wait hidden until the
+            // app opens them.
             foreach (GameObject go in Tree(camera).Skip(1))
-                if (go.GetComponents<MonoBehaviour>().Any(mb => mb.GetType().GetMethod("toShow") != null && mb.GetType().GetMethod("toClose") != null))
+                if (go.GetComponents<MonoBehaviour>().Any(mb => mb.GetType().GetMethod("toShow") != null && IsPanel(mb.GetType()) || mb is TutorialMgr))
                     go.SetActive(false);
+            // The AR recorder returns to the AR panel; the share strip offers the backgrounds (blank art).
+            camera.GetComponentInChildren<ARVideoMgr>(true).ARMainPanel = camera.GetComponentInChildren<EasyARMgr>(true).gameObject;
+            camera.GetComponentInChildren<SharePanelManager>(true).BgTexture = Enumerable.Range(1, 8).Select(i => (Texture)Resources.Load("BG/BG" + i)).ToArray();
+            // The dialog prefab's buttons run its own handlers before the caller's; either button closes it.
+            DialogPanelMgr dialog = ((GameObject)Resources.Load("DialogPanel")).GetComponent<DialogPanelMgr>();
+            dialog.OKBtn.onClick.AddRange(new[] { new EventDelegate(dialog, "OKBtn_OnClick"), new EventDelegate(dialog, "closeBtn_OnClick") });
+            dialog.CancelBtn.onClick.Add(new EventDelegate(dialog, "CancelBtn_OnClick"));
+            // The sex switch's tween hands its finish to mainMgr, as the scene wires it.
+            mainMgr mm = camera.GetComponent<mainMgr>();
+            EventDelegate.Add(mm.sexBtn.GetComponent<TweenRotation>().onFinished, mm.TweenRotation_Finish);
+            // The basket's cards lie on the object that centres them, under its scroll view, in card layout, none centred
+            // yet; the buy panel slides up from below the screen and, back down, hands its finish to BuyMgr.
+            BasketSKUMgr sku = camera.GetComponent<ConstantMgr>()._basketSKUMgr;
+            sku.firstTarget = sku.preCenteredObject = sku.centeredObject = null;
+            sku.cardRoot = sku._UICenterOnChild.transform;
+            sku.cardRoot.parent = sku._uIScrollView.transform;
+            sku.tileVertical.SetActive(false);
+            // The colour and size prefabs of the basket and the cloth detail belong to neither until one makes them.
+            goodsDetailSelf clothCard = camera.GetComponent<ConstantMgr>()._goodsDetailSelf;
+            foreach (colorItemSelf c in new[] { sku.colorPrefab, clothCard.colorPrefab }.Select(p => p.GetComponent<colorItemSelf>()))
+                (c._goodsDetailSelf, c._basketskuItemSelf) = (null, null);
+            foreach (sizeItemSelf z in new[] { sku.sizePrefab, clothCard.sizePrefab }.Select(p => p.GetComponent<sizeItemSelf>()))
+                (z._goodsDetailSelf, z._basketskuItemSelf) = (null, null);
+            BuyMgr buy = camera.GetComponent<ConstantMgr>()._buyMgr;
+            TweenPosition slide = buy.GetComponent<TweenPosition>();
+            slide.from = new Vector3(0f, -2000f, 0f);
+            slide.to = Vector3.zero;
+            EventDelegate.Add(slide.onFinished, buy.TweenPosition_OnFinish);
+            // The models (the scene's and the two Resources prefabs) carry their skinned bodies.
+            foreach (GameObject model in new[] { camera.GetComponent<main>().Doll, (GameObject)Resources.Load("model_0_A"), (GameObject)Resources.Load("model_1_A") })
+                foreach (GameObject body in new[] { model.GetComponent<ModelRoot>().MainBody, model.GetComponent<ModelRoot>().MainBody_new })
+                    body.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+            // The older screens' per-sex roots (0 women, 1 men), each under the object that lays them out.
+            Constant k = camera.GetComponent<Constant>();
+            main m = camera.GetComponent<main>();
+            CreateBasketItem strip = k.CreateBasketItemObj.GetComponent<CreateBasketItem>();
+            ClothBasketShow view = k.CreateBasketViewObj.GetComponent<ClothBasketShow>();
+            CreateClothItem grid = m.ClothMenu.GetComponent<CreateClothItem>();
+            CreateMatchItem matches = m.MatchPanel.GetComponent<CreateMatchItem>();
+            foreach ((Component owner, Transform[] roots) in new (Component, Transform[])[] { (strip, strip.BasketRoot), (view, view.BasketViewRoot), (grid, grid.ItemRootTrans), (matches, matches.ItemRootTrans) })
+                for (int i = 0; i < roots.Length; i++)
+                    roots[i] = Engine.Placeholder("Root" + i, owner.transform).transform;
+            // The outfit lists: the cards lie on the object that centres them, under the card scroll view; the tile
+            // layout and the outfit display panel wait hidden; no card is up yet. The card prefab, an asset out of the
+            // scene, refers to no frame view or other card (a missing reference reads as none).
+            ConstantMgr cm = camera.GetComponent<ConstantMgr>();
+            GameObject assets = new GameObject("assets");
+            assets.SetActive(false);
+            foreach (dynamic list in new object[] { cm._MatchMgr, cm._matchDisPlayMgr })
+            {
+                list.cardRoot = list._UICenterOnChild.transform;
+                list.cardRoot.parent = list.cardScrollView.transform;
+                list.cardScrollView.transform.parent = list.cardHorizontal.transform;
+                list.tileRoot.parent = list.tileScrollView.transform;
+                list.tileScrollView.transform.parent = list.tileVertical.transform;
+                // World units as under NGUI's UI Root: the screen is 2 high (AdjustScreen's 750-wide design).
+                list.cardHorizontal.transform.localScale = list.tileVertical.transform.localScale = Vector3.one * 2f * Screen.width / (750f * Screen.height);
+                list.tileVertical.SetActive(false);
+                list.matchItemprefab.transform.parent = assets.transform;
+                matchItemSelf outfitCard = list.matchItemprefab.AddComponent<matchItemSelf>();
+                UnityEngine.Object.DestroyImmediate(outfitCard.curFrameSelf.gameObject);
+                UnityEngine.Object.DestroyImmediate(list._matchItemSelf.gameObject);
+                list._matchItemSelf = null;
+            }
+            cm._matchDisPlayMgr.gameObject.SetActive(false);
+            UnityEngine.Object.DestroyImmediate(cm._MatchMgr.preCenteredObject);
+            // The body row's input carries its collider (the cup row turns it off), the background quad its renderer, and
+            // one picker object carries the head, shoes and background tabs (UIHeadMgr reaches the other two on itself).
+            ConstantMgr scene = camera.GetComponent<ConstantMgr>();
+            scene._bodyMgr.bodyInputItempref.GetComponent<bodyInputItemSelf>().valueInput.gameObject.AddComponent<BoxCollider>();
+            scene._bgMgr.bgQuad.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
+            scene._bgMgr.gameObject.AddComponent<UIHeadMgr>();
+            UnityEngine.Object.DestroyImmediate(scene._UIShoesMgr.gameObject);
+            scene._UIShoesMgr = scene._bgMgr.gameObject.AddComponent<UIShoesMgr>();
+            // The body style picker, a prefab the consent panel makes itself, has a page point for each of its five presets.
+            UnityEngine.Object.DestroyImmediate(scene._firstYSMgr._bodyStyleMgr.gameObject);
+            scene._firstYSMgr._bodyStyleMgr = null;
+            BodyStyleMgr styles = ((GameObject)Resources.Load("UI/BodyStylePanel")).GetComponent<BodyStyleMgr>();
+            styles.points = Enumerable.Range(0, 5).Select(i => Engine.Placeholder("point" + i, styles.transform).AddComponent<UISprite>()).ToArray();
+            // The older screens: main, Constant and the outfit manager name the same scene objects (main's are kept); the
+            // tile and card prefabs lie with the assets; what the code makes itself the scene left empty: main's worn
+            // clothes, the display item a list entry borrows, the card the detail panel shows. The outfit list's
+            // coroutines run on the outfit manager.
+            MatchManager outfits = k.MatchManager.GetComponent<MatchManager>();
+            Dictionary<string, GameObject> named = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
+            foreach (Component c in new Component[] { m, k, outfits })
+                foreach (FieldInfo f in c.GetType().GetFields().Where(f => f.FieldType == typeof(GameObject)))
+                    if (!named.TryAdd(f.Name, (GameObject)f.GetValue(c)))
+                    {
+                        UnityEngine.Object.DestroyImmediate((GameObject)f.GetValue(c));
+                        f.SetValue(c, named[f.Name]);
+                    }
+            grid.ClothItemprefab.transform.parent = matches.matchItemManagerPref.transform.parent = assets.transform;
+            DetailPanelManager oldDetail = k.DetailPanel.GetComponent<DetailPanelManager>();
+            foreach ((object owner, string field) in new (object, string)[] { (m, "clothwww"), (m, "cube_ku"), (m, "clothCoat"), (m, "clothCoatCopy"), (m, "clothCoatMask"),
+                (grid.ClothItemprefab.GetComponent<ClothItemManager>(), "curAssetClothItem"), (matches.matchItemManagerPref.GetComponent<MatchItemManager>(), "curAssetMatchItem"),
+                (outfits, "curMatchItem"), (oldDetail, "ClothItem"), (oldDetail, "DetailItem") })
+            {
+                FieldInfo slot = owner.GetType().GetField(field);
+                UnityEngine.Object.DestroyImmediate((GameObject)slot.GetValue(owner));
+                slot.SetValue(owner, null);
+            }
+            matches.curMatchManager = outfits;
         });
         return camera;
+    }
+
+    /// <summary>An admin tool's own scene (getRenderInfo, updatePriceMgr): one object carrying it, its catalogue calls
+    /// made afresh on the server given.</summary>
+    public static GameObject LaunchTool(string tool, string server, string dataFolder)
+    {
+        Engine.Init(dataFolder);
+        ConstantMgr.domain = server.TrimEnd('/');
+        NordedexApi.instance = null;
+        GameObject go = null;
+        Engine.LoadScene(() => go = new GameObject(tool, typeof(ConstantMgr).Assembly.GetType(tool)));
+        return go;
     }
 
     /// <summary>Carries out one line of input; false on quit.</summary>
@@ -68,6 +192,18 @@ public static class AppStart
             case "input":
                 Input(parts[1], parts.Length > 2 ? parts[2] : "", output);
                 break;
+            case "drag":
+                Drag(line.Trim().Substring(5), output);
+                break;
+            case "swipe":
+                float[] at = line.Trim().Substring(6).Split(' ').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                foreach ((TouchPhase phase, int i) in new[] { (TouchPhase.Began, 0), (TouchPhase.Moved, 2), (TouchPhase.Ended, 2) })
+                {
+                    Engine.SetTouches(new Touch { position = new Vector2(at[i], at[i + 1]), deltaPosition = new Vector2(at[i] - at[0], at[i + 1] - at[1]), phase = phase });
+                    Engine.Frame();
+                }
+                Engine.SetTouches();
+                break;
             default:
                 output.WriteLine("unknown command: " + parts[0]);
                 break;
@@ -89,20 +225,35 @@ public static class AppStart
                 yield return o;
     }
 
-    /// <summary>The component of that type, an active one first (the one the user can see).</summary>
+    /// <summary>The component of that type, an active one first (the one the user can see); "item/Type" takes the one
+    /// on or under an object named item, or whose object shows a label reading item (one entry of a list); "#n/Type" the
+    /// n-th active one (from 0).</summary>
     static Component Find(string typeName, TextWriter output)
     {
+        string item = typeName.Contains('/') ? typeName.Substring(0, typeName.LastIndexOf('/')) : null;
+        typeName = typeName.Substring(typeName.LastIndexOf('/') + 1);
+        int nth = item != null && item.StartsWith("#") ? int.Parse(item.Substring(1)) : -1;
+        item = nth >= 0 ? null : item;
         Type type = typeof(ConstantMgr).Assembly.GetType(typeName) ?? typeof(UILabel).Assembly.GetType(typeName);
         if (type == null)
         {
             output.WriteLine("no type " + typeName);
             return null;
         }
-        Component[] all = AllObjects().SelectMany(o => o.GetComponents<Component>()).Where(c => type.IsInstanceOfType(c)).ToArray();
+        Component[] all = AllObjects().SelectMany(o => o.GetComponents<Component>()).Where(c => type.IsInstanceOfType(c)
+            && (item == null || Tree(c.gameObject).Any(o => o.GetComponent<UILabel>() != null && o.GetComponent<UILabel>().text == item)
+                || Named(c.transform, item))).ToArray();
+        if (nth >= 0)
+            all = all.Where(c => c.gameObject.activeInHierarchy).Skip(nth).Take(1).ToArray();
         Component found = all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault();
         if (found == null)
             output.WriteLine("no " + typeName + " in the scene");
         return found;
+    }
+
+    static bool Named(Transform t, string name)
+    {
+        return t != null && (t.name == name || Named(t.parent, name));
     }
 
     static void Call(string target, string args, TextWriter output)
@@ -143,6 +294,24 @@ public static class AppStart
         return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
     }
 
+    /// <summary>A finger drags the scroll view on the object named by (dx, dy) and lets go.</summary>
+    static void Drag(string args, TextWriter output)
+    {
+        string[] parts = args.Split(' ');
+        string name = string.Join(" ", parts.Take(parts.Length - 2));
+        GameObject go = AllObjects().FirstOrDefault(o => o.activeInHierarchy && o.name == name);
+        UIScrollView view = go == null ? null : go.GetComponentInParent<UIScrollView>();
+        if (view == null)
+        {
+            output.WriteLine("no active scroll view named " + name);
+            return;
+        }
+        view.Press(true);
+        view.Drag(new Vector2(float.Parse(parts[parts.Length - 2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(parts[parts.Length - 1], System.Globalization.CultureInfo.InvariantCulture)));
+        Engine.Frame();
+        view.Press(false);
+    }
+
     static void Input(string target, string text, TextWriter output)
     {
         int dot = target.LastIndexOf('.');
@@ -151,12 +320,24 @@ public static class AppStart
             return;
         FieldInfo f = c.GetType().GetField(target.Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
         UIInput input = f == null ? null : f.GetValue(c) as UIInput;
+        // A slider or scroll bar is moved to the value given.
+        if (f != null && f.GetValue(c) is UISlider slider)
+        {
+            slider.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+            return;
+        }
         if (input == null)
         {
             output.WriteLine("no UIInput field " + target);
             return;
         }
         input.value = text;
+    }
+
+    /// <summary>A panel closes itself: toClose (EasyARMgr's toclose), or the help overlays' close button.</summary>
+    static bool IsPanel(Type t)
+    {
+        return t.GetMethod("toClose", BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase) != null || t.GetMethod("ClosehelpBtn_OnClick") != null;
     }
 
     /// <summary>The stand-in's screen: every active object that shows a text, with its path.</summary>
@@ -173,7 +354,7 @@ public static class AppStart
         path = path + "/" + go.name;
         // A panel of the app's (a component that shows and closes itself) is named when it is up.
         foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-            if (mb.GetType().Assembly == typeof(ConstantMgr).Assembly && mb.GetType().GetMethod("toClose") != null)
+            if (mb.GetType().Assembly == typeof(ConstantMgr).Assembly && IsPanel(mb.GetType()))
                 output.WriteLine(path + " [" + mb.GetType().Name + "]");
         UILabel label = go.GetComponent<UILabel>();
         if (label != null && !string.IsNullOrEmpty(label.text))
@@ -181,6 +362,10 @@ public static class AppStart
         UIInput input = go.GetComponent<UIInput>();
         if (input != null && !string.IsNullOrEmpty(input.value))
             output.WriteLine(path + " [input]: " + input.value);
+        // A picture the app loaded at run time (a texture without an asset name) is shown with its size.
+        foreach (UITexture picture in go.GetComponents<UITexture>())
+            if (picture.mainTexture != null && picture.mainTexture.name == "")
+                output.WriteLine(path + " [picture " + picture.mainTexture.width + "x" + picture.mainTexture.height + "]");
         foreach (Transform child in go.transform)
             Show(child.gameObject, path, output);
     }

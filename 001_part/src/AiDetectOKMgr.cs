@@ -160,9 +160,9 @@ public class AiDetectOKMgr : MonoBehaviour {
 		caculateBodyData _caculateBodyData = new caculateBodyData();
 		personinfoClass data;
 		bodypartsClass part;
-		// Only the first detected person is measured. With none, the GlobalData snapshot is
-		// returned as is.
-		if (_DeDetectClass.person_num > 0 && _DeDetectClass.person_info.Count > 0)
+		// Only the first detected person is measured. With none, or no result at all, the
+		// GlobalData snapshot is returned as is.
+		if (_DeDetectClass != null && _DeDetectClass.person_num > 0 && _DeDetectClass.person_info.Count > 0)
 		{
 			data = _DeDetectClass.person_info[0];
 			part = data.body_parts;

@@ -46,11 +46,11 @@ public class BodyMgr : MonoBehaviour
 	private void toInit(bool ishavecup)
 	{
 		clearbodyInputItems();
-		bodyItemData bodyItemData = new bodyItemData("\u9ad8\u8eab", "height", (int)GlobalData.G_Height, "CM");
+		bodyItemData bodyItemData = new bodyItemData("\u8eab\u9ad8", "height", (int)GlobalData.G_Height, "CM");
 		bodyItemData bodyItemData2 = new bodyItemData("\u4f53\u91cd", "weight", (int)GlobalData.G_Weight, "KG");
 		bodyItemData bodyItemData3 = new bodyItemData("\u80a9\u5bbd", "shoulder", (int)GlobalData.getShowShoulder(), "CM");
 		bodyItemData bodyItemData4 = new bodyItemData("\u80f8\u56f4", "breast", (int)GlobalData.breast, "CM");
-		bodyItemData bodyItemData5 = new bodyItemData("\u7f69\u676f", "cup", (int)GlobalData.cup, string.Empty, true);
+		bodyItemData bodyItemData5 = new bodyItemData("\u7f69\u676f", "cup", GlobalData.cup, string.Empty, true);
 		bodyItemData bodyItemData6 = new bodyItemData("\u8170\u56f4", "abdoment", (int)GlobalData.abdomen, "CM");
 		bodyItemData bodyItemData7 = new bodyItemData("\u81c0\u56f4", "hip", (int)GlobalData.hip, "CM");
 		bodyItemData bodyItemData8 = new bodyItemData("\u817f\u957f", "leg", (int)GlobalData.leg, "CM");

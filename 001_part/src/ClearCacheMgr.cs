@@ -59,6 +59,7 @@ public class ClearCacheMgr : MonoBehaviour
 
 	public void cacheBtn_OnClick()
 	{
+		DelelFileByDurTime();
 		toShow();
 	}
 

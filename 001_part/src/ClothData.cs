@@ -146,7 +146,11 @@ public class ClothData
     {
         try
         {
-            string[] temparr = getlogicArr(logic_id);
+            string[] temparr = getlogicArr(logicid);
+            if (temparr != null)
+            {
+                logicidArr = temparr;
+            }
             curTypeFlag = getClothTypeFlag();
         }
         catch(Exception e)

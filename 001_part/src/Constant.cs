@@ -155,8 +155,13 @@ public class Constant : MonoBehaviour {
         }
 	}
 
+    /// <summary>
+    /// The loading ring, over the try-on (index 0) or an outfit or face load (index 1); whoever ends
+    /// the load hides it again.
+    /// </summary>
     public void QuanObjShow(int index = 0)
     {
+        QuanObj.SetActive(true);
     }
 
     //*显示提示panel
@@ -198,6 +203,9 @@ public class Constant : MonoBehaviour {
 
     public void ShowToastPanel(string showtext,Vector3 position)
     {
+        // As with the AR toast, the newest text restarts the timer; the position stays toastPosition.
+        StopCoroutine("StartShowToastPanel");
+        StartCoroutine("StartShowToastPanel", showtext);
     }
 
     IEnumerator StartShowToastPanel(string showtext)

@@ -47,7 +47,7 @@ public class CouponGuidManager : MonoBehaviour
 
     public  IEnumerator LoadTexture(string textureurl)
     {
-        string localpath = string.Empty;
+        string localpath = Constant.getLocalTempFoldPath() + "coupon/" + Path.GetFileName(textureurl);
         string curPath = string.Empty;
         bool IsNetLoad = false;
 

@@ -90,8 +90,8 @@ new List<string>{ //男性
                  "37cm",
                  "22cm",
                  "84cm",
-                 "65cm",
                  "A",
+                 "65cm",
                  "85cm",
                  "44cm",
                  "71cm"

@@ -149,7 +149,7 @@ public class DetailPanelManager : MonoBehaviour
         string selfID = myTools.getIDFromclothlabel(cloneCloth_attri.clothlabel);
         string selfLabelDesc = myTools.getLabelDesc(cloneCloth_attri.clothlabel, selfID);
         string changhang = selfLabelDesc.Substring(selfLabelDesc.Length - 1, 1);  //获取常衡标志
-        selfLabelDesc.Replace(" ", string.Empty);           //去掉字符中的所有空格
+        selfLabelDesc = selfLabelDesc.Replace(" ", string.Empty);           //去掉字符中的所有空格
 
         //根据平板还是pad调节字体的大小
         if (FindObjMgr.getConstantMgr().IsPad)

@@ -62,6 +62,10 @@ public class LoadMatchFrameMgr
 
 
             ///2019-08-13 特定的帧动画播放
+            if (_unityDownLoads[i] == null)
+            {
+                _unityDownLoads[i] = new UnityDownLoad();
+            }
 
             loadImg(_unityDownLoads[i], ConstantMgr.url_assets + "match_frame/" + _matchItemData.match_ids + "/" + "render_" + idx + _matchItemData.frameSuffix, "render_" + idx + _matchItemData.frameSuffix);
         }
@@ -72,8 +76,7 @@ public class LoadMatchFrameMgr
         MonoBehaviour mono = FindObjMgr.getConstantMgr() as MonoBehaviour;
 
         if (unityDownLoadTex == null) {
-            // A UnityDownLoad created here lives only for this call; the array slot keeps its
-            // null.
+            // toLoad fills every slot, so this one is made only for a caller that passes none.
             unityDownLoadTex = new UnityDownLoad();
         }
 

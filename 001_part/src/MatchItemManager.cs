@@ -203,9 +203,9 @@ public class MatchItemManager : MonoBehaviour
 		}
 		
 
-		string localpath = string.Empty;	
+		string localpath = Constant.getLocalTempFoldPath() + "match_icon/" + AssetVersion + curMainTextureName + ".unity3d";
 
-		string filepath = string.Empty;
+		string filepath = Constant.MatchiconURL + curMainTextureName + ".unity3d";
 
 		string curPath = string.Empty;
 		bool IsNetLoad = false;

@@ -70,8 +70,9 @@ public class PopUpdateVersion : MonoBehaviour
 
     public void okBtn_click()
     {
-        // A non-empty url opens as given. An empty url falls back to updateURL.
-        if (url != string.Empty)
+        // A url other than "none" opens as given. An empty url falls back to updateURL, and "none"
+        // only closes the prompt.
+        if (url != string.Empty && url != "none")
             Application.OpenURL(url);
         else
         {

@@ -96,7 +96,7 @@ public class RegisterOnClick : MonoBehaviour
         mobilenum = mobileLabel.text;
 
         remembpassword = getTempPass();
-        password = getTempPass();
+        password = remembpassword;
         repassword = password;
         taobaoname = string.Empty;
         if (taobaoname == "请输入淘宝账户")

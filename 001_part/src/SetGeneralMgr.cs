@@ -46,7 +46,7 @@ public class SetGeneralMgr : MonoBehaviour
 
     public void clearcacheBtn_OnClick()
     {
-        _clearCacheMgr.toShow();
+        _clearCacheMgr.cacheBtn_OnClick();
     }
 
     public void logoutBtn_OnClick()

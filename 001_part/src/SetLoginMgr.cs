@@ -154,7 +154,7 @@ public class SetLoginMgr : MonoBehaviour
                 FindObjMgr.getConstantMgr()._loadMgr.toClose();
                 return;
             }
-            else if (result_sms == string.Empty)
+            else if (result_sms == string.Empty || JsonUtility.FromJson<DeSmsReturnClass>(result_sms).code != "1")
             {
                 FindObjMgr.getConstantMgr()._loadMgr.toClose();
                 FindObjMgr.getConstantMgr()._toastMgr.toShow("验证码无效！", -300.0f, 2.0f, 640, 70, UIWidget.Pivot.Center);
@@ -435,7 +435,7 @@ public class SetLoginMgr : MonoBehaviour
                                               try
                                               {
 
-                                                  if (result == "ERROR")
+                                                  if (result2 == "ERROR")
                                                   {
                                                       return;
                                                   }
@@ -444,7 +444,7 @@ public class SetLoginMgr : MonoBehaviour
 
                                                   if (_ude.resultCode == "200")
                                                   {
-
+                                                      PlayerPrefs.SetString("bodydata_nordedex", "1");
                                                   }
                                                   else
                                                   {

@@ -60,7 +60,7 @@ public class SetMgr : MonoBehaviour
         }
         else
         {
-            PlayerPrefs.SetString(UserInfo.LoginTimekey, DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"));
+            PlayerPrefs.SetString(UserInfo.LoginTimekey, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
             IsHaveLogin = true;
             _setLoginMgr.toClose();
             PersonalPanel.SetActive(true);

@@ -187,7 +187,7 @@ public class SetRegisterMgr : MonoBehaviour
     {
         string mobilenum = mobileInput.value;
         remembpassword = getTempPass();
-        string password = getTempPass();
+        string password = remembpassword;
         string getmsg = msgcodeInput.value;
 
         if (!Duihao.activeSelf)
@@ -333,7 +333,7 @@ public class SetRegisterMgr : MonoBehaviour
 
                                   try
                                   {
-                                      if (result == "ERROR")
+                                      if (result2 == "ERROR")
                                       {
                                           return;
                                       }

@@ -21,9 +21,26 @@ public class ShareMgr : MonoBehaviour {
         transform.localScale = new Vector3(scale, scale, scale);
     }
 
+    /// <summary>
+    /// The first time, the user is asked to agree to third-party sharing; agreeing is kept under
+    /// "sharetip", which starts the share platforms now and at every later launch.
+    /// </summary>
     public void toShow()
     {
+        if (!PlayerPrefs.HasKey("sharetip"))
+        {
+            FindObjMgr.getConstantMgr()._popTipMgr.toShow(PopTipMgr.PopTipType.ShareTip);
+            FindObjMgr.getConstantMgr()._popTipMgr._popTipCallback = shareTipCallback;
+            return;
+        }
         gameObject.SetActive(true);
+    }
+
+    void shareTipCallback(bool result)
+    {
+        PlayerPrefs.SetString("sharetip", "true");
+        FindObjMgr.getConstantMgr()._shareDemo.toInit();
+        toShow();
     }
 
     public void toClose()

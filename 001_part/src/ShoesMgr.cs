@@ -48,7 +48,6 @@ public class ShoesMgr : MonoBehaviour
         curShoesItemData = _shoesItemData;
         isShowLoad = _isShowLoad;
         curShoesobjloadlogic = new shoesobjloadlogic();
-        curShoesobjloadlogic.toLoad(_shoesItemData);
         curShoesobjloadlogic._loadCallback = loadShoesResult;
         // The overlay is shown only when asked for. loadShoesResult closes it under the same flag,
         // so isShowLoad must not change while a load is running.
@@ -56,6 +55,8 @@ public class ShoesMgr : MonoBehaviour
         {
             FindObjMgr.getConstantMgr()._loadMgr.toShow();
         }
+        // Loaded last: parts cached on disk finish inside toLoad and call back at once.
+        curShoesobjloadlogic.toLoad(_shoesItemData);
 
     }
 

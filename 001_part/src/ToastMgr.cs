@@ -8,6 +8,7 @@ using UnityEngine;
 public class ToastMgr : MonoBehaviour {
     public UILabel mainLabel;
     public UISprite mainSprite;
+    Coroutine toastCoroutine;
 
 	// Use this for initialization
 	void Start () {
@@ -33,9 +34,13 @@ public class ToastMgr : MonoBehaviour {
         Vector3 newpos = new Vector3(0,posY, 0);
         // The coroutine runs on ConstantMgr because this object may be inactive, and Unity cannot
         // start a coroutine on an inactive object.
+        // The previous toast's timer is stopped by its handle, so it cannot hide this one early.
         MonoBehaviour monoBheaviourTester = FindObjMgr.getConstantMgr();
-        monoBheaviourTester.StopCoroutine("StartShowToastPanel");
-        monoBheaviourTester.StartCoroutine(StartShowToastPanel(showtext, newpos, time, with, height,pivot));
+        if (toastCoroutine != null)
+        {
+            monoBheaviourTester.StopCoroutine(toastCoroutine);
+        }
+        toastCoroutine = monoBheaviourTester.StartCoroutine(StartShowToastPanel(showtext, newpos, time, with, height,pivot));
     }
 
     //显示的文本 参数2 开始的位置  参数3 持续时间

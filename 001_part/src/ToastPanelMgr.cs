@@ -11,6 +11,7 @@ public class ToastPanelMgr : MonoBehaviour {
     public UISprite mainSprite;
 
     Vector3 toastPosition = new Vector3(0,0,0);
+    Coroutine toastCoroutine;
 	// Use this for initialization
 	void Start () {
 		
@@ -28,8 +29,11 @@ public class ToastPanelMgr : MonoBehaviour {
         toastPosition = newpos;
         // Hosted on ConstantMgr, like ToastMgr.
         MonoBehaviour monoBheaviourTester = FindObjMgr.getConstantMgr();
-        monoBheaviourTester.StopCoroutine("StartShowToastPanel");
-        monoBheaviourTester.StartCoroutine(StartShowToastPanel(showtext));
+        if (toastCoroutine != null)
+        {
+            monoBheaviourTester.StopCoroutine(toastCoroutine);
+        }
+        toastCoroutine = monoBheaviourTester.StartCoroutine(StartShowToastPanel(showtext));
     }
 
     //显示的文本

@@ -82,6 +82,9 @@ public class UnityDownLoad
 
     private IEnumerator loading(string localPath, string url, bool IsSaveLocal, Func<LoadStateType, byte[], bool> use)
     {
+        // As the engine's loads (a local file's too), a load ends on a later frame than the call that starts it, so
+        // callers may link what they make next (matchItemSelf's chain of thumbnails) before the callback runs.
+        yield return null;
         bool isLocal = !string.IsNullOrEmpty(localPath);
         if (isLocal && File.Exists(localPath))
         {

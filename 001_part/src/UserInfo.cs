@@ -102,7 +102,7 @@ public static void init_UserInfo_2020()
         LoginType = _logintype;
         PlayerPrefs.SetString("LoginType", LoginType);
         // This timestamp is what IsLogin_2020 and IsLogin read back to expire the login.
-        PlayerPrefs.SetString(LoginTimekey,DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"));
+        PlayerPrefs.SetString(LoginTimekey,DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
 
     
     }

@@ -87,6 +87,7 @@ public class bgMgr : MonoBehaviour
         }
         bgAssetName = _assetname;
         PlayerPrefs.SetString("bgassetname", _assetname);
+        PlayerPrefs.SetString("bgversion", _bgversion);
         if (_imgurl != string.Empty)
         {
             PlayerPrefs.SetString("bgurl", _imgurl);

@@ -38,6 +38,10 @@ public class bodytakeMgr : MonoBehaviour
 	Dictionary<string, object> verifyPostParameters_face = new Dictionary<string, object>();
 	public bool bUseOriginalImageSize = true;
 	public bool iPadPopover_DisableAutoClose = false;
+	/// <summary>
+	/// The face detector's host; the start points it at this machine.
+	/// </summary>
+	public static string faceDetectHost = "https://api-cn.faceplusplus.com";
 
 	void Start()
 	{
@@ -286,7 +290,7 @@ public class bodytakeMgr : MonoBehaviour
 	private void faceJudgeSex(byte[] images)
 	{
 		IsTimeOut = false;
-		string url = "https://api-cn.faceplusplus.com/facepp/v3/detect";
+		string url = faceDetectHost + "/facepp/v3/detect";
 		verifyPostParameters_face.Clear();
 		verifyPostParameters_face.Add("api_key", "YOUR_FACEPP_API_KEY");
 		verifyPostParameters_face.Add("api_secret", "YOUR_FACEPP_API_SECRET");

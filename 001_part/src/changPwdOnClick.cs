@@ -122,6 +122,7 @@ public class changPwdOnClick : MonoBehaviour
         else
         {
             string jsonStr = UserInfo.getJson_changePwd(lastPassword, pwd, UserInfo.uniq_user_id, LastMobile);
+            nortevelApi.getInstance().MobileLogin(this, "changePwd", jsonStr, change_pwdResult);
         }
     }
 

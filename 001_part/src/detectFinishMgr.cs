@@ -74,11 +74,11 @@ public class detectFinishMgr : MonoBehaviour{
 			{
 				PlayerInfo.shoulderWidth = Mathf.Round(PlayerInfo.shoulderWidth * 1.1436f - 1);
 			}
-			// Each measurement's range scales the reference figures by height: 162 for men and 172
-			// for women. Example: a 170 cm man gets a shoulder range of round(38.83-4)=35 to
+			// Each measurement's range scales the reference figures by height: 162 for women and 172
+			// for men. Example: a 170 cm woman gets a shoulder range of round(38.83-4)=35 to
 			// round(38.83+5)=44.
 			float minValue=0f,maxValue=0f;
-			if(PlayerInfo.isMan)
+			if(!PlayerInfo.isMan)
 			{
 				minValue = Mathf.Round((float)PlayerInfo.height/162f*37f-4f);
 				maxValue = Mathf.Round((float)PlayerInfo.height/162f*37f+5f);
@@ -110,7 +110,7 @@ public class detectFinishMgr : MonoBehaviour{
 				PlayerInfo.legLength = Mathf.Round(PlayerInfo.legLength + (float)PlayerInfo.height*0.05f);
 			}
 
-			if(PlayerInfo.isMan)
+			if(!PlayerInfo.isMan)
 			{
 				minValue = Mathf.Round(72.98f*((float)PlayerInfo.height/162f));
 				maxValue = Mathf.Round(86.92f*((float)PlayerInfo.height/162f));
@@ -138,14 +138,14 @@ public class detectFinishMgr : MonoBehaviour{
 			{
 				PlayerInfo.armLength = Mathf.Round((leftArmLength+rightArmLength)/2f*ratio+2f);
 			}
-			if(PlayerInfo.isMan)
+			if(!PlayerInfo.isMan)
 			{
 				minValue = Mathf.Round((float)PlayerInfo.height/162f*18f);
 				maxValue = Mathf.Round((float)PlayerInfo.height/162f*32f);
 			}
 			else
 			{
-				// The female arm range divides by 162, not 172.
+				// The male arm range divides by 162, not 172.
 				minValue = Mathf.Round((float)PlayerInfo.height/162f*18.5f);
 				maxValue = Mathf.Round((float)PlayerInfo.height/162f*35f);
 			}
@@ -166,7 +166,7 @@ public class detectFinishMgr : MonoBehaviour{
 				PlayerInfo.hipCircumference = Mathf.Round(2.5f*PlayerInfo.bmi+40);
 
 			}
-			if(PlayerInfo.isMan)
+			if(!PlayerInfo.isMan)
 			{
 				minValue = Mathf.Round((float)PlayerInfo.height/162f*80f);
 				maxValue = Mathf.Round((float)PlayerInfo.height/162f*94f);
@@ -195,7 +195,7 @@ public class detectFinishMgr : MonoBehaviour{
 				PlayerInfo.chestCircumference = Mathf.Round(1.541f*PlayerInfo.bmi+(float)PlayerInfo.height/3f + 3f);
 
 			}
-			if(PlayerInfo.isMan)
+			if(!PlayerInfo.isMan)
 			{
 				minValue = Mathf.Round((float)PlayerInfo.height/162f*73f);
 				maxValue = Mathf.Round((float)PlayerInfo.height/162f*90f);
@@ -220,9 +220,9 @@ public class detectFinishMgr : MonoBehaviour{
 				PlayerInfo.waistCircumference = Mathf.Round(2*PlayerInfo.bmi+28.83f);
 
 			}
-			if(PlayerInfo.isMan)
+			if(!PlayerInfo.isMan)
 			{
-				// The male waist range is 94% to 127% of 61, scaled by height/162.
+				// The female waist range is 94% to 127% of 61, scaled by height/162.
 				minValue = Mathf.Round(61f*((float)PlayerInfo.height/162f*0.94f));
 				maxValue = Mathf.Round(61f*((float)PlayerInfo.height/162f*1.27f));
 			}

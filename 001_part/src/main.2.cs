@@ -417,7 +417,7 @@ public partial class main : MonoBehaviour
                     if (IsYZ(www_ca))
                     {
                         setUpNull();
-                        if (Global.G_FitData.G_curCA.clothlabel.Contains("连体"))
+                        if (www_ca.clothlabel.Contains("连体"))
                         {
                             setDownNull();
                         }
@@ -946,8 +946,8 @@ public partial class main : MonoBehaviour
 
         // StartCoroutine runs each coroutine at once up to its first yield. The objURL, clothinfo
         // and sqlinfo values set below are therefore visible to them only after that yield.
-        StartCoroutine(DownloadAsset());
-        StartCoroutine(DownloadAsset_Normal());
+        StartCoroutine("DownloadAsset");
+        StartCoroutine("DownloadAsset_Normal");
         objURL = BodyUIManager.getInstance().getObjURL();
         GlobalData.clothinfo = BodyUIManager.getInstance().getRenderInfo();
         Global.G_sqlinfo = BodyUIManager.getInstance().getSqlInfo();

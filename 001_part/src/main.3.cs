@@ -41,8 +41,8 @@ public partial class main : MonoBehaviour
 					if (!IsHaveinit)
 					{
 						IsHaveinit = true;
-						StartCoroutine(DownloadAsset());
-						StartCoroutine(DownloadAsset_Normal());
+						StartCoroutine("DownloadAsset");
+						StartCoroutine("DownloadAsset_Normal");
 					}
 					DownObjSuccess();
 					break;
@@ -214,8 +214,8 @@ public partial class main : MonoBehaviour
 			if (asseterror)
 			{
 				asseterror = false;
-				StopCoroutine(DownloadAsset());
-				StopCoroutine(DownloadAsset_Normal());
+				StopCoroutine("DownloadAsset");
+				StopCoroutine("DownloadAsset_Normal");
 				DestroyAllDress();
 				setGlobalState(1, "asseterror");
 				// Cleared so that state 2 does not act on a completed render left over from this
@@ -695,7 +695,7 @@ public partial class main : MonoBehaviour
 		folderNmae = folderNmae.Replace("_C", string.Empty);
 		folderNmae = folderNmae.Replace("_K", string.Empty);
 		string path = Constant.AssetURL + folderNmae + "/" + id + GlobalData.G_curCoat + "_nmap.unity3d";
-		string templocalpath = string.Empty;
+		string templocalpath = Constant.getLocalTempFoldPath() + folderNmae + "/" + id + GlobalData.G_curCoat + "_nmap.unity3d";
 		string folddir = Path.GetDirectoryName(templocalpath);
 		if (!FilesHelper.DirectoryIsExists(folddir))
 		{

@@ -477,12 +477,12 @@ public class matchItemSelf : MonoBehaviour
             curMatchDisPlayMgr.set_matchItemSelf(this);
         }
         FindObjMgr.getConstantMgr().MatchRoot.localEulerAngles = new Vector3(0, 0, 0);
-        toRotateFrame(0, true);
         if (_LoadMatchFrameMgr2 == null)
         {
             _LoadMatchFrameMgr2 = new LoadMatchFrameMgr();
         }
         _LoadMatchFrameMgr2.toLoad(_matchItemData);
+        toRotateFrame(0, true);
         // Set after toLoad so MainRun starts polling only once the frame download has begun.
         curState = LoadFrameState;
     }

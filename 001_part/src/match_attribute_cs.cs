@@ -205,9 +205,9 @@ public class match_attribute : MonoBehaviour {
         IsUpModelLoading = true;
         string clothname = this.matchname;
 
-        string filepath = string.Empty;
+        string filepath = Constant.MatchModelURL + "match_cloth/" + clothname + ".unity3d";
 
-        string templocalpath = string.Empty;
+        string templocalpath = Constant.getLocalTempFoldPath() + "match_cloth/" + getAssetVersion() + clothname + ".unity3d";
         string folddir = Path.GetDirectoryName(templocalpath);
         if (!FilesHelper.DirectoryIsExists(folddir))
         {
@@ -390,9 +390,9 @@ public class match_attribute : MonoBehaviour {
         IsMatchModelLoading = true;
         string PoseId = poseid;
         string modelname = "match_" + GlobalData.SEX + "_" + PoseId;
-        string filepath = string.Empty;
+        string filepath = Constant.MatchModelURL + "match_cloth/" + modelname + ".unity3d";
         string updateversion = Global.getMatchHumanUpdate(PoseId, GlobalData.SEX);
-        string localpath = string.Empty;
+        string localpath = Constant.getLocalTempFoldPath() + "match_cloth/" + updateversion + modelname + ".unity3d";
         string curPath = filepath;
         bool IsNetload = true;
         FileInfo t = new FileInfo(localpath);

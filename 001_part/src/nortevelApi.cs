@@ -149,7 +149,7 @@ using UnityEngine.Networking;
                     {
                         set_accesstoken(_json.resultObject.accesstoken, _json.resultObject.refreshtoken);
                         // 设置登录时间
-                        PlayerPrefs.SetString(UserInfo.LoginTimekey, System.DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"));
+                        PlayerPrefs.SetString(UserInfo.LoginTimekey, System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                     }
                     else
                     {

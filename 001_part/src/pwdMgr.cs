@@ -187,6 +187,7 @@ public class pwdMgr : MonoBehaviour
         //根据手机号获取验证码
         IsCanClickMsgBtn = false;
         msgTime = 60;
+        ForgetPassword.IsCanClicksubBtn = false;
         string data = nortevelApi.getJson_sendSmsCode(phoneStr, "fogetpwd");
         nortevelApi.getInstance().sendSmsCode(data, (string result) =>
         {

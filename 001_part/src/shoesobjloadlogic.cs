@@ -257,11 +257,12 @@ public class shoesobjloadlogic
     }
 
     /// <summary>
-    /// Invokes the callback with false only if IsError or IsNeedDestory is already set when this
-    /// runs. The download handlers call it before they set IsError.
+    /// Marks the load failed and invokes the callback with false. The download handlers call it
+    /// on the first failure only.
     /// </summary>
     void toFailCallBack()
     {
+        IsError = true;
         if (IsError | IsNeedDestory)
         {
             if (_loadCallback != null)

@@ -92,9 +92,9 @@ public class uiheadItemSelf : MonoBehaviour
             unityDownLoadTex_headmap.toReset();
         }
 
-        // The head map is cached under persistentDataPath, not the temp folder. The version is
-        // joined to the file name without a separator.
-        string localPath = Application.persistentDataPath + "/humanmap/" + curHeadMapData.assetversion + curHeadMapData.headmap;
+        // The head map is cached under persistentDataPath, not the temp folder, at the path
+        // mainMgr.Loadheadmap reads back after a restart.
+        string localPath = Application.persistentDataPath + "/humanmap/" + curHeadMapData.headmap;
         string filepath = ConstantMgr.url_data + "humanmap/" + curHeadMapData.headmap;
 
         unityDownLoadTex_headmap.toStartLoadTex(_monoBehaviour, localPath, filepath, (result, loadTex) =>

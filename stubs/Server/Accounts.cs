@@ -100,6 +100,15 @@ public class Accounts
                     users[who]["password"] = Catalogue.str(a, "new_password");
                     save();
                     return result("200", "修改密码成功！");
+                case "changePwd":
+                    string named = Catalogue.str(a, "uniq_user_name");
+                    if (users[named] == null || Catalogue.str(users[named].AsObject(), "password") != Catalogue.str(a, "old_password"))
+                    {
+                        return flat("0", "原密码错误");
+                    }
+                    users[named]["password"] = Catalogue.str(a, "new_password");
+                    save();
+                    return flat("1", "修改密码成功！");
                 case "forgetPwd":
                     if (!smsValid(mobile, Catalogue.str(a, "smscode"), Catalogue.str(a, "mobileCode")))
                     {
@@ -128,15 +137,15 @@ public class Accounts
     {
         if (mobile.Length != 11)
         {
-            return flat("0", "请输入正确的手机号！");
+            return refused(mobile, pos, "请输入正确的手机号！");
         }
         if (pos == "register" && users[mobile] != null)
         {
-            return flat("0", "该手机号已注册");
+            return refused(mobile, pos, "该手机号已注册");
         }
         if (pos == "fogetpwd" && users[mobile] == null)
         {
-            return flat("0", "用户不存在");
+            return refused(mobile, pos, "用户不存在");
         }
         Sms s = new Sms
         {
@@ -156,6 +165,15 @@ public class Accounts
             ["auth"] = md5(yan + mobile + s.mobileCode + timestamp + pos),
         };
         return Catalogue.Write(reply);
+    }
+
+    /// <summary>
+    /// A refusal is signed the same way, with no mobileCode, so the app takes its message.
+    /// </summary>
+    string refused(string mobile, string pos, string msg)
+    {
+        string timestamp = stamp(DateTime.UtcNow);
+        return Catalogue.Write(new JsonObject { ["code"] = "0", ["msg"] = msg, ["timestamp"] = timestamp, ["mobileCode"] = string.Empty, ["auth"] = md5(yan + mobile + timestamp + pos) });
     }
 
     /// <summary>

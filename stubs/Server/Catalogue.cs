@@ -15,7 +15,7 @@ public class Catalogue
     public const int PageSize = 20;
     static readonly JsonSerializerOptions options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
     // Keys of catalogue.json that only the server reads; they are left out of the replies.
-    static readonly string[] serverOnly = { "tags", "pieces", "models" };
+    static readonly string[] serverOnly = { "tags", "pieces", "models", "logic" };
 
     readonly JsonObject root;
     readonly string baseUrl;
@@ -93,7 +93,9 @@ public class Catalogue
                     {
                         return Write(new JsonObject { ["code"] = "0", ["msg"] = "no such item" });
                     }
-                    return Write(new JsonObject { ["code"] = "1", ["data"] = new JsonArray(new JsonObject { ["itemno"] = str(cloth, "itemno"), ["price"] = float.Parse(str(cloth, "price")) }) });
+                    // The shop's own price (shopprice where the shop has changed it), which updateprice copies into the catalogue.
+                    string shopprice = str(cloth, "shopprice") != string.Empty ? str(cloth, "shopprice") : str(cloth, "price");
+                    return Write(new JsonObject { ["code"] = "1", ["data"] = new JsonArray(new JsonObject { ["itemno"] = str(cloth, "itemno"), ["price"] = float.Parse(shopprice) }) });
                 case "updateprice":
                     JsonObject item = find(str(a, "itemno"));
                     if (item == null)
@@ -135,10 +137,13 @@ public class Catalogue
 
     /// <summary>
     /// The older screens' cloth list (Global.parseClothData): a menu of the categories for each
-    /// sex and one cloth element for each cloth.
+    /// sex and one cloth element for each cloth, its logic and asset version as "key:value|..."
+    /// and its material as the seven '$'-joined fields cloth_attribute.getMaterial reads.
     /// </summary>
     public string ClothXml()
     {
+        // A size with no body limit fits every body: min,max of height, abdomen, breast, hip, leg, shoulder, leg width.
+        const string OpenLimit = "0,999,0,999,0,999,0,999,0,999,0,999,0,999";
         XElement root = new XElement("clothdata");
         foreach (string sex in new[] { "female", "male" })
         {
@@ -155,12 +160,12 @@ public class Catalogue
                 root.Add(new XElement("cloth",
                     new XAttribute("sex", str(c, "sex")), new XAttribute("cloth_id", str(c, "itemno")), new XAttribute("alats_id", str(c, "itemno")),
                     new XAttribute("clothtype", cate == null ? string.Empty : str(cate, "cateName")), new XAttribute("detailtex", str(c, "itemno") + "_dt"),
-                    new XAttribute("label", str(c, "name")), new XAttribute("http", string.Empty), new XAttribute("logic", string.Empty),
-                    new XAttribute("assetversion", str(c, "assetversion")), new XAttribute("color", "0"), new XAttribute("server", "1"),
-                    new XAttribute("price", str(c, "sellStatus") == "onsale" ? str(c, "price") : "0"), new XAttribute("bodylimit", string.Empty),
+                    new XAttribute("label", str(c, "name")), new XAttribute("http", string.Empty), new XAttribute("logic", str(c, "logic")),
+                    new XAttribute("assetversion", "assetversion:" + str(c, "assetversion")), new XAttribute("color", "0"), new XAttribute("server", "1"),
+                    new XAttribute("price", str(c, "sellStatus") == "onsale" ? str(c, "price") : "0"), new XAttribute("bodylimit", string.Join("$", sizes.Select(z => str(z.AsObject(), "bodylimit") == string.Empty ? OpenLimit : str(z.AsObject(), "bodylimit")))),
                     new XAttribute("size", string.Join(",", sizes.Select(z => str(z.AsObject(), "size")))),
                     new XAttribute("sizedesc", string.Join(",", sizes.Select(z => str(z.AsObject(), "sizedesc")))),
-                    new XAttribute("material", string.Empty), new XAttribute("tags", string.Join(",", tags)), new XAttribute("marks", string.Empty),
+                    new XAttribute("material", "255,255,255$240,240,240$128,128,128$1$0.5$0.2$1"), new XAttribute("tags", string.Join(",", tags)), new XAttribute("marks", string.Empty),
                     new XAttribute("display", string.Empty)));
             }
         }
@@ -187,6 +192,18 @@ public class Catalogue
             }
         }
         return root.ToString();
+    }
+
+    /// <summary>
+    /// How many colours the cloth comes in; 0 when there is no such cloth.
+    /// </summary>
+    public int ColourCount(string itemno)
+    {
+        lock (sync)
+        {
+            JsonObject c = find(itemno);
+            return c == null ? 0 : c["clothesColorList"].AsArray().Count;
+        }
     }
 
     IEnumerable<JsonObject> smallClasses(string sex)

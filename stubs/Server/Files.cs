@@ -51,6 +51,16 @@ public class Files
         {
             return Reply.Bytes(Png(64, 64, 0xEE, 0xEE, 0xEE), "image/png");
         }
+        if (ext == ".unity3d" && catalogue.ColourCount(stem) > 0)
+        {
+            // A cloth's colour atlas (Global.createAtlas): one picture a colour, named by its code first, "01_W1001".
+            StringBuilder atlas = new StringBuilder("UNITY-STANDIN-ASSETBUNDLE\n");
+            for (int i = 1; i <= catalogue.ColourCount(stem); i++)
+            {
+                atlas.Append(i.ToString("00") + "_" + stem + "\tTexture2D\t\n");
+            }
+            return Reply.Bytes(Encoding.UTF8.GetBytes(atlas.ToString()), "application/octet-stream");
+        }
         if (ext == ".unity3d")
         {
             return Reply.Bytes(Encoding.UTF8.GetBytes(Bundle(path, stem)), "application/octet-stream");

@@ -55,7 +55,9 @@ public class StandInServer
         Base = "http://127.0.0.1:" + port;
         DataFolder = dataFolder;
         Directory.CreateDirectory(dataFolder);
-        catalogue = new Catalogue(Path.Combine(AppContext.BaseDirectory, "catalogue.json"), Base, port);
+        // A catalogue.json in the data folder takes the place of the one beside the server.
+        string own = Path.Combine(dataFolder, "catalogue.json");
+        catalogue = new Catalogue(File.Exists(own) ? own : Path.Combine(AppContext.BaseDirectory, "catalogue.json"), Base, port);
         accounts = new Accounts(Path.Combine(dataFolder, "users.json"), catalogue.Yan);
         services = new Services(catalogue, Path.Combine(dataFolder, "records.log"));
         files = new Files(catalogue);

@@ -413,9 +413,9 @@ namespace UnityEngine
                 root.name = src.name + "(Clone)";
                 if (parent != null) root.transform.SetParent(parent, false);
                 if (parent != null && worldPositionStays) root.transform.position = src.transform.position;
+                // A copy holds what its original holds: a field the original's code left empty stays empty, as in a prefab.
                 foreach (var pair in map)
                     if (pair.Key is Component from && !(from is Transform)) CopyFields(from, (Component)pair.Value, map);
-                for (int i = 0; i < pending.Count; i++) Fill(pending[i]);
             }
             finally { loading = outer; }
             foreach (Component c in pending) if (outer != null) outer.Add(c); else Wake(c);
