@@ -54,6 +54,8 @@ public static class AppStart
             // The sex switch's tween hands its finish to mainMgr, as the scene wires it.
             mainMgr mm = camera.GetComponent<mainMgr>();
             EventDelegate.Add(mm.sexBtn.GetComponent<TweenRotation>().onFinished, mm.TweenRotation_Finish);
+            // The body sliders (while up, a drag does not turn the model) wait hidden until a button of the scene opens them.
+            mm.BdoySliderPanel.SetActive(false);
             // The basket's cards lie on the object that centres them, under its scroll view, in card layout, none centred
             // yet; the buy panel slides up from below the screen and, back down, hands its finish to BuyMgr.
             BasketSKUMgr sku = camera.GetComponent<ConstantMgr>()._basketSKUMgr;
@@ -110,11 +112,13 @@ public static class AppStart
             }
             cm._matchDisPlayMgr.gameObject.SetActive(false);
             UnityEngine.Object.DestroyImmediate(cm._MatchMgr.preCenteredObject);
-            // The body row's input carries its collider (the cup row turns it off), the background quad its renderer, and
-            // one picker object carries the head, shoes and background tabs (UIHeadMgr reaches the other two on itself).
+            // The body row's input carries its collider (the cup row turns it off), the background quad its renderer, a
+            // background tile's tick waits hidden, and one picker object carries the head, shoes and background tabs
+            // (UIHeadMgr reaches the other two on itself).
             ConstantMgr scene = camera.GetComponent<ConstantMgr>();
             scene._bodyMgr.bodyInputItempref.GetComponent<bodyInputItemSelf>().valueInput.gameObject.AddComponent<BoxCollider>();
             scene._bgMgr.bgQuad.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
+            scene._bgMgr.bgItempref.GetComponent<bgItemSelf>().DuiHao.SetActive(false);
             scene._bgMgr.gameObject.AddComponent<UIHeadMgr>();
             UnityEngine.Object.DestroyImmediate(scene._UIShoesMgr.gameObject);
             scene._UIShoesMgr = scene._bgMgr.gameObject.AddComponent<UIShoesMgr>();
@@ -123,30 +127,121 @@ public static class AppStart
             scene._firstYSMgr._bodyStyleMgr = null;
             BodyStyleMgr styles = ((GameObject)Resources.Load("UI/BodyStylePanel")).GetComponent<BodyStyleMgr>();
             styles.points = Enumerable.Range(0, 5).Select(i => Engine.Placeholder("point" + i, styles.transform).AddComponent<UISprite>()).ToArray();
+            // The photo measuring has two rows, height and weight, and its inputs are theirs.
+            AiDetectMgr detect = scene._aiDetectMgr;
+            detect.W = Engine.Placeholder("W", detect.transform).AddComponent<bodyInputItemSelf>();
+            UnityEngine.Object.DestroyImmediate(detect.heightInput.gameObject);
+            UnityEngine.Object.DestroyImmediate(detect.weightInput.gameObject);
+            detect.heightInput = detect.H.valueInput;
+            detect.weightInput = detect.W.valueInput;
+            // The older face editor carries ten hair and ten skin icons.
+            FacePanelManager face = camera.GetComponent<main>().FacePanel.GetComponent<FacePanelManager>();
+            facemainMgr editor = face.facemainPanel.GetComponent<facemainMgr>();
+            editor.hairSprite = Enumerable.Range(0, 10).Select(i => Engine.Placeholder("hair" + i, editor.hairRoot.transform).AddComponent<UISprite>()).ToArray();
+            editor.skinSprite = Enumerable.Range(0, 10).Select(i => Engine.Placeholder("skin" + i, editor.skinRoot.transform).AddComponent<UISprite>()).ToArray();
             // The older screens: main, Constant and the outfit manager name the same scene objects (main's are kept); the
             // tile and card prefabs lie with the assets; what the code makes itself the scene left empty: main's worn
             // clothes, the display item a list entry borrows, the card the detail panel shows. The outfit list's
-            // coroutines run on the outfit manager.
+            // coroutines run on the outfit manager; the panels wait hidden until the app opens them.
             MatchManager outfits = k.MatchManager.GetComponent<MatchManager>();
+            MatchLinkManager link = m.MatchLinkPanel.GetComponent<MatchLinkManager>();
+            MatchShowManager shown = m.MatchShowPanel.GetComponent<MatchShowManager>();
             Dictionary<string, GameObject> named = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
-            foreach (Component c in new Component[] { m, k, outfits })
+            foreach (Component c in new Component[] { m, k, outfits, link })
                 foreach (FieldInfo f in c.GetType().GetFields().Where(f => f.FieldType == typeof(GameObject)))
                     if (!named.TryAdd(f.Name, (GameObject)f.GetValue(c)))
                     {
                         UnityEngine.Object.DestroyImmediate((GameObject)f.GetValue(c));
                         f.SetValue(c, named[f.Name]);
                     }
-            grid.ClothItemprefab.transform.parent = matches.matchItemManagerPref.transform.parent = assets.transform;
             DetailPanelManager oldDetail = k.DetailPanel.GetComponent<DetailPanelManager>();
-            foreach ((object owner, string field) in new (object, string)[] { (m, "clothwww"), (m, "cube_ku"), (m, "clothCoat"), (m, "clothCoatCopy"), (m, "clothCoatMask"),
-                (grid.ClothItemprefab.GetComponent<ClothItemManager>(), "curAssetClothItem"), (matches.matchItemManagerPref.GetComponent<MatchItemManager>(), "curAssetMatchItem"),
-                (outfits, "curMatchItem"), (oldDetail, "ClothItem"), (oldDetail, "DetailItem") })
+            foreach (GameObject prefab in new[] { grid.ClothItemprefab, matches.matchItemManagerPref, oldDetail.DetailItemPrefab, strip.button_prefab, view.button_prefab, shown.pointpref })
+                prefab.transform.parent = assets.transform;
+            // The detail card's add button (its tick under it) toggles the basket, another lists the cloth's outfits; the
+            // basket strip item tries on (type 1) and its X removes (3), the preview's X removes too (2).
+            DetailItemSelfManager cardPrefab = oldDetail.DetailItemPrefab.GetComponent<DetailItemSelfManager>();
+            GameObject toggle = Engine.Placeholder("DetailToggle", cardPrefab.transform);
+            cardPrefab.DuiHaoObj.transform.parent = toggle.transform;
+            DetailToggleClick add = toggle.AddComponent<DetailToggleClick>();
+            add.DuiHaoObj = cardPrefab.DuiHaoObj;
+            add.DetailItem = cardPrefab.gameObject;
+            Engine.Placeholder("DetailMatchLink", cardPrefab.transform).AddComponent<DetailMatchLinkOnClick>().DetailItem = cardPrefab.gameObject;
+            strip.button_prefab.GetComponent<ClothItemClick>().ItemType = 1;
+            strip.button_prefab.transform.Find("basketX_Button").GetComponent<ClothItemClick>().ItemType = 3;
+            view.button_prefab.transform.Find("basketview_Button").GetComponent<ClothItemClick>().ItemType = 2;
+            foreach ((object owner, string field, GameObject value) in new (object, string, GameObject)[] { (m, "clothwww", null), (m, "cube_ku", null), (m, "clothCoat", null),
+                (m, "clothCoatCopy", null), (m, "clothCoatMask", null), (grid.ClothItemprefab.GetComponent<ClothItemManager>(), "curAssetClothItem", null),
+                (matches.matchItemManagerPref.GetComponent<MatchItemManager>(), "curAssetMatchItem", null), (outfits, "curMatchItem", null), (oldDetail, "ClothItem", null),
+                (oldDetail, "DetailItem", null), (link, "ClothItem", null), (link, "MatchManagerObj", k.MatchManager), (link, "MatchSKUPanel", shown.MatchSKU) })
             {
                 FieldInfo slot = owner.GetType().GetField(field);
                 UnityEngine.Object.DestroyImmediate((GameObject)slot.GetValue(owner));
-                slot.SetValue(owner, null);
+                slot.SetValue(owner, value);
             }
+            shown.MatchSKU.SetActive(false);
             matches.curMatchManager = outfits;
+            foreach (string panel in new[] { "BodyPanel", "ClothPanel", "ClothItemPanel", "HomePanel", "MatchbackPanel", "MatchShowPanel", "MatchLinkPanel", "SetPanel",
+                "BuyPanel", "QuanPanel", "mainmenuPanel", "SKUWindow", "bodyDetectPanel", "faceYSPanel", "HeadPanel", "FacePanel", "UIRoot_AR", "Light2", "ModelCamera2",
+                "DetailPanel", "TipPanel", "ToastPanel", "ARToastPanel", "QuanObj", "CouponGuidPanel", "PhotoPanel" })
+                named[panel].SetActive(false);
+            // main's buttons carry the names its clickHandler routes by; the grids lie in world units as under NGUI's UI Root.
+            foreach ((GameObject button, string name) in new[] { (m.SKUButton, "menuskuBtn"), (m.ClothSexBtn, "clothsexBtn"), (m.MatchSexButton, "matchsexBtn"),
+                (m.HomeButton, "HomeBtn"), (m.AddClothButton, "AddCloth"), (m.ClothToBasketButton, "ToBasketButton"), (m.DetailBackButton, "DetailBack"),
+                (m.TryCollectButton, "TryCollectBtn"), (m.TryDeleteButton, "TryDeleteBtn"), (m.matchBtn, "MatchBtn") })
+                button.name = name;
+            m.ClothMenu.transform.localScale = m.MatchPanel.transform.localScale = Vector3.one * 2f * Screen.width / (750f * Screen.height);
+            m.ClothTypeBtn.AddComponent<TypeOnClick>();
+            SearchPanelManager search = Engine.Placeholder("SearchPanel", camera.transform).AddComponent<SearchPanelManager>();
+            search.ClothTypeButton = m.ClothTypeBtn;
+            search.gameObject.SetActive(false);
+            // The agreement and the registration agreement are prefabs the code makes itself; the latter's two tabs lie
+            // each on its own page.
+            UnityEngine.Object.DestroyImmediate(scene._userAgreementMgr.gameObject);
+            UnityEngine.Object.DestroyImmediate(scene._setMgr._setLoginMgr._setRegisterMgr._registerYSMgr.gameObject);
+            RegisterYSMgr terms = ((GameObject)Resources.Load("UI/RegisterYSPanel")).GetComponent<RegisterYSMgr>();
+            foreach (UIScrollView tab in new[] { terms.uIScrollView_user, terms.uIScrollView_ys })
+                tab.transform.parent = Engine.Placeholder(tab.name + "Page", terms.transform).transform;
+            // The older set panel's buttons: log out and the privacy text (SettingOnClick 5 and 2), the register panel's
+            // code and register buttons (RegisterOnClick 1 and 0, on one phone and code field); the agreement before
+            // registering, the consent (YS3Panel), the forgotten-password panel with its code button's countdown
+            // (ForgetPassword 1) and the change-password panel wait hidden.
+            SetPanelManager oldSet = m.SetPanel.GetComponent<SetPanelManager>();
+            SettingOnClick logout = Engine.Placeholder("CancelLoginBtn", oldSet.PersonalPanel.transform).AddComponent<SettingOnClick>();
+            SettingOnClick privacy = Engine.Placeholder("YinShiBtn", oldSet.PersonalPanel.transform).AddComponent<SettingOnClick>();
+            (logout.index, logout.LoginPanel, logout.setPanel, privacy.index, privacy.YinShiPanel) = (5, oldSet.LoginPanel, oldSet.PersonalPanel, 2, k.YinShiPanel);
+            RegisterOnClick askCode = Engine.Placeholder("getMsgBtn", oldSet.RegisterPanel.transform).AddComponent<RegisterOnClick>();
+            RegisterOnClick register = Engine.Placeholder("registerBtn", oldSet.RegisterPanel.transform).AddComponent<RegisterOnClick>();
+            (askCode.index, register.mobileLabel, register.getmsgLabel, register.passwordInput) = (1, askCode.mobileLabel, askCode.getmsgLabel, askCode.passwordInput);
+            askCode.LoginPanel = register.LoginPanel = oldSet.LoginPanel;
+            YS2Mgr agree = Engine.Placeholder("YS2Panel", oldSet.transform).AddComponent<YS2Mgr>();
+            (agree.LoginPanel, agree.RegisterPanel) = (oldSet.LoginPanel, oldSet.RegisterPanel);
+            pwdMgr forgot = Engine.Placeholder("ForgetPwdPanel", camera.transform).AddComponent<pwdMgr>();
+            ForgetPassword countdown = forgot.gameObject.AddComponent<ForgetPassword>();
+            (countdown.index, countdown.submitBtnLabel) = (1, forgot.getMsgBtnLabel);
+            changPwdOnClick change = Engine.Placeholder("ChangePwdPanel", camera.transform).AddComponent<changPwdOnClick>();
+            change.pwdObjs = Enumerable.Range(0, 4).Select(i => Engine.Placeholder("pwdRow" + i, change.transform)).ToArray();
+            foreach (GameObject hidden in new[] { agree.gameObject, k.YS3Panel.AddComponent<YS3Mgr>().gameObject, k.YinShiPanel, forgot.gameObject, change.gameObject })
+                hidden.SetActive(false);
+            // The older background strip makes a tile for each of its eight backgrounds (Resources BG/BGn) and shows the
+            // one chosen on the background panel's renderer.
+            k.PhotoPanel.AddComponent<CreateBgItem>().BgTexture = Enumerable.Range(1, 8).Select(i => (Texture)Resources.Load("BG/BG" + i)).ToArray();
+            k.BGPanel.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
+            // The older photo measuring: main's choice panel, then the camera and the result panels beside it (each result
+            // input in its own +/- row), both going back to main's choice panel; they wait hidden.
+            bodytakeMgr take = m.bodyDetectPanel.AddComponent<bodyDetectMgr>().bodytakePanel.GetComponent<bodytakeMgr>();
+            detectFinishMgr measured = take.detectFinishPanel.GetComponent<detectFinishMgr>();
+            foreach (MonoBehaviour panel in new MonoBehaviour[] { take, measured })
+            {
+                panel.transform.SetParent(camera.transform, false);
+                UnityEngine.Object.DestroyImmediate((GameObject)panel.GetType().GetField("bodyDetectPanel").GetValue(panel));
+                panel.GetType().GetField("bodyDetectPanel").SetValue(panel, m.bodyDetectPanel);
+                panel.gameObject.SetActive(false);
+            }
+            foreach (UIInput input in new[] { measured.shoulderInput, measured.chestInput, measured.ArmInput, measured.waistInput, measured.hipInput, measured.legInput })
+            {
+                input.transform.SetParent(Engine.Placeholder(input.name + "Row", measured.transform).transform, false);
+                input.transform.parent.GetComponent<LabelValueItem>().valueInput = input;
+            }
         });
         return camera;
     }
@@ -326,6 +421,12 @@ public static class AppStart
             slider.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
             return;
         }
+        // The older screens read some fields from the input's label.
+        if (f != null && f.GetValue(c) is UILabel label)
+        {
+            label.text = text;
+            return;
+        }
         if (input == null)
         {
             output.WriteLine("no UIInput field " + target);
@@ -334,10 +435,12 @@ public static class AppStart
         input.value = text;
     }
 
-    /// <summary>A panel closes itself: toClose (EasyARMgr's toclose), or the help overlays' close button.</summary>
+    /// <summary>A panel closes itself: toClose (EasyARMgr's toclose), the help overlays' close button, or the
+    /// agreements' back buttons.</summary>
     static bool IsPanel(Type t)
     {
-        return t.GetMethod("toClose", BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase) != null || t.GetMethod("ClosehelpBtn_OnClick") != null;
+        return t.GetMethod("toClose", BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase) != null || t.GetMethod("ClosehelpBtn_OnClick") != null
+            || t == typeof(UserAgreementMgr) || t == typeof(setYSMgr);
     }
 
     /// <summary>The stand-in's screen: every active object that shows a text, with its path.</summary>
@@ -362,10 +465,21 @@ public static class AppStart
         UIInput input = go.GetComponent<UIInput>();
         if (input != null && !string.IsNullOrEmpty(input.value))
             output.WriteLine(path + " [input]: " + input.value);
-        // A picture the app loaded at run time (a texture without an asset name) is shown with its size.
+        // A picture the app loaded at run time (a texture without an asset name) is shown with its size; one from a
+        // bundle (not a blank 4x4 placeholder) with its name too.
         foreach (UITexture picture in go.GetComponents<UITexture>())
             if (picture.mainTexture != null && picture.mainTexture.name == "")
                 output.WriteLine(path + " [picture " + picture.mainTexture.width + "x" + picture.mainTexture.height + "]");
+            else if (picture.mainTexture != null && picture.mainTexture.width > 4)
+                output.WriteLine(path + " [picture " + picture.mainTexture.name + " " + picture.mainTexture.width + "x" + picture.mainTexture.height + "]");
+        // A sprite of an atlas the app loaded at run time (a blank atlas lists none) is shown by name.
+        UISprite sprite = go.GetComponent<UISprite>();
+        if (sprite != null && sprite.atlas != null && sprite.atlas.spriteList.Contains(sprite.spriteName))
+            output.WriteLine(path + " [sprite " + sprite.spriteName + "]");
+        // A garment on show (a cloth-layer mesh the app turned on) with its picture and its mesh's size.
+        MeshRenderer worn = go.GetComponent<MeshRenderer>();
+        if (worn != null && worn.enabled && go.layer == LayerMask.NameToLayer("cloth") && worn.sharedMaterial != null && worn.sharedMaterial.mainTexture != null)
+            output.WriteLine(path + " [worn " + worn.sharedMaterial.mainTexture.name + ", " + go.GetComponent<MeshFilter>().sharedMesh.vertices.Length + " vertices]");
         foreach (Transform child in go.transform)
             Show(child.gameObject, path, output);
     }

@@ -28,6 +28,17 @@ public sealed class AppSession : IDisposable
     /// <summary>Starts the app again on the same data folder (a restart).</summary>
     public void Launch()
     {
+        // A new process: the API singletons are made afresh on this server, and consent is asked for again.
+        NordedexApi.instance = null;
+        PhpElravexApi.instance = null;
+        nortevelApi.instance = null;
+        ConstantMgr.IsNeedSowFirstYS = true;
+        // No account or tokens in memory yet, the code buttons free, the token refreshed at the first log-in check.
+        UserInfo.LoginType = "bigodata";
+        UserInfo.uniq_user_name = UserInfo.uniq_password = UserInfo.uniq_user_id = string.Empty;
+        nortevelApi.accesstoken = nortevelApi.refreshtoken = string.Empty;
+        SetLoginMgr.IsCanClickMsgBtn = SetRegisterMgr.IsCanClickMsgBtn = pwdMgr.IsCanClickMsgBtn = RegisterOnClick.IsCanClickMsgBtn = ForgetPassword.IsCanClicksubBtn = true;
+        typeof(UserInfo).GetField("isFirst", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
         AppStart.Launch(Server.Base, Path.Combine(Data, "app"));
         Engine.RunFor(0.5f);
     }

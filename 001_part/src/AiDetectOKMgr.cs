@@ -319,8 +319,6 @@ public class AiDetectOKMgr : MonoBehaviour {
 
 	public void okBtn_OnClick()
 	{
-		toClose();
-		_aiDetectMgr.toClose();
 		float tmpHeight = 0;
 		float tmpWeight = 0;
 		float tmpShoulder = 0;
@@ -347,6 +345,9 @@ public class AiDetectOKMgr : MonoBehaviour {
 			else if (item.name_en == "leg")
 				tmpLeg = item.value;
 		}
+		// Closed once the rows are read: closing clears them.
+		toClose();
+		_aiDetectMgr.toClose();
 
 		// This undoes the display offset from getShowShoulder, so the stored shoulder carries no
 		// +6.

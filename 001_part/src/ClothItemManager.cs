@@ -41,12 +41,13 @@ public class ClothItemManager : MonoBehaviour
 
     /// <summary>
     /// Same thresholds as MatchItemManager.updatecActive: past 2 the tile is hidden and keeps its
-    /// item, past 5 the item goes back to the pool. A shown tile is on the list whose atlases
-    /// Global loads.
+    /// item, past 5 the item goes back to the pool. A tile the current type or search left out
+    /// (not scroll-controllable) stays hidden. A shown tile is on the list whose atlases Global
+    /// loads.
     /// </summary>
     public void updateclothbtnActive()
     {
-        if (_transform.position.y > 2 | _transform.position.y < -2)
+        if (!curClothCA.IsScrolControllable | _transform.position.y > 2 | _transform.position.y < -2)
         {
             if (gameObject.activeSelf)
             {

@@ -361,8 +361,8 @@ public class CreateClothItem : MonoBehaviour
             Global.ClothAltasAll[att.AtlasIndex].clothItem = obj;
             
             // Only for the gender on screen, the Load All button and end marker go under the row
-            // of the tile at data index LineShowNum - 1.
-            if ((sexIndex == GlobalData.SEX) &&(i == Global.LineShowNum[sexIndex] - 1) )
+            // of the tile at data index LineShowNum - 1, or of the last tile of a shorter list.
+            if ((sexIndex == GlobalData.SEX) &&(i == Mathf.Min(Global.LineShowNum[sexIndex], Global.G_ClothArr[sexIndex][0].Count) - 1) )
             {
                 setShowLoadAll();
 

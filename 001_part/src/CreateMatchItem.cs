@@ -465,10 +465,8 @@ public class CreateMatchItem : MonoBehaviour
 				{
 					// Counting downwards, this index is the FirstShowNum-th card placed, the last
 					// of the first batch. With Count 30 and FirstShowNum 21 it is 9. Without line
-					// mode it is 0, the very last card. If Count is below FirstShowNum the value
-					// is negative, so nothing is matched and the button and end marker are not
-					// placed here.
-					lastShowIndex = Global.G_MatchArr[sexIndex].Count - FirstShowNum[sexIndex];
+					// mode it is 0, the very last card, as it is when Count is below FirstShowNum.
+					lastShowIndex = Mathf.Max(0, Global.G_MatchArr[sexIndex].Count - FirstShowNum[sexIndex]);
 				}
 				if (index == lastShowIndex)
 				{

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using ServerData;
 
@@ -55,6 +56,41 @@ public class SearchPanelManager : MonoBehaviour
             t_historyItem.GetComponent<HistoryItem>().SearchPanel = gameObject;
             t_historyItem.GetComponent<HistoryItem>().SearchInput = SearchInput;
         }
+    }
+
+    /// <summary>
+    /// The search box's submit: the current sex's clothes whose label, type or name holds the text
+    /// are laid out alone, the text joins the history and a toast tells whether any was found.
+    /// </summary>
+    public void Search_OnClick()
+    {
+        string key = SearchInput.value.Trim();
+        if (key == string.Empty)
+        {
+            return;
+        }
+        Global.G_addSearchHistory(key);
+        List<string> found = new List<string>();
+        foreach (GameObject item in Global.G_ClothItemArr[GlobalData.SEX][0])
+        {
+            cloth_attribute ca = item.GetComponent<cloth_attribute>();
+            if (!ca.IsHide && (ca.clothlabel.Contains(key) | ca.clothType.Contains(key) | ca.clothName.Contains(key)))
+            {
+                found.Add(ca.clothName);
+            }
+        }
+        if (found.Count == 0)
+        {
+            FindObjMgr.getConstant().ShowToastPanel(Constant.Toast_searchNone, new Vector3(0, -300, 0));
+            creatHistroy();
+            return;
+        }
+        CreateClothItem grid = FindObjMgr.getMain().ClothMenu.GetComponent<CreateClothItem>();
+        grid.HideClothItemBySex();
+        grid.resetClothItemByActiveList(found);
+        FindObjMgr.getConstant().searchLabel.text = key;
+        FindObjMgr.getConstant().ShowToastPanel(Constant.Toast_searchOk, new Vector3(0, -300, 0));
+        CloseSearch_OnClick();
     }
 
     void clearHistory()

@@ -75,6 +75,7 @@ public class TypeOnClick : MonoBehaviour
         ToClose();
         if (typeindex >= 0)
         {
+            FindObjMgr.getMain().ClothMenu.GetComponent<CreateClothItem>().HideClothItemBySex();
             FindObjMgr.getMain().ClothMenu.GetComponent<CreateClothItem>().resetClothItemByType(typeindex);
         }
     }

@@ -8,8 +8,16 @@ public class bodyDetectMgr : MonoBehaviour
 {
     public GameObject bodytakePanel;
 
+    /// <summary>
+    /// The photo is measured against the body as it stands: its sex, height and weight (and so its
+    /// BMI), which the result panel's ranges and girths are worked out from.
+    /// </summary>
     public void toShow()
     {
+        PlayerInfo.isMan = GlobalData.SEX == 1;
+        PlayerInfo.height = GlobalData.G_Height;
+        PlayerInfo.weight = GlobalData.G_Weight;
+        PlayerInfo.bmi = PlayerInfo.weight / Mathf.Pow(PlayerInfo.height / 100, 2);
         this.gameObject.SetActive(true);
     }
 

@@ -124,7 +124,7 @@ public class bodyInputItemSelf : MonoBehaviour {
     {
         try
         {
-            // The cup steps are A 7.5, B 10, C 12.5, D 15, E 17.5. These points fall inside the
+            // The cup steps are A 7.5, B 10, C 15, D 17.5, E 20. These points fall inside the
             // bands of getCupString, so the label and value stay in agreement.
             if (_bodyItemData.iscup)
             {
@@ -146,12 +146,12 @@ public class bodyInputItemSelf : MonoBehaviour {
                 else if (uilab.text == "D")
                 {
                     uilab.text = "C";
-                    _bodyItemData.value = 12.5f;
+                    _bodyItemData.value = 15f;
                 }
                 else if (uilab.text == "E")
                 {
                     uilab.text = "D";
-                    _bodyItemData.value = 15f;
+                    _bodyItemData.value = 17.5f;
                 }
             }
             else
@@ -200,17 +200,17 @@ public class bodyInputItemSelf : MonoBehaviour {
                 else if (uilab.text == "B")
                 {
                     uilab.text = "C";
-                    _bodyItemData.value = 12.5f;
+                    _bodyItemData.value = 15f;
                 }
                 else if (uilab.text == "C")
                 {
                     uilab.text = "D";
-                    _bodyItemData.value = 15f;
+                    _bodyItemData.value = 17.5f;
                 }
                 else if (uilab.text == "D")
                 {
                     uilab.text = "E";
-                    _bodyItemData.value = 17.5f;
+                    _bodyItemData.value = 20f;
                 }
             }
             else
@@ -375,32 +375,32 @@ public class bodyInputItemSelf : MonoBehaviour {
     }
 
     /// <summary>
-    /// The bands run B 9 up to 12.5, C up to 15, D up to 17.5, E up to 20, and A from 7.5 up to 9.
-    /// Any value outside 7.5 to 20 gets the default "B".
+    /// The bands are the sliders' and the server's: (17.5, 20] E, (15, 17.5] D, (12.5, 15] C,
+    /// (9, 12.5] B and [7.5, 9] A. Any value outside 7.5 to 20 gets the default "B".
     /// </summary>
     private string getCupString(float cup)
     {
         string somesize = "B";
-        if (cup <= 20 && cup >= 17.5)
+        if (cup <= 20 && cup > 17.5)
         {
             somesize = "E";
         }
 
-        if (cup < 17.5 && cup >= 15)
+        if (cup <= 17.5 && cup > 15)
         {
             somesize = "D";
         }
 
-        if (cup < 15 && cup >= 12.5)
+        if (cup <= 15 && cup > 12.5)
         {
             somesize = "C";
         }
 
-        if (cup < 12.5 && cup >= 9)
+        if (cup <= 12.5 && cup > 9)
         {
             somesize = "B";
         }
-        if (cup < 9 && cup >= 7.5)
+        if (cup <= 9 && cup >= 7.5)
         {
             somesize = "A";
         }

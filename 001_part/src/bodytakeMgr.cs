@@ -352,6 +352,8 @@ public class bodytakeMgr : MonoBehaviour
                 //增加视图切换后 数据滞后
                 detectLoadPanel.GetComponent<detectLoadMgr>()._detectLoadCallback = LoadTimeOutCallback;
                 detectLoadPanel.GetComponent<detectLoadMgr>().startDelay();
+                IsTimeOut = false;
+                FindObjMgr.getConstant().StartCoroutine(bodyDetect(images));
 			}
 		}
 		catch (Exception)
@@ -361,6 +363,37 @@ public class bodytakeMgr : MonoBehaviour
 			decancelBtn_OnClick();
 		}
 	}
+
+    /// <summary>
+    /// The body points of the photo, from the body analysis service on the app's own server (the
+    /// one AiDetectLoadMgr asks): marked on the shot and measured by the result panel. A reply
+    /// that comes after the wait ran out is dropped; no person in it asks for another shot.
+    /// </summary>
+    IEnumerator bodyDetect(byte[] images)
+    {
+        WWWForm form = new WWWForm();
+        form.AddField("image", Convert.ToBase64String(images));
+        UnityEngine.Networking.UnityWebRequest uwr = UnityEngine.Networking.UnityWebRequest.Post(ConstantMgr.domain + AiDetectLoadMgr.detectPath, form);
+        yield return uwr.SendWebRequest();
+        DeDetectClass _DeDetectClass = null;
+        if (!uwr.isNetworkError && !uwr.isHttpError)
+        {
+            _DeDetectClass = JsonUtility.FromJson<DeDetectClass>(uwr.downloadHandler.text);
+        }
+        uwr.Dispose();
+        if (IsTimeOut)
+        {
+            yield break;
+        }
+        detectLoadPanel.GetComponent<detectLoadMgr>().toClose();
+        if (_DeDetectClass == null || _DeDetectClass.person_num <= 0 || _DeDetectClass.person_info.Count <= 0)
+        {
+            LoadTimeOutCallback("noperson");
+            yield break;
+        }
+        generatePoint(_DeDetectClass);
+        detectFinishPanel.GetComponent<detectFinishMgr>().toShow(_DeDetectClass);
+    }
 
     public void LoadTimeOutCallback(string msg)
     {

@@ -435,7 +435,13 @@ public class facemainMgr : MonoBehaviour {
     /// </summary>
     public void loadfaceInfo(bool isshowtoast = true)
     {
-
+        // The hair and skin saveFaceInfo kept for this sex; a missing key gives id 0.
+        sethairSelect(PlayerPrefs.GetInt("hairid" + GlobalData.SEX));
+        SetSkinSelect(PlayerPrefs.GetInt("skinid" + GlobalData.SEX));
+        if (isshowtoast)
+        {
+            FindObjMgr.getConstant().ShowToastPanel("载入成功！", new Vector3(-0, -300, 0));
+        }
     }
 
     /// <summary>
@@ -492,6 +498,11 @@ public class facemainMgr : MonoBehaviour {
     /// <param name="sexindex"></param>
     public void saveFaceInfo(int sexindex)
     {
+        // Kept per sex: the face's name (what UserInfo.IsHaveFace looks for) and the hair and skin
+        // that savefaceInfo sends and loadfaceInfo brings back.
+        PlayerPrefs.SetString("saveface_v2" + sexindex, FacePanelManager.FaceName);
+        PlayerPrefs.SetInt("hairid" + sexindex, hairid[sexindex]);
+        PlayerPrefs.SetInt("skinid" + sexindex, skinid[sexindex]);
     }
 
     public void importFaceInfo(int sexindex)

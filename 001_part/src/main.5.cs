@@ -58,6 +58,7 @@ public partial class main : MonoBehaviour
 		IsShowCollect = true;
 		ClothPanel.SetActive(true);
 		ClothItemPanel.SetActive(true);
+		ClothMenu.GetComponent<CreateClothItem>().HideClothItemBySex();
 		ClothMenu.GetComponent<CreateClothItem>().resetClothItemByType(Global.G_menu_name[GlobalData.SEX].Count - 1);
 	}
 

@@ -160,7 +160,7 @@ public class Catalogue
                 root.Add(new XElement("cloth",
                     new XAttribute("sex", str(c, "sex")), new XAttribute("cloth_id", str(c, "itemno")), new XAttribute("alats_id", str(c, "itemno")),
                     new XAttribute("clothtype", cate == null ? string.Empty : str(cate, "cateName")), new XAttribute("detailtex", str(c, "itemno") + "_dt"),
-                    new XAttribute("label", str(c, "name")), new XAttribute("http", string.Empty), new XAttribute("logic", str(c, "logic")),
+                    new XAttribute("label", str(c, "name")), new XAttribute("http", baseUrl + "/app/pcbuy.html?goods_id=" + str(c, "itemno")), new XAttribute("logic", str(c, "logic")),
                     new XAttribute("assetversion", "assetversion:" + str(c, "assetversion")), new XAttribute("color", "0"), new XAttribute("server", "1"),
                     new XAttribute("price", str(c, "sellStatus") == "onsale" ? str(c, "price") : "0"), new XAttribute("bodylimit", string.Join("$", sizes.Select(z => str(z.AsObject(), "bodylimit") == string.Empty ? OpenLimit : str(z.AsObject(), "bodylimit")))),
                     new XAttribute("size", string.Join(",", sizes.Select(z => str(z.AsObject(), "size")))),
@@ -173,8 +173,10 @@ public class Catalogue
     }
 
     /// <summary>
-    /// The older screens' outfit list (Global.parseMatchData): one line an outfit,
-    /// sex|match_ids|its clothes joined by _|pose|colours|||, and each pose's model version.
+    /// The older screens' outfit list (Global.parseMatchData): one line an outfit, named as the older
+    /// screens name an outfit, by its clothes: sex|clothes to buy joined by _|clothes worn joined by
+    /// _|pose|colours (the first, 01)||assetversion:version|where each cloth sits on the picture (x,y
+    /// fractions joined by _), and each pose's model version.
     /// </summary>
     public string MatchXml()
     {
@@ -184,7 +186,8 @@ public class Catalogue
             foreach (JsonObject o in outfits(null))
             {
                 List<string> p = pieces(o, "pieces");
-                root.Add(new XElement("match", string.Join("|", str(o, "sex"), str(o, "match_ids"), string.Join("_", p), str(o, "action"), string.Join("_", p.Select(x => "0")), string.Empty, string.Empty, string.Empty)));
+                root.Add(new XElement("match", string.Join("|", str(o, "sex"), string.Join("_", p), string.Join("_", pieces(o, "models")), str(o, "action"), string.Join("_", p.Select(x => "01")), string.Empty, "assetversion:" + str(o, "assetversion"),
+                    string.Join("_", p.Select((x, i) => FormattableString.Invariant($"0.5,{0.25 + 0.5 * i / p.Count:0.##}"))))));
             }
             foreach (var pose in outfits(null).Select(o => (sex: str(o, "sex") == "male" ? "1" : "0", pose: str(o, "action"), version: str(o, "assetversion"))).Distinct())
             {

@@ -116,7 +116,13 @@ public class Files
         }
         else
         {
-            sb.Append(stem + "\tTexture2D\t\n" + stem + "_0\tTexture2D\t\n");
+            string picture = Convert.ToBase64String(Png(64, 64, 0xEE, 0xEE, 0xEE));
+            sb.Append(stem + "\tTexture2D\t" + picture + "\n" + stem + "_0\tTexture2D\t" + picture + "\n");
+            // An older outfit's picture also holds one of each of its clothes, which name it ("W1001_W1004").
+            foreach (string part in path.Contains("/match_icon/") && stem.Contains('_') ? stem.Split('_') : new string[0])
+            {
+                sb.Append(part + "\tTexture2D\t" + picture + "\n");
+            }
         }
         return sb.ToString();
     }
