@@ -116,6 +116,9 @@ public static class AppStart
             // background tile's tick waits hidden, and one picker object carries the head, shoes and background tabs
             // (UIHeadMgr reaches the other two on itself).
             ConstantMgr scene = camera.GetComponent<ConstantMgr>();
+            // The scene's toggle that shows and hides the body sliders.
+            GameObject sliders = camera.GetComponent<mainMgr>().BdoySliderPanel;
+            UIEventListener.Get(Engine.Placeholder("bodySliderBtn", camera.transform)).onClick = go => sliders.SetActive(!sliders.activeSelf);
             scene._bodyMgr.bodyInputItempref.GetComponent<bodyInputItemSelf>().valueInput.gameObject.AddComponent<BoxCollider>();
             scene._bgMgr.bgQuad.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
             scene._bgMgr.bgItempref.GetComponent<bgItemSelf>().DuiHao.SetActive(false);
@@ -171,7 +174,8 @@ public static class AppStart
             view.button_prefab.transform.Find("basketview_Button").GetComponent<ClothItemClick>().ItemType = 2;
             foreach ((object owner, string field, GameObject value) in new (object, string, GameObject)[] { (m, "clothwww", null), (m, "cube_ku", null), (m, "clothCoat", null),
                 (m, "clothCoatCopy", null), (m, "clothCoatMask", null), (grid.ClothItemprefab.GetComponent<ClothItemManager>(), "curAssetClothItem", null),
-                (matches.matchItemManagerPref.GetComponent<MatchItemManager>(), "curAssetMatchItem", null), (outfits, "curMatchItem", null), (oldDetail, "ClothItem", null),
+                (matches.matchItemManagerPref.GetComponent<MatchItemManager>(), "curAssetMatchItem", null), (matches.matchItemManagerPref.GetComponent<match_attribute>(), "UpObj", null),
+                (matches.matchItemManagerPref.GetComponent<match_attribute>(), "curMatchModel", null), (outfits, "curMatchItem", null), (oldDetail, "ClothItem", null),
                 (oldDetail, "DetailItem", null), (link, "ClothItem", null), (link, "MatchManagerObj", k.MatchManager), (link, "MatchSKUPanel", shown.MatchSKU) })
             {
                 FieldInfo slot = owner.GetType().GetField(field);
@@ -191,9 +195,15 @@ public static class AppStart
                 button.name = name;
             m.ClothMenu.transform.localScale = m.MatchPanel.transform.localScale = Vector3.one * 2f * Screen.width / (750f * Screen.height);
             m.ClothTypeBtn.AddComponent<TypeOnClick>();
+            m.cube_all = Enumerable.Range(0, 4).Select(i => Engine.Placeholder("BodySpline" + i, m.transform)).ToArray();
+            foreach (GameObject spline in m.cube_all)
+                spline.AddComponent<BoxCollider>();
             SearchPanelManager search = Engine.Placeholder("SearchPanel", camera.transform).AddComponent<SearchPanelManager>();
             search.ClothTypeButton = m.ClothTypeBtn;
             search.gameObject.SetActive(false);
+            // The older coupon guide and notice panels (nothing in the code opens them; their handlers take what is shown).
+            k.CouponGuidPanel.AddComponent<CouponGuidManager>();
+            Engine.Placeholder("NoticePanel", camera.transform).AddComponent<NoticeManger>();
             // The agreement and the registration agreement are prefabs the code makes itself; the latter's two tabs lie
             // each on its own page.
             UnityEngine.Object.DestroyImmediate(scene._userAgreementMgr.gameObject);
@@ -386,6 +396,8 @@ public static class AppStart
             return Enum.Parse(type, value);
         if (type == typeof(GameObject))
             return AllObjects().FirstOrDefault(o => o.name == value);
+        if (typeof(Component).IsAssignableFrom(type))
+            return Find(value, TextWriter.Null);
         return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
     }
 
@@ -478,8 +490,8 @@ public static class AppStart
             output.WriteLine(path + " [sprite " + sprite.spriteName + "]");
         // A garment on show (a cloth-layer mesh the app turned on) with its picture and its mesh's size.
         MeshRenderer worn = go.GetComponent<MeshRenderer>();
-        if (worn != null && worn.enabled && go.layer == LayerMask.NameToLayer("cloth") && worn.sharedMaterial != null && worn.sharedMaterial.mainTexture != null)
-            output.WriteLine(path + " [worn " + worn.sharedMaterial.mainTexture.name + ", " + go.GetComponent<MeshFilter>().sharedMesh.vertices.Length + " vertices]");
+        if (worn != null && worn.enabled && go.layer == LayerMask.NameToLayer("cloth") && worn.sharedMaterial != null && go.GetComponent<MeshFilter>() != null)
+            output.WriteLine(path + " [worn " + (worn.sharedMaterial.mainTexture ?? (UnityEngine.Object)worn.sharedMaterial).name + ", " + go.GetComponent<MeshFilter>().sharedMesh.vertices.Length + " vertices]");
         foreach (Transform child in go.transform)
             Show(child.gameObject, path, output);
     }

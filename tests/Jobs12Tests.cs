@@ -60,13 +60,13 @@ public class Jobs12Tests
             Assert.Equal(1, PlayerPrefs.GetInt("sexhistory"));
             Assert.Contains("[MatchMgr]", app.Run("call mainMgr.matchBtn_OnClick", "show"));
             string men = app.Run("call mainMgr.goodsBtn_OnClick", "wait 1", "show");
-            Assert.Contains("ItemRootTrans/M2001/nameLabel: 圆领T恤", men);
-            Assert.DoesNotContain("W1001", men);
+            Assert.Contains("_goodsMgr/ItemRootTrans/M2001/nameLabel: 圆领T恤", men);
+            Assert.DoesNotContain("_goodsMgr/ItemRootTrans/W", men);
 
             string women = app.Run("call mainMgr.meBtn_OnClick", "call SetMgr.sexswitchBtn_OnClick", "wait 1", "show");
             Assert.Contains("[SetMgr]", women);
             Assert.Contains("sexLabel: 女", women);
-            Assert.Contains("ItemRootTrans/W1001/nameLabel", women);
+            Assert.Contains("_goodsMgr/ItemRootTrans/W1001/nameLabel", women);
             Assert.Equal(0, PlayerPrefs.GetInt("sexhistory"));
         }
     }
@@ -77,13 +77,13 @@ public class Jobs12Tests
         using (AppSession app = Consented(true))
         {
             string first = app.Run("call mainMgr.goodsBtn_OnClick", "wait 1", "show");
-            Assert.Contains("ItemRootTrans/W1114/nameLabel: T恤14", first);
+            Assert.Contains("_goodsMgr/ItemRootTrans/W1114/nameLabel: T恤14", first);
             Assert.DoesNotContain("W1115", first);
             string next = app.Run("input GoodsMgr.scrollBar 1", "drag mUIScrollView 0 400", "wait 1", "show");
-            Assert.Contains("ItemRootTrans/W1119/nameLabel: T恤19", next);
-            Assert.Equal(25, next.Split('\n').Count(l => l.Contains("/ItemRootTrans/") && l.Contains("/nameLabel:")));
+            Assert.Contains("_goodsMgr/ItemRootTrans/W1119/nameLabel: T恤19", next);
+            Assert.Equal(25, next.Split('\n').Count(l => l.Contains("/_goodsMgr/ItemRootTrans/") && l.Contains("/nameLabel:")));
             string end = app.Run("input GoodsMgr.scrollBar 1", "drag mUIScrollView 0 400", "wait 1", "show");
-            Assert.Equal(25, end.Split('\n').Count(l => l.Contains("/ItemRootTrans/") && l.Contains("/nameLabel:")));
+            Assert.Equal(25, end.Split('\n').Count(l => l.Contains("/_goodsMgr/ItemRootTrans/") && l.Contains("/nameLabel:")));
             Assert.False(FindObjMgr.getConstantMgr()._refreshGoodsMgr.IsCanRefresh);
         }
     }
@@ -101,11 +101,11 @@ public class Jobs12Tests
             string trousers = app.Run("call 裤子/smallClassSelf.OnClick", "wait 1", "show");
             Assert.DoesNotContain("[GoodsTypeMgr]", trousers);
             Assert.Contains("typeTagRoot/tagItempref(Clone)/tagLabel: 裤子", trousers);
-            Assert.Equal(new[] { "W1004", "W1006" }, trousers.Split('\n').Where(l => l.Contains("/ItemRootTrans/") && l.Contains("/nameLabel:")).Select(l => l.Split('/')[4]));
+            Assert.Equal(new[] { "W1004", "W1006" }, trousers.Split('\n').Where(l => l.Contains("/_goodsMgr/ItemRootTrans/") && l.Contains("/nameLabel:")).Select(l => l.Split('/')[4]));
 
             string all = app.Run("call tagItemSelf.XbtnClick", "wait 1", "show");
             Assert.DoesNotContain("tagLabel", all);
-            Assert.Contains("ItemRootTrans/W1001/nameLabel", all);
+            Assert.Contains("_goodsMgr/ItemRootTrans/W1001/nameLabel", all);
         }
     }
 
@@ -117,12 +117,12 @@ public class Jobs12Tests
             string hits = app.Run("call mainMgr.goodsBtn_OnClick", "wait 1", "call GoodsMgr.searchBtn_OnClick", "input GoodsSearchMgr.SearchInput 衬衫",
                 "call GoodsSearchMgr.submit_search", "wait 1", "show");
             Assert.Contains("tagLabel: 衬衫", hits);
-            Assert.Contains("ItemRootTrans/W1002/nameLabel", hits);
-            Assert.DoesNotContain("ItemRootTrans/W1001", hits);
+            Assert.Contains("_goodsMgr/ItemRootTrans/W1002/nameLabel", hits);
+            Assert.DoesNotContain("_goodsMgr/ItemRootTrans/W1001", hits);
 
             string miss = app.Run("call GoodsMgr.searchBtn_OnClick", "input GoodsSearchMgr.SearchInput 外星人", "call GoodsSearchMgr.submit_search", "wait 1", "show");
             Assert.Contains("mainLabel: 未搜索到你要找的衣服！", miss);
-            Assert.Contains("ItemRootTrans/W1002/nameLabel", miss);
+            Assert.Contains("_goodsMgr/ItemRootTrans/W1002/nameLabel", miss);
 
             string empty = app.Run("call GoodsMgr.searchBtn_OnClick", "call GoodsSearchMgr.submit_search", "show");
             Assert.Contains("mainLabel: 请输入搜索内容", empty);

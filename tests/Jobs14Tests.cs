@@ -13,12 +13,13 @@ using Xunit;
 [Collection("Engine")]
 public class Jobs14Tests
 {
-    /// <summary>The app past the consent panel, the body style picker up (a first run, as a woman).</summary>
+    /// <summary>The app past the consent panel, the body style picker up (a first run, as a woman), the body sliders
+    /// shown.</summary>
     static AppSession Consented()
     {
         AppSession app = new AppSession();
         Assert.True(app.Until(() => UnityEngine.Object.FindObjectOfType<FirstYSMgr>() != null));
-        app.Run("call FirstYSMgr.okBtn_OnClick");
+        app.Run("call FirstYSMgr.okBtn_OnClick", "click bodySliderBtn");
         return app;
     }
 
@@ -60,7 +61,6 @@ public class Jobs14Tests
 
             string typed = app.Run("input height/bodyInputItemSelf.valueInput 170", "call height/bodyInputItemSelf.submit",
                 "input weight/bodyInputItemSelf.valueInput 200", "call weight/bodyInputItemSelf.submit", "show");
-            File.WriteAllText("/tmp/j14-typed.txt", typed);
             Assert.Contains("_toastMgr/mainLabel: 已超出最大限制！", typed);
             Assert.Contains("_bodyMgr/Root/weight/valueInput [input]: 82", typed);
             Assert.Contains("BdoySliderPanel/ParentRoot/weight/upLabel: 82", typed);
@@ -140,13 +140,14 @@ public class Jobs14Tests
     {
         using (AppSession app = Consented())
         {
-            string heads = app.Run("call BodyStyleMgr.okBtn_OnClick", "call BodyMgr.XBtn_OnClick", "call UIHeadMgr.toShow", "wait 0.5", "show");
-            Assert.Equal(2, heads.Split('\n').Count(l => l.Contains("uiheadprefab(Clone)/headUITex [picture")));
+            app.Run("call BodyStyleMgr.okBtn_OnClick", "call BodyMgr.XBtn_OnClick", "call UIHeadMgr.toShow");
+            Assert.True(app.Until(() => app.Run("show").Split('\n').Count(l => l.Contains("uiheadprefab(Clone)/headUITex [picture")) == 2));
             app.Run("call #1/uiheadItemSelf.headBtn_Click");
             Assert.True(app.Until(() => BodyUIManager.getInstance().curHeadId == "fh2"));
             Assert.Equal("fh2_map.png", PlayerPrefs.GetString("headmap0"));
             // The start wears the head from the cache: a picture of its own size there is what it wears.
             string cached = Path.Combine(Application.persistentDataPath, "humanmap", "fh2_map.png");
+            Assert.True(File.Exists(cached));
             File.WriteAllBytes(cached, new Texture2D(32, 16).EncodeToPNG());
 
             LogInAndRestart(app);
@@ -168,9 +169,8 @@ public class Jobs14Tests
     {
         using (AppSession app = Consented())
         {
-            string tiles = app.Run("call BodyStyleMgr.okBtn_OnClick", "call BodyMgr.XBtn_OnClick", "call UIHeadMgr.toShow", "call UIHeadMgr.bgbtn_click", "wait 0.5", "show");
-            File.WriteAllText("/tmp/j14-tiles.txt", tiles);
-            Assert.Equal(4, tiles.Split('\n').Count(l => l.Contains("/bgItempref(Clone) [picture")));
+            app.Run("call BodyStyleMgr.okBtn_OnClick", "call BodyMgr.XBtn_OnClick", "call UIHeadMgr.toShow", "call UIHeadMgr.bgbtn_click");
+            Assert.True(app.Until(() => app.Run("show").Split('\n').Count(l => l.Contains("/bgItempref(Clone) [picture")) == 4));
             app.Run("call #2/bgItemSelf.toggleBtn_click", "wait 0.3");
             Assert.Equal(("bg03", "A1"), (PlayerPrefs.GetString("bgassetname"), PlayerPrefs.GetString("bgversion")));
             Material quad = FindObjMgr.getConstantMgr()._bgMgr.bgQuad.GetComponent<MeshRenderer>().sharedMaterial;
@@ -191,8 +191,8 @@ public class Jobs14Tests
     {
         using (AppSession app = Consented())
         {
-            string shoes = app.Run("call BodyStyleMgr.okBtn_OnClick", "call BodyMgr.XBtn_OnClick", "call UIHeadMgr.toShow", "call UIHeadMgr.shoesbtn_click", "wait 0.5", "show");
-            Assert.Contains("_bgMgr/Root/1/headUITex [picture", shoes);
+            app.Run("call BodyStyleMgr.okBtn_OnClick", "call BodyMgr.XBtn_OnClick", "call UIHeadMgr.toShow", "call UIHeadMgr.shoesbtn_click");
+            Assert.True(app.Until(() => app.Run("show").Contains("_bgMgr/Root/1/headUITex [picture")));
             app.Run("call #1/uishoesItemSelf.ShoesBtn_Click");
             Assert.True(app.Until(() => ModelShoes().Root_L.Find("f_shoes_2_L") != null));
             Assert.Equal("f_shoes_2", PlayerPrefs.GetString("shoes_female"));
@@ -201,7 +201,9 @@ public class Jobs14Tests
             Assert.True(app.Until(() => ModelShoes().Root_L.Find("f_shoes_2_L") != null && ModelShoes().Root_R.Find("f_shoes_2_R") != null));
 
             File.WriteAllText(Path.Combine(ConstantMgr.getLocalTempFoldPath(), "shoes", "A1_f_shoes_1_L.obj"), string.Empty);
-            string broken = app.Run("call UIHeadMgr.toShow", "call UIHeadMgr.shoesbtn_click", "wait 0.5", "call #0/uishoesItemSelf.ShoesBtn_Click", "wait 0.3", "show");
+            app.Run("call UIHeadMgr.toShow", "call UIHeadMgr.shoesbtn_click");
+            Assert.True(app.Until(() => FindObjMgr.getConstantMgr()._UIShoesMgr.uishoesItemList.Count == 2));
+            string broken = app.Run("call #0/uishoesItemSelf.ShoesBtn_Click", "wait 0.3", "show");
             Assert.Contains("_toastMgr/mainLabel: 加载失败，请重试！", broken);
             Assert.NotNull(ModelShoes().Root_L.Find("f_shoes_2_L"));
         }

@@ -149,9 +149,13 @@ public class FacePanelManager : MonoBehaviour {
     {
     }
 
+    /// <summary>
+    /// Undoes toShow: the panel goes and home comes back.
+    /// </summary>
     public  void toClose()
     {
-        
+        this.gameObject.SetActive(false);
+        FindObjMgr.getMain().FaceToHome();
     }
 
     /// <summary>

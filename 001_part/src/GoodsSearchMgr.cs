@@ -127,6 +127,10 @@ public class GoodsSearchMgr : MonoBehaviour {
         {
             PlayerPrefs.SetString("searchhistory", data_str);
         }
+        else
+        {
+            PlayerPrefs.DeleteKey("searchhistory");
+        }
     }
 
     /// <summary>

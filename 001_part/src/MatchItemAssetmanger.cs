@@ -151,6 +151,8 @@ public class MatchItemAssetmanger: MonoBehaviour
                     FindObjMgr.getConstant().ShowToastPanel("数据加载中，请稍后重试！", new Vector3(0, -300, 0));
                     return;
                 }
+                // The garment picked among the outfit's buy buttons opens its shop page.
+                Application.OpenURL(curMatchCA.allBuyDataClass[curBeselectIndex].buyURL);
             }
         }
         catch (Exception ex)

@@ -59,9 +59,11 @@ public class SetPanelManager : MonoBehaviour {
     }
 
     public void ShowMainCollectPanel_OnClick() {
+        FindObjMgr.getConstant().SetMatchCollectPanel.GetComponent<setMatchCollectPanel>().toShow();
     }
 
     public void maincollectbackBtn_OnClick() {
+        FindObjMgr.getConstant().SetMatchCollectPanel.GetComponent<setMatchCollectPanel>().toFalse();
     }
 
     public void versionupdate_OnClick()

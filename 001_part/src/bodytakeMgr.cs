@@ -7,6 +7,7 @@ using System.Text;
 using System.Security.Cryptography.X509Certificates;
 using LitJson;
 using UnityEngine;
+using UnityEngine.Networking;
 using Object = UnityEngine.Object;
 
 public class bodytakeMgr : MonoBehaviour
@@ -352,7 +353,6 @@ public class bodytakeMgr : MonoBehaviour
                 //增加视图切换后 数据滞后
                 detectLoadPanel.GetComponent<detectLoadMgr>()._detectLoadCallback = LoadTimeOutCallback;
                 detectLoadPanel.GetComponent<detectLoadMgr>().startDelay();
-                IsTimeOut = false;
                 FindObjMgr.getConstant().StartCoroutine(bodyDetect(images));
 			}
 		}
@@ -373,7 +373,7 @@ public class bodytakeMgr : MonoBehaviour
     {
         WWWForm form = new WWWForm();
         form.AddField("image", Convert.ToBase64String(images));
-        UnityEngine.Networking.UnityWebRequest uwr = UnityEngine.Networking.UnityWebRequest.Post(ConstantMgr.domain + AiDetectLoadMgr.detectPath, form);
+        UnityWebRequest uwr = UnityWebRequest.Post(ConstantMgr.domain + AiDetectLoadMgr.detectPath, form);
         yield return uwr.SendWebRequest();
         DeDetectClass _DeDetectClass = null;
         if (!uwr.isNetworkError && !uwr.isHttpError)

@@ -19,10 +19,17 @@ namespace UnityEngine
             using (JsonDocument doc = JsonDocument.Parse(json))
             {
                 if (doc.RootElement.ValueKind != JsonValueKind.Object) throw new ArgumentException("JSON must represent an object type.");
-                object o = Activator.CreateInstance(type, true);
+                object o = New(type);
                 Overwrite(doc.RootElement, o);
                 return o;
             }
+        }
+
+        /// As the engine does, a class without a parameterless constructor is made without running one.
+        static object New(Type t)
+        {
+            return t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
         }
 
         static IEnumerable<FieldInfo> Fields(Type type)
@@ -75,7 +82,7 @@ namespace UnityEngine
                 list.CopyTo(a, 0);
                 return a;
             }
-            object o = Activator.CreateInstance(t, true);
+            object o = New(t);
             if (e.ValueKind == JsonValueKind.Object) Overwrite(e, o);
             return o;
         }
@@ -130,7 +137,7 @@ namespace UnityEngine
                 sb.Append(']');
             }
             else if (depth > 10) sb.Append("{}");
-            else WriteObject(sb, v ?? Activator.CreateInstance(t, true), depth);
+            else WriteObject(sb, v ?? New(t), depth);
         }
 
         static void WriteString(StringBuilder sb, string s)

@@ -1,0 +1,245 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs O1-O9 through the scene the start builds: the older screens (main, Constant, Global) on the
+/// catalogue, bundles and outfit list of the server stand-in.
+/// </summary>
+[Collection("Engine")]
+public class Jobs16Tests
+{
+    /// <summary>The app with the older clothes and outfit grids built. The grids' pools and flags are statics, which a
+    /// new process starts without; a test in this one clears them first.</summary>
+    static AppSession Started()
+    {
+        CreateClothItem.IsFirstCreate = CreateMatchItem.IsFirstCreate = false;
+        foreach (var pool in new[] { CreateClothItem.curManagerActiveList, CreateClothItem.curManagerFreeList, CreateMatchItem.curMatchActiveList,
+            CreateMatchItem.curMatchFreeList, CreateMatchItem.curMatchBuyActiveList, CreateMatchItem.curMatchBuyFreeList })
+            pool.Clear();
+        MatchManager.matchshowbackList.Clear();
+        MatchLinkManager.matchlinkbackList.Clear();
+        AppSession app = new AppSession();
+        Assert.True(app.Until(() => CreateClothItem.IsFirstCreate && CreateMatchItem.IsFirstCreate));
+        app.Run("wait 0.5");
+        return app;
+    }
+
+    static string Records(AppSession app)
+    {
+        string log = Path.Combine(app.Data, "server", "records.log");
+        return File.Exists(log) ? File.ReadAllText(log) : string.Empty;
+    }
+
+    /// <summary>The lines of the screen under one object, e.g. "ClothMenu".</summary>
+    static string[] Under(string screen, string root)
+    {
+        return screen.Split('\n').Where(l => l.StartsWith("/Main Camera/" + root + "/")).ToArray();
+    }
+
+    /// <summary>The cloth added to the basket from its detail card, the card closed again.</summary>
+    static void ToBasket(AppSession app, string cloth)
+    {
+        app.Run("call " + cloth + "/ClothItemClick.ClothItemOnClick", "wait 0.3", "call " + cloth + "_detail/DetailToggleClick.OnClick", "click DetailBack");
+    }
+
+    [Fact]
+    public void O1_MainsButtonsSwitchTheScreensAndTheSexButtonRebuildsThemForMen()
+    {
+        using (AppSession app = Started())
+        {
+            Assert.Contains("/Main Camera/MatchPanel/Root0/W1001_W1004/", app.Run("show"));
+            Assert.Empty(Under(app.Run("click HomeBtn", "show"), "MatchPanel"));
+            Assert.Equal(main.HomeState, FindObjMgr.getMain().curMainState);
+
+            app.Run("click matchsexBtn", "click MatchBtn", "wait 1");
+            Assert.Equal(1, PlayerPrefs.GetInt("sexhistory"));
+            string men = app.Run("show");
+            Assert.Contains("/Main Camera/MatchPanel/Root1/M2001_M2004/", men);
+            Assert.DoesNotContain("/Main Camera/MatchPanel/Root0/", men);
+        }
+    }
+
+    [Fact]
+    public void O2_ATypeAndASearchLayOutOnlyTheirClothesAndTheSearchIsKept()
+    {
+        using (AppSession app = Started())
+        {
+            string all = app.Run("click AddCloth", "wait 0.5", "show");
+            Assert.Equal(5, Under(all, "ClothMenu").Count(l => l.Contains("ClothItemPriceLabel")));
+
+            string trousers = app.Run("call TypeOnClick.OnClick", "click type_3", "wait 0.5", "show");
+            Assert.Equal(new[] { "/Main Camera/ClothMenu/Root0/W1004" }, Under(trousers, "ClothMenu").Where(l => l.Contains("Price")).Select(l => l.Substring(0, l.IndexOf("/clothitem"))));
+
+            string tees = app.Run("call SearchPanelManager.ToSearch_OnClick", "input SearchPanelManager.SearchInput T恤", "call SearchPanelManager.Search_OnClick", "wait 0.2", "show");
+            Assert.Contains("搜索成功!", tees);
+            Assert.Equal(new[] { "/Main Camera/ClothMenu/Root0/W1001" }, Under(tees, "ClothMenu").Where(l => l.Contains("Price")).Select(l => l.Substring(0, l.IndexOf("/clothitem"))));
+            Assert.Contains("无搜索结果!", app.Run("call SearchPanelManager.ToSearch_OnClick", "input SearchPanelManager.SearchInput 毛衣", "call SearchPanelManager.Search_OnClick", "show"));
+            Assert.Equal("T恤_毛衣", PlayerPrefs.GetString("searchhistory"));
+        }
+    }
+
+    [Fact]
+    public void O3_ACardShowsTheClothItsSizesColoursAndCloseUpsAndIsRecorded()
+    {
+        using (AppSession app = Started())
+        {
+            string card = app.Run("click AddCloth", "wait 0.5", "call W1002/ClothItemClick.ClothItemOnClick", "wait 0.5", "call DetailViewShow.OnClick", "wait 0.5", "show");
+            // The name loses its spaces, as the card's code asks.
+            Assert.Contains("W1002_detail/LabelName: 条纹长袖衬衫StripedShirt", card);
+            Assert.Contains("W1002_detail/LabelPrice: ¥ 149", card);
+            Assert.Contains("W1002_detail/SizeRoot/SizeBtn_L/Labelself: L", card);
+            Assert.Contains("W1002_detail/ColorRoot/ColorPrefab(Clone) [sprite 02_W1002]", card);
+            Assert.Contains("/DParent/1 [sprite W1002_dt_0]", card);
+            Assert.Contains("\"itemno\":\"W1002\"", Records(app));
+            Assert.DoesNotContain("W1002_detail", app.Run("click DetailBack", "show"));
+        }
+    }
+
+    [Fact]
+    public void O4_TheCardPutsClothesInTheBasketAndTakesThemOut()
+    {
+        using (AppSession app = Started())
+        {
+            app.Run("click AddCloth", "wait 0.5");
+            ToBasket(app, "W1002");
+            ToBasket(app, "W1004");
+            string basket = app.Run("show");
+            Assert.Contains("/Main Camera/CreateBasketItemObj/Root0/W1004/SizeBtn/LabelSize: 25", basket);
+            Assert.Contains("/Main Camera/CreateBasketViewObj/Root0/W1002 [sprite 01_W1002]", basket);
+
+            ToBasket(app, "W1002");
+            string home = app.Run("click ToBasketButton", "wait 0.3", "show");
+            Assert.Contains("/Main Camera/basketNumLabel2: 1", home);
+            Assert.DoesNotContain("Root0/W1002", home);
+            Assert.Single(Global.G_ClothBasketListArr[0]);
+        }
+    }
+
+    [Fact]
+    public void O5_ABasketClothIsRenderedOnTheServerAndWornWithItsMaps()
+    {
+        using (AppSession app = Started())
+        {
+            app.Run("click AddCloth", "wait 0.5");
+            ToBasket(app, "W1002");
+            app.Run("click ToBasketButton", "call CreateBasketItemObj/ClothItemClick.OnClick");
+            Assert.True(app.Until(() => Global.mainState == 3));
+            Assert.True(app.Until(() => Global.mainState == 1));
+            Assert.Contains("/Global/clothwww [worn W1002_color_01, 24 vertices]", app.Run("show"));
+            // The normal map was cached beside the colour map.
+            Assert.True(File.Exists(Application.persistentDataPath + "/temp/W1002/W1002_nmap.unity3d"));
+            Assert.True(File.Exists(Application.persistentDataPath + "/temp/W1002/W1002_color_01.unity3d"));
+        }
+    }
+
+    [Fact]
+    public void O6_TheSizeAndColourWindowDressesTheWornClothAgainInTheChosenColour()
+    {
+        using (AppSession app = Started())
+        {
+            app.Run("click AddCloth", "wait 0.5");
+            ToBasket(app, "W1002");
+            app.Run("click ToBasketButton", "call CreateBasketItemObj/ClothItemClick.OnClick");
+            Assert.True(app.Until(() => FindObjMgr.getMain().getclothwww() != null && Global.mainState == 1));
+
+            string window = app.Run("click menuskuBtn", "show");
+            Assert.Contains("/Main Camera/SKUWindow/NameLabel: 条纹长袖衬衫 Striped Shirt", window);
+            Assert.Contains("/Main Camera/SKUWindow/SizeRoot/SizeBtn_M/Labelself: M", window);
+
+            app.Run("click SizeBtn_M", "call #1/SKUColorBtn.OnClick", "call main.TryCloth_OnClick");
+            Assert.True(app.Until(() => Global.mainState == 1 && app.Run("show").Contains("clothwww [worn W1002_color_02")));
+            Assert.Equal(1, Global.getClothfromClothItemArr("W1002").GetComponent<cloth_attribute>().selfSizeId);
+            Assert.Contains("/Main Camera/CreateBasketItemObj/Root0/W1002 [sprite 02_W1002]", app.Run("show"));
+        }
+    }
+
+    [Fact]
+    public void O7_AnOutfitIsShownItsClothLinksToItsOutfitsAndBackAndItIsBookmarked()
+    {
+        using (AppSession app = Started())
+        {
+            app.Run("call FirstYSMgr.okBtn_OnClick", "call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput " + ServerStandIn.Accounts.TestMobile,
+                "call SetLoginMgr.getsmsBtn_OnClick", "wait 0.3", "input SetLoginMgr.smsInput " + ServerStandIn.Accounts.TestCode, "call SetLoginMgr.loginBtn_OnClick", "wait 0.5");
+
+            string grid = app.Run("show");
+            Assert.Contains("/Main Camera/MatchPanel/Root0/W1001_W1004/matchitem_ios_new3/selfTexture [picture W1001_W1004 64x64]", grid);
+            Assert.Contains("W1001_W1004/matchitem_ios_new3/BuyRoot/W1004_buy [picture", grid);
+            Assert.True(File.Exists(Application.persistentDataPath + "/temp/match_icon/W1001_W1004.unity3d"));
+
+            string shown = app.Run("call W1001_W1004/MatchItemAssetmanger.OnClick", "wait 0.3", "call W1004/MatchPointManager.OnClick", "show");
+            Assert.Contains("/Main Camera/MatchShowPanel/showtexture [picture W1001_W1004 64x64]", shown);
+            Assert.Contains("/Main Camera/MatchShowPanel/MatchSKU/NameLabel: 高腰牛仔裤 High-rise Jeans", shown);
+
+            string linked = app.Run("call MatchSKU.MatchLink_OnClick", "wait 0.3", "show");
+            Assert.DoesNotContain("MatchShowPanel", linked);
+            Assert.DoesNotContain(Under(linked, "MatchPanel"), l => l.Contains("W1002_W1005"));
+            string back = app.Run("call MatchLinkManager.matchlinkback_OnClick", "wait 0.3", "show");
+            Assert.Contains("/Main Camera/MatchShowPanel/MatchSKU/NameLabel: 高腰牛仔裤 High-rise Jeans", back);
+
+            Assert.Contains("已成功收藏！", app.Run("call MatchShowManager.matchshowCollect_OnClick", "show"));
+            Assert.Equal("W1001_W1004", PlayerPrefs.GetString("matchcollect0"));
+            Assert.Contains("\"fcollect_match\":\"W1001_W1004\"", Records(app));
+        }
+    }
+
+    [Fact]
+    public void O8_TheBodyFaceAndSettingsPanelsOpenAndCloseAgain()
+    {
+        using (AppSession app = Started())
+        {
+            app.Run("click HomeBtn", "click bodyBtn");
+            Assert.True(FindObjMgr.getMain().BodyPanel.activeSelf);
+            app.Run("click bodyBtn");
+            Assert.False(FindObjMgr.getMain().BodyPanel.activeSelf);
+            Assert.Equal(main.HomeState, FindObjMgr.getMain().curMainState);
+
+            Assert.Contains("[FacePanelManager]", app.Run("call FacePanelManager.tofaceBtn_OnClick", "show"));
+            Assert.Contains("DialogPanel(Clone)/CancelBtn: 不保存", app.Run("call FacePanelManager.facebackBtn_OnClick", "show"));
+            Assert.DoesNotContain("[FacePanelManager]", app.Run("click CancelBtn", "show"));
+            Assert.True(FindObjMgr.getMain().HomePanel.activeSelf);
+
+            app.Run("click SetBtn");
+            Assert.True(FindObjMgr.getMain().SetPanel.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void O9_ACouponGuideAndANoticeShowAndOpenTheirLinks()
+    {
+        using (AppSession app = Started())
+        {
+            string site = app.Server.Base;
+            string notice = app.Run("call NoticeManger.setShow v2|新品上架|" + site + "/app/notice.html|去看看|false", "call NoticeManger.OKBtn_OnClick", "show");
+            Assert.Contains("/Main Camera/NoticePanel/NoticeLabel: 新品上架", notice);
+            Assert.Equal("v2", PlayerPrefs.GetString("noticeversion"));
+
+            app.Run("call CouponGuidManager.init Constant 0_" + site + "/coupon/guide.png|" + site + "/app/coupon.html", "wait 0.5");
+            Assert.Contains("/Main Camera/CouponGuidPanel/GuidTexture [picture 64x64]", app.Run("show"));
+            Assert.True(File.Exists(Application.persistentDataPath + "/temp/coupon/guide.png"));
+            Assert.DoesNotContain("CouponGuidPanel", app.Run("call CouponGuidManager.OK_Click", "show"));
+            Assert.Equal(new[] { site + "/app/notice.html", site + "/app/coupon.html" }, Engine.OpenedURLs);
+        }
+    }
+
+    [Fact]
+    public void TheCardigansCatalogueLogicMakesItACoatWornOverTheShirt()
+    {
+        using (AppSession app = Started())
+        {
+            Assert.Equal(Global.TypeFlags.KS, Global.G_ClothArr[0][0].First(c => c.cloth_id == "W1003").curTypeFlag);
+            app.Run("click AddCloth", "wait 0.5");
+            ToBasket(app, "W1002");
+            ToBasket(app, "W1003");
+            app.Run("click ToBasketButton", "call CreateBasketItemObj/W1002/ClothItemClick.OnClick");
+            Assert.True(app.Until(() => FindObjMgr.getMain().getclothwww() != null && Global.mainState == 1));
+            app.Run("call CreateBasketItemObj/W1003/ClothItemClick.OnClick");
+            Assert.True(app.Until(() => FindObjMgr.getMain().getclothCoat() != null && Global.mainState == 1));
+            string worn = app.Run("show");
+            Assert.Contains("/Global/clothCoat [worn W1003_K_color_01", worn);
+            Assert.Contains("/Global/clothwww [worn W1002_color_01", worn);
+        }
+    }
+}
