@@ -9,16 +9,20 @@ using UnityEngine;
 
 public static class AppStart
 {
+    static string lastServer;
+
     /// <summary>The roots a scene file would hold: the objects FindObjMgr finds, on "Main Camera".</summary>
     public static GameObject Launch(string server, string dataFolder, int width = 1125, int height = 2436)
     {
         Engine.Init(dataFolder, width, height);
         server = server.TrimEnd('/');
         ConstantMgr.domain = server;
-        // The older screens name their hosts outright; the start points every one of them at the server stand-in.
+        // The older screens name their hosts outright; the start points every one of them at the server stand-in (on a
+        // second launch in this process, a test's restart, they point at the last server).
         foreach (FieldInfo f in typeof(Constant).GetFields(BindingFlags.Public | BindingFlags.Static))
             if (f.FieldType == typeof(string) && !f.IsLiteral && f.GetValue(null) is string url)
-                f.SetValue(null, url.Replace("https://shop.example", server).Replace("http://test.studio.example", server));
+                f.SetValue(null, url.Replace("https://shop.example", server).Replace("http://test.studio.example", server).Replace(lastServer ?? "https://shop.example", server));
+        lastServer = server;
         Constant.webIP = Constant.TestwebIP = new[] { new Uri(server).Host };
         bodytakeMgr.faceDetectHost = server;
         GameObject camera = null;
@@ -184,7 +188,8 @@ public static class AppStart
             }
             shown.MatchSKU.SetActive(false);
             matches.curMatchManager = outfits;
-            foreach (string panel in new[] { "BodyPanel", "ClothPanel", "ClothItemPanel", "HomePanel", "MatchbackPanel", "MatchShowPanel", "MatchLinkPanel", "SetPanel",
+            m.ClothMenu.transform.parent = m.ClothItemPanel.transform;
+            foreach (string panel in new[] { "BodyPanel", "HomePanel", "MatchbackPanel", "MatchShowPanel", "MatchLinkPanel", "SetPanel",
                 "BuyPanel", "QuanPanel", "mainmenuPanel", "SKUWindow", "bodyDetectPanel", "faceYSPanel", "HeadPanel", "FacePanel", "UIRoot_AR", "Light2", "ModelCamera2",
                 "DetailPanel", "TipPanel", "ToastPanel", "ARToastPanel", "QuanObj", "CouponGuidPanel", "PhotoPanel" })
                 named[panel].SetActive(false);
@@ -356,9 +361,13 @@ public static class AppStart
         return found;
     }
 
+    /// <summary>t or an object above it is named name, or name is a run of names on t's path ("ClothMenu/Root0/W1002").</summary>
     static bool Named(Transform t, string name)
     {
-        return t != null && (t.name == name || Named(t.parent, name));
+        string path = "/";
+        for (; t != null; t = t.parent)
+            path = "/" + t.name + path;
+        return path.Contains("/" + name + "/");
     }
 
     static void Call(string target, string args, TextWriter output)
@@ -466,15 +475,16 @@ public static class AppStart
     {
         if (!go.activeSelf)
             return;
+        // GetComponents, since GetComponent on a placeholder would add what it asks for.
         path = path + "/" + go.name;
         // A panel of the app's (a component that shows and closes itself) is named when it is up.
         foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
             if (mb.GetType().Assembly == typeof(ConstantMgr).Assembly && IsPanel(mb.GetType()))
                 output.WriteLine(path + " [" + mb.GetType().Name + "]");
-        UILabel label = go.GetComponent<UILabel>();
+        UILabel label = go.GetComponents<UILabel>().FirstOrDefault();
         if (label != null && !string.IsNullOrEmpty(label.text))
             output.WriteLine(path + ": " + label.text.Replace("\n", "\\n"));
-        UIInput input = go.GetComponent<UIInput>();
+        UIInput input = go.GetComponents<UIInput>().FirstOrDefault();
         if (input != null && !string.IsNullOrEmpty(input.value))
             output.WriteLine(path + " [input]: " + input.value);
         // A picture the app loaded at run time (a texture without an asset name) is shown with its size; one from a
@@ -485,7 +495,7 @@ public static class AppStart
             else if (picture.mainTexture != null && picture.mainTexture.width > 4)
                 output.WriteLine(path + " [picture " + picture.mainTexture.name + " " + picture.mainTexture.width + "x" + picture.mainTexture.height + "]");
         // A sprite of an atlas the app loaded at run time (a blank atlas lists none) is shown by name.
-        UISprite sprite = go.GetComponent<UISprite>();
+        UISprite sprite = go.GetComponents<UISprite>().FirstOrDefault();
         if (sprite != null && sprite.atlas != null && sprite.atlas.spriteList.Contains(sprite.spriteName))
             output.WriteLine(path + " [sprite " + sprite.spriteName + "]");
         // A garment on show (a cloth-layer mesh the app turned on) with its picture and its mesh's size.

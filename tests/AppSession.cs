@@ -33,8 +33,9 @@ public sealed class AppSession : IDisposable
         PhpElravexApi.instance = null;
         nortevelApi.instance = null;
         ConstantMgr.IsNeedSowFirstYS = true;
-        // The model turns by drag again (no body sliders up yet).
+        // The model turns by drag again (no body sliders or head picker up yet).
         mainMgr.IsRotate = true;
+        UIHeadMgr.IsShow = false;
         // No account or tokens in memory yet, the code buttons free, the token refreshed at the first log-in check.
         UserInfo.LoginType = "bigodata";
         UserInfo.uniq_user_name = UserInfo.uniq_password = UserInfo.uniq_user_id = string.Empty;

@@ -205,7 +205,6 @@ public class Jobs12Tests
     {
         using (AppSession app = Consented())
         {
-            Engine.OpenedURLs.Clear();
             app.Run("call mainMgr.goodsBtn_OnClick", "wait 1", "call W1002/goodsItemSelf.buyBtn_OnClick");
             Assert.Contains("mainLabel: 商品已售罄！", app.Run("call W1006/goodsItemSelf.buyBtn_OnClick", "show"));
             app.Run("call W1004/goodsItemSelf.Btn_OnClick", "wait 1", "call 27/sizeItemSelf.Btn_OnClick", "call goodsDetailSelf.detailbuyBtn_OnClick", "wait 0.5");

@@ -106,7 +106,7 @@ public class Jobs13Tests
         {
             app.Run("call F3001/matchItemSelf.icon3dBtn_OnClick");
             matchItemSelf card = FindObjMgr.getMainMgr()._matchMgr.matchItemList[0].GetComponent<matchItemSelf>();
-            Assert.True(app.Until(() => card.curState == 0 && card.curFrameSelf != null));
+            Assert.True(app.Until(() => card._LoadMatchFrameMgr2.getState() == LoadMatchFrameMgr.finishState && card.curState == 0));
             string frames = app.Run("show");
             Assert.Contains("F3001/FrameTexture(Clone)/frameTexture [picture 64x64]", frames);
             Assert.DoesNotContain("F3001/mainUITex", frames);
@@ -206,6 +206,7 @@ public class Jobs13Tests
             Assert.Contains("_matchDisPlayMgr/titleLabel: 专属推荐", found);
             Assert.Equal(new[] { "F3003", "F3001" }, Cards(found, "_matchDisPlayMgr"));
             Assert.DoesNotContain("[AISearchMgr]", found);
+            app.Run("call MatchDisPlayMgr.backBtn_OnClick");
         }
     }
 

@@ -19,7 +19,6 @@ public class Jobs15Tests
 {
     static AppSession Consented()
     {
-        ConstantMgr.IsNeedSowFirstYS = true;
         AppSession app = new AppSession();
         Assert.True(app.Until(() => Object.FindObjectOfType<FirstYSMgr>() != null));
         app.Run("call FirstYSMgr.okBtn_OnClick");

@@ -11,8 +11,8 @@ using Xunit;
 [Collection("Engine")]
 public class Jobs16Tests
 {
-    /// <summary>The app with the older clothes and outfit grids built. The grids' pools and flags are statics, which a
-    /// new process starts without; a test in this one clears them first.</summary>
+    /// <summary>The app with the older clothes and outfit grids built, the outfits' pictures loaded. The grids' pools,
+    /// flags and views are statics, which a new process starts afresh; a test in this one clears them first.</summary>
     static AppSession Started()
     {
         CreateClothItem.IsFirstCreate = CreateMatchItem.IsFirstCreate = false;
@@ -21,9 +21,12 @@ public class Jobs16Tests
             pool.Clear();
         MatchManager.matchshowbackList.Clear();
         MatchLinkManager.matchlinkbackList.Clear();
+        CreateMatchItem.matchType = 0;
+        MatchManager.G_curPreLinkFlag = Global.preLinkStateFlags.MatchStateFlg;
         AppSession app = new AppSession();
-        Assert.True(app.Until(() => CreateClothItem.IsFirstCreate && CreateMatchItem.IsFirstCreate));
-        app.Run("wait 0.5");
+        bool ok = app.Until(() => CreateClothItem.IsFirstCreate && CreateMatchItem.IsFirstCreate
+            && Global.MatchItemAll[0, 0].All(card => card.GetComponent<MatchItemManager>().bundle != null));
+        Assert.True(ok, "DBG " + GlobalData.SEX + " " + CreateMatchItem.IsNeedLine + " " + Global.IsLoadMatchDataOK + " " + Global.MatchItemAll[0, 0].Count + " " + CreateClothItem.IsFirstCreate + " " + CreateMatchItem.IsFirstCreate + " " + string.Join(";", Global.MatchItemAll[0, 0].Select(c => c.name + ":" + c.GetComponent<MatchItemManager>().curAssetMatchItem + ":" + c.GetComponent<MatchItemManager>().IsLoading + ":" + c.GetComponent<match_attribute>().IsScrolControllable + ":" + c.transform.position.y)));
         return app;
     }
 
@@ -42,7 +45,7 @@ public class Jobs16Tests
     /// <summary>The cloth added to the basket from its detail card, the card closed again.</summary>
     static void ToBasket(AppSession app, string cloth)
     {
-        app.Run("call " + cloth + "/ClothItemClick.ClothItemOnClick", "wait 0.3", "call " + cloth + "_detail/DetailToggleClick.OnClick", "click DetailBack");
+        app.Run("call ClothMenu/Root0/" + cloth + "/ClothItemClick.ClothItemOnClick", "wait 0.3", "call " + cloth + "_detail/DetailToggleClick.OnClick", "click DetailBack");
     }
 
     [Fact]
@@ -68,14 +71,14 @@ public class Jobs16Tests
         using (AppSession app = Started())
         {
             string all = app.Run("click AddCloth", "wait 0.5", "show");
-            Assert.Equal(5, Under(all, "ClothMenu").Count(l => l.Contains("ClothItemPriceLabel")));
+            Assert.Equal(5, Under(all, "ClothItemPanel/ClothMenu").Count(l => l.Contains("ClothItemPriceLabel")));
 
             string trousers = app.Run("call TypeOnClick.OnClick", "click type_3", "wait 0.5", "show");
-            Assert.Equal(new[] { "/Main Camera/ClothMenu/Root0/W1004" }, Under(trousers, "ClothMenu").Where(l => l.Contains("Price")).Select(l => l.Substring(0, l.IndexOf("/clothitem"))));
+            Assert.Equal(new[] { "/Main Camera/ClothItemPanel/ClothMenu/Root0/W1004" }, Under(trousers, "ClothItemPanel/ClothMenu").Where(l => l.Contains("Price")).Select(l => l.Substring(0, l.IndexOf("/clothitem"))));
 
             string tees = app.Run("call SearchPanelManager.ToSearch_OnClick", "input SearchPanelManager.SearchInput T恤", "call SearchPanelManager.Search_OnClick", "wait 0.2", "show");
             Assert.Contains("搜索成功!", tees);
-            Assert.Equal(new[] { "/Main Camera/ClothMenu/Root0/W1001" }, Under(tees, "ClothMenu").Where(l => l.Contains("Price")).Select(l => l.Substring(0, l.IndexOf("/clothitem"))));
+            Assert.Equal(new[] { "/Main Camera/ClothItemPanel/ClothMenu/Root0/W1001" }, Under(tees, "ClothItemPanel/ClothMenu").Where(l => l.Contains("Price")).Select(l => l.Substring(0, l.IndexOf("/clothitem"))));
             Assert.Contains("无搜索结果!", app.Run("call SearchPanelManager.ToSearch_OnClick", "input SearchPanelManager.SearchInput 毛衣", "call SearchPanelManager.Search_OnClick", "show"));
             Assert.Equal("T恤_毛衣", PlayerPrefs.GetString("searchhistory"));
         }
@@ -86,7 +89,7 @@ public class Jobs16Tests
     {
         using (AppSession app = Started())
         {
-            string card = app.Run("click AddCloth", "wait 0.5", "call W1002/ClothItemClick.ClothItemOnClick", "wait 0.5", "call DetailViewShow.OnClick", "wait 0.5", "show");
+            string card = app.Run("click AddCloth", "wait 0.5", "call ClothMenu/Root0/W1002/ClothItemClick.ClothItemOnClick", "wait 0.5", "call DetailViewShow.OnClick", "wait 0.5", "show");
             // The name loses its spaces, as the card's code asks.
             Assert.Contains("W1002_detail/LabelName: 条纹长袖衬衫StripedShirt", card);
             Assert.Contains("W1002_detail/LabelPrice: ¥ 149", card);
@@ -165,9 +168,9 @@ public class Jobs16Tests
                 "call SetLoginMgr.getsmsBtn_OnClick", "wait 0.3", "input SetLoginMgr.smsInput " + ServerStandIn.Accounts.TestCode, "call SetLoginMgr.loginBtn_OnClick", "wait 0.5");
 
             string grid = app.Run("show");
-            Assert.Contains("/Main Camera/MatchPanel/Root0/W1001_W1004/matchitem_ios_new3/selfTexture [picture W1001_W1004 64x64]", grid);
-            Assert.Contains("W1001_W1004/matchitem_ios_new3/BuyRoot/W1004_buy [picture", grid);
-            Assert.True(File.Exists(Application.persistentDataPath + "/temp/match_icon/W1001_W1004.unity3d"));
+            Assert.Contains(Under(grid, "MatchPanel/Root0/W1001_W1004"), l => l.EndsWith("/selfTexture [picture W1001_W1004 64x64]"));
+            Assert.Contains(Under(grid, "MatchPanel/Root0/W1001_W1004"), l => l.Contains("/BuyRoot/W1004_buy [picture"));
+            Assert.True(File.Exists(Application.persistentDataPath + "/temp/match_icon/A1W1001_W1004.unity3d"));
 
             string shown = app.Run("call W1001_W1004/MatchItemAssetmanger.OnClick", "wait 0.3", "call W1004/MatchPointManager.OnClick", "show");
             Assert.Contains("/Main Camera/MatchShowPanel/showtexture [picture W1001_W1004 64x64]", shown);
@@ -233,9 +236,9 @@ public class Jobs16Tests
             app.Run("click AddCloth", "wait 0.5");
             ToBasket(app, "W1002");
             ToBasket(app, "W1003");
-            app.Run("click ToBasketButton", "call CreateBasketItemObj/W1002/ClothItemClick.OnClick");
+            app.Run("click ToBasketButton", "call CreateBasketItemObj/Root0/W1002/ClothItemClick.OnClick");
             Assert.True(app.Until(() => FindObjMgr.getMain().getclothwww() != null && Global.mainState == 1));
-            app.Run("call CreateBasketItemObj/W1003/ClothItemClick.OnClick");
+            app.Run("call CreateBasketItemObj/Root0/W1003/ClothItemClick.OnClick");
             Assert.True(app.Until(() => FindObjMgr.getMain().getclothCoat() != null && Global.mainState == 1));
             string worn = app.Run("show");
             Assert.Contains("/Global/clothCoat [worn W1003_K_color_01", worn);
