@@ -188,10 +188,12 @@ public static class AppStart
             }
             shown.MatchSKU.SetActive(false);
             matches.curMatchManager = outfits;
+            // The clothes grid lies in its panel, the close-ups button in the detail panel.
             m.ClothMenu.transform.parent = m.ClothItemPanel.transform;
+            k.DetailBtn.transform.parent = k.DetailPanel.transform;
             foreach (string panel in new[] { "BodyPanel", "HomePanel", "MatchbackPanel", "MatchShowPanel", "MatchLinkPanel", "SetPanel",
                 "BuyPanel", "QuanPanel", "mainmenuPanel", "SKUWindow", "bodyDetectPanel", "faceYSPanel", "HeadPanel", "FacePanel", "UIRoot_AR", "Light2", "ModelCamera2",
-                "DetailPanel", "TipPanel", "ToastPanel", "ARToastPanel", "QuanObj", "CouponGuidPanel", "PhotoPanel" })
+                "DetailPanel", "TipPanel", "ToastPanel", "ARToastPanel", "QuanObj", "CouponGuidPanel", "PhotoPanel", "SetMatchCollectPanel" })
                 named[panel].SetActive(false);
             // main's buttons carry the names its clickHandler routes by; the grids lie in world units as under NGUI's UI Root.
             foreach ((GameObject button, string name) in new[] { (m.SKUButton, "menuskuBtn"), (m.ClothSexBtn, "clothsexBtn"), (m.MatchSexButton, "matchsexBtn"),
@@ -199,6 +201,8 @@ public static class AppStart
                 (m.TryCollectButton, "TryCollectBtn"), (m.TryDeleteButton, "TryDeleteBtn"), (m.matchBtn, "MatchBtn") })
                 button.name = name;
             m.ClothMenu.transform.localScale = m.MatchPanel.transform.localScale = Vector3.one * 2f * Screen.width / (750f * Screen.height);
+            // The type button carries its menu; main has four body boxes (colliders for fitting trousers into a top); the
+            // search panel waits hidden.
             m.ClothTypeBtn.AddComponent<TypeOnClick>();
             m.cube_all = Enumerable.Range(0, 4).Select(i => Engine.Placeholder("BodySpline" + i, m.transform)).ToArray();
             foreach (GameObject spline in m.cube_all)

@@ -22,11 +22,13 @@ public class Jobs16Tests
         MatchManager.matchshowbackList.Clear();
         MatchLinkManager.matchlinkbackList.Clear();
         CreateMatchItem.matchType = 0;
+        // Other tests point the catalogue and atlases elsewhere; the start points the shop's addresses at its server.
+        Constant.ClothDataURL = Constant.MatchDataURL = "https://shop.example/ios/data/config/";
+        Constant.AltasURL = Constant.DTAltasURL = "https://shop.example/ios/data/app_unity5_data/";
         MatchManager.G_curPreLinkFlag = Global.preLinkStateFlags.MatchStateFlg;
         AppSession app = new AppSession();
-        bool ok = app.Until(() => CreateClothItem.IsFirstCreate && CreateMatchItem.IsFirstCreate
-            && Global.MatchItemAll[0, 0].All(card => card.GetComponent<MatchItemManager>().bundle != null));
-        Assert.True(ok, "DBG " + GlobalData.SEX + " " + CreateMatchItem.IsNeedLine + " " + Global.IsLoadMatchDataOK + " " + Global.MatchItemAll[0, 0].Count + " " + CreateClothItem.IsFirstCreate + " " + CreateMatchItem.IsFirstCreate + " " + string.Join(";", Global.MatchItemAll[0, 0].Select(c => c.name + ":" + c.GetComponent<MatchItemManager>().curAssetMatchItem + ":" + c.GetComponent<MatchItemManager>().IsLoading + ":" + c.GetComponent<match_attribute>().IsScrolControllable + ":" + c.transform.position.y)));
+        Assert.True(app.Until(() => CreateClothItem.IsFirstCreate && CreateMatchItem.IsFirstCreate
+            && Global.MatchItemAll[0, 0].All(card => card.GetComponent<MatchItemManager>().bundle != null)));
         return app;
     }
 

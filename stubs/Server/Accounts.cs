@@ -220,6 +220,8 @@ public class Accounts
     {
         JsonObject user = users[mobile].AsObject();
         DateTime expire = DateTime.UtcNow + TokenLife;
+        // A refreshed session's previous access token stays good until it expires, as a request may be on its way.
+        user["previousaccesstoken"] = user["accesstoken"]?.DeepClone();
         user["accesstoken"] = token();
         user["refreshtoken"] = token();
         user["expire"] = stamp(expire);
@@ -253,7 +255,7 @@ public class Accounts
         }
         foreach (KeyValuePair<string, JsonNode> u in users)
         {
-            if (Catalogue.str(u.Value.AsObject(), kind) == value)
+            if (Catalogue.str(u.Value.AsObject(), kind) == value || (kind == "accesstoken" && Catalogue.str(u.Value.AsObject(), "previousaccesstoken") == value))
             {
                 if (checkExpiry && DateTime.ParseExact(Catalogue.str(u.Value.AsObject(), "expire"), "yyyyMMddHHmmss", CultureInfo.InvariantCulture) < DateTime.UtcNow)
                 {
