@@ -16,12 +16,24 @@ public sealed class AppSession : IDisposable
     public AppSession(string data = null)
     {
         Data = data ?? Path.Combine(Path.GetTempPath(), "fittingroom-test-" + Guid.NewGuid().ToString("N"));
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        Server = new StandInServer(port, Path.Combine(Data, "server"));
-        Server.Start();
+        // The render server takes the next port too; a port taken meanwhile is tried again with another.
+        for (int tries = 0; Server == null; tries++)
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            StandInServer server = new StandInServer(port, Path.Combine(Data, "server"));
+            try
+            {
+                server.Start();
+                Server = server;
+            }
+            catch (Exception) when (tries < 10)
+            {
+                server.Stop();
+            }
+        }
         Launch();
     }
 

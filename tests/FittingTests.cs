@@ -250,7 +250,7 @@ public class FittingTests
             LoadMgr load = FindObjMgr.getConstantMgr()._loadMgr;
             Assert.True(Engine.RunUntil(() => load.contentLabel.text == "试穿中...50%", 10));
             Assert.Equal(GlobalData.clothinfo, render.registered[0]);
-            Assert.StartsWith(U3DClient.myID + "_K100|K100|0|", render.registered[0]);
+            Assert.StartsWith(U3DClient.myID + "_K100_0|K100|0|", render.registered[0]);
             Assert.EndsWith("|" + BodyUIManager.getInstance().getBodydata_sql(), render.registered[0]);
 
             render.release.Set();
@@ -258,7 +258,7 @@ public class FittingTests
             Assert.Null(fit.upCloth);
             Assert.Equal("K100", fit.kuCloth.GetComponent<fitclothItemSelf>()._fitInfo._goodsItemData.itemno);
             Assert.Equal(3, fit.kuCloth.GetComponent<MeshFilter>().mesh.vertices.Length);
-            Assert.Contains("/download/" + U3DClient.myID + "_K100.obj", server.gets);
+            Assert.Contains("/download/" + U3DClient.myID + "_K100_0.obj", server.gets);
             Assert.Contains("/assets/clothes/K100/map/K100-2.jpg", server.gets);
             Assert.False(load.gameObject.activeSelf);
             Assert.Equal("K100", fit._basketMgr.basketDataList[0].itemno);

@@ -492,11 +492,11 @@ public class BodyUIManager
     }
 
     /// <summary>
-    /// Each device's render of a garment has its own file name.
+    /// Each device's render of a garment in a size has its own file name.
     /// </summary>
     string getRenderName()
     {
-        return U3DClient.myID + "_" + GlobalData.clothName + GlobalData.G_curCoat;
+        return U3DClient.myID + "_" + GlobalData.clothName + GlobalData.G_curCoat + "_" + GlobalData.sizeID;
     }
 
     /// <summary>
