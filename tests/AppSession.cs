@@ -19,11 +19,7 @@ public sealed class AppSession : IDisposable
         // The render server takes the next port too; a port taken meanwhile is tried again with another.
         for (int tries = 0; Server == null; tries++)
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            StandInServer server = new StandInServer(port, Path.Combine(Data, "server"));
+            StandInServer server = new StandInServer(FreePort(), Path.Combine(Data, "server"));
             try
             {
                 server.Start();
@@ -35,6 +31,16 @@ public sealed class AppSession : IDisposable
             }
         }
         Launch();
+    }
+
+    /// <summary>A loopback port free at the moment of asking.</summary>
+    public static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
     }
 
     /// <summary>Starts the app again on the same data folder (a restart).</summary>

@@ -12,15 +12,6 @@ public class CoreTests
 {
     public class Host : MonoBehaviour { }
 
-    static int freePort()
-    {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
     static MonoBehaviour startEngine()
     {
         Engine.Init(Path.Combine(Path.GetTempPath(), "coretests-" + Guid.NewGuid().ToString("N")));
@@ -36,7 +27,7 @@ public class CoreTests
 
         public Server(byte[] body)
         {
-            int port = freePort();
+            int port = AppSession.FreePort();
             url = "http://127.0.0.1:" + port + "/shoes/a_L.obj";
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
@@ -90,7 +81,7 @@ public class CoreTests
         UnityDownLoad load = new UnityDownLoad();
         UnityDownLoad.LoadStateType state = UnityDownLoad.LoadStateType.Loading;
         Texture2D tex = new Texture2D(1, 1);
-        load.toStartLoadTex(host, local, "http://127.0.0.1:" + freePort() + "/bg/b.jpg", (result, t) => { state = result; tex = t; }, true);
+        load.toStartLoadTex(host, local, "http://127.0.0.1:" + AppSession.FreePort() + "/bg/b.jpg", (result, t) => { state = result; tex = t; }, true);
 
         Assert.True(Engine.RunUntil(() => state != UnityDownLoad.LoadStateType.Loading, 10));
         Assert.Equal(UnityDownLoad.LoadStateType.LoadFailed, state);

@@ -22,15 +22,6 @@ using ZXing;
 [Collection("Engine")]
 public class FittingTests
 {
-    static int freePort()
-    {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
     /// <summary>
     /// The app's server: a POST is answered by its funtype (answer), a GET of an .obj with a
     /// triangle and of a picture with a PNG.
@@ -46,7 +37,7 @@ public class FittingTests
 
         public AppServer()
         {
-            url = "http://127.0.0.1:" + freePort();
+            url = "http://127.0.0.1:" + AppSession.FreePort();
             listener.Prefixes.Add(url + "/");
             listener.Start();
             Task.Run(serve);
@@ -271,7 +262,7 @@ public class FittingTests
     {
         using (AppServer server = new AppServer())
         {
-            FittingMgr fit = startApp(server, freePort());
+            FittingMgr fit = startApp(server, AppSession.FreePort());
             fit.goodsItemDataToFit(goods("T200", 0), FittingMgr.FitPreType.GoodsPre);
 
             ToastMgr toast = FindObjMgr.getConstantMgr()._toastMgr;
@@ -348,7 +339,7 @@ public class FittingTests
                 : value.Contains("\"page\":1") ? page(value, "A", 20)
                 : value.Contains("\"page\":2") ? page(value, "B", 5)
                 : page(value, "C", 0);
-            startApp(server, freePort());
+            startApp(server, AppSession.FreePort());
             GoodsMgr goods = FindObjMgr.getConstantMgr()._GoodsMgr;
             refreshGoodsMgr refresh = FindObjMgr.getConstantMgr()._refreshGoodsMgr;
             Assert.True(Engine.RunUntil(() => goods.clothesObjList.Count == 20, 10));
@@ -381,7 +372,7 @@ public class FittingTests
             server.answer = (funtype, value) => funtype != "matchData" ? null
                 : value.Contains("\"page\":1") ? page(value, "M", 20)
                 : page(value, "N", 3);
-            startApp(server, freePort());
+            startApp(server, AppSession.FreePort());
             MatchMgr matches = FindObjMgr.getMainMgr()._matchMgr;
             Assert.True(Engine.RunUntil(() => matches.matchItemList.Count == 20, 10));
 
@@ -468,7 +459,7 @@ public class FittingTests
                 + "\"left_wrist\":{\"x\":45,\"y\":250},\"right_wrist\":{\"x\":155,\"y\":250},\"left_hip\":{\"x\":80,\"y\":260},\"right_hip\":{\"x\":120,\"y\":260},"
                 + "\"left_ankle\":{\"x\":80,\"y\":470},\"right_ankle\":{\"x\":120,\"y\":470}}}]}";
             server.answer = (funtype, value) => funtype == AiDetectLoadMgr.detectPath ? person : null;
-            startApp(server, freePort());
+            startApp(server, AppSession.FreePort());
             string photo = Path.Combine(Application.persistentDataPath, "photo.png");
             File.WriteAllBytes(photo, new Texture2D(30, 40).EncodeToPNG());
             Engine.CameraImagePath = photo;
@@ -535,7 +526,7 @@ public class FittingTests
         using (AppServer server = new AppServer())
         {
             server.answer = (funtype, value) => funtype == "clothesData" ? page(value, "A", 10) : null;
-            startApp(server, freePort());
+            startApp(server, AppSession.FreePort());
             GoodsMgr goods = FindObjMgr.getConstantMgr()._GoodsMgr;
             Assert.True(Engine.RunUntil(() => goods.clothesObjList.Count == 10, 10));
             BarcodeWriterPixelData writer = new BarcodeWriterPixelData();

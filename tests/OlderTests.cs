@@ -30,15 +30,6 @@ public class OlderTests
         "<matchdata><human sex=\"1\" pose=\"A\" version=\"A2\"/>" +
         "<match>male|m1|m1|A|01||assetversion:A1|0.5,0.5</match></matchdata>";
 
-    static int freePort()
-    {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
     /// <summary>
     /// "Main Camera" with Global and Constant, as the start makes it, with the catalogue read in.
     /// Global's own loading, which starts with the first frame, is pointed at dataroot: by default a
@@ -83,7 +74,7 @@ public class OlderTests
     [Fact]
     public void GlobalLoadsTheCatalogueBySexAndTypeThenTheOutfitsAndTheAtlases()
     {
-        int port = freePort();
+        int port = AppSession.FreePort();
         string root = "http://127.0.0.1:" + port + "/";
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add(root);
@@ -216,7 +207,7 @@ public class OlderTests
     [Fact]
     public void BookmarkingAnOutfitKeepsItForTheSexAndTellsTheServer()
     {
-        int port = freePort();
+        int port = AppSession.FreePort();
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();

@@ -19,15 +19,6 @@ public class ServiceTests : IDisposable
         NordedexApi.instance = null;
     }
 
-    static int freePort()
-    {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
     static NordedexApi apiAt(string url)
     {
         Engine.Init(Path.Combine(Path.GetTempPath(), "servicetests-" + Guid.NewGuid().ToString("N")));
@@ -39,7 +30,7 @@ public class ServiceTests : IDisposable
     [Fact]
     public void ACallPostsItsFuntypeAndTheJsonOfItsArgumentsAndHandsOnTheReply()
     {
-        int port = freePort();
+        int port = AppSession.FreePort();
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
@@ -72,7 +63,7 @@ public class ServiceTests : IDisposable
     public void ARefusedConnectionGivesError()
     {
         string result = null;
-        apiAt("http://127.0.0.1:" + freePort() + "/dataapi/nordedex").getConfig(r => result = r);
+        apiAt("http://127.0.0.1:" + AppSession.FreePort() + "/dataapi/nordedex").getConfig(r => result = r);
 
         Assert.True(Engine.RunUntil(() => result != null, 10));
         Assert.Equal("ERROR", result);

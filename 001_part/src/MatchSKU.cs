@@ -45,22 +45,9 @@ public class MatchSKU : MonoBehaviour
         iconSprite.spriteName = sprites[selectindex];
         for (int i = 0; i < sprites.size; i++)
         {
-            GameObject btn = Object.Instantiate(ColorPrefab) as GameObject;
-            btn.transform.parent = ColorRoot;
-            btn.transform.localScale = new Vector3(1f, 1f, 1f);
-            btn.transform.localPosition = new Vector3(112 + (i % 6) * 85, -(i / 6) * 70, 0);
-            btn.GetComponent<UISprite>().atlas = ca.clothAtlas;
-            btn.GetComponent<UISprite>().spriteName = sprites[i];
-            SKUColorBtn colorbtn = btn.GetComponent<SKUColorBtn>();
-            colorbtn.index = i;
-            colorbtn.colorvalue = ca.getColorValue(i);
-            colorbtn.clothButton = curClothItem;
-            colorbtn.iconSprite = iconSprite;
-            colorbtn.At = ca.clothAtlas;
+            SKUColorBtn colorbtn = SKUController.addColorBtn(ColorPrefab, ColorRoot, ca, sprites[i], i, curClothItem, iconSprite, i == selectindex);
             colorbtn.IsMatchSKU = true;
             colorbtn.IsTryWindow = false;
-            colorbtn.IsBeSelect = i == selectindex;
-            btn.transform.Find("Outline").GetComponent<UISprite>().spriteName = colorbtn.IsBeSelect ? "colorokBG" : "colorBG";
         }
     }
 

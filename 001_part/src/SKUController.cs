@@ -67,23 +67,32 @@ public class SKUController : MonoBehaviour
         iconSprite.spriteName = sprites[curSelectColorIndex];
         for (int i = 0; i < sprites.size; i++)
         {
-            GameObject btn = UnityEngine.Object.Instantiate(ColorPrefab) as GameObject;
-            btn.transform.parent = ColorRoot;
-            btn.transform.localScale = new Vector3(1f, 1f, 1f);
-            btn.transform.localPosition = new Vector3(112 + (i % 6) * 85, -(i / 6) * 70, 0);
-            btn.GetComponent<UISprite>().atlas = ca.clothAtlas;
-            btn.GetComponent<UISprite>().spriteName = sprites[i];
-            SKUColorBtn colorbtn = btn.GetComponent<SKUColorBtn>();
-            colorbtn.index = i;
-            colorbtn.colorvalue = ca.getColorValue(i);
-            colorbtn.clothButton = curCloth;
+            SKUColorBtn colorbtn = addColorBtn(ColorPrefab, ColorRoot, ca, sprites[i], i, curCloth, iconSprite, i == curSelectColorIndex);
             colorbtn.basktButton = Global.getBasketItem(ca.AtlasIndex);
-            colorbtn.iconSprite = iconSprite;
-            colorbtn.At = ca.clothAtlas;
             colorbtn.IsMatchSKU = false;
-            colorbtn.IsBeSelect = i == curSelectColorIndex;
-            btn.transform.Find("Outline").GetComponent<UISprite>().spriteName = colorbtn.IsBeSelect ? "colorokBG" : "colorBG";
         }
+    }
+
+    /// <summary>
+    /// The i-th colour button of a size/colour window (six a row), its outline marking the colour chosen.
+    /// </summary>
+    public static SKUColorBtn addColorBtn(GameObject ColorPrefab, Transform ColorRoot, cloth_attribute ca, string sprite, int i, GameObject cloth, UISprite iconSprite, bool isSelect)
+    {
+        GameObject btn = UnityEngine.Object.Instantiate(ColorPrefab) as GameObject;
+        btn.transform.parent = ColorRoot;
+        btn.transform.localScale = new Vector3(1f, 1f, 1f);
+        btn.transform.localPosition = new Vector3(112 + (i % 6) * 85, -(i / 6) * 70, 0);
+        btn.GetComponent<UISprite>().atlas = ca.clothAtlas;
+        btn.GetComponent<UISprite>().spriteName = sprite;
+        SKUColorBtn colorbtn = btn.GetComponent<SKUColorBtn>();
+        colorbtn.index = i;
+        colorbtn.colorvalue = ca.getColorValue(i);
+        colorbtn.clothButton = cloth;
+        colorbtn.iconSprite = iconSprite;
+        colorbtn.At = ca.clothAtlas;
+        colorbtn.IsBeSelect = isSelect;
+        btn.transform.Find("Outline").GetComponent<UISprite>().spriteName = isSelect ? "colorokBG" : "colorBG";
+        return colorbtn;
     }
 
     int getSelectSizeIndex()
