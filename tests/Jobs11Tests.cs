@@ -175,7 +175,10 @@ public class Jobs11Tests
             {
                 string code = Sms(app, Member, "call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput " + Member, "call SetLoginMgr.getsmsBtn_OnClick");
                 SetLoginMgr.yan = "another-salt";
-                string screen = app.Run("input SetLoginMgr.smsInput " + code, "call SetLoginMgr.loginBtn_OnClick", "wait 0.5", "show");
+                app.Run("input SetLoginMgr.smsInput " + code, "call SetLoginMgr.loginBtn_OnClick");
+                // The reply comes from the server stand-in, which may answer after the tap.
+                app.Until(() => app.Run("show").Contains("登录数据异常，请重新登录！"));
+                string screen = app.Run("show");
                 Assert.Contains("登录数据异常，请重新登录！", screen);
                 Assert.Contains("[SetLoginMgr]", screen);
                 Assert.False(PlayerPrefs.HasKey("LoginType"));

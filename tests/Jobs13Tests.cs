@@ -68,7 +68,9 @@ public class Jobs13Tests
             Assert.Contains("_toastMgr/mainLabel: 已经是第一套了", app.Run("call MatchMgr.lastBtn_click", "show"));
             string end = app.Run("call MatchMgr.nextBtn_click", "call MatchMgr.nextBtn_click", "call MatchMgr.nextBtn_click", "show");
             Assert.Contains("_toastMgr/mainLabel: 已经是最后一套了", end);
-            Assert.Equal(new[] { "F3001", "F3002", "F3003" }, Cards(end, "_matchMgr/cardHorizontal/cardScrollView/_UICenterOnChild"));
+            // The cards' pictures come from the server stand-in, which may answer after the taps.
+            app.Until(() => Cards(app.Run("show"), "_matchMgr/cardHorizontal/cardScrollView/_UICenterOnChild").Length == 3);
+            Assert.Equal(new[] { "F3001", "F3002", "F3003" }, Cards(app.Run("show"), "_matchMgr/cardHorizontal/cardScrollView/_UICenterOnChild"));
             string records = Records(app);
             Assert.True(records.IndexOf("\"match_ids\":\"F3002\"") < records.IndexOf("\"match_ids\":\"F3003\""));
 
