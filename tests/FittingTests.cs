@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -12,7 +10,6 @@ using System.Web;
 using MyServerData;
 using UnityEngine;
 using Xunit;
-using ZXing;
 
 /// <summary>
 /// The fitting screen and the managers around it, in the current app's scene (mainMgr and
@@ -226,38 +223,6 @@ public class FittingTests
     }
 
     [Fact]
-    public void AGarmentIsRenderedForTheBodyWithItsProgressShownAndPutOnTheModel()
-    {
-        using (AppServer server = new AppServer())
-        using (RenderServer render = new RenderServer())
-        {
-            FittingMgr fit = startApp(server, render.port);
-            goodsItemData trousers = goods("K100", 1);
-            colorItemData blue = new colorItemData();
-            blue.itemno = "K100-2";
-            trousers.clothesColorList.Add(blue);
-            fit.goodsItemDataToFit(trousers, FittingMgr.FitPreType.GoodsDetail, "K100");
-
-            LoadMgr load = FindObjMgr.getConstantMgr()._loadMgr;
-            Assert.True(Engine.RunUntil(() => load.contentLabel.text == "试穿中...50%", 10));
-            Assert.Equal(GlobalData.clothinfo, render.registered[0]);
-            Assert.StartsWith(U3DClient.myID + "_K100_0|K100|0|", render.registered[0]);
-            Assert.EndsWith("|" + BodyUIManager.getInstance().getBodydata_sql(), render.registered[0]);
-
-            render.release.Set();
-            Assert.True(Engine.RunUntil(() => fit.kuCloth != null, 10));
-            Assert.Null(fit.upCloth);
-            Assert.Equal("K100", fit.kuCloth.GetComponent<fitclothItemSelf>()._fitInfo._goodsItemData.itemno);
-            Assert.Equal(3, fit.kuCloth.GetComponent<MeshFilter>().mesh.vertices.Length);
-            Assert.Contains("/download/" + U3DClient.myID + "_K100_0.obj", server.gets);
-            Assert.Contains("/assets/clothes/K100/map/K100-2.jpg", server.gets);
-            Assert.False(load.gameObject.activeSelf);
-            Assert.Equal("K100", fit._basketMgr.basketDataList[0].itemno);
-            Assert.False(FindObjMgr.getMainMgr().Doll.transform.Find("leg").gameObject.activeSelf);
-        }
-    }
-
-    [Fact]
     public void ARenderServerThatCannotBeReachedEndsTheFittingWithAConnectionToast()
     {
         using (AppServer server = new AppServer())
@@ -290,36 +255,6 @@ public class FittingTests
         }
     }
 
-    [Fact]
-    public void AnOutfitWithoutItsPiecesFetchesThemAndWearsEachInTurn()
-    {
-        using (AppServer server = new AppServer())
-        using (RenderServer render = new RenderServer())
-        {
-            server.answer = (funtype, value) => funtype == "getMatchData"
-                ? "{\"code\":1,\"data\":[{\"match_ids\":\"m1\",\"models_clothesList\":[{\"itemno\":\"S1\",\"stuffix\":\"_K\",\"up\":0},{\"itemno\":\"S1\",\"stuffix\":\"_C\",\"up\":1}]}]}"
-                : null;
-            render.release.Set();
-            FittingMgr fit = startApp(server, render.port);
-            matchItemData outfit = new matchItemData();
-            outfit.match_ids = "m1";
-            fit.matchtoFitting(outfit, FittingMgr.FitPreType.MatchFitPre);
-
-            Assert.True(Engine.RunUntil(() => fit.upCloth != null && fit.kuCloth != null, 15));
-            Assert.Contains("\"m1\"", server.postsOf("getMatchData")[0]);
-            Assert.Equal(1, outfit.ishaveload);
-            Assert.Equal(2, render.registered.Count);
-            Assert.Contains("|S1_K|", render.registered[0]);
-            Assert.Contains("|S1_C|", render.registered[1]);
-            // The suit is in the basket by its top alone, and its bottom comes off with the top.
-            Assert.Single(fit._basketMgr.basketDataList);
-            fit.DestroyUpCloth(true);
-            Assert.Null(fit.kuCloth);
-            Assert.True(FindObjMgr.getMainMgr().Doll.transform.Find("leg").gameObject.activeSelf);
-            Assert.Empty(fit._basketMgr.basketDataList);
-        }
-    }
-
     static string page(string value, string prefix, int count)
     {
         StringBuilder items = new StringBuilder();
@@ -328,40 +263,6 @@ public class FittingTests
             items.Append(i == 0 ? "" : ",").Append("{\"itemno\":\"" + prefix + i + "\",\"match_ids\":\"" + prefix + i + "\"}");
         }
         return "{\"code\":1,\"data\":[" + items + "]}";
-    }
-
-    [Fact]
-    public void TheGoodsListLoadsItsNextPageAtTheEndOfTheScrollUntilAPageIsEmpty()
-    {
-        using (AppServer server = new AppServer())
-        {
-            server.answer = (funtype, value) => funtype != "clothesData" ? null
-                : value.Contains("\"page\":1") ? page(value, "A", 20)
-                : value.Contains("\"page\":2") ? page(value, "B", 5)
-                : page(value, "C", 0);
-            startApp(server, AppSession.FreePort());
-            GoodsMgr goods = FindObjMgr.getConstantMgr()._GoodsMgr;
-            refreshGoodsMgr refresh = FindObjMgr.getConstantMgr()._refreshGoodsMgr;
-            Assert.True(Engine.RunUntil(() => goods.clothesObjList.Count == 20, 10));
-
-            goods.scrollBar.value = 0.5f;
-            refresh.updateRefresh(goods.scrollBar);
-            goods.scrollBar.value = 1f;
-            refresh.updateRefresh(goods.scrollBar);
-            Assert.True(Engine.RunUntil(() => goods.clothesObjList.Count == 25, 10));
-            Assert.Equal(25, refresh.initIndex);
-            Assert.Equal("B4", goods.clothesObjList[24].name);
-            Assert.Equal(new Vector3(-178, -12 * 550, 0), goods.clothesObjList[24].transform.localPosition);
-
-            refresh.updateRefresh(goods.scrollBar);
-            Assert.True(Engine.RunUntil(() => !refresh.IsCanRefresh, 10));
-            refresh.updateRefresh(goods.scrollBar);
-            Engine.RunFor(0.3f);
-            List<string> pages = server.postsOf("clothesData");
-            Assert.Equal(3, pages.Count);
-            Assert.Contains("\"page\":3", pages[2]);
-            Assert.Equal(25, goods.clothesObjList.Count);
-        }
     }
 
     [Fact]
@@ -433,122 +334,5 @@ public class FittingTests
         Assert.Equal(50f, GlobalData.G_Weight, 3);
         // The weight range grows with the height: 40-80 kg at 166 cm, 43.4-86.7 kg at 180 cm.
         Assert.Equal((50f - 40f * 180f / 166f) / (40f * 180f / 166f), weight.GetComponent<UISlider>().value, 4);
-    }
-
-    [Fact]
-    public void APhotoSearchKeepsTheOutfitsScoringAtLeastTheLimitBestFirst()
-    {
-        DeSearchClass found = new DeSearchClass();
-        foreach (var r in new[] { ("m3", 0.4f), ("m1", 0.7f), ("m2", 0.9f), ("m1", 0.6f), ("m4", 0.55f) })
-        {
-            searchResult one = new searchResult();
-            one.brief = r.Item1;
-            one.score = r.Item2;
-            found.result.Add(one);
-        }
-        Assert.Equal(new List<string> { "m2", "m1", "m4" }, AISearchMgr.getMatchIds(found, 0.55f));
-    }
-
-    [Fact]
-    public void TheBodyPhotoIsSentToBeMeasuredAndItsPointsBecomeTheBodyRows()
-    {
-        using (AppServer server = new AppServer())
-        {
-            string person = "{\"person_num\":1,\"person_info\":[{\"location\":{\"height\":500,\"width\":200,\"top\":10,\"left\":10},\"body_parts\":{"
-                + "\"left_shoulder\":{\"x\":60,\"y\":100},\"right_shoulder\":{\"x\":140,\"y\":100},\"left_elbow\":{\"x\":50,\"y\":180},\"right_elbow\":{\"x\":150,\"y\":180},"
-                + "\"left_wrist\":{\"x\":45,\"y\":250},\"right_wrist\":{\"x\":155,\"y\":250},\"left_hip\":{\"x\":80,\"y\":260},\"right_hip\":{\"x\":120,\"y\":260},"
-                + "\"left_ankle\":{\"x\":80,\"y\":470},\"right_ankle\":{\"x\":120,\"y\":470}}}]}";
-            server.answer = (funtype, value) => funtype == AiDetectLoadMgr.detectPath ? person : null;
-            startApp(server, AppSession.FreePort());
-            string photo = Path.Combine(Application.persistentDataPath, "photo.png");
-            File.WriteAllBytes(photo, new Texture2D(30, 40).EncodeToPNG());
-            Engine.CameraImagePath = photo;
-            PlayerInfo.height = 170;
-            PlayerInfo.weight = 60;
-            PlayerInfo.bmi = 60f / (1.7f * 1.7f);
-
-            AiDetectMgr detect = FindObjMgr.getConstantMgr()._aiDetectMgr;
-            detect._aiDetectTakeMgr.toShow(0);
-            Engine.RunFor(0.2f);
-            detect._aiDetectTakeMgr.shotBtn_OnClick();
-            Assert.True(Engine.RunUntil(() => detect._aiDetectOKMgr.gameObject.activeSelf && detect._aiDetectOKMgr.bodyItemDataList.Count == 7, 10));
-
-            Assert.Equal(Convert.ToBase64String(File.ReadAllBytes(photo)), server.postsOf(AiDetectLoadMgr.detectPath)[0]);
-            Assert.False(detect._aiDetectTakeMgr.gameObject.activeSelf);
-            Assert.Equal(170f, detect._aiDetectOKMgr.bodyItemDataList[0].value);
-        }
-    }
-
-    /// <summary>
-    /// A PNG of BGRA pixels (rows from the top), for the camera to show.
-    /// </summary>
-    static byte[] png(byte[] bgra, int width, int height)
-    {
-        MemoryStream raw = new MemoryStream();
-        using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Optimal, true))
-        {
-            for (int i = 0; i < bgra.Length; i += 4)
-            {
-                if (i % (width * 4) == 0)
-                {
-                    z.WriteByte(0);
-                }
-                z.Write(new byte[] { bgra[i + 2], bgra[i + 1], bgra[i], bgra[i + 3] }, 0, 4);
-            }
-        }
-        MemoryStream file = new MemoryStream();
-        file.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
-        byte[] ihdr = { 0, 0, (byte)(width >> 8), (byte)width, 0, 0, (byte)(height >> 8), (byte)height, 8, 6, 0, 0, 0 };
-        foreach (var chunk in new[] { ("IHDR", ihdr), ("IDAT", raw.ToArray()), ("IEND", new byte[0]) })
-        {
-            byte[] body = Encoding.ASCII.GetBytes(chunk.Item1).Concat(chunk.Item2).ToArray();
-            uint crc = 0xFFFFFFFF;
-            foreach (byte b in body)
-            {
-                crc ^= b;
-                for (int k = 0; k < 8; k++)
-                {
-                    crc = (crc >> 1) ^ (0xEDB88320 & (uint)-(int)(crc & 1));
-                }
-            }
-            crc = ~crc;
-            int n = chunk.Item2.Length;
-            file.Write(new byte[] { (byte)(n >> 24), (byte)(n >> 16), (byte)(n >> 8), (byte)n }, 0, 4);
-            file.Write(body, 0, body.Length);
-            file.Write(new byte[] { (byte)(crc >> 24), (byte)(crc >> 16), (byte)(crc >> 8), (byte)crc }, 0, 4);
-        }
-        return file.ToArray();
-    }
-
-    [Fact]
-    public void AShopLinksQRCodeInTheCameraOpensThatGarmentInTheGoodsList()
-    {
-        using (AppServer server = new AppServer())
-        {
-            server.answer = (funtype, value) => funtype == "clothesData" ? page(value, "A", 10) : null;
-            startApp(server, AppSession.FreePort());
-            GoodsMgr goods = FindObjMgr.getConstantMgr()._GoodsMgr;
-            Assert.True(Engine.RunUntil(() => goods.clothesObjList.Count == 10, 10));
-            BarcodeWriterPixelData writer = new BarcodeWriterPixelData();
-            writer.Format = BarcodeFormat.QR_CODE;
-            writer.Options.Width = 160;
-            writer.Options.Height = 160;
-            var qr = writer.Write("http://shop/app/pcbuy.html?goods_id=A7&gd=1");
-            Engine.CameraImagePath = Path.Combine(Application.persistentDataPath, "qr.png");
-            File.WriteAllBytes(Engine.CameraImagePath, png(qr.Pixels, qr.Width, qr.Height));
-
-            goods.scanBtn_OnClick();
-            goodsDetailSelf detail = FindObjMgr.getConstantMgr()._goodsDetailSelf;
-            Assert.True(Engine.RunUntil(() => detail._goodsItemData != null, 10));
-            Assert.Equal("A7", detail._goodsItemData.itemno);
-            Assert.True(detail.gameObject.activeSelf);
-            Assert.Equal(mainMgr.GoodsState, FindObjMgr.getMainMgr().curMainState);
-            Assert.False(FindObjMgr.getQRScanManager().gameObject.activeSelf);
-
-            // A garment not in the list shown is searched for by its number.
-            FindObjMgr.getQRScanManager().toGoodsByCode("Z9");
-            Assert.True(Engine.RunUntil(() => server.postsOf("Search").Count == 1, 10));
-            Assert.Contains("\"key\":\"Z9\"", server.postsOf("Search")[0]);
-        }
     }
 }

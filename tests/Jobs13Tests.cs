@@ -218,7 +218,7 @@ public class Jobs13Tests
         using (AppSession app = Consented())
         {
             Engine.CameraImagePath = Path.Combine(app.Data, "qr.png");
-            File.WriteAllBytes(Engine.CameraImagePath, Png(new QRCodeWriter().encode("W1004", BarcodeFormat.QR_CODE, 200, 200)));
+            File.WriteAllBytes(Engine.CameraImagePath, Png(new QRCodeWriter().encode(app.Server.Base + "/app/pcbuy.html?goods_id=W1004&gd=1", BarcodeFormat.QR_CODE, 200, 200)));
             app.Run("call MatchMgr.scanBtn_OnClick");
             Assert.True(app.Until(() => FindObjMgr.getConstantMgr()._goodsDetailSelf.gameObject.activeSelf));
             string detail = app.Run("wait 0.5", "show");

@@ -196,6 +196,8 @@ public class Jobs14Tests
             app.Run("call #1/uishoesItemSelf.ShoesBtn_Click");
             Assert.True(app.Until(() => ModelShoes().Root_L.Find("f_shoes_2_L") != null));
             Assert.Equal("f_shoes_2", PlayerPrefs.GetString("shoes_female"));
+            // The server's box: six faces of four corners, each corner a vertex of its own.
+            Assert.Equal(24, ModelShoes().Root_L.Find("f_shoes_2_L").GetComponent<MeshFilter>().mesh.vertices.Length);
 
             app.Launch();
             Assert.True(app.Until(() => ModelShoes().Root_L.Find("f_shoes_2_L") != null && ModelShoes().Root_R.Find("f_shoes_2_R") != null));

@@ -19,14 +19,4 @@ public class ClothItemAssetManager : MonoBehaviour
     {
         Application.OpenURL(ClothItem.GetComponent<cloth_attribute>().clothURL);
     }
-
-    /// <summary>
-    /// Drops the cloth from the bookmarks and lays the bookmark list out again.
-    /// </summary>
-    public void DeletCollectbtn_OnClick()
-    {
-        Global.CollectRemove(ClothItem.GetComponent<cloth_attribute>().clothName);
-        ClothItem.GetComponent<ClothItemManager>().tofalse();
-        ClothItem.GetComponent<ClothItemManager>().ClothMenu.resetClothItemByType(Global.G_menu_name[GlobalData.SEX].Count - 1);
-    }
 }

@@ -475,10 +475,5 @@ public class FittingMgr : MonoBehaviour
         togoodsPanel.SetActive(false);
         FindObjMgr.getMainMgr().toGoods(true);
     }
-
-    public void togoodsCloseBtn_OnClick()
-    {
-        togoodsPanel.SetActive(false);
-    }
     #endregion
 }

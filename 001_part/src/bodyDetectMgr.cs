@@ -36,10 +36,4 @@ public class bodyDetectMgr : MonoBehaviour
         toClose();
         bodytakePanel.GetComponent<bodytakeMgr>().toShow(0);
     }
-
-    public void helpTakeBtn_OnClick()
-    {
-        toClose();
-        bodytakePanel.GetComponent<bodytakeMgr>().toShow(1);
-    }
 }

@@ -4,32 +4,16 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
+/// <summary>Panel rules the start's taps do not reach: a notice seen once, a licence panel closed, the model's own
+/// drag and pinch (ScaleAndRotate, which the code attaches to nothing).</summary>
 [Collection("Engine")]
-public class EngineTests
+public class PanelTests
 {
     static string startEngine(string folder = null)
     {
-        folder = folder ?? Path.Combine(Path.GetTempPath(), "enginetests-" + Guid.NewGuid().ToString("N"));
+        folder = folder ?? Path.Combine(Path.GetTempPath(), "paneltests-" + Guid.NewGuid().ToString("N"));
         Engine.Init(folder);
         return folder;
-    }
-
-    [Fact]
-    public void TheArResetCoroutineWaitsATenthOfASecondThenShowsTheStopButton()
-    {
-        startEngine();
-        EasyARMgr ar = null;
-        Engine.LoadScene(() => ar = new GameObject("EasyARPanel").AddComponent<EasyARMgr>());
-        ar.toShow();
-        float started = Time.time;
-
-        ar.toReset();
-        Assert.False(ar._SurfaceTrackerFrameFilter.enabled);
-
-        Assert.True(Engine.RunUntil(() => ar._SurfaceTrackerFrameFilter.enabled, 5));
-        Assert.True(Time.time - started >= 0.1f);
-        Assert.True(ar.StopBtn.activeSelf);
-        Assert.False(ar.StartBtn.activeSelf);
     }
 
     static NoticeManger noticePanel()
@@ -70,21 +54,6 @@ public class EngineTests
     }
 
     [Fact]
-    public void ACopiedPanelZoomsOnlyItsOwnPicture()
-    {
-        startEngine();
-        LicenseMgr first = null;
-        Engine.LoadScene(() => first = new GameObject("LicensePanel").AddComponent<LicenseMgr>());
-        LicenseMgr copy = Object.Instantiate(first.gameObject).GetComponent<LicenseMgr>();
-
-        copy.scaleBtn_Click();
-
-        Assert.Same(copy.transform, copy.mainTex.parent);
-        Assert.Equal(new Vector3(2, 2, 2), copy.mainTex.localScale);
-        Assert.Equal(new Vector3(1, 1, 1), first.mainTex.localScale);
-    }
-
-    [Fact]
     public void AOneFingerDragTurnsTheModelAndAPinchGrowsIt()
     {
         startEngine();
@@ -101,19 +70,5 @@ public class EngineTests
         Engine.Frame();
         Engine.SetTouches();
         Assert.Equal(1.5f, model.transform.localScale.x, 3);
-    }
-
-    [Fact]
-    public void AConfigReplyKeepsTheDefaultsOfTheFieldsItLeavesOut()
-    {
-        configData config = JsonUtility.FromJson<configData>(
-            "{\"code\":\"0\",\"domain\":\"http://127.0.0.1:5000\",\"webip\":[\"127.0.0.1\"],\"webport\":5001}");
-
-        Assert.Equal("http://127.0.0.1:5000", config.domain);
-        Assert.Equal(new[] { "127.0.0.1" }, config.webip);
-        Assert.Equal(5001, config.webport);
-        Assert.Equal(1088, config.faceport);
-        Assert.Equal("36", config.update_build);
-        Assert.Equal("", config.url_data);
     }
 }
