@@ -222,17 +222,27 @@ public class Jobs11Tests
             string code = Sms(app, Member, "call pwdMgr.toShow", "input pwdMgr.mobileInput " + Member, "call pwdMgr.getMsgBtn_OnClick");
             Assert.False(ForgetPassword.IsCanClicksubBtn);
             Assert.Matches("getMsgBtnLabel: 5\\d", app.Run("wait 0.5", "show"));
-            string screen = app.Run("input pwdMgr.msgcodeInput " + code, "input pwdMgr.newpasswordInput 24680", "call pwdMgr.submitBtn_OnClick", "wait 0.5", "show");
-            Assert.DoesNotContain("[pwdMgr]", screen);
+            app.Run("input pwdMgr.msgcodeInput " + code, "input pwdMgr.newpasswordInput 24680", "call pwdMgr.submitBtn_OnClick");
+            Assert.True(app.Until(() => UnityEngine.Object.FindObjectOfType<pwdMgr>() == null));
             Assert.Equal("24680", (string)User(app, Member)["password"]);
 
             app.Run("call changPwdOnClick.toShow", "input changPwdOnClick.mobileLabel " + Member, "input changPwdOnClick.oldpasswordInput 111111",
-                "input changPwdOnClick.newpasswordInput 13579", "input changPwdOnClick.renewpasswordInput 13579", "call changPwdOnClick.ChnagePWD_onClick", "wait 0.5");
+                "input changPwdOnClick.newpasswordInput 13579", "input changPwdOnClick.renewpasswordInput 13579", "call changPwdOnClick.ChnagePWD_onClick");
+            Assert.True(app.Until(() => FindObjMgr.getConstant().ToastPanel.GetComponentInChildren<UILabel>().text == "原密码错误"));
             Assert.Equal("24680", (string)User(app, Member)["password"]);
             Assert.True(UnityEngine.Object.FindObjectOfType<changPwdOnClick>() != null);
-            app.Run("input changPwdOnClick.oldpasswordInput 24680", "call changPwdOnClick.ChnagePWD_onClick", "wait 0.5");
+            app.Run("input changPwdOnClick.oldpasswordInput 24680", "call changPwdOnClick.ChnagePWD_onClick");
+            Assert.True(app.Until(() => UnityEngine.Object.FindObjectOfType<changPwdOnClick>() == null));
             Assert.Equal("13579", (string)User(app, Member)["password"]);
-            Assert.True(UnityEngine.Object.FindObjectOfType<changPwdOnClick>() == null);
+
+            // Logged in by SMS, after a restart the change asks for no old password (a code user never chose one).
+            code = Sms(app, Member, "call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput " + Member, "call SetLoginMgr.getsmsBtn_OnClick");
+            app.Run("input SetLoginMgr.smsInput " + code, "call SetLoginMgr.loginBtn_OnClick");
+            Assert.True(app.Until(() => PlayerPrefs.HasKey("curAccount")));
+            app.Launch();
+            app.Run("call changPwdOnClick.toShow", "input changPwdOnClick.newpasswordInput 97531", "input changPwdOnClick.renewpasswordInput 97531", "call changPwdOnClick.ChnagePWD_onClick");
+            Assert.True(app.Until(() => UnityEngine.Object.FindObjectOfType<changPwdOnClick>() == null));
+            Assert.Equal("97531", (string)User(app, Member)["password"]);
         }
     }
 
@@ -289,7 +299,8 @@ public class Jobs11Tests
             foreach (string name in new[] { "old.unity3d", "old.png" })
                 File.SetLastAccessTime(Path.Combine(cache, name), DateTime.Now.AddDays(-40));
 
-            app.Run("call FirstYSMgr.okBtn_OnClick", "call mainMgr.meBtn_OnClick", "call SetMgr.licenseBtn_OnClick", "call LicenseMgr.scaleBtn_Click");
+            Assert.Contains("sexLabel: 女", app.Run("call FirstYSMgr.okBtn_OnClick", "call mainMgr.meBtn_OnClick", "show"));
+            app.Run("call SetMgr.licenseBtn_OnClick", "call LicenseMgr.scaleBtn_Click");
             LicenseMgr licence = UnityEngine.Object.FindObjectOfType<LicenseMgr>();
             Assert.Equal(2f, licence.mainTex.localScale.x);
             app.Run("call LicenseMgr.scaleBtn_Click");

@@ -105,15 +105,16 @@ public class Jobs15Tests
             app.Run("call EasyARMgr.resetBtn_click");
             Assert.True(app.Until(() => ar._SurfaceTrackerFrameFilter.enabled, 1));
 
-            Assert.Contains("[ARVideoMgr]", app.Run("call ARVideoMgr.toShow", "wait 1", "show"));
+            string screen = app.Run("call ARVideoMgr.toShow", "call EasyARMgr.toclose", "wait 1", "show");
+            Assert.Contains("[ARVideoMgr]", screen);
+            Assert.DoesNotContain("[EasyARMgr]", screen);
             ARVideoMgr video = Object.FindObjectOfType<ARVideoMgr>();
             Assert.InRange(video.TimeSprite.width, 400, 560);
-            Assert.DoesNotContain("[ARVideoMgr]", app.Run("call ARVideoMgr.toClose", "call EasyARMgr.toclose", "show"));
-            Assert.DoesNotContain("[EasyARMgr]", app.Run("show"));
             Assert.False(ar._SurfaceTrackerFrameFilter.enabled);
             Assert.True(ar.StartBtn.activeSelf);
-            // The recording's end brings the AR panel back.
-            Assert.Contains("[EasyARMgr]", app.Run("call ARVideoMgr.RecordingOver", "show"));
+            // The recording's end (8 s) brings the AR panel back.
+            Assert.True(app.Until(() => ar.gameObject.activeSelf));
+            Assert.DoesNotContain("[ARVideoMgr]", app.Run("call ARVideoMgr.toClose", "show"));
         }
     }
 

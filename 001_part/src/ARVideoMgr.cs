@@ -72,6 +72,7 @@ public class ARVideoMgr : MonoBehaviour
 
     public void StopAndPreviewRecording()
     {
+        RecordingOver();
     }
 
     public void RecordingOver()

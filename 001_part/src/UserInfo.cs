@@ -49,6 +49,7 @@ public static void init_UserInfo_2020()
             {
                 UserInfo.uniq_user_id = infos[2];
             }
+            LoginType = PlayerPrefs.GetString("LoginType", LoginType);
             FindObjMgr.getConstantMgr()._setMgr.setusername(UserInfo.uniq_user_name);
         }
         else

@@ -206,6 +206,7 @@ public class mainMgr : MonoBehaviour
         FittingMgr.sexStr = (curSex == 0 ? "female" : "male");
 
         _fittingMgr.setSex(curSex);
+        FindObjMgr.getConstantMgr()._setMgr.initsetbysex(curSex);
 
         PlayerPrefs.SetInt("sexhistory", curSex);
 
