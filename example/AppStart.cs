@@ -50,7 +50,10 @@ public static class AppStart
                     go.SetActive(false);
             // The AR recorder returns to the AR panel; the share strip offers the backgrounds (blank art).
             camera.GetComponentInChildren<ARVideoMgr>(true).ARMainPanel = camera.GetComponentInChildren<EasyARMgr>(true).gameObject;
-            camera.GetComponentInChildren<SharePanelManager>(true).BgTexture = Enumerable.Range(1, 8).Select(i => (Texture)Resources.Load("BG/BG" + i)).ToArray();
+            SharePanelManager shareStrip = camera.GetComponentInChildren<SharePanelManager>(true);
+            shareStrip.BgTexture = Enumerable.Range(1, 8).Select(i => (Texture)Resources.Load("BG/BG" + i)).ToArray();
+            // The scene's button that lays out the share strip's backgrounds.
+            UIEventListener.Get(Engine.Placeholder("shareBgBtn", shareStrip.transform)).onClick = go => shareStrip.createShareitems();
             // The dialog prefab's buttons run its own handlers before the caller's; either button closes it.
             DialogPanelMgr dialog = ((GameObject)Resources.Load("DialogPanel")).GetComponent<DialogPanelMgr>();
             dialog.OKBtn.onClick.AddRange(new[] { new EventDelegate(dialog, "OKBtn_OnClick"), new EventDelegate(dialog, "closeBtn_OnClick") });

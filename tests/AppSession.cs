@@ -77,6 +77,13 @@ public sealed class AppSession : IDisposable
     /// <summary>Frames until the condition holds or the seconds run out.</summary>
     public bool Until(Func<bool> done, float seconds = 10) { return Engine.RunUntil(done, seconds); }
 
+    /// <summary>Frames until the screen shows the text (a server's answer arrived), then the screen.</summary>
+    public string ShowWhen(string text, float seconds = 10)
+    {
+        Until(() => Run("show").Contains(text), seconds);
+        return Run("show");
+    }
+
     public void Dispose()
     {
         Server.Stop();

@@ -54,7 +54,7 @@ public class Jobs11Tests
     {
         Assert.True(app.Until(() => UnityEngine.Object.FindObjectOfType<FirstYSMgr>() != null));
         app.Run("call FirstYSMgr.okBtn_OnClick", "call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput " + Accounts.TestMobile,
-            "call SetLoginMgr.getsmsBtn_OnClick", "wait 0.3", "input SetLoginMgr.smsInput " + Accounts.TestCode, "call SetLoginMgr.loginBtn_OnClick");
+            "call SetLoginMgr.getsmsBtn_OnClick", "input SetLoginMgr.smsInput " + Accounts.TestCode, "call SetLoginMgr.loginBtn_OnClick");
         Assert.True(app.Until(() => PlayerPrefs.HasKey("curAccount")));
     }
 
@@ -150,10 +150,12 @@ public class Jobs11Tests
         {
             string code = Sms(app, Member, "call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput " + Member, "call SetLoginMgr.getsmsBtn_OnClick");
             string wrong = code == "000000" ? "000001" : "000000";
-            Assert.Contains("验证码无效！", app.Run("input SetLoginMgr.smsInput " + wrong, "call SetLoginMgr.loginBtn_OnClick", "wait 0.3", "show"));
+            app.Run("input SetLoginMgr.smsInput " + wrong, "call SetLoginMgr.loginBtn_OnClick");
+            Assert.Contains("验证码无效！", app.ShowWhen("验证码无效！"));
             Assert.False(PlayerPrefs.HasKey("LoginType"));
 
-            string screen = app.Run("input SetLoginMgr.smsInput " + code, "call SetLoginMgr.loginBtn_OnClick", "wait 0.5", "show");
+            app.Run("input SetLoginMgr.smsInput " + code, "call SetLoginMgr.loginBtn_OnClick");
+            string screen = app.ShowWhen("登录成功！");
             Assert.Contains("登录成功！", screen);
             Assert.Contains("usernameLabel: 139****0001", screen);
             Assert.DoesNotContain("[SetLoginMgr]", screen);
@@ -177,8 +179,7 @@ public class Jobs11Tests
                 SetLoginMgr.yan = "another-salt";
                 app.Run("input SetLoginMgr.smsInput " + code, "call SetLoginMgr.loginBtn_OnClick");
                 // The reply comes from the server stand-in, which may answer after the tap.
-                app.Until(() => app.Run("show").Contains("登录数据异常，请重新登录！"));
-                string screen = app.Run("show");
+                string screen = app.ShowWhen("登录数据异常，请重新登录！");
                 Assert.Contains("登录数据异常，请重新登录！", screen);
                 Assert.Contains("[SetLoginMgr]", screen);
                 Assert.False(PlayerPrefs.HasKey("LoginType"));
@@ -200,7 +201,8 @@ public class Jobs11Tests
             Assert.Contains("请勾选下方", app.Run("call RegisterYSMgr.okBtn_click", "show"));
             string code = Sms(app, "13911112222", "call RegisterYSMgr.toggleBtn_click", "call RegisterYSMgr.okBtn_click",
                 "input SetRegisterMgr.mobileInput 13911112222", "call SetRegisterMgr.smscodeBtn_click");
-            string screen = app.Run("input SetRegisterMgr.msgcodeInput " + code, "call SetRegisterMgr.registerBtn_Click", "wait 0.5", "show");
+            app.Run("input SetRegisterMgr.msgcodeInput " + code, "call SetRegisterMgr.registerBtn_Click");
+            string screen = app.ShowWhen("usernameLabel: 139****2222");
             Assert.Contains("usernameLabel: 139****2222", screen);
             Assert.DoesNotContain("[SetRegisterMgr]", screen);
             Assert.Equal("13911112222_" + (string)User(app, "13911112222")["password"], PlayerPrefs.GetString("curAccount"));
@@ -209,7 +211,8 @@ public class Jobs11Tests
             // The older screens' register panel.
             app.Launch();
             code = Sms(app, "13722223333", "call SetPanelManager.ShowRegisterPanel", "input RegisterOnClick.mobileLabel 13722223333", "click getMsgBtn");
-            Assert.Contains("UserNameLabel: 13722223333", app.Run("input RegisterOnClick.getmsgLabel " + code, "click registerBtn", "wait 0.5", "show"));
+            app.Run("input RegisterOnClick.getmsgLabel " + code, "click registerBtn");
+            Assert.Contains("UserNameLabel: 13722223333", app.ShowWhen("UserNameLabel: 13722223333"));
             Assert.Equal("13722223333_" + (string)User(app, "13722223333")["password"], PlayerPrefs.GetString("curAccount"));
         }
     }
@@ -259,10 +262,10 @@ public class Jobs11Tests
             Assert.False(PlayerPrefs.HasKey("curAccount"));
             Assert.False(UserInfo.IsLogin_2020());
 
-            // The older set panel's log-out forgets the account and opens its log-in.
-            UserInfo.uniq_user_name = Accounts.TestMobile;
-            PlayerPrefs.SetString("curAccount", Accounts.TestMobile + "_" + Accounts.TestCode);
-            app.Run("call main.setSetState", "click CancelLoginBtn");
+            // Logged in again, the older set panel's log-out forgets the account and opens its log-in.
+            app.Run("input SetLoginMgr.mobileInput " + Accounts.TestMobile, "call SetLoginMgr.getsmsBtn_OnClick", "input SetLoginMgr.smsInput " + Accounts.TestCode, "call SetLoginMgr.loginBtn_OnClick");
+            Assert.True(app.Until(() => PlayerPrefs.HasKey("curAccount")));
+            app.Run("click SetBtn", "click CancelLoginBtn");
             Assert.Equal(string.Empty, UserInfo.uniq_user_name);
             Assert.False(PlayerPrefs.HasKey("curAccount"));
             Assert.True(UnityEngine.Object.FindObjectOfType<LoginMgr>() != null);

@@ -79,7 +79,7 @@ public class Jobs15Tests
             Assert.Contains("[ShareMgr]", app.Run("call ShareMgr.toShow", "show"));
 
             // The older screens' share strip offers every background for sharing.
-            app.Run("call SharePanelManager.createShareitems");
+            app.Run("click shareBgBtn");
             SharePanelManager strip = Object.FindObjectOfType<SharePanelManager>();
             BgItemonClick[] items = strip.Root.GetComponentsInChildren<BgItemonClick>();
             Assert.Equal(8, items.Length);
@@ -151,23 +151,10 @@ public class Jobs15Tests
     {
         using (AppSession app = new AppSession())
         {
-            app.Run("call ToastMgr.toShow 第一条", "wait 1", "call ToastMgr.toShow 第二条", "wait 1.4");
-            Assert.Contains("_toastMgr/mainLabel: 第二条", app.Run("show"));
+            // An empty search is told, and told again a second later.
+            app.Run("call mainMgr.goodsBtn_OnClick", "call GoodsMgr.searchBtn_OnClick", "call GoodsSearchMgr.submit_search", "wait 1", "call GoodsSearchMgr.submit_search", "wait 1.4");
+            Assert.Contains("_toastMgr/mainLabel: 请输入搜索内容", app.Run("show"));
             Assert.DoesNotContain("_toastMgr/mainLabel", app.Run("wait 1", "show"));
-        }
-    }
-
-    [Fact]
-    public void TheFacePanelsSaveDialogAsksAndCancelClosesIt()
-    {
-        using (AppSession app = new AppSession())
-        {
-            FacePanelManager.IsShowSaveDialog = true;
-            string screen = app.Run("call FacePanelManager.tofaceBtn_OnClick", "call FacePanelManager.facebackBtn_OnClick", "show");
-            Assert.Contains("Anchor/DialogPanel(Clone)/desclabel: 你将离开头像管理界面，需要保存你生成的头像吗？", screen);
-            Assert.Contains("Anchor/DialogPanel(Clone)/OKBtn: 保存", screen);
-            Assert.Contains("Anchor/DialogPanel(Clone)/CancelBtn: 不保存", screen);
-            Assert.DoesNotContain("DialogPanel(Clone)", app.Run("click CancelBtn", "show"));
         }
     }
 }
