@@ -124,6 +124,18 @@ public static class AppStart
             GameObject sliders = camera.GetComponent<mainMgr>().BdoySliderPanel;
             UIEventListener.Get(Engine.Placeholder("bodySliderBtn", camera.transform)).onClick = go => sliders.SetActive(!sliders.activeSelf);
             scene._bodyMgr.bodyInputItempref.GetComponent<bodyInputItemSelf>().valueInput.gameObject.AddComponent<BoxCollider>();
+            // The saved bodies' panel has a toggle for each of its six slots (n chooses slot n as the sex's start body,
+            // its tick hidden until chosen); the older body panel's stand, thin and fat buttons import their bodies (0-2).
+            GameObject[] startBody = Enumerable.Range(0, 6).Select(i => Engine.Placeholder("startBody" + i, scene._setMgr._setBodyDataMgr.transform)).ToArray();
+            for (int i = 0; i < startBody.Length; i++)
+            {
+                bodydataToggle choice = startBody[i].AddComponent<bodydataToggle>();
+                (choice.Togglebtn, choice.index) = (startBody, i);
+                choice.DuiHaoSprite.SetActive(false);
+            }
+            BodyPanelManager oldBody = m.BodyPanel.GetComponent<BodyPanelManager>();
+            foreach ((GameObject button, int i) in new[] { (oldBody.BodyStandBtn, 0), (oldBody.BodyThinBtn, 1), (oldBody.BodyFatBtn, 2) })
+                button.AddComponent<setBodyDataOnClick>().curIndex = i;
             scene._bgMgr.bgQuad.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
             scene._bgMgr.bgItempref.GetComponent<bgItemSelf>().DuiHao.SetActive(false);
             scene._bgMgr.gameObject.AddComponent<UIHeadMgr>();

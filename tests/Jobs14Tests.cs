@@ -55,17 +55,19 @@ public class Jobs14Tests
     {
         using (AppSession app = Consented())
         {
-            string preset = app.Run("call BodyStyleMgr.updatePoint 3", "call BodyStyleMgr.okBtn_OnClick", "show");
-            Assert.Contains("_bodyMgr/Root/shoulder/valueInput [input]: 40", preset);
-            Assert.Contains("_bodyMgr/Root/hip/valueInput [input]: 90", preset);
+            string preset = app.Run("call BodyStyleMgr.okBtn_OnClick", "show");
+            Assert.Contains("_bodyMgr/Root/shoulder/valueInput [input]: 34", preset);
+            Assert.Contains("_bodyMgr/Root/hip/valueInput [input]: 84", preset);
 
-            string typed = app.Run("input height/bodyInputItemSelf.valueInput 170", "call height/bodyInputItemSelf.submit",
-                "input weight/bodyInputItemSelf.valueInput 200", "call weight/bodyInputItemSelf.submit", "show");
+            // Two cup steps (A to C), then a typed weight: the cup step holds.
+            string typed = app.Run("input height/bodyInputItemSelf.valueInput 170", "call height/bodyInputItemSelf.submit", "call cup/bodyInputItemSelf.plusBtn_OnClick",
+                "call cup/bodyInputItemSelf.plusBtn_OnClick", "input weight/bodyInputItemSelf.valueInput 200", "call weight/bodyInputItemSelf.submit", "show");
             Assert.Contains("_toastMgr/mainLabel: 已超出最大限制！", typed);
             Assert.Contains("_bodyMgr/Root/weight/valueInput [input]: 82", typed);
             Assert.Contains("BdoySliderPanel/ParentRoot/weight/upLabel: 82", typed);
+            Assert.Contains("_bodyMgr/Root/cup/valueInput: C", typed);
 
-            string applied = app.Run("call cup/bodyInputItemSelf.plusBtn_OnClick", "call BodyMgr.okBtn_OnClick", "show");
+            string applied = app.Run("call BodyMgr.okBtn_OnClick", "show");
             Assert.DoesNotContain("[BodyMgr]", applied);
             Assert.Contains("BdoySliderPanel/ParentRoot/height/valueLabel: 170", applied);
             Assert.Contains("BdoySliderPanel/ParentRoot/cup/valueLabel: C", applied);
@@ -85,7 +87,7 @@ public class Jobs14Tests
     {
         using (AppSession app = Consented())
         {
-            app.Run("call BodyStyleMgr.updatePoint 3", "call BodyStyleMgr.okBtn_OnClick", "call BodyMgr.okBtn_OnClick");
+            app.Run("call BodyStyleMgr.okBtn_OnClick", "call BodyMgr.okBtn_OnClick");
             string slots = app.Run("call mainMgr.meBtn_OnClick", "call SetMgr.setbodyBtn_OnClick", "show");
             Assert.Contains("_setBodyDataMgr/Root/bodydataItempref(Clone)/nameLabel: 身材数据06", slots);
 
@@ -99,9 +101,12 @@ public class Jobs14Tests
             string loaded = app.Run("call 我的身材/bodydataItemSelf.LoadBtn_click", "show");
             Assert.Contains("载入身材数据成功！", loaded);
             Assert.Contains("BdoySliderPanel/ParentRoot/height/valueLabel: 166", loaded);
-            Assert.Contains("BdoySliderPanel/ParentRoot/shoulder/valueLabel: 40", loaded);
+            Assert.Contains("BdoySliderPanel/ParentRoot/shoulder/valueLabel: 34", loaded);
 
+            // The slot chosen as the start body (its toggle, the second) is the body after a restart.
+            Assert.Contains("身材初始值设置成功！", app.Run("click startBody1", "show"));
             app.Launch();
+            Assert.Contains("BdoySliderPanel/ParentRoot/shoulder/valueLabel: 34", app.Run("click bodySliderBtn", "show"));
             Assert.Contains("nameLabel: 我的身材", app.Run("call mainMgr.meBtn_OnClick", "call SetMgr.setbodyBtn_OnClick", "show"));
         }
     }
@@ -121,17 +126,22 @@ public class Jobs14Tests
             string measured = app.Run("show");
             Assert.Contains("_aiDetectOKMgr/Root/height/valueInput [input]: 170", measured);
             Assert.Contains("_aiDetectOKMgr/Root/breast/valueInput [input]: 92", measured);
+            // One row corrected: the others keep their measures, and OK applies the rows as shown.
+            Assert.Contains("_aiDetectOKMgr/Root/breast/valueInput [input]: 92",
+                app.Run("input hip/bodyInputItemSelf.valueInput 93", "call hip/bodyInputItemSelf.submit", "show"));
             string applied = app.Run("call AiDetectOKMgr.okBtn_OnClick", "show");
             Assert.DoesNotContain("[AiDetectOKMgr]", applied);
             Assert.Contains("BdoySliderPanel/ParentRoot/breast/valueLabel: 92", applied);
+            Assert.Contains("BdoySliderPanel/ParentRoot/bottom/valueLabel: 93", applied);
             Assert.Contains("BdoySliderPanel/ParentRoot/leg/valueLabel: 90", applied);
 
             app.Run("call bodyDetectMgr.toShow", "call bodyDetectMgr.selfTakeBtn_OnClick", "wait 0.3", "call bodytakeMgr.ShotBtn_OnClick", "wait 0.3",
                 "call bodytakeMgr.takeokBtn_OnClick");
             Assert.True(app.Until(() => UnityEngine.Object.FindObjectOfType<detectFinishMgr>() != null));
             string older = app.Run("show");
-            string hip = older.Split('\n').First(l => l.Contains("/hipInput [input]: ")).Split(": ")[1].Trim();
-            Assert.Contains("BdoySliderPanel/ParentRoot/bottom/valueLabel: " + hip, app.Run("call detectFinishMgr.finishBtn_OnClick", "show"));
+            int hip = int.Parse(older.Split('\n').First(l => l.Contains("/hipInput [input]: ")).Split(": ")[1].Trim());
+            Assert.Contains("BdoySliderPanel/ParentRoot/bottom/valueLabel: " + (hip - 1),
+                app.Run("call hipInputRow/LabelValueItem.subbtn_OnClick", "call detectFinishMgr.finishBtn_OnClick", "show"));
         }
     }
 
@@ -171,14 +181,16 @@ public class Jobs14Tests
         {
             app.Run("call BodyStyleMgr.okBtn_OnClick", "call BodyMgr.XBtn_OnClick", "call UIHeadMgr.toShow", "call UIHeadMgr.bgbtn_click");
             Assert.True(app.Until(() => app.Run("show").Split('\n').Count(l => l.Contains("/bgItempref(Clone) [picture")) == 4));
-            app.Run("call #2/bgItemSelf.toggleBtn_click", "wait 0.3");
+            // The server's background with a picture of its own (the fourth), then a plain one.
+            app.Run("call #3/bgItemSelf.toggleBtn_click", "call #2/bgItemSelf.toggleBtn_click");
             Assert.Equal(("bg03", "A1"), (PlayerPrefs.GetString("bgassetname"), PlayerPrefs.GetString("bgversion")));
             Material quad = FindObjMgr.getConstantMgr()._bgMgr.bgQuad.GetComponent<MeshRenderer>().sharedMaterial;
             Assert.NotNull(quad.mainTexture);
 
             app.Launch();
             Assert.True(app.Until(() => FindObjMgr.getConstantMgr()._bgMgr.bgQuad.GetComponent<MeshRenderer>().sharedMaterial.mainTexture != null));
-            Assert.Equal("bg03", FindObjMgr.getConstantMgr()._bgMgr.bgAssetName);
+            // What the launch loaded (and saved again): bg03 from its own address, not the earlier picture's.
+            Assert.Equal(("bg03", string.Empty), (FindObjMgr.getConstantMgr()._bgMgr.bgAssetName, PlayerPrefs.GetString("bgurl")));
 
             Assert.Contains("/bgdescLabel: 法国-埃菲尔铁塔", app.Run("call CreateBgItem.BG_Onclick", "call #2/BgItemonClick.OnClick", "show"));
             Assert.Equal(3, PlayerPrefs.GetInt("PhotoID"));
@@ -237,7 +249,6 @@ public class Jobs14Tests
         {
             row.plusBtn_OnClick();
             Assert.Equal(expected, letter.text);
-            GlobalData.cup = row._bodyItemData.value;
             Engine.Frame();
             Assert.Equal(expected, bar.valueLabel.text);
             Assert.Equal(expected, new mobiledataClass().stature_cup_size);

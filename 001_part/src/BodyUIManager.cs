@@ -176,9 +176,23 @@ public class BodyUIManager
         IsWeightChange = isweightchange;
     }
 
+    /// <summary>
+    /// The sex's starting body; where a saved profile was chosen as its start body (bodydataToggle),
+    /// that profile, set as its load button sets it.
+    /// </summary>
     public void initBodyData(int sex)
     {
         setBodyBySlots(defaultBody[sex == 1 ? 1 : 0]);
+        string saved = PlayerPrefs.GetString("bodyjsondata" + sex);
+        if (PlayerPrefs.HasKey("InitBodyImportIndex" + sex) && saved != string.Empty)
+        {
+            bodysaveItem chosen = JsonUtility.FromJson<bodysaveItemAll>(saved).bodydata.Find(item => item.index == Global.InitBodyImportIndex[sex]);
+            if (chosen != null)
+            {
+                bodydataClass b = chosen.bodydata;
+                setBodyInfo_new(sex, b.H_curValue, b.W_curValue, b.shoulder, b.breast, b.cup, b.abdomen, b.hip, b.leg);
+            }
+        }
     }
 
     void setBodyBySlots(float[] v)

@@ -79,11 +79,7 @@ public class SetBgMgr : MonoBehaviour
         }
         this.bgAssetName = _assetname;
         PlayerPrefs.SetString("bgassetname", _assetname);
-        // An empty URL keeps the previously stored "bgurl".
-        if (_imgurl != string.Empty)
-        {
-            PlayerPrefs.SetString("bgurl", _imgurl);
-        }
+        PlayerPrefs.SetString("bgurl", _imgurl);
         downLoadbgTEX(_assetname, _imgurl);
     }
 

@@ -79,8 +79,7 @@ public class bgMgr : MonoBehaviour
 
     public void loadbg(string _assetname, string _bgversion, string _imgurl)
     {
-        // An empty name falls back to the default. The url is saved only when non-empty, so an
-        // earlier one is kept.
+        // An empty name falls back to the default.
         if (_assetname == string.Empty)
         {
             _assetname = defaultBgAssetName;
@@ -88,10 +87,7 @@ public class bgMgr : MonoBehaviour
         bgAssetName = _assetname;
         PlayerPrefs.SetString("bgassetname", _assetname);
         PlayerPrefs.SetString("bgversion", _bgversion);
-        if (_imgurl != string.Empty)
-        {
-            PlayerPrefs.SetString("bgurl", _imgurl);
-        }
+        PlayerPrefs.SetString("bgurl", _imgurl);
         downLoadbgTEX(_assetname, _bgversion, _imgurl);
     }
 

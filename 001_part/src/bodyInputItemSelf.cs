@@ -153,6 +153,7 @@ public class bodyInputItemSelf : MonoBehaviour {
                     uilab.text = "D";
                     _bodyItemData.value = 17.5f;
                 }
+                this.toChange(_bodyItemData.value);
             }
             else
             {
@@ -212,6 +213,7 @@ public class bodyInputItemSelf : MonoBehaviour {
                     uilab.text = "E";
                     _bodyItemData.value = 20f;
                 }
+                this.toChange(_bodyItemData.value);
             }
             else
             {
@@ -309,7 +311,7 @@ public class bodyInputItemSelf : MonoBehaviour {
         }
         else if (this.cuBbodyItemType == BodyMgr.BodyItemType.aidetectok)
         {
-            FindObjMgr.getConstantMgr()._aiDetectMgr._aiDetectOKMgr.updateAllDataFromGlobal();
+            this.updateDataFromGlobal();
         }
 
 

@@ -239,7 +239,7 @@ public class detectFinishMgr : MonoBehaviour{
 		}
 	}
 	/// <summary>
-	/// The dress is removed first, then the model is updated from the values stored in PlayerInfo.
+	/// The dress is removed first, then the model is updated from the six inputs as shown.
 	/// </summary>
 	public void finishBtn_OnClick()
 	{
@@ -252,14 +252,14 @@ public class detectFinishMgr : MonoBehaviour{
 		//update  slider data
 		float height = PlayerInfo.height;
 		float weight= PlayerInfo.weight;
-		float shoulder= PlayerInfo.shoulderWidth;
-		float chest= PlayerInfo.chestCircumference;
-		float hip= PlayerInfo.hipCircumference;
-		float arm= PlayerInfo.armLength;
-		float leg= PlayerInfo.legLength;
-		float waist= PlayerInfo.waistCircumference;
+		float shoulder= float.Parse(shoulderInput.value);
+		float chest= float.Parse(chestInput.value);
+		float hip= float.Parse(hipInput.value);
+		float arm= float.Parse(ArmInput.value);
+		float leg= float.Parse(legInput.value);
+		float waist= float.Parse(waistInput.value);
 
-		// Height and weight are passed along unchanged, alongside the estimated values.
+		// Height and weight are passed along unchanged, alongside the inputs' values.
 		BodyUIManager.getInstance().setBodyInfo(GlobalData.SEX,height,weight,shoulder,chest,hip,arm,leg,waist);
 		
 		

@@ -82,7 +82,8 @@ public class Catalogue
                     List<JsonNode> found = outfits(str(a, "sex")).Where(o => pieces(o, "pieces").Contains(str(a, "itemno"))).Select(o => outfit(o, false)).ToList();
                     return list(1, found, found.Count == 0 ? "该商品暂无搭配" : string.Empty);
                 case "getBgInfo":
-                    return list("1", items("backgrounds", null));
+                    // A background with a picture of its own (imgurl) has it on this server.
+                    return list("1", items("backgrounds", null).Select(b => JsonNode.Parse(b.ToJsonString().Replace("{base}", baseUrl))));
                 case "getShoesInfo":
                     return list("1", items("shoes", str(a, "sex")));
                 case "getHeadMapInfo":
