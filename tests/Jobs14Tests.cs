@@ -27,7 +27,7 @@ public class Jobs14Tests
     /// refreshes the token) and waits for the refreshed token.</summary>
     static void LogInAndRestart(AppSession app)
     {
-        app.Run("call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput " + Accounts.TestMobile, "call SetLoginMgr.getsmsBtn_OnClick", "wait 0.3",
+        app.Run("call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput " + Accounts.TestMobile, "call SetLoginMgr.getsmsBtn_OnClick",
             "input SetLoginMgr.smsInput " + Accounts.TestCode, "call SetLoginMgr.loginBtn_OnClick");
         Assert.True(app.Until(() => PlayerPrefs.HasKey("curAccount")));
         app.Launch();
@@ -169,7 +169,8 @@ public class Jobs14Tests
             Assert.True(app.Until(() => Records(app).Contains("FaceGen\t")));
             Assert.Contains("\"hairid\":\"3\",\"skinid\":\"5\",\"position\":\"save\"", Records(app));
             app.Launch();
-            app.Run("call facemainMgr.loadfaceInfo false");
+            app.Run("call FacePanelManager.tofaceBtn_OnClick", "call FacePanelManager.toShowfacemainPanel", "call facemainMgr.sethairSelect 1",
+                "call facemainMgr.SetSkinSelect 2", "call facemainMgr.loadfaceInfo false");
             Assert.Equal((3, 5), (facemainMgr.hairid[0], facemainMgr.skinid[0]));
         }
     }
