@@ -16,14 +16,17 @@ public static class AppStart
     {
         Engine.Init(dataFolder, width, height);
         server = server.TrimEnd('/');
-        ConstantMgr.domain = server;
-        // The older screens name their hosts outright; the start points every one of them at the server stand-in (on a
-        // second launch in this process, a test's restart, they point at the last server).
-        foreach (FieldInfo f in typeof(Constant).GetFields(BindingFlags.Public | BindingFlags.Static))
-            if (f.FieldType == typeof(string) && !f.IsLiteral && f.GetValue(null) is string url)
-                f.SetValue(null, url.Replace("https://shop.example", server).Replace("http://test.studio.example", server).Replace(lastServer ?? "https://shop.example", server));
+        // ConstantMgr builds its addresses from its domain when it loads, and the older screens name their hosts outright;
+        // the start points every one of them at the server stand-in (on a second launch in this process, a test's
+        // restart, they point at the last server), so nothing asked before the config replies goes elsewhere.
+        string placeholder = ConstantMgr.domain;
+        foreach (Type type in new[] { typeof(ConstantMgr), typeof(Constant) })
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Public | BindingFlags.Static))
+                if (f.FieldType == typeof(string) && !f.IsLiteral && f.GetValue(null) is string url)
+                    f.SetValue(null, url.Replace(placeholder, server).Replace("https://shop.example", server).Replace("http://test.studio.example", server).Replace(lastServer ?? "https://shop.example", server));
         lastServer = server;
-        Constant.webIP = Constant.TestwebIP = new[] { new Uri(server).Host };
+        // The render client connects to U3DClient.webIP until the config names the render server.
+        typeof(ConstantMgr).Assembly.GetType("U3DClient").GetField("webIP").SetValue(null, new[] { new Uri(server).Host });
         bodytakeMgr.faceDetectHost = server;
         GameObject camera = null;
         Engine.LoadScene(() =>
@@ -111,6 +114,7 @@ public static class AppStart
                 list.matchItemprefab.transform.parent = assets.transform;
                 matchItemSelf outfitCard = list.matchItemprefab.AddComponent<matchItemSelf>();
                 UnityEngine.Object.DestroyImmediate(outfitCard.curFrameSelf.gameObject);
+                outfitCard.nextmatchItemSelf = null;
                 UnityEngine.Object.DestroyImmediate(list._matchItemSelf.gameObject);
                 list._matchItemSelf = null;
             }
@@ -195,12 +199,13 @@ public static class AppStart
                 "BuyPanel", "QuanPanel", "mainmenuPanel", "SKUWindow", "bodyDetectPanel", "faceYSPanel", "HeadPanel", "FacePanel", "UIRoot_AR", "Light2", "ModelCamera2",
                 "DetailPanel", "TipPanel", "ToastPanel", "ARToastPanel", "QuanObj", "CouponGuidPanel", "PhotoPanel", "SetMatchCollectPanel" })
                 named[panel].SetActive(false);
-            // main's buttons carry the names its clickHandler routes by; the grids lie in world units as under NGUI's UI Root.
+            // main's buttons carry the names its clickHandler routes by; its grids and the goods list lie in world units as under
+            // NGUI's UI Root (a goods item loads its picture only on screen).
             foreach ((GameObject button, string name) in new[] { (m.SKUButton, "menuskuBtn"), (m.ClothSexBtn, "clothsexBtn"), (m.MatchSexButton, "matchsexBtn"),
                 (m.HomeButton, "HomeBtn"), (m.AddClothButton, "AddCloth"), (m.ClothToBasketButton, "ToBasketButton"), (m.DetailBackButton, "DetailBack"),
                 (m.TryCollectButton, "TryCollectBtn"), (m.TryDeleteButton, "TryDeleteBtn"), (m.matchBtn, "MatchBtn") })
                 button.name = name;
-            m.ClothMenu.transform.localScale = m.MatchPanel.transform.localScale = Vector3.one * 2f * Screen.width / (750f * Screen.height);
+            m.ClothMenu.transform.localScale = m.MatchPanel.transform.localScale = scene._GoodsMgr.transform.localScale = Vector3.one * 2f * Screen.width / (750f * Screen.height);
             // The type button carries its menu; main has four body boxes (colliders for fitting trousers into a top); the
             // search panel waits hidden.
             m.ClothTypeBtn.AddComponent<TypeOnClick>();
@@ -277,8 +282,27 @@ public static class AppStart
         return go;
     }
 
-    /// <summary>Carries out one line of input; false on quit.</summary>
+    /// <summary>Carries out one line of input; false on quit. A line the start cannot read is told, with its command's
+    /// form, and the session goes on.</summary>
     public static bool Execute(string line, TextWriter output)
+    {
+        try
+        {
+            return Carry(line, output);
+        }
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+        {
+            string command = line.Trim().Split(' ')[0];
+            output.WriteLine("cannot read \"" + line.Trim() + "\": " + (Forms.ContainsKey(command) ? "it takes the form " + Forms[command] : e.Message));
+            return true;
+        }
+    }
+
+    static readonly Dictionary<string, string> Forms = new Dictionary<string, string> { ["wait"] = "wait seconds", ["click"] = "click name",
+        ["call"] = "call [item/ or #n/]Type.method [arguments]", ["input"] = "input [item/ or #n/]Type.field text", ["drag"] = "drag name dx dy",
+        ["swipe"] = "swipe x0 y0 x1 y1" };
+
+    static bool Carry(string line, TextWriter output)
     {
         string[] parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
         if (parts.Length == 0 || parts[0].StartsWith("#"))

@@ -79,6 +79,8 @@ public class Jobs12Tests
             string first = app.Run("call mainMgr.goodsBtn_OnClick", "wait 1", "show");
             Assert.Contains("_goodsMgr/ItemRootTrans/W1114/nameLabel: T恤14", first);
             Assert.DoesNotContain("W1115", first);
+            // The items on screen show their pictures, fetched from the server stand-in.
+            Assert.True(app.Until(() => app.Run("show").Contains("_goodsMgr/ItemRootTrans/W1001/mainTex [picture 64x64]")));
             string next = app.Run("input GoodsMgr.scrollBar 1", "drag mUIScrollView 0 400", "wait 1", "show");
             Assert.Contains("_goodsMgr/ItemRootTrans/W1119/nameLabel: T恤19", next);
             Assert.Equal(25, next.Split('\n').Count(l => l.Contains("/_goodsMgr/ItemRootTrans/") && l.Contains("/nameLabel:")));

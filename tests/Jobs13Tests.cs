@@ -160,6 +160,9 @@ public class Jobs13Tests
             Assert.Contains("_toastMgr/mainLabel: 该商品暂无搭配", none);
             Assert.Contains("_goodsDetailSelf/IDLabel: W1007", none);
             Assert.DoesNotContain("[MatchDisPlayMgr]", none);
+            // The display's last card handed its picture on to no card of the outfit list, whose new cards show theirs.
+            app.Run("call SetMgr.sexswitchBtn_OnClick", "call mainMgr.matchBtn_OnClick");
+            Assert.True(app.Until(() => Cards(app.Run("show"), "_matchMgr").SequenceEqual(new[] { "M4001", "M4002", "M4003" })));
         }
     }
 

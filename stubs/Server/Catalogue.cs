@@ -209,6 +209,27 @@ public class Catalogue
         }
     }
 
+    /// <summary>
+    /// Whether an entry of the list key (clothes, outfits, heads, shoes, backgrounds) holds value in
+    /// one of the fields; a cloth's colour (its own itemno) counts as the cloth.
+    /// </summary>
+    public bool Has(string key, string value, params string[] fields)
+    {
+        lock (sync)
+        {
+            return items(key, null).Any(o => fields.Any(f => str(o, f) == value)
+                || key == "clothes" && o["clothesColorList"].AsArray().Any(c => str(c.AsObject(), "itemno") == value));
+        }
+    }
+
+    /// <summary>
+    /// The config's notice picture (notice_url), on this server.
+    /// </summary>
+    public string Notice
+    {
+        get { return str(config(), "notice_url"); }
+    }
+
     IEnumerable<JsonObject> smallClasses(string sex)
     {
         return AppCate[sex].AsArray().SelectMany(l => l["sortClass"].AsArray()).Select(n => n.AsObject());

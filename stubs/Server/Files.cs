@@ -3,7 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace ServerStandIn;
 
@@ -47,6 +49,26 @@ public class Files
         {
             return Reply.Bytes(Encoding.UTF8.GetBytes(catalogue.MatchXml()), "text/xml; charset=utf-8");
         }
+        if (ext == ".html" || ext == ".htm")
+        {
+            return Reply.Bytes(Encoding.UTF8.GetBytes("<html><body>" + name + "</body></html>"), "text/html; charset=utf-8");
+        }
+        if (path.Contains("/download/"))
+        {
+            lock (rendered)
+            {
+                // A render result exists only once the render server has made it.
+                if (!rendered.Contains(name))
+                {
+                    return Reply.NotFound();
+                }
+            }
+            return Reply.Bytes(Encoding.UTF8.GetBytes(Obj(stem)), "text/plain");
+        }
+        if (!named(path, name, stem, ext))
+        {
+            return Reply.NotFound();
+        }
         if (ext == ".png" || ext == ".jpg" || ext == ".jpeg")
         {
             return Reply.Bytes(Png(64, 64, 0xEE, 0xEE, 0xEE), "image/png");
@@ -70,27 +92,59 @@ public class Files
             // matchobjloadlogic unpacks these: LZMA holding OBJ text.
             return Reply.Bytes(SevenZip.Compression.LZMA.LiteralEncoder.Compress(Encoding.UTF8.GetBytes(Obj(stem))), "application/octet-stream");
         }
-        if (path.Contains("/download/"))
-        {
-            lock (rendered)
-            {
-                // A render result exists only once the render server has made it.
-                if (!rendered.Contains(name))
-                {
-                    return Reply.NotFound();
-                }
-            }
-            return Reply.Bytes(Encoding.UTF8.GetBytes(Obj(stem)), "text/plain");
-        }
         if (ext == ".obj")
         {
             return Reply.Bytes(Encoding.UTF8.GetBytes(Obj(stem)), "text/plain");
         }
-        if (ext == ".html" || ext == ".htm")
-        {
-            return Reply.Bytes(Encoding.UTF8.GetBytes("<html><body>" + name + "</body></html>"), "text/html; charset=utf-8");
-        }
         return Reply.NotFound();
+    }
+
+    /// <summary>
+    /// The cloth, outfit (or its pose), head, shoes or background that a file's path names, by the
+    /// folders the app builds, is in the catalogue; so is the config's notice picture. The older
+    /// screens name an outfit by its clothes ("W1001_W1004") and its pose "match_0_pose_1".
+    /// </summary>
+    bool named(string path, string name, string stem, string ext)
+    {
+        List<string> dirs = path.Split('/').ToList();
+        string under(string folder) => dirs.IndexOf(folder) < 0 ? string.Empty : dirs[dirs.IndexOf(folder) + 1];
+        bool clothes(string names) => names.Split('_').All(c => catalogue.Has("clothes", c, "itemno"));
+        if (dirs.Contains("clothes") || dirs.Contains("maps"))
+        {
+            return catalogue.Has("clothes", under("clothes") + under("maps"), "itemno");
+        }
+        if (dirs.Contains("app_unity5_data"))
+        {
+            // A cloth's colour atlas, or its details' ("W1001_dt").
+            return catalogue.Has("clothes", stem.EndsWith("_dt") ? stem[..^3] : stem, "itemno");
+        }
+        if (dirs.Contains("match_frame") || dirs.Contains("match_obj"))
+        {
+            return catalogue.Has("outfits", under("match_frame") + under("match_obj"), "match_ids");
+        }
+        if (dirs.Contains("match_icon"))
+        {
+            return ext == ".unity3d" ? clothes(stem) : catalogue.Has("outfits", name, "mainIcon") || catalogue.Has("outfits", stem, "match_ids");
+        }
+        if (dirs.Contains("match_cloth"))
+        {
+            string[] pose = stem.Split('_', 3);
+            return catalogue.Has("outfits", stem, "match_ids", "action") || clothes(stem) || pose[0] == "match" && pose.Length == 3 && catalogue.Has("outfits", pose[2], "action");
+        }
+        if (dirs.Contains("humanmap"))
+        {
+            return catalogue.Has("heads", name, "headIcon", "headmap") || catalogue.Has("outfits", name, "headmap");
+        }
+        if (dirs.Contains("shoes"))
+        {
+            // Its icon (shoesIcon/<assetname>.png), its map, or one of its two meshes (<assetname>_L.obj, _R).
+            return catalogue.Has("shoes", name, "map") || catalogue.Has("shoes", Regex.Replace(stem, "_[LR]$", string.Empty), "assetname");
+        }
+        if (dirs.Contains("bg"))
+        {
+            return catalogue.Has("backgrounds", stem.StartsWith("match_") ? stem[6..] : stem, "assetname");
+        }
+        return catalogue.Notice.EndsWith(path);
     }
 
     /// <summary>
