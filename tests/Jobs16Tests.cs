@@ -221,9 +221,10 @@ public class Jobs16Tests
             Assert.Contains("/Main Camera/NoticePanel/NoticeLabel: 新品上架", notice);
             Assert.Equal("v2", PlayerPrefs.GetString("noticeversion"));
 
-            app.Run("call CouponGuidManager.init Constant 0_" + site + "/coupon/guide.png|" + site + "/app/coupon.html", "wait 0.5");
+            // The guide's picture is one the server stand-in serves (a background's).
+            app.Run("call CouponGuidManager.init Constant 0_" + site + "/assets/nordedex4d/bg/bg01.jpg|" + site + "/app/coupon.html", "wait 0.5");
             Assert.Contains("/Main Camera/CouponGuidPanel/GuidTexture [picture 64x64]", app.Run("show"));
-            Assert.True(File.Exists(Application.persistentDataPath + "/temp/coupon/guide.png"));
+            Assert.True(File.Exists(Application.persistentDataPath + "/temp/coupon/bg01.jpg"));
             Assert.DoesNotContain("CouponGuidPanel", app.Run("call CouponGuidManager.OK_Click", "show"));
             Assert.Equal(new[] { site + "/app/notice.html", site + "/app/coupon.html" }, Engine.OpenedURLs);
         }
