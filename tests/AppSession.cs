@@ -51,8 +51,9 @@ public sealed class AppSession : IDisposable
         PhpElravexApi.instance = null;
         nortevelApi.instance = null;
         ConstantMgr.IsNeedSowFirstYS = true;
-        // The model turns by drag again (no body sliders or head picker up yet).
+        // The model turns by drag again (no body sliders or head picker up yet), and no outfit's frames are up.
         mainMgr.IsRotate = true;
+        mainMgr.IsCanRotate = false;
         UIHeadMgr.IsShow = false;
         // No account or tokens in memory yet, the code buttons free, the token refreshed at the first log-in check.
         UserInfo.LoginType = "bigodata";

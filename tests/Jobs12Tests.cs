@@ -51,10 +51,8 @@ public class Jobs12Tests
         {
             Assert.Contains("[FittingMgr]", app.Run("call mainMgr.fitBtn_OnClick", "show"));
             Assert.True(app.Until(() => !FindObjMgr.getConstantMgr()._loadMgr.gameObject.activeSelf));
-            Transform body = BodyUIManager.getInstance().getmodelGlobal().transform;
-            float before = body.localEulerAngles.x;
-            app.Run("swipe 300 1000 340 1000");
-            Assert.NotEqual(before, body.localEulerAngles.x);
+            // The model on show turns.
+            Assert.Contains("/ModelRoot/model_0_A(Clone) [model, turned 40]", app.Run("swipe 300 1000 340 1000", "show"));
 
             app.Run("call mainMgr.sexBtn_OnClick", "wait 1");
             Assert.Equal(1, PlayerPrefs.GetInt("sexhistory"));
@@ -189,6 +187,7 @@ public class Jobs12Tests
             Assert.Equal(("W1001", 1, 2), (worn.clothName, worn.colorIndex, worn.sizeIndex));
             string fitted = app.Run("wait 0.5", "show");
             Assert.DoesNotContain("[LoadMgr]", fitted);
+            Assert.Contains("/ModelRoot/model_0_A(Clone)/Global/W1001 [worn", fitted);
             Assert.Contains("_basketMgr/basketRoot/W1001/nameLabel: 圆领T恤", fitted);
 
             string buy = app.Run("call BasketMgr.fitbuyBtn_OnClick", "wait 1.2", "show");

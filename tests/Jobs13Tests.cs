@@ -71,6 +71,7 @@ public class Jobs13Tests
             // The cards' pictures come from the server stand-in, which may answer after the taps.
             app.Until(() => Cards(app.Run("show"), "_matchMgr/cardHorizontal/cardScrollView/_UICenterOnChild").Length == 3);
             Assert.Equal(new[] { "F3001", "F3002", "F3003" }, Cards(app.Run("show"), "_matchMgr/cardHorizontal/cardScrollView/_UICenterOnChild"));
+            Assert.True(app.Until(() => Records(app).Contains("\"match_ids\":\"F3003\"")));
             string records = Records(app);
             Assert.True(records.IndexOf("\"match_ids\":\"F3002\"") < records.IndexOf("\"match_ids\":\"F3003\""));
 
@@ -92,8 +93,10 @@ public class Jobs13Tests
         using (AppSession app = Consented())
         {
             app.Run("call MatchMgr.nextBtn_click", "call MatchMgr.fitBtn_OnClick");
-            Assert.True(app.Until(() => app.Run("show").Contains("basketRoot/W1005/nameLabel")));
+            // The model on show wears the pieces.
+            Assert.True(app.Until(() => app.Run("show").Contains("/ModelRoot/model_0_A(Clone)/Global/W1005_K [worn")));
             string screen = app.Run("show");
+            Assert.Contains("/ModelRoot/model_0_A(Clone)/Global/W1002 [worn", screen);
             Assert.Contains("[FittingMgr]", screen);
             Assert.Contains("basketRoot/W1002/nameLabel: 条纹衬衫", screen);
             Assert.Contains("basketRoot/W1005/nameLabel: 百褶裙", screen);
@@ -115,10 +118,8 @@ public class Jobs13Tests
             Assert.All(card._LoadMatchFrameMgr2._unityDownLoads, d => Assert.NotNull(d.loadTex));
             Assert.Equal(18, Directory.GetFiles(Path.Combine(Application.persistentDataPath, "temp", "match_frame", "F3001")).Length);
 
-            // A turn the other way from the front shows the last frame.
-            app.Run("call MatchMgr.toRotateMatch 1");
-            Assert.Equal(17, card.frameIndex);
-            Assert.Same(card._LoadMatchFrameMgr2._unityDownLoads[17].loadTex, card.curFrameSelf.frameTexture.mainTexture);
+            // A swipe to the left, the other way from the front, shows the last frame.
+            Assert.Contains("F3001/FrameTexture(Clone) [frame 18]", app.Run("swipe 340 1000 300 1000", "show"));
 
             string next = app.Run("call MatchMgr.nextBtn_click", "show");
             Assert.Contains("F3001/mainUITex [picture", next);

@@ -133,7 +133,8 @@ public class Jobs16Tests
             app.Run("click ToBasketButton", "call CreateBasketItemObj/ClothItemClick.OnClick");
             Assert.True(app.Until(() => Global.mainState == 3));
             Assert.True(app.Until(() => Global.mainState == 1));
-            Assert.Contains("/Global/clothwww [worn W1002_color_01, 24 vertices]", app.Run("show"));
+            // The older screens' model on show wears it.
+            Assert.Contains("/ModelRoot/model_0_A(Clone)/Global/clothwww [worn W1002_color_01, 24 vertices]", app.Run("show"));
             // The normal map was cached beside the colour map.
             Assert.True(File.Exists(Application.persistentDataPath + "/temp/W1002/W1002_nmap.unity3d"));
             Assert.True(File.Exists(Application.persistentDataPath + "/temp/W1002/W1002_color_01.unity3d"));

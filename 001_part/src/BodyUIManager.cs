@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The body model of the current sex: its measures (kept in GlobalData), the sliders that show
 /// them, the shoes and head on it, and the strings the render server and the records are sent.
-/// mainMgr hands it each new model through bone_assign.
+/// mainMgr and main hand it their model through bone_assign when they show it.
 /// </summary>
 public class BodyUIManager
 {
@@ -70,9 +70,14 @@ public class BodyUIManager
     #region 模型
     /// <summary>
     /// Takes the bones of a new model by name. The rotation the model arrives with is its front.
+    /// The model held already is kept as it is.
     /// </summary>
     public void bone_assign(GameObject model)
     {
+        if (model == curModel)
+        {
+            return;
+        }
         curModel = model;
         modelGlobal = findBone("Global");
         frontRotation = modelGlobal.transform.localRotation;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The 360-degree view of an outfit card: one of the outfit's frames, shown over the card's
-/// thumbnail; matchItemSelf turns it frame by frame.
+/// thumbnail; matchItemSelf turns it frame by frame, and a drag turns it while it is up.
 /// </summary>
 public class frameSelf : MonoBehaviour
 {
@@ -23,6 +23,7 @@ public class frameSelf : MonoBehaviour
     {
         _matchItemSelf = _tempmatchItemSelf;
         gameObject.SetActive(true);
+        mainMgr.IsCanRotate = true;
         updateFrameTex(_tex);
     }
 
@@ -38,5 +39,6 @@ public class frameSelf : MonoBehaviour
     {
         frameTexture.mainTexture = null;
         gameObject.SetActive(false);
+        mainMgr.IsCanRotate = false;
     }
 }

@@ -380,7 +380,11 @@ public partial class main : MonoBehaviour
 		Doll.transform.parent = ModelRoot.transform;
 		Doll.transform.localScale = new Vector3(80f, 80f, 80f);
 		Doll.SetActive(curMainState == HomeState || curMainState == BodyState);
-		BodyUIManager.getInstance().bone_assign(Doll);
+		// The body manager is shared with mainMgr's model: a hidden model takes it when home shows it.
+		if (Doll.activeSelf)
+		{
+			BodyUIManager.getInstance().bone_assign(Doll);
+		}
 		BodyUIManager.getInstance().initBodyData(sex);
 		BodyUIManager.getInstance().UpdateSliderData(sex);
 		BodyPanel.GetComponent<BodyPanelManager>().setBodyBtnShow(sex);

@@ -879,6 +879,7 @@ public partial class main : MonoBehaviour
 		if (Doll != null)
 		{
 			Doll.SetActive(value: true);
+			BodyUIManager.getInstance().bone_assign(Doll);
 		}
 		resetModelInfo(0f);
 		FindObjMgr.getConstant().basketNumLabel.gameObject.SetActive(value: false);

@@ -142,6 +142,7 @@ public class mainMgr : MonoBehaviour
 
     void init_FittingState()
     {
+        BodyUIManager.getInstance().bone_assign(Doll);
         _fittingMgr.toShow();
         ModelShow(true);
     }
