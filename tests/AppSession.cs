@@ -65,18 +65,36 @@ public sealed class AppSession : IDisposable
         Engine.RunFor(0.5f);
     }
 
-    /// <summary>Carries out the lines and gives back what they printed.</summary>
+    /// <summary>Carries out the lines and gives back what they printed; a line "replies" waits for the server's answers.</summary>
     public string Run(params string[] lines)
     {
         StringWriter text = new StringWriter();
         foreach (string line in lines)
-            AppStart.Execute(line, text);
+            if (line == "replies")
+                Replies();
+            else
+                AppStart.Execute(line, text);
         Output.Write(text);
         return text.ToString();
     }
 
     /// <summary>Frames until the condition holds or the seconds run out.</summary>
     public bool Until(Func<bool> done, float seconds = 10) { return Engine.RunUntil(done, seconds); }
+
+    /// <summary>Frames until no web request has been waiting for a fifth of a second: the server's answers arrived, and
+    /// what they started has been asked and answered too.</summary>
+    public void Replies()
+    {
+        System.Diagnostics.Stopwatch quiet = new System.Diagnostics.Stopwatch();
+        Until(() =>
+        {
+            if (Engine.RequestsInFlight > 0)
+                quiet.Reset();
+            else
+                quiet.Start();
+            return quiet.Elapsed.TotalSeconds >= 0.2;
+        });
+    }
 
     /// <summary>Frames until the screen shows the text (a server's answer arrived), then the screen.</summary>
     public string ShowWhen(string text, float seconds = 10)

@@ -57,11 +57,11 @@ public class Jobs12Tests
             app.Run("call mainMgr.sexBtn_OnClick", "wait 1");
             Assert.Equal(1, PlayerPrefs.GetInt("sexhistory"));
             Assert.Contains("[MatchMgr]", app.Run("call mainMgr.matchBtn_OnClick", "show"));
-            string men = app.Run("call mainMgr.goodsBtn_OnClick", "wait 1", "show");
+            string men = app.Run("call mainMgr.goodsBtn_OnClick", "replies", "show");
             Assert.Contains("_goodsMgr/ItemRootTrans/M2001/nameLabel: 圆领T恤", men);
             Assert.DoesNotContain("_goodsMgr/ItemRootTrans/W", men);
 
-            string women = app.Run("call mainMgr.meBtn_OnClick", "call SetMgr.sexswitchBtn_OnClick", "wait 1", "show");
+            string women = app.Run("call mainMgr.meBtn_OnClick", "call SetMgr.sexswitchBtn_OnClick", "replies", "show");
             Assert.Contains("[SetMgr]", women);
             Assert.Contains("sexLabel: 女", women);
             Assert.Contains("_goodsMgr/ItemRootTrans/W1001/nameLabel", women);
@@ -74,15 +74,15 @@ public class Jobs12Tests
     {
         using (AppSession app = Consented(true))
         {
-            string first = app.Run("call mainMgr.goodsBtn_OnClick", "wait 1", "show");
+            string first = app.Run("call mainMgr.goodsBtn_OnClick", "replies", "show");
             Assert.Contains("_goodsMgr/ItemRootTrans/W1114/nameLabel: T恤14", first);
             Assert.DoesNotContain("W1115", first);
             // The items on screen show their pictures, fetched from the server stand-in.
             Assert.True(app.Until(() => app.Run("show").Contains("_goodsMgr/ItemRootTrans/W1001/mainTex [picture 64x64]")));
-            string next = app.Run("input GoodsMgr.scrollBar 1", "drag mUIScrollView 0 400", "wait 1", "show");
+            string next = app.Run("input GoodsMgr.scrollBar 1", "drag mUIScrollView 0 400", "replies", "show");
             Assert.Contains("_goodsMgr/ItemRootTrans/W1119/nameLabel: T恤19", next);
             Assert.Equal(25, next.Split('\n').Count(l => l.Contains("/_goodsMgr/ItemRootTrans/") && l.Contains("/nameLabel:")));
-            string end = app.Run("input GoodsMgr.scrollBar 1", "drag mUIScrollView 0 400", "wait 1", "show");
+            string end = app.Run("input GoodsMgr.scrollBar 1", "drag mUIScrollView 0 400", "replies", "show");
             Assert.Equal(25, end.Split('\n').Count(l => l.Contains("/_goodsMgr/ItemRootTrans/") && l.Contains("/nameLabel:")));
             Assert.False(FindObjMgr.getConstantMgr()._refreshGoodsMgr.IsCanRefresh);
         }
@@ -93,17 +93,17 @@ public class Jobs12Tests
     {
         using (AppSession app = Consented())
         {
-            string menu = app.Run("call mainMgr.goodsBtn_OnClick", "wait 1", "call GoodsMgr.goodsTypeBtn_OnClick", "call 下装/largeClassSelf.Btn_OnClick", "show");
+            string menu = app.Run("call mainMgr.goodsBtn_OnClick", "replies", "call GoodsMgr.goodsTypeBtn_OnClick", "call 下装/largeClassSelf.Btn_OnClick", "show");
             Assert.Contains("TypeRoot_large/largeClassItemPref(Clone)/viewLabel: 全部", menu);
             Assert.Contains("TypeRoot_small/smallClassItemPref(Clone)/viewLabel: 半身裙", menu);
             Assert.DoesNotContain("viewLabel: 开衫", menu);
 
-            string trousers = app.Run("call 裤子/smallClassSelf.OnClick", "wait 1", "show");
+            string trousers = app.Run("call 裤子/smallClassSelf.OnClick", "replies", "show");
             Assert.DoesNotContain("[GoodsTypeMgr]", trousers);
             Assert.Contains("typeTagRoot/tagItempref(Clone)/tagLabel: 裤子", trousers);
             Assert.Equal(new[] { "W1004", "W1006" }, trousers.Split('\n').Where(l => l.Contains("/_goodsMgr/ItemRootTrans/") && l.Contains("/nameLabel:")).Select(l => l.Split('/')[4]));
 
-            string all = app.Run("call tagItemSelf.XbtnClick", "wait 1", "show");
+            string all = app.Run("call tagItemSelf.XbtnClick", "replies", "show");
             Assert.DoesNotContain("tagLabel", all);
             Assert.Contains("_goodsMgr/ItemRootTrans/W1001/nameLabel", all);
         }
@@ -114,13 +114,13 @@ public class Jobs12Tests
     {
         using (AppSession app = Consented())
         {
-            string hits = app.Run("call mainMgr.goodsBtn_OnClick", "wait 1", "call GoodsMgr.searchBtn_OnClick", "input GoodsSearchMgr.SearchInput 衬衫",
-                "call GoodsSearchMgr.submit_search", "wait 1", "show");
+            string hits = app.Run("call mainMgr.goodsBtn_OnClick", "replies", "call GoodsMgr.searchBtn_OnClick", "input GoodsSearchMgr.SearchInput 衬衫",
+                "call GoodsSearchMgr.submit_search", "replies", "show");
             Assert.Contains("tagLabel: 衬衫", hits);
             Assert.Contains("_goodsMgr/ItemRootTrans/W1002/nameLabel", hits);
             Assert.DoesNotContain("_goodsMgr/ItemRootTrans/W1001", hits);
 
-            string miss = app.Run("call GoodsMgr.searchBtn_OnClick", "input GoodsSearchMgr.SearchInput 外星人", "call GoodsSearchMgr.submit_search", "wait 1", "show");
+            string miss = app.Run("call GoodsMgr.searchBtn_OnClick", "input GoodsSearchMgr.SearchInput 外星人", "call GoodsSearchMgr.submit_search", "replies", "show");
             Assert.Contains("mainLabel: 未搜索到你要找的衣服！", miss);
             Assert.Contains("_goodsMgr/ItemRootTrans/W1002/nameLabel", miss);
 
@@ -136,7 +136,7 @@ public class Jobs12Tests
     {
         using (AppSession app = Consented())
         {
-            string detail = app.Run("call mainMgr.goodsBtn_OnClick", "wait 1", "call W1003/goodsItemSelf.Btn_OnClick", "wait 1", "show");
+            string detail = app.Run("call mainMgr.goodsBtn_OnClick", "replies", "call W1003/goodsItemSelf.Btn_OnClick", "replies", "show");
             Assert.Contains("[goodsDetailSelf]", detail);
             Assert.Contains("_goodsDetailSelf/nameLabel: 针织开衫 Knit Cardigan", detail);
             Assert.Contains("_goodsDetailSelf/IDLabel: W1003", detail);
@@ -157,18 +157,18 @@ public class Jobs12Tests
             string empty = app.Run("call mainMgr.fitBtn_OnClick", "call basketItemSelf.Btn_OnClick", "show");
             Assert.DoesNotContain("[BasketSKUMgr]", empty);
             Assert.True(FindObjMgr.getConstantMgr()._fittingMgr.togoodsPanel.activeSelf);
-            string added = app.Run("call FittingMgr.togoodsBtn_OnClick", "wait 1", "call W1002/goodsItemSelf.toggleBtn_OnClick",
+            string added = app.Run("call FittingMgr.togoodsBtn_OnClick", "replies", "call W1002/goodsItemSelf.toggleBtn_OnClick",
                 "call W1004/goodsItemSelf.toggleBtn_OnClick", "call W1004/goodsItemSelf.toggleBtn_OnClick", "show");
             Assert.Contains("basketTipLabel: 你已添加1款，最多可添加20款", added);
             Assert.Contains("basketnumLabel: 1", added);
 
             // Back from the list, the basket opens at its cloth with that cloth's sizes; dropping it empties the basket.
-            string basket = app.Run("call mainMgr.skugoodsbackBtn_OnClick", "wait 1", "show");
+            string basket = app.Run("call mainMgr.skugoodsbackBtn_OnClick", "replies", "show");
             Assert.Contains("[FittingMgr]", basket);
             Assert.Contains("_basketSKUMgr/titleLabel: 条纹长袖衬衫 Striped Shirt W1002", basket);
             Assert.Contains("_basketSKUMgr/SizeRoot/sizePrefab(Clone)/sizeLabel: L", basket);
             Assert.Contains("_basketSKUMgr/okLabel: 试穿当前服装", basket);
-            string dropped = app.Run("call W1002/basketskuItemSelf.deleteBtn_click", "wait 1", "show");
+            string dropped = app.Run("call W1002/basketskuItemSelf.deleteBtn_click", "replies", "show");
             Assert.DoesNotContain("[BasketSKUMgr]", dropped);
             Assert.True(FindObjMgr.getConstantMgr()._fittingMgr.togoodsPanel.activeSelf);
         }
@@ -179,7 +179,7 @@ public class Jobs12Tests
     {
         using (AppSession app = Consented())
         {
-            string fitting = app.Run("call mainMgr.goodsBtn_OnClick", "wait 1", "call W1001/goodsItemSelf.Btn_OnClick", "wait 1",
+            string fitting = app.Run("call mainMgr.goodsBtn_OnClick", "replies", "call W1001/goodsItemSelf.Btn_OnClick", "replies",
                 "call #1/colorItemSelf.Btn_OnClick", "call L/sizeItemSelf.Btn_OnClick", "call goodsDetailSelf.detailfitBtn_OnClick", "show");
             Assert.Contains("[FittingMgr]", fitting);
             Assert.Contains("_loadMgr/contentLabel: ", fitting);
@@ -187,7 +187,7 @@ public class Jobs12Tests
             // The model wears the cloth in the colour and size picked (the second colour, L).
             FitInfo worn = FindObjMgr.getConstantMgr()._fittingMgr.upCloth.GetComponent<fitclothItemSelf>()._fitInfo;
             Assert.Equal(("W1001", 1, 2), (worn.clothName, worn.colorIndex, worn.sizeIndex));
-            string fitted = app.Run("wait 0.5", "show");
+            string fitted = app.Run("replies", "show");
             Assert.DoesNotContain("[LoadMgr]", fitted);
             Assert.Contains("/ModelRoot/model_0_A(Clone)/Global/W1001 [worn", fitted);
             Assert.Contains("_basketMgr/basketRoot/W1001/nameLabel: 圆领T恤", fitted);
@@ -206,9 +206,9 @@ public class Jobs12Tests
     {
         using (AppSession app = Consented())
         {
-            app.Run("call mainMgr.goodsBtn_OnClick", "wait 1", "call W1002/goodsItemSelf.buyBtn_OnClick");
+            app.Run("call mainMgr.goodsBtn_OnClick", "replies", "call W1002/goodsItemSelf.buyBtn_OnClick");
             Assert.Contains("mainLabel: 商品已售罄！", app.Run("call W1006/goodsItemSelf.buyBtn_OnClick", "show"));
-            app.Run("call W1004/goodsItemSelf.Btn_OnClick", "wait 1", "call 27/sizeItemSelf.Btn_OnClick", "call goodsDetailSelf.detailbuyBtn_OnClick", "wait 0.5");
+            app.Run("call W1004/goodsItemSelf.Btn_OnClick", "replies", "call 27/sizeItemSelf.Btn_OnClick", "call goodsDetailSelf.detailbuyBtn_OnClick", "replies");
             Assert.Equal(2, Engine.OpenedURLs.Count);
             Assert.StartsWith(app.Server.Base + "/app/pcbuy.html?goods_id=W1002&", Engine.OpenedURLs[0]);
             Assert.Contains("&pos=cloth_buy&", Engine.OpenedURLs[0]);
@@ -225,7 +225,7 @@ public class Jobs12Tests
     {
         using (AppSession app = Consented(true))
         {
-            app.Run("call mainMgr.goodsBtn_OnClick", "wait 1", "call W1001/goodsItemSelf.Btn_OnClick", "wait 1", "call goodsDetailSelf.addbasketBtn_OnClick");
+            app.Run("call mainMgr.goodsBtn_OnClick", "replies", "call W1001/goodsItemSelf.Btn_OnClick", "replies", "call goodsDetailSelf.addbasketBtn_OnClick");
             string repeat = app.Run("call goodsDetailSelf.addbasketBtn_OnClick", "show");
             Assert.Contains("mainLabel: 已经存在，请勿重复添加！", repeat);
             Assert.Contains("basketnumLabel: 1", repeat);
@@ -234,7 +234,7 @@ public class Jobs12Tests
             foreach (string itemno in new[] { "W1002", "W1003", "W1004", "W1005", "W1006" }.Concat(Enumerable.Range(1, 14).Select(i => "W11" + i.ToString("00"))))
                 app.Run("call " + itemno + "/goodsItemSelf.toggleBtn_OnClick");
             Assert.Contains("basketnumLabel: 20", app.Run("show"));
-            string full = app.Run("input GoodsMgr.scrollBar 1", "drag mUIScrollView 0 400", "wait 1", "call W1115/goodsItemSelf.toggleBtn_OnClick", "show");
+            string full = app.Run("input GoodsMgr.scrollBar 1", "drag mUIScrollView 0 400", "replies", "call W1115/goodsItemSelf.toggleBtn_OnClick", "show");
             Assert.Contains("mainLabel: 你添加的衣服数量已达上限，你可以先试穿体验", full);
             Assert.Contains("basketnumLabel: 20", full);
             Assert.DoesNotContain(FindObjMgr.getConstantMgr()._basketSKUMgr.basketSkuDataList, g => g.itemno == "W1115");
@@ -246,9 +246,9 @@ public class Jobs12Tests
     {
         using (AppSession app = Consented())
         {
-            app.Run("call mainMgr.goodsBtn_OnClick", "wait 1");
+            app.Run("call mainMgr.goodsBtn_OnClick", "replies");
             foreach (string key in new[] { "裤", "衬衫", "裤" })
-                app.Run("call GoodsMgr.searchBtn_OnClick", "input GoodsSearchMgr.SearchInput " + key, "call GoodsSearchMgr.submit_search", "wait 0.5");
+                app.Run("call GoodsMgr.searchBtn_OnClick", "input GoodsSearchMgr.SearchInput " + key, "call GoodsSearchMgr.submit_search", "replies");
             Assert.Equal("衬衫_裤", PlayerPrefs.GetString("searchhistory"));
             app.Run("call GoodsMgr.searchBtn_OnClick", "call 衬衫/historyItemSelf.OnClick");
             Assert.Equal("裤_衬衫", PlayerPrefs.GetString("searchhistory"));
@@ -257,7 +257,7 @@ public class Jobs12Tests
 
             app.Launch();
             Assert.True(app.Until(() => FindObjMgr.getConstantMgr() != null && FindObjMgr.getConstantMgr()._GoodsMgr != null));
-            Assert.DoesNotContain("HistoryPref(Clone)/mainLabel", app.Run("wait 2", "call mainMgr.goodsBtn_OnClick", "call GoodsMgr.searchBtn_OnClick", "show"));
+            Assert.DoesNotContain("HistoryPref(Clone)/mainLabel", app.Run("replies", "call mainMgr.goodsBtn_OnClick", "call GoodsMgr.searchBtn_OnClick", "show"));
             Assert.False(PlayerPrefs.HasKey("searchhistory"));
         }
     }

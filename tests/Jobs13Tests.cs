@@ -43,7 +43,7 @@ public class Jobs13Tests
     /// <summary>Logs in with the server stand-in's test account, from the personal centre, and goes back.</summary>
     static void LogIn(AppSession app)
     {
-        app.Run("call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput 13800000000", "call SetLoginMgr.getsmsBtn_OnClick", "wait 0.5",
+        app.Run("call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput 13800000000", "call SetLoginMgr.getsmsBtn_OnClick",
             "input SetLoginMgr.smsInput 123456", "call SetLoginMgr.loginBtn_OnClick");
         Assert.True(app.Until(() => UserInfo.IsLogin_2020()));
         app.Run("call SetMgr.backBtn_OnClick");
@@ -81,7 +81,7 @@ public class Jobs13Tests
 
             app.Run("call MatchMgr.showBtn_OnClick", "call SetMgr.sexswitchBtn_OnClick");
             Assert.True(app.Until(() => Records(app).Contains("\"match_ids\":\"M4001\"")));
-            string men = app.Run("wait 0.5", "call MatchMgr.lastBtn_click", "show");
+            string men = app.Run("replies", "call MatchMgr.lastBtn_click", "show");
             Assert.Equal(new[] { "M4001", "M4002", "M4003" }, Cards(men, "_matchMgr/cardHorizontal/cardScrollView/_UICenterOnChild"));
             Assert.Contains("_toastMgr/mainLabel: 已经是第一套了", men);
         }
@@ -150,14 +150,14 @@ public class Jobs13Tests
     {
         using (AppSession app = Consented(scarf: true))
         {
-            string outfits = app.Run("call mainMgr.goodsBtn_OnClick", "wait 1", "call W1001/goodsItemSelf.Btn_OnClick", "wait 1",
-                "call goodsDetailSelf.detailmatchBtn_OnClick", "wait 1", "show");
+            string outfits = app.Run("call mainMgr.goodsBtn_OnClick", "replies", "call W1001/goodsItemSelf.Btn_OnClick", "replies",
+                "call goodsDetailSelf.detailmatchBtn_OnClick", "replies", "show");
             Assert.Contains("_matchDisPlayMgr/titleLabel: 搭配", outfits);
             Assert.Equal(new[] { "F3001", "F3003" }, Cards(outfits, "_matchDisPlayMgr"));
             Assert.DoesNotContain("[goodsDetailSelf]", outfits);
 
-            string none = app.Run("call MatchDisPlayMgr.backBtn_OnClick", "call W1007/goodsItemSelf.Btn_OnClick", "wait 1",
-                "call goodsDetailSelf.detailmatchBtn_OnClick", "wait 1", "show");
+            string none = app.Run("call MatchDisPlayMgr.backBtn_OnClick", "call W1007/goodsItemSelf.Btn_OnClick", "replies",
+                "call goodsDetailSelf.detailmatchBtn_OnClick", "replies", "show");
             Assert.Contains("_toastMgr/mainLabel: 该商品暂无搭配", none);
             Assert.Contains("_goodsDetailSelf/IDLabel: W1007", none);
             Assert.DoesNotContain("[MatchDisPlayMgr]", none);
@@ -173,21 +173,21 @@ public class Jobs13Tests
         using (AppSession app = Consented())
         {
             LogIn(app);
-            app.Run("call MatchMgr.nextBtn_click", "call MatchMgr.collectBtn_click", "wait 0.5");
+            app.Run("call MatchMgr.nextBtn_click", "call MatchMgr.collectBtn_click", "replies");
             Assert.Equal("F3002", PlayerPrefs.GetString("matchcollect0"));
             Assert.Contains("\"fcollect_match\":\"F3002\",\"mcollect_match\":\"\"", Records(app));
 
             app.Launch();
             Assert.True(app.Until(() => FindObjMgr.getMainMgr()._matchMgr.matchItemList.Count == 3));
-            app.Run("call SetMgr.sexswitchBtn_OnClick", "wait 1", "call MatchMgr.collectBtn_click", "wait 0.5");
+            app.Run("call SetMgr.sexswitchBtn_OnClick", "replies", "call MatchMgr.collectBtn_click", "replies");
             Assert.Equal("M4001", PlayerPrefs.GetString("matchcollect1"));
-            string women = app.Run("call SetMgr.sexswitchBtn_OnClick", "wait 1", "call mainMgr.meBtn_OnClick", "call SetMgr.setcollectBtn_OnClick", "wait 1", "show");
+            string women = app.Run("call SetMgr.sexswitchBtn_OnClick", "replies", "call mainMgr.meBtn_OnClick", "call SetMgr.setcollectBtn_OnClick", "replies", "show");
             Assert.Contains("_matchDisPlayMgr/titleLabel: 我的收藏", women);
             Assert.Equal(new[] { "F3002" }, Cards(women, "_matchDisPlayMgr"));
 
             // The checkmark shows on the bookmarked card, so a tap there takes the bookmark off.
             string removed = app.Run("call MatchDisPlayMgr.backBtn_OnClick", "call SetMgr.backBtn_OnClick", "call MatchMgr.nextBtn_click",
-                "call MatchMgr.collectBtn_click", "wait 0.5", "call mainMgr.meBtn_OnClick", "call SetMgr.setcollectBtn_OnClick", "show");
+                "call MatchMgr.collectBtn_click", "replies", "call mainMgr.meBtn_OnClick", "call SetMgr.setcollectBtn_OnClick", "show");
             Assert.Contains("_toastMgr/mainLabel: 收藏数据为空！", removed);
             Assert.Equal("", PlayerPrefs.GetString("matchcollect0"));
             Assert.Equal("M4001", PlayerPrefs.GetString("matchcollect1"));
@@ -207,7 +207,7 @@ public class Jobs13Tests
             Assert.Contains("[AISearchMgr]", app.Run("call MatchMgr.aisearchBtn_OnClick", "wait 0.5", "show"));
             app.Run("call AISearchMgr.takeBtn_OnClick");
             Assert.True(app.Until(() => MatchDisPlayMgr.IsShow));
-            string found = app.Run("wait 1", "show");
+            string found = app.Run("replies", "show");
             Engine.CameraImagePath = null;
             Assert.Contains("_matchDisPlayMgr/titleLabel: 专属推荐", found);
             Assert.Equal(new[] { "F3003", "F3001" }, Cards(found, "_matchDisPlayMgr"));
@@ -225,7 +225,7 @@ public class Jobs13Tests
             File.WriteAllBytes(Engine.CameraImagePath, Png(new QRCodeWriter().encode(app.Server.Base + "/app/pcbuy.html?goods_id=W1004&gd=1", BarcodeFormat.QR_CODE, 200, 200)));
             app.Run("call MatchMgr.scanBtn_OnClick");
             Assert.True(app.Until(() => FindObjMgr.getConstantMgr()._goodsDetailSelf.gameObject.activeSelf));
-            string detail = app.Run("wait 0.5", "show");
+            string detail = app.Run("replies", "show");
             Engine.CameraImagePath = null;
             Assert.Contains("_goodsDetailSelf/IDLabel: W1004", detail);
             Assert.Contains("[GoodsMgr]", detail);

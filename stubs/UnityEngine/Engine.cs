@@ -30,6 +30,8 @@ namespace UnityEngine
         public static readonly List<string> OpenedURLs = new List<string>();
         public static bool QuitRequested;
         public static string CameraImagePath;
+        /// The web requests (WWW, UnityWebRequest) not yet answered.
+        public static int RequestsInFlight { get { return HttpFetch.inFlight; } }
 
         /// Starts afresh: every object gone, time at 0, paths and PlayerPrefs in dataFolder, the screen size given.
         public static void Init(string dataFolder, int width = 1125, int height = 2436)

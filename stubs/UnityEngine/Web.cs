@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine.Networking;
 
@@ -19,7 +20,13 @@ namespace UnityEngine
         internal string error;
         internal bool networkError;
 
-        internal HttpFetch(string url, HttpMethod method, HttpContent content) { task = Task.Run(() => Run(url, method, content)); }
+        internal static int inFlight;
+
+        internal HttpFetch(string url, HttpMethod method, HttpContent content)
+        {
+            Interlocked.Increment(ref inFlight);
+            task = Task.Run(() => Run(url, method, content));
+        }
         internal bool done { get { return task.IsCompleted; } }
         internal void Wait() { task.Wait(); }
 
@@ -47,6 +54,10 @@ namespace UnityEngine
             {
                 networkError = true;
                 error = "Cannot connect to destination host: " + ex.Message;
+            }
+            finally
+            {
+                Interlocked.Decrement(ref inFlight);
             }
         }
     }
