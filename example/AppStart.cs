@@ -209,6 +209,11 @@ public static class AppStart
                 spline.AddComponent<BoxCollider>();
             SearchPanelManager search = Engine.Placeholder("SearchPanel", camera.transform).AddComponent<SearchPanelManager>();
             search.ClothTypeButton = m.ClothTypeBtn;
+            // A history entry (a prefab) shows its word on its viewLabel, which its HistoryItem reads.
+            HistoryItem entry = search.HistoryPref.GetComponent<HistoryItem>();
+            UnityEngine.Object.DestroyImmediate(entry.Showlabel.gameObject);
+            entry.Showlabel = search.HistoryPref.transform.Find("viewLabel").GetComponent<UILabel>();
+            search.HistoryPref.transform.parent = assets.transform;
             search.gameObject.SetActive(false);
             // The older coupon guide and notice panels (nothing in the code opens them; their handlers take what is shown).
             k.CouponGuidPanel.AddComponent<CouponGuidManager>();

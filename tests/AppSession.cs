@@ -79,6 +79,8 @@ public sealed class AppSession : IDisposable
 
     public void Dispose()
     {
+        // As the process ends: a render under way fails with its server and its thread ends before the next session starts.
         Server.Stop();
+        System.Threading.SpinWait.SpinUntil(() => !U3DClient.connected, 5000);
     }
 }

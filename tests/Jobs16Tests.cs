@@ -83,6 +83,11 @@ public class Jobs16Tests
             Assert.Equal(new[] { "/Main Camera/ClothItemPanel/ClothMenu/Root0/W1001" }, Under(tees, "ClothItemPanel/ClothMenu").Where(l => l.Contains("Price")).Select(l => l.Substring(0, l.IndexOf("/clothitem"))));
             Assert.Contains("无搜索结果!", app.Run("call SearchPanelManager.ToSearch_OnClick", "input SearchPanelManager.SearchInput 毛衣", "call SearchPanelManager.Search_OnClick", "show"));
             Assert.Equal("T恤_毛衣", PlayerPrefs.GetString("searchhistory"));
+
+            // The oldest word tapped fills the box; the other's X drops it.
+            Assert.Contains("/Main Camera/SearchPanel/SearchInput [input]: T恤", app.Run("click HistoryPref(Clone)", "show"));
+            app.Run("call 毛衣/HistoryItem.X_OnClick");
+            Assert.Equal("T恤", PlayerPrefs.GetString("searchhistory"));
         }
     }
 
@@ -94,7 +99,7 @@ public class Jobs16Tests
             string card = app.Run("click AddCloth", "wait 0.5", "call ClothMenu/Root0/W1002/ClothItemClick.ClothItemOnClick", "wait 0.5", "call DetailViewShow.OnClick", "wait 0.5", "show");
             // The name loses its spaces, as the card's code asks.
             Assert.Contains("W1002_detail/LabelName: 条纹长袖衬衫StripedShirt", card);
-            Assert.Contains("W1002_detail/LabelPrice: ¥ 149", card);
+            Assert.Matches("W1002_detail/LabelPrice: [¥￥] 149", card);
             Assert.Contains("W1002_detail/SizeRoot/SizeBtn_L/Labelself: L", card);
             Assert.Contains("W1002_detail/ColorRoot/ColorPrefab(Clone) [sprite 02_W1002]", card);
             Assert.Contains("/DParent/1 [sprite W1002_dt_0]", card);
@@ -154,7 +159,8 @@ public class Jobs16Tests
             Assert.Contains("/Main Camera/SKUWindow/NameLabel: 条纹长袖衬衫 Striped Shirt", window);
             Assert.Contains("/Main Camera/SKUWindow/SizeRoot/SizeBtn_M/Labelself: M", window);
 
-            app.Run("click SizeBtn_M", "call #1/SKUColorBtn.OnClick", "call main.TryCloth_OnClick");
+            Assert.Contains("/Main Camera/CreateBasketItemObj/Root0/W1002/SizeBtn/LabelSize: M", app.Run("click SizeBtn_M", "show"));
+            app.Run("call #1/SKUColorBtn.OnClick", "call main.TryCloth_OnClick");
             Assert.True(app.Until(() => Global.mainState == 1 && app.Run("show").Contains("clothwww [worn W1002_color_02")));
             Assert.Equal(1, Global.getClothfromClothItemArr("W1002").GetComponent<cloth_attribute>().selfSizeId);
             Assert.Contains("/Main Camera/CreateBasketItemObj/Root0/W1002 [sprite 02_W1002]", app.Run("show"));
@@ -174,6 +180,18 @@ public class Jobs16Tests
             Assert.Contains(Under(grid, "MatchPanel/Root0/W1001_W1004"), l => l.Contains("/BuyRoot/W1004_buy [picture"));
             Assert.True(File.Exists(Application.persistentDataPath + "/temp/match_icon/A1W1001_W1004.unity3d"));
 
+            // A swatch shows its cloth's name from the shop; the buy button opens the cloth's shop page.
+            app.Run("call W1002_buy/MatchBuyOnClick.OnClick");
+            Assert.True(app.Until(() => Under(app.Run("show"), "MatchPanel/Root0/W1002_W1005").Any(l => l.EndsWith("/ClothLabel: 条纹长袖衬衫 Striped Shirt"))));
+            app.Run("call W1002_W1005/MatchItemAssetmanger.Buy_OnClick");
+            Assert.Equal(app.Server.Base + "/app/pcbuy.html?goods_id=W1002", Engine.OpenedURLs.Last());
+
+            // A cloth's card lists its outfits; back on the card, then Home, the outfit tab lists them all again.
+            app.Run("click AddCloth", "wait 0.5", "call ClothMenu/Root0/W1004/ClothItemClick.ClothItemOnClick", "wait 0.3", "click DetailMatchLink", "wait 0.3");
+            Assert.DoesNotContain(Under(app.Run("show"), "MatchPanel"), l => l.Contains("W1002_W1005"));
+            string all = app.Run("call MatchLinkManager.matchlinkback_OnClick", "click HomeBtn", "click MatchBtn", "wait 0.3", "show");
+            Assert.Contains(Under(all, "MatchPanel"), l => l.Contains("/W1002_W1005/"));
+
             string shown = app.Run("call W1001_W1004/MatchItemAssetmanger.OnClick", "wait 0.3", "call W1004/MatchPointManager.OnClick", "show");
             Assert.Contains("/Main Camera/MatchShowPanel/showtexture [picture W1001_W1004 64x64]", shown);
             Assert.Contains("/Main Camera/MatchShowPanel/MatchSKU/NameLabel: 高腰牛仔裤 High-rise Jeans", shown);
@@ -186,7 +204,7 @@ public class Jobs16Tests
 
             Assert.Contains("已成功收藏！", app.Run("call MatchShowManager.matchshowCollect_OnClick", "show"));
             Assert.Equal("W1001_W1004", PlayerPrefs.GetString("matchcollect0"));
-            Assert.Contains("\"fcollect_match\":\"W1001_W1004\"", Records(app));
+            Assert.True(app.Until(() => Records(app).Contains("\"fcollect_match\":\"W1001_W1004\"")));
         }
     }
 

@@ -164,6 +164,7 @@ public class CreateBasketItem : MonoBehaviour
             // Size and colour are copied from the garment object each refresh, so the strip
             // follows changes made on the garment.
             s_clonetrans.GetComponent<cloth_attribute>().selfSizeId = tempCloth.transform.GetComponent<cloth_attribute>().selfSizeId;
+            s_clonetrans.GetComponent<ClothItemClick>().UpdateBasketSizeShow(s_clonetrans.GetComponent<cloth_attribute>().selfSizeId);
             s_clonetrans.GetComponent<cloth_attribute>().buySizeId = tempCloth.transform.GetComponent<cloth_attribute>().buySizeId;
             s_clonetrans.GetComponent<cloth_attribute>().setColorValue(tempCloth.transform.GetComponent<cloth_attribute>().selfColorValue);
             s_clonetrans.GetComponent<ClothItemClick>().ColorSelectIndex = tempCloth.GetComponent<cloth_attribute>().getSelfColorID();

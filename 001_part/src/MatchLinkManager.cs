@@ -90,7 +90,7 @@ public class MatchLinkManager : MonoBehaviour
 				matchlinkbackList.Clear ();
 				MatchManager.matchshowbackList.Clear ();    
 				gameObject.SetActive(false);
-				MatchPanel.SetActive(false);
+				MatchPanel.GetComponent<CreateMatchItem>().setMatchBack();
 
 
 				FindObjMgr.getConstant ().MainPanel.SetActive (true);

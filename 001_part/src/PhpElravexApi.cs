@@ -68,12 +68,17 @@ using UnityEngine.Networking;
 		}
 
 		/// <summary>
-		/// This is the only event sender that passes the backend reply back to its caller. The
-		/// others drop it in an empty lambda.
+		/// This and GoodsInfo are the only senders that pass the backend reply back to their caller.
+		/// The others drop it in an empty lambda.
 		/// </summary>
 		public void MatchCollectRecord(string json,Action<string> result)
 		{
 			elravex_Api(thread, "MatchCollectRecord", json, result);
+		}
+
+		public void GoodsInfo(string json, Action<string> result)
+		{
+			elravex_Api(thread, "GoodsInfo", json, result);
 		}
 
 		public void FitRecord(string json)

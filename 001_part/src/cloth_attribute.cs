@@ -583,6 +583,7 @@ public class cloth_attribute : MonoBehaviour
 			}
 		}
         string md5Str =UserInfo.getJson_GoodsInfo(tempfile);
+        PhpElravexApi.getInstance().GoodsInfo(md5Str, GetGoodsInfoResult);
         CreateClothItem.PhpPostList.Add(this.gameObject);
     }
 

@@ -721,6 +721,7 @@ public class BuyDataClass
 
         }
         string json_str = UserInfo.getJson_GoodsInfo(tempname);
+        PhpElravexApi.getInstance().GoodsInfo(json_str, GetGoodsInfoResult);
 
     }
    

@@ -69,6 +69,8 @@ public class Catalogue
                     return Write(AppCate);
                 case "getSkuInfo":
                     return sku(str(a, "itemno"));
+                case "GoodsInfo":
+                    return goodsInfo(str(a, "cloth_id"));
                 case "getFirstClothMatch":
                     return list(1, outfits(str(a, "sex")).Take(PageSize).Select(o => outfit(o, true)));
                 case "matchData":
@@ -317,6 +319,30 @@ public class Catalogue
             }
         }
         return Write(new JsonObject { ["code"] = "1", ["data"] = data });
+    }
+
+    /// <summary>
+    /// The shop's page of a cloth for the older screens (PhpElravexApi.GoodsInfo): its title, shop
+    /// price, sale state and shop address, its words its small classes' names joined by '|'.
+    /// </summary>
+    string goodsInfo(string itemno)
+    {
+        JsonObject cloth = find(itemno);
+        if (cloth == null)
+        {
+            return Write(new JsonObject { ["code"] = "0", ["msg"] = "no such item" });
+        }
+        List<string> tags = pieces(cloth, "tags");
+        return Write(new JsonObject
+        {
+            ["code"] = "1",
+            ["msg"] = string.Empty,
+            ["title"] = str(cloth, "name"),
+            ["price"] = str(cloth, "shopprice") != string.Empty ? str(cloth, "shopprice") : str(cloth, "price"),
+            ["approve_status"] = str(cloth, "sellStatus"),
+            ["url"] = str(cloth, "url") != string.Empty ? str(cloth, "url") : baseUrl + "/app/pcbuy.html?goods_id=" + itemno,
+            ["word"] = string.Join("|", smallClasses(str(cloth, "sex")).Where(k => tags.Contains(str(k, "id"))).Select(k => str(k, "cateName"))),
+        });
     }
 
     static JsonObject strip(JsonObject o)

@@ -1,5 +1,6 @@
 // Stand-in for the app's servers: the render server, U3DClient's protocol (2-byte length + MyServerData.Packet) over TCP.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -13,6 +14,8 @@ public class RenderServer
     const string RendererID = "renderer-1";
     readonly TcpListener listener;
     readonly Files files;
+    // The open connections, dropped when the server stops (a render under way then fails, as when a server goes away).
+    readonly List<TcpClient> clients = new List<TcpClient>();
 
     public RenderServer(int port, Files files)
     {
@@ -29,6 +32,10 @@ public class RenderServer
     public void Stop()
     {
         listener.Stop();
+        lock (clients)
+        {
+            clients.ForEach(c => c.Close());
+        }
     }
 
     void accept()
@@ -43,6 +50,10 @@ public class RenderServer
             catch (Exception)
             {
                 return;
+            }
+            lock (clients)
+            {
+                clients.Add(client);
             }
             new Thread(() => serve(client)) { IsBackground = true }.Start();
         }
@@ -83,7 +94,7 @@ public class RenderServer
                     send(stream, PacketType.Done, p.senderID, "Done");
                 }
             }
-            catch (Exception e) when (e is IOException || e is SocketException || e is ObjectDisposedException)
+            catch (Exception e) when (e is IOException || e is SocketException || e is ObjectDisposedException || e is InvalidOperationException)
             {
             }
         }
