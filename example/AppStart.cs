@@ -318,7 +318,7 @@ public static class AppStart
         }
     }
 
-    static readonly Dictionary<string, string> Forms = new Dictionary<string, string> { ["wait"] = "wait seconds", ["click"] = "click name",
+    static readonly Dictionary<string, string> Forms = new Dictionary<string, string> { ["wait"] = "wait seconds", ["click"] = "click [#n/]name",
         ["call"] = "call [item/ or #n/]Type.method [arguments]", ["input"] = "input [item/ or #n/]Type.field text", ["drag"] = "drag name dx dy",
         ["swipe"] = "swipe x0 y0 x1 y1" };
 
@@ -338,7 +338,10 @@ public static class AppStart
                 Show(output);
                 break;
             case "click":
-                GameObject go = AllObjects().FirstOrDefault(o => o.activeInHierarchy && o.name == line.Trim().Substring(6));
+                // "#n/name" taps the n-th (from 0) of the active objects of that name.
+                string name = line.Trim().Substring(6);
+                int nth = name.StartsWith("#") && name.Contains('/') ? int.Parse(name.Substring(1, name.IndexOf('/') - 1)) : 0;
+                GameObject go = AllObjects().Where(o => o.activeInHierarchy && o.name == name.Substring(name.StartsWith("#") ? name.IndexOf('/') + 1 : 0)).Skip(nth).FirstOrDefault();
                 if (go == null)
                     output.WriteLine("no active object named " + line.Trim().Substring(6));
                 else

@@ -47,7 +47,7 @@ public class Jobs16Tests
     /// <summary>The cloth added to the basket from its detail card, the card closed again.</summary>
     static void ToBasket(AppSession app, string cloth)
     {
-        app.Run("call ClothMenu/Root0/" + cloth + "/ClothItemClick.ClothItemOnClick", "wait 0.3", "call " + cloth + "_detail/DetailToggleClick.OnClick", "click DetailBack");
+        app.Run("call ClothMenu/Root0/" + cloth + "/ClothItemClick.ClothItemOnClick", "replies", "call " + cloth + "_detail/DetailToggleClick.OnClick", "click DetailBack");
     }
 
     [Fact]
@@ -59,7 +59,7 @@ public class Jobs16Tests
             Assert.Empty(Under(app.Run("click HomeBtn", "show"), "MatchPanel"));
             Assert.Equal(main.HomeState, FindObjMgr.getMain().curMainState);
 
-            app.Run("click matchsexBtn", "click MatchBtn", "wait 1");
+            app.Run("click matchsexBtn", "click MatchBtn", "replies");
             Assert.Equal(1, PlayerPrefs.GetInt("sexhistory"));
             string men = app.Run("show");
             Assert.Contains("/Main Camera/MatchPanel/Root1/M2001_M2004/", men);
@@ -72,13 +72,13 @@ public class Jobs16Tests
     {
         using (AppSession app = Started())
         {
-            string all = app.Run("click AddCloth", "wait 0.5", "show");
+            string all = app.Run("click AddCloth", "replies", "show");
             Assert.Equal(5, Under(all, "ClothItemPanel/ClothMenu").Count(l => l.Contains("ClothItemPriceLabel")));
 
-            string trousers = app.Run("call TypeOnClick.OnClick", "click type_3", "wait 0.5", "show");
+            string trousers = app.Run("call TypeOnClick.OnClick", "click type_3", "replies", "show");
             Assert.Equal(new[] { "/Main Camera/ClothItemPanel/ClothMenu/Root0/W1004" }, Under(trousers, "ClothItemPanel/ClothMenu").Where(l => l.Contains("Price")).Select(l => l.Substring(0, l.IndexOf("/clothitem"))));
 
-            string tees = app.Run("call SearchPanelManager.ToSearch_OnClick", "input SearchPanelManager.SearchInput T恤", "call SearchPanelManager.Search_OnClick", "wait 0.2", "show");
+            string tees = app.Run("call SearchPanelManager.ToSearch_OnClick", "input SearchPanelManager.SearchInput T恤", "call SearchPanelManager.Search_OnClick", "replies", "show");
             Assert.Contains("搜索成功!", tees);
             Assert.Equal(new[] { "/Main Camera/ClothItemPanel/ClothMenu/Root0/W1001" }, Under(tees, "ClothItemPanel/ClothMenu").Where(l => l.Contains("Price")).Select(l => l.Substring(0, l.IndexOf("/clothitem"))));
             Assert.Contains("无搜索结果!", app.Run("call SearchPanelManager.ToSearch_OnClick", "input SearchPanelManager.SearchInput 毛衣", "call SearchPanelManager.Search_OnClick", "show"));
@@ -96,14 +96,14 @@ public class Jobs16Tests
     {
         using (AppSession app = Started())
         {
-            string card = app.Run("click AddCloth", "wait 0.5", "call ClothMenu/Root0/W1002/ClothItemClick.ClothItemOnClick", "wait 0.5", "call DetailViewShow.OnClick", "wait 0.5", "show");
+            string card = app.Run("click AddCloth", "replies", "call ClothMenu/Root0/W1002/ClothItemClick.ClothItemOnClick", "replies", "call DetailViewShow.OnClick", "replies", "show");
             // The name loses its spaces, as the card's code asks.
             Assert.Contains("W1002_detail/LabelName: 条纹长袖衬衫StripedShirt", card);
             Assert.Matches("W1002_detail/LabelPrice: [¥￥] 149", card);
             Assert.Contains("W1002_detail/SizeRoot/SizeBtn_L/Labelself: L", card);
             Assert.Contains("W1002_detail/ColorRoot/ColorPrefab(Clone) [sprite 02_W1002]", card);
             Assert.Contains("/DParent/1 [sprite W1002_dt_0]", card);
-            Assert.Contains("\"itemno\":\"W1002\"", Records(app));
+            Assert.True(app.Until(() => Records(app).Contains("\"itemno\":\"W1002\"")));
             Assert.DoesNotContain("W1002_detail", app.Run("click DetailBack", "show"));
         }
     }
@@ -113,7 +113,7 @@ public class Jobs16Tests
     {
         using (AppSession app = Started())
         {
-            app.Run("click AddCloth", "wait 0.5");
+            app.Run("click AddCloth", "replies");
             ToBasket(app, "W1002");
             ToBasket(app, "W1004");
             string basket = app.Run("show");
@@ -121,7 +121,7 @@ public class Jobs16Tests
             Assert.Contains("/Main Camera/CreateBasketViewObj/Root0/W1002 [sprite 01_W1002]", basket);
 
             ToBasket(app, "W1002");
-            string home = app.Run("click ToBasketButton", "wait 0.3", "show");
+            string home = app.Run("click ToBasketButton", "replies", "show");
             Assert.Contains("/Main Camera/basketNumLabel2: 1", home);
             Assert.DoesNotContain("Root0/W1002", home);
             Assert.Single(Global.G_ClothBasketListArr[0]);
@@ -133,7 +133,7 @@ public class Jobs16Tests
     {
         using (AppSession app = Started())
         {
-            app.Run("click AddCloth", "wait 0.5");
+            app.Run("click AddCloth", "replies");
             ToBasket(app, "W1002");
             app.Run("click ToBasketButton", "call CreateBasketItemObj/ClothItemClick.OnClick");
             Assert.True(app.Until(() => Global.mainState == 3));
@@ -151,7 +151,7 @@ public class Jobs16Tests
     {
         using (AppSession app = Started())
         {
-            app.Run("click AddCloth", "wait 0.5");
+            app.Run("click AddCloth", "replies");
             ToBasket(app, "W1002");
             app.Run("click ToBasketButton", "call CreateBasketItemObj/ClothItemClick.OnClick");
             Assert.True(app.Until(() => FindObjMgr.getMain().getclothwww() != null && Global.mainState == 1));
@@ -161,7 +161,7 @@ public class Jobs16Tests
             Assert.Contains("/Main Camera/SKUWindow/SizeRoot/SizeBtn_M/Labelself: M", window);
 
             Assert.Contains("/Main Camera/CreateBasketItemObj/Root0/W1002/SizeBtn/LabelSize: M", app.Run("click SizeBtn_M", "show"));
-            app.Run("call #1/SKUColorBtn.OnClick", "call main.TryCloth_OnClick");
+            app.Run("click #1/ColorPrefab(Clone)", "call main.TryCloth_OnClick");
             Assert.True(app.Until(() => Global.mainState == 1 && app.Run("show").Contains("clothwww [worn W1002_color_02")));
             Assert.Equal(1, Global.getClothfromClothItemArr("W1002").GetComponent<cloth_attribute>().selfSizeId);
             Assert.Contains("/Main Camera/CreateBasketItemObj/Root0/W1002 [sprite 02_W1002]", app.Run("show"));
@@ -174,7 +174,7 @@ public class Jobs16Tests
         using (AppSession app = Started())
         {
             app.Run("call FirstYSMgr.okBtn_OnClick", "call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput " + ServerStandIn.Accounts.TestMobile,
-                "call SetLoginMgr.getsmsBtn_OnClick", "wait 0.3", "input SetLoginMgr.smsInput " + ServerStandIn.Accounts.TestCode, "call SetLoginMgr.loginBtn_OnClick", "wait 0.5");
+                "call SetLoginMgr.getsmsBtn_OnClick", "input SetLoginMgr.smsInput " + ServerStandIn.Accounts.TestCode, "call SetLoginMgr.loginBtn_OnClick", "replies");
 
             string grid = app.Run("show");
             Assert.Contains(Under(grid, "MatchPanel/Root0/W1001_W1004"), l => l.EndsWith("/selfTexture [picture W1001_W1004 64x64]"));
@@ -188,19 +188,19 @@ public class Jobs16Tests
             Assert.Equal(app.Server.Base + "/app/pcbuy.html?goods_id=W1002", Engine.OpenedURLs.Last());
 
             // A cloth's card lists its outfits; back on the card, then Home, the outfit tab lists them all again.
-            app.Run("click AddCloth", "wait 0.5", "call ClothMenu/Root0/W1004/ClothItemClick.ClothItemOnClick", "wait 0.3", "click DetailMatchLink", "wait 0.3");
+            app.Run("click AddCloth", "replies", "call ClothMenu/Root0/W1004/ClothItemClick.ClothItemOnClick", "replies", "click DetailMatchLink", "replies");
             Assert.DoesNotContain(Under(app.Run("show"), "MatchPanel"), l => l.Contains("W1002_W1005"));
-            string all = app.Run("call MatchLinkManager.matchlinkback_OnClick", "click HomeBtn", "click MatchBtn", "wait 0.3", "show");
+            string all = app.Run("call MatchLinkManager.matchlinkback_OnClick", "click HomeBtn", "click MatchBtn", "replies", "show");
             Assert.Contains(Under(all, "MatchPanel"), l => l.Contains("/W1002_W1005/"));
 
-            string shown = app.Run("call W1001_W1004/MatchItemAssetmanger.OnClick", "wait 0.3", "call W1004/MatchPointManager.OnClick", "show");
+            string shown = app.Run("call W1001_W1004/MatchItemAssetmanger.OnClick", "replies", "call W1004/MatchPointManager.OnClick", "show");
             Assert.Contains("/Main Camera/MatchShowPanel/showtexture [picture W1001_W1004 64x64]", shown);
             Assert.Contains("/Main Camera/MatchShowPanel/MatchSKU/NameLabel: 高腰牛仔裤 High-rise Jeans", shown);
 
-            string linked = app.Run("call MatchSKU.MatchLink_OnClick", "wait 0.3", "show");
+            string linked = app.Run("call MatchSKU.MatchLink_OnClick", "replies", "show");
             Assert.DoesNotContain("MatchShowPanel", linked);
             Assert.DoesNotContain(Under(linked, "MatchPanel"), l => l.Contains("W1002_W1005"));
-            string back = app.Run("call MatchLinkManager.matchlinkback_OnClick", "wait 0.3", "show");
+            string back = app.Run("call MatchLinkManager.matchlinkback_OnClick", "replies", "show");
             Assert.Contains("/Main Camera/MatchShowPanel/MatchSKU/NameLabel: 高腰牛仔裤 High-rise Jeans", back);
 
             Assert.Contains("已成功收藏！", app.Run("call MatchShowManager.matchshowCollect_OnClick", "show"));
@@ -241,7 +241,7 @@ public class Jobs16Tests
             Assert.Equal("v2", PlayerPrefs.GetString("noticeversion"));
 
             // The guide's picture is one the server stand-in serves (a background's).
-            app.Run("call CouponGuidManager.init Constant 0_" + site + "/assets/nordedex4d/bg/bg01.jpg|" + site + "/app/coupon.html", "wait 0.5");
+            app.Run("call CouponGuidManager.init Constant 0_" + site + "/assets/nordedex4d/bg/bg01.jpg|" + site + "/app/coupon.html", "replies");
             Assert.Contains("/Main Camera/CouponGuidPanel/GuidTexture [picture 64x64]", app.Run("show"));
             Assert.True(File.Exists(Application.persistentDataPath + "/temp/coupon/bg01.jpg"));
             Assert.DoesNotContain("CouponGuidPanel", app.Run("call CouponGuidManager.OK_Click", "show"));
@@ -255,7 +255,7 @@ public class Jobs16Tests
         using (AppSession app = Started())
         {
             Assert.Equal(Global.TypeFlags.KS, Global.G_ClothArr[0][0].First(c => c.cloth_id == "W1003").curTypeFlag);
-            app.Run("click AddCloth", "wait 0.5");
+            app.Run("click AddCloth", "replies");
             ToBasket(app, "W1002");
             ToBasket(app, "W1003");
             app.Run("click ToBasketButton", "call CreateBasketItemObj/Root0/W1002/ClothItemClick.OnClick");
