@@ -84,8 +84,9 @@ public class Jobs16Tests
             Assert.Contains("无搜索结果!", app.Run("call SearchPanelManager.ToSearch_OnClick", "input SearchPanelManager.SearchInput 毛衣", "call SearchPanelManager.Search_OnClick", "show"));
             Assert.Equal("T恤_毛衣", PlayerPrefs.GetString("searchhistory"));
 
-            // The oldest word tapped fills the box; the other's X drops it.
+            // The oldest word tapped fills the box and becomes the newest; the other's X drops it.
             Assert.Contains("/Main Camera/SearchPanel/SearchInput [input]: T恤", app.Run("click HistoryPref(Clone)", "show"));
+            Assert.Equal("毛衣_T恤", PlayerPrefs.GetString("searchhistory"));
             app.Run("call 毛衣/HistoryItem.X_OnClick");
             Assert.Equal("T恤", PlayerPrefs.GetString("searchhistory"));
         }

@@ -298,28 +298,6 @@ public class OlderTests
     }
 
     [Fact]
-    public void ASearchWordTappedInTheHistoryMovesToTheTopAndItsXDropsItForGood()
-    {
-        string folder = Path.Combine(Path.GetTempPath(), "oldertests-" + Guid.NewGuid().ToString("N"));
-        startGlobal(folder);
-        Global.G_addSearchHistory("shirt");
-        Global.G_addSearchHistory("dress");
-        HistoryItem item = new GameObject("history").AddComponent<HistoryItem>();
-        item.Showlabel.text = "shirt";
-
-        UICamera.Click(item.gameObject);
-        Assert.Equal(new[] { "dress", "shirt" }, Global.historydata);
-        Assert.Equal("shirt", item.SearchInput.value);
-
-        item.Showlabel.text = "dress";
-        item.X_OnClick();
-        Assert.Equal(new[] { "shirt" }, Global.historydata);
-
-        startGlobal(folder);
-        Assert.Equal(new[] { "shirt" }, Global.historydata);
-    }
-
-    [Fact]
     public void TheSearchHistoryKeepsTheThirteenNewestWords()
     {
         startGlobal();
