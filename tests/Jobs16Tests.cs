@@ -57,7 +57,18 @@ public class Jobs16Tests
         {
             Assert.Contains("/Main Camera/MatchPanel/Root0/W1001_W1004/", app.Run("show"));
             Assert.Empty(Under(app.Run("click HomeBtn", "show"), "MatchPanel"));
-            Assert.Equal(main.HomeState, FindObjMgr.getMain().curMainState);
+            main m = FindObjMgr.getMain();
+            Assert.Equal(main.HomeState, m.curMainState);
+            Assert.True(m.Doll.activeSelf);
+            // The basket slides up and back; the clothes screen hides home and the model.
+            app.Run("click basketBtn");
+            Assert.Equal(0f, m.BasketPanel.transform.localPosition.y);
+            app.Run("click basketbackBtn");
+            Assert.NotEqual(0f, m.BasketPanel.transform.localPosition.y);
+            app.Run("click AddCloth");
+            Assert.Equal(main.ClothState, m.curMainState);
+            Assert.True(m.ClothPanel.activeSelf);
+            Assert.False(m.HomePanel.activeSelf || m.Doll.activeSelf);
 
             app.Run("click matchsexBtn", "click MatchBtn", "replies");
             Assert.Equal(1, PlayerPrefs.GetInt("sexhistory"));
