@@ -340,8 +340,13 @@ public static class AppStart
             case "click":
                 // "#n/name" taps the n-th (from 0) of the active objects of that name.
                 string name = line.Trim().Substring(6);
-                int nth = name.StartsWith("#") && name.Contains('/') ? int.Parse(name.Substring(1, name.IndexOf('/') - 1)) : 0;
-                GameObject go = AllObjects().Where(o => o.activeInHierarchy && o.name == name.Substring(name.StartsWith("#") ? name.IndexOf('/') + 1 : 0)).Skip(nth).FirstOrDefault();
+                int nth = 0;
+                if (name.StartsWith("#") && name.Contains('/'))
+                {
+                    nth = int.Parse(name.Substring(1, name.IndexOf('/') - 1));
+                    name = name.Substring(name.IndexOf('/') + 1);
+                }
+                GameObject go = AllObjects().Where(o => o.activeInHierarchy && o.name == name).Skip(nth).FirstOrDefault();
                 if (go == null)
                     output.WriteLine("no active object named " + line.Trim().Substring(6));
                 else
