@@ -96,6 +96,15 @@ public sealed class AppSession : IDisposable
         });
     }
 
+    /// <summary>Logs in from the personal centre as the server stand-in's test account (whose code the app does not
+    /// check) and waits until the app keeps the account.</summary>
+    public void LogIn()
+    {
+        Run("call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput " + Accounts.TestMobile, "call SetLoginMgr.getsmsBtn_OnClick",
+            "input SetLoginMgr.smsInput " + Accounts.TestCode, "call SetLoginMgr.loginBtn_OnClick");
+        Xunit.Assert.True(Until(() => PlayerPrefs.HasKey("curAccount")));
+    }
+
     /// <summary>Frames until the screen shows the text (a server's answer arrived), then the screen.</summary>
     public string ShowWhen(string text, float seconds = 10)
     {

@@ -53,9 +53,8 @@ public class Jobs11Tests
     static void LogInAsTester(AppSession app)
     {
         Assert.True(app.Until(() => UnityEngine.Object.FindObjectOfType<FirstYSMgr>() != null));
-        app.Run("call FirstYSMgr.okBtn_OnClick", "call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput " + Accounts.TestMobile,
-            "call SetLoginMgr.getsmsBtn_OnClick", "input SetLoginMgr.smsInput " + Accounts.TestCode, "call SetLoginMgr.loginBtn_OnClick");
-        Assert.True(app.Until(() => PlayerPrefs.HasKey("curAccount")));
+        app.Run("call FirstYSMgr.okBtn_OnClick");
+        app.LogIn();
     }
 
     [Fact]
@@ -263,8 +262,7 @@ public class Jobs11Tests
             Assert.False(UserInfo.IsLogin_2020());
 
             // Logged in again, the older set panel's log-out forgets the account and opens its log-in.
-            app.Run("input SetLoginMgr.mobileInput " + Accounts.TestMobile, "call SetLoginMgr.getsmsBtn_OnClick", "input SetLoginMgr.smsInput " + Accounts.TestCode, "call SetLoginMgr.loginBtn_OnClick");
-            Assert.True(app.Until(() => PlayerPrefs.HasKey("curAccount")));
+            app.LogIn();
             app.Run("click SetBtn", "click CancelLoginBtn");
             Assert.Equal(string.Empty, UserInfo.uniq_user_name);
             Assert.False(PlayerPrefs.HasKey("curAccount"));

@@ -43,9 +43,7 @@ public class Jobs13Tests
     /// <summary>Logs in with the server stand-in's test account, from the personal centre, and goes back.</summary>
     static void LogIn(AppSession app)
     {
-        app.Run("call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput 13800000000", "call SetLoginMgr.getsmsBtn_OnClick",
-            "input SetLoginMgr.smsInput 123456", "call SetLoginMgr.loginBtn_OnClick");
-        Assert.True(app.Until(() => UserInfo.IsLogin_2020()));
+        app.LogIn();
         app.Run("call SetMgr.backBtn_OnClick");
     }
 

@@ -27,9 +27,7 @@ public class Jobs14Tests
     /// refreshes the token) and waits for the refreshed token.</summary>
     static void LogInAndRestart(AppSession app)
     {
-        app.Run("call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput " + Accounts.TestMobile, "call SetLoginMgr.getsmsBtn_OnClick",
-            "input SetLoginMgr.smsInput " + Accounts.TestCode, "call SetLoginMgr.loginBtn_OnClick");
-        Assert.True(app.Until(() => PlayerPrefs.HasKey("curAccount")));
+        app.LogIn();
         app.Launch();
         Assert.True(app.Until(() => nortevelApi.accesstoken != string.Empty && (string)User(app)["accesstoken"] == nortevelApi.accesstoken));
     }

@@ -185,8 +185,9 @@ public class Jobs16Tests
     {
         using (AppSession app = Started())
         {
-            app.Run("call FirstYSMgr.okBtn_OnClick", "call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput " + ServerStandIn.Accounts.TestMobile,
-                "call SetLoginMgr.getsmsBtn_OnClick", "input SetLoginMgr.smsInput " + ServerStandIn.Accounts.TestCode, "call SetLoginMgr.loginBtn_OnClick", "replies");
+            app.Run("call FirstYSMgr.okBtn_OnClick");
+            app.LogIn();
+            app.Run("replies");
 
             string grid = app.Run("show");
             Assert.Contains(Under(grid, "MatchPanel/Root0/W1001_W1004"), l => l.EndsWith("/selfTexture [picture W1001_W1004 64x64]"));
