@@ -215,12 +215,13 @@ public static class AppStart
                 "DetailPanel", "TipPanel", "ToastPanel", "ARToastPanel", "QuanObj", "CouponGuidPanel", "PhotoPanel", "SetMatchCollectPanel" })
                 named[panel].SetActive(false);
             // main's buttons carry the names its clickHandler routes by; its grids and the goods list lie in world units as under
-            // NGUI's UI Root (a goods item loads its picture only on screen).
+            // NGUI's UI Root (a goods item loads its picture only on screen), the goods items under the list's scroll view.
             foreach ((GameObject button, string name) in new[] { (m.SKUButton, "menuskuBtn"), (m.ClothSexBtn, "clothsexBtn"), (m.MatchSexButton, "matchsexBtn"),
                 (m.HomeButton, "HomeBtn"), (m.AddClothButton, "AddCloth"), (m.ClothToBasketButton, "ToBasketButton"), (m.DetailBackButton, "DetailBack"),
                 (m.TryCollectButton, "TryCollectBtn"), (m.TryDeleteButton, "TryDeleteBtn"), (m.matchBtn, "MatchBtn") })
                 button.name = name;
             m.ClothMenu.transform.localScale = m.MatchPanel.transform.localScale = scene._GoodsMgr.transform.localScale = Vector3.one * 2f * Screen.width / (750f * Screen.height);
+            scene._GoodsMgr.ItemRootTrans.parent = scene._GoodsMgr.mUIScrollView.transform;
             // The type button carries its menu; main has four body boxes (colliders for fitting trousers into a top); the
             // search panel waits hidden.
             m.ClothTypeBtn.AddComponent<TypeOnClick>();

@@ -58,13 +58,13 @@ public class Jobs12Tests
             Assert.Equal(1, PlayerPrefs.GetInt("sexhistory"));
             Assert.Contains("[MatchMgr]", app.Run("call mainMgr.matchBtn_OnClick", "show"));
             string men = app.Run("call mainMgr.goodsBtn_OnClick", "replies", "show");
-            Assert.Contains("_goodsMgr/ItemRootTrans/M2001/nameLabel: 圆领T恤", men);
-            Assert.DoesNotContain("_goodsMgr/ItemRootTrans/W", men);
+            Assert.Contains("_goodsMgr/mUIScrollView/ItemRootTrans/M2001/nameLabel: 圆领T恤", men);
+            Assert.DoesNotContain("_goodsMgr/mUIScrollView/ItemRootTrans/W", men);
 
             string women = app.Run("call mainMgr.meBtn_OnClick", "call SetMgr.sexswitchBtn_OnClick", "replies", "show");
             Assert.Contains("[SetMgr]", women);
             Assert.Contains("sexLabel: 女", women);
-            Assert.Contains("_goodsMgr/ItemRootTrans/W1001/nameLabel", women);
+            Assert.Contains("_goodsMgr/mUIScrollView/ItemRootTrans/W1001/nameLabel", women);
             Assert.Equal(0, PlayerPrefs.GetInt("sexhistory"));
         }
     }
@@ -75,15 +75,17 @@ public class Jobs12Tests
         using (AppSession app = Consented(true))
         {
             string first = app.Run("call mainMgr.goodsBtn_OnClick", "replies", "show");
-            Assert.Contains("_goodsMgr/ItemRootTrans/W1114/nameLabel: T恤14", first);
+            Assert.Contains("_goodsMgr/mUIScrollView/ItemRootTrans/W1114/nameLabel: T恤14", first);
             Assert.DoesNotContain("W1115", first);
             // The items on screen show their pictures, fetched from the server stand-in.
-            Assert.True(app.Until(() => app.Run("show").Contains("_goodsMgr/ItemRootTrans/W1001/mainTex [picture 64x64]")));
+            Assert.True(app.Until(() => app.Run("show").Contains("_goodsMgr/mUIScrollView/ItemRootTrans/W1001/mainTex [picture 64x64]")));
             string next = app.Run("input GoodsMgr.scrollBar 1", "drag mUIScrollView 0 400", "replies", "show");
-            Assert.Contains("_goodsMgr/ItemRootTrans/W1119/nameLabel: T恤19", next);
-            Assert.Equal(25, next.Split('\n').Count(l => l.Contains("/_goodsMgr/ItemRootTrans/") && l.Contains("/nameLabel:")));
-            string end = app.Run("input GoodsMgr.scrollBar 1", "drag mUIScrollView 0 400", "replies", "show");
-            Assert.Equal(25, end.Split('\n').Count(l => l.Contains("/_goodsMgr/ItemRootTrans/") && l.Contains("/nameLabel:")));
+            Assert.Contains("_goodsMgr/mUIScrollView/ItemRootTrans/W1119/nameLabel: T恤19", next);
+            Assert.Equal(25, next.Split('\n').Count(l => l.Contains("/_goodsMgr/mUIScrollView/ItemRootTrans/") && l.Contains("/nameLabel:")));
+            string end = app.Run("input GoodsMgr.scrollBar 1", "drag mUIScrollView 0 4400", "replies", "show");
+            Assert.Equal(25, end.Split('\n').Count(l => l.Contains("/_goodsMgr/mUIScrollView/ItemRootTrans/") && l.Contains("/nameLabel:")));
+            // Page 2's items, dragged on screen, show their pictures too.
+            Assert.All(new[] { "W1115", "W1119" }, item => Assert.Contains("ItemRootTrans/" + item + "/mainTex [picture 64x64]", end));
             Assert.False(FindObjMgr.getConstantMgr()._refreshGoodsMgr.IsCanRefresh);
         }
     }
@@ -101,11 +103,11 @@ public class Jobs12Tests
             string trousers = app.Run("call 裤子/smallClassSelf.OnClick", "replies", "show");
             Assert.DoesNotContain("[GoodsTypeMgr]", trousers);
             Assert.Contains("typeTagRoot/tagItempref(Clone)/tagLabel: 裤子", trousers);
-            Assert.Equal(new[] { "W1004", "W1006" }, trousers.Split('\n').Where(l => l.Contains("/_goodsMgr/ItemRootTrans/") && l.Contains("/nameLabel:")).Select(l => l.Split('/')[4]));
+            Assert.Equal(new[] { "W1004", "W1006" }, trousers.Split('\n').Where(l => l.Contains("/_goodsMgr/mUIScrollView/ItemRootTrans/") && l.Contains("/nameLabel:")).Select(l => l.Split('/')[5]));
 
             string all = app.Run("call tagItemSelf.XbtnClick", "replies", "show");
             Assert.DoesNotContain("tagLabel", all);
-            Assert.Contains("_goodsMgr/ItemRootTrans/W1001/nameLabel", all);
+            Assert.Contains("_goodsMgr/mUIScrollView/ItemRootTrans/W1001/nameLabel", all);
         }
     }
 
@@ -117,12 +119,12 @@ public class Jobs12Tests
             string hits = app.Run("call mainMgr.goodsBtn_OnClick", "replies", "call GoodsMgr.searchBtn_OnClick", "input GoodsSearchMgr.SearchInput 衬衫",
                 "call GoodsSearchMgr.submit_search", "replies", "show");
             Assert.Contains("tagLabel: 衬衫", hits);
-            Assert.Contains("_goodsMgr/ItemRootTrans/W1002/nameLabel", hits);
-            Assert.DoesNotContain("_goodsMgr/ItemRootTrans/W1001", hits);
+            Assert.Contains("_goodsMgr/mUIScrollView/ItemRootTrans/W1002/nameLabel", hits);
+            Assert.DoesNotContain("_goodsMgr/mUIScrollView/ItemRootTrans/W1001", hits);
 
             string miss = app.Run("call GoodsMgr.searchBtn_OnClick", "input GoodsSearchMgr.SearchInput 外星人", "call GoodsSearchMgr.submit_search", "replies", "show");
             Assert.Contains("mainLabel: 未搜索到你要找的衣服！", miss);
-            Assert.Contains("_goodsMgr/ItemRootTrans/W1002/nameLabel", miss);
+            Assert.Contains("_goodsMgr/mUIScrollView/ItemRootTrans/W1002/nameLabel", miss);
 
             string empty = app.Run("call GoodsMgr.searchBtn_OnClick", "call GoodsSearchMgr.submit_search", "show");
             Assert.Contains("mainLabel: 请输入搜索内容", empty);
