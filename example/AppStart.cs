@@ -311,7 +311,7 @@ public static class AppStart
         {
             return Carry(line, output);
         }
-        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is OverflowException || e is InvalidCastException)
         {
             string command = line.Trim().Split(' ')[0];
             output.WriteLine("cannot read \"" + line.Trim() + "\": " + (Forms.ContainsKey(command) ? "it takes the form " + Forms[command] : e.Message));
