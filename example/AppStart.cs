@@ -539,7 +539,7 @@ public static class AppStart
             if (mb.GetType().Assembly == typeof(ConstantMgr).Assembly && IsPanel(mb.GetType()))
                 output.WriteLine(path + " [" + mb.GetType().Name + "]");
         UILabel label = go.GetComponents<UILabel>().FirstOrDefault();
-        if (label != null && !string.IsNullOrEmpty(label.text))
+        if (label != null && label.enabled && !string.IsNullOrEmpty(label.text))
             output.WriteLine(path + ": " + label.text.Replace("\n", "\\n"));
         UIInput input = go.GetComponents<UIInput>().FirstOrDefault();
         if (input != null && !string.IsNullOrEmpty(input.value))

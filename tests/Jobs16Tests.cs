@@ -117,6 +117,8 @@ public class Jobs16Tests
             Assert.Contains("/DParent/1 [sprite W1002_dt_0]", card);
             Assert.True(app.Until(() => Records(app).Contains("\"itemno\":\"W1002\"")));
             Assert.DoesNotContain("W1002_detail", app.Run("click DetailBack", "show"));
+            // A sold-out cloth's card switches its price off, and the screen lists none.
+            Assert.DoesNotContain("W1006_detail/LabelPrice", app.Run("call ClothMenu/Root0/W1006/ClothItemClick.ClothItemOnClick", "replies", "show"));
         }
     }
 
