@@ -125,7 +125,8 @@ public static class AppStart
             UnityEngine.Object.DestroyImmediate(cm._MatchMgr.preCenteredObject);
             // The body row's input carries its collider (the cup row turns it off), the background quad its renderer, a
             // background tile's tick waits hidden, and one picker object carries the head, shoes and background tabs
-            // (UIHeadMgr reaches the other two on itself).
+            // (UIHeadMgr reaches the other two on itself), sliding up from below the screen and, back down, handing its finish
+            // to UIHeadMgr.
             ConstantMgr scene = camera.GetComponent<ConstantMgr>();
             // The scene's toggle that shows and hides the body sliders.
             GameObject sliders = camera.GetComponent<mainMgr>().BdoySliderPanel;
@@ -145,7 +146,10 @@ public static class AppStart
                 button.AddComponent<setBodyDataOnClick>().curIndex = i;
             scene._bgMgr.bgQuad.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
             scene._bgMgr.bgItempref.GetComponent<bgItemSelf>().DuiHao.SetActive(false);
-            scene._bgMgr.gameObject.AddComponent<UIHeadMgr>();
+            UIHeadMgr picker = scene._bgMgr.gameObject.AddComponent<UIHeadMgr>();
+            TweenPosition pickerSlide = picker.TweenRoot.GetComponent<TweenPosition>();
+            (pickerSlide.from, pickerSlide.to) = (new Vector3(0f, -2000f, 0f), Vector3.zero);
+            EventDelegate.Add(pickerSlide.onFinished, picker.TweenFinish);
             UnityEngine.Object.DestroyImmediate(scene._UIShoesMgr.gameObject);
             scene._UIShoesMgr = scene._bgMgr.gameObject.AddComponent<UIShoesMgr>();
             // The body style picker, a prefab the consent panel makes itself, has a page point for each of its five presets.
@@ -183,9 +187,11 @@ public static class AppStart
             DetailPanelManager oldDetail = k.DetailPanel.GetComponent<DetailPanelManager>();
             foreach (GameObject prefab in new[] { grid.ClothItemprefab, matches.matchItemManagerPref, oldDetail.DetailItemPrefab, strip.button_prefab, view.button_prefab, shown.pointpref })
                 prefab.transform.parent = assets.transform;
-            // The detail card's add button (its tick under it) toggles the basket, another lists the cloth's outfits; the
-            // basket strip item tries on (type 1) and its X removes (3), the preview's X removes too (2).
+            // The detail card's scale-in hands its finish to the card; its add button (its tick under it) toggles the basket,
+            // another lists the cloth's outfits; the basket strip item tries on (type 1) and its X removes (3), the
+            // preview's X removes too (2).
             DetailItemSelfManager cardPrefab = oldDetail.DetailItemPrefab.GetComponent<DetailItemSelfManager>();
+            cardPrefab.GetComponent<TweenScale>().onFinished.Add(new EventDelegate(cardPrefab, "TweenScaleFinish"));
             GameObject toggle = Engine.Placeholder("DetailToggle", cardPrefab.transform);
             cardPrefab.DuiHaoObj.transform.parent = toggle.transform;
             DetailToggleClick add = toggle.AddComponent<DetailToggleClick>();

@@ -153,6 +153,9 @@ public class Jobs14Tests
             app.Run("call #1/uiheadItemSelf.headBtn_Click");
             Assert.True(app.Until(() => BodyUIManager.getInstance().curHeadId == "fh2"));
             Assert.Equal("fh2_map.png", PlayerPrefs.GetString("headmap0"));
+            // X slides the picker down and closes it.
+            app.Run("call UIHeadMgr.XBtn_Click");
+            Assert.True(app.Until(() => !app.Run("show").Contains("[UIHeadMgr]")));
             // The start wears the head from the cache: a picture of its own size there is what it wears.
             string cached = Path.Combine(Application.persistentDataPath, "humanmap", "fh2_map.png");
             Assert.True(File.Exists(cached));

@@ -113,6 +113,8 @@ public class Jobs16Tests
             Assert.Contains("W1002_detail/LabelName: 条纹长袖衬衫StripedShirt", card);
             Assert.Matches("W1002_detail/LabelPrice: [¥￥] 149", card);
             Assert.Contains("W1002_detail/SizeRoot/SizeBtn_L/Labelself: L", card);
+            // The first card, once scaled in, brings up its help.
+            Assert.True(app.Until(() => !Global.JudgeNeedHelp("clothdetail")));
             Assert.Contains("W1002_detail/ColorRoot/ColorPrefab(Clone) [sprite 02_W1002]", card);
             Assert.Contains("/DParent/1 [sprite W1002_dt_0]", card);
             Assert.True(app.Until(() => Records(app).Contains("\"itemno\":\"W1002\"")));
