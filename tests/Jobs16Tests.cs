@@ -195,7 +195,7 @@ public class Jobs16Tests
 
             string grid = app.Run("show");
             Assert.Contains(Under(grid, "MatchPanel/Root0/W1001_W1004"), l => l.EndsWith("/selfTexture [picture W1001_W1004 64x64]"));
-            Assert.Contains(Under(grid, "MatchPanel/Root0/W1001_W1004"), l => l.Contains("/BuyRoot/W1004_buy [picture"));
+            Assert.Contains(Under(grid, "MatchPanel/Root0/W1001_W1004"), l => l.Contains("/BuyRoot/W1004_buy [picture W1004 "));
             Assert.True(File.Exists(Application.persistentDataPath + "/temp/match_icon/A1W1001_W1004.unity3d"));
 
             // A swatch shows its cloth's name from the shop; the buy button opens the cloth's shop page.

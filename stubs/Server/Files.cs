@@ -142,7 +142,8 @@ public class Files
         }
         if (dirs.Contains("bg"))
         {
-            return catalogue.Has("backgrounds", stem.StartsWith("match_") ? stem[6..] : stem, "assetname");
+            // A background's picture by its asset name, or the one its imgurl names.
+            return catalogue.Has("backgrounds", stem.StartsWith("match_") ? stem[6..] : stem, "assetname") || catalogue.Has("backgrounds", "{base}" + path, "imgurl");
         }
         return catalogue.Notice.EndsWith(path);
     }
@@ -171,12 +172,14 @@ public class Files
         else
         {
             string picture = Convert.ToBase64String(Png(64, 64, 0xEE, 0xEE, 0xEE));
-            sb.Append(stem + "\tTexture2D\t" + picture + "\n" + stem + "_0\tTexture2D\t" + picture + "\n");
-            // An older outfit's picture also holds one of each of its clothes, which name it ("W1001_W1004").
+            sb.Append(stem + "\tTexture2D\t" + picture + "\n");
+            // An older outfit's picture also holds one of each of its clothes, which name it ("W1001_W1004"), before the
+            // "_0" one whose name holds them all: a swatch takes the first picture whose name holds its cloth's.
             foreach (string part in path.Contains("/match_icon/") && stem.Contains('_') ? stem.Split('_') : new string[0])
             {
                 sb.Append(part + "\tTexture2D\t" + picture + "\n");
             }
+            sb.Append(stem + "_0\tTexture2D\t" + picture + "\n");
         }
         return sb.ToString();
     }
