@@ -238,6 +238,8 @@ public class Jobs12Tests
             Assert.Contains("mainLabel: 你添加的衣服数量已达上限，你可以先试穿体验", full);
             Assert.Contains("basketnumLabel: 20", full);
             Assert.DoesNotContain(FindObjMgr.getConstantMgr()._basketSKUMgr.basketSkuDataList, g => g.itemno == "W1115");
+            // Its card's add button, refused at the cap too, keeps its label.
+            Assert.Contains("_goodsDetailSelf/addbasketLabel: 加入试衣篮", app.Run("call W1115/goodsItemSelf.Btn_OnClick", "replies", "call goodsDetailSelf.addbasketBtn_OnClick", "show"));
         }
     }
 

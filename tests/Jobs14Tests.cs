@@ -137,9 +137,12 @@ public class Jobs14Tests
                 "call bodytakeMgr.takeokBtn_OnClick");
             Assert.True(app.Until(() => UnityEngine.Object.FindObjectOfType<detectFinishMgr>() != null));
             string older = app.Run("show");
-            int hip = int.Parse(older.Split('\n').First(l => l.Contains("/hipInput [input]: ")).Split(": ")[1].Trim());
-            Assert.Contains("BdoySliderPanel/ParentRoot/bottom/valueLabel: " + (hip - 1),
-                app.Run("call hipInputRow/LabelValueItem.subbtn_OnClick", "call detectFinishMgr.finishBtn_OnClick", "show"));
+            Func<string, string> shown = row => older.Split('\n').First(l => l.Contains("/" + row + "Input [input]: ")).Split(": ")[1].Trim();
+            // One row corrected and one emptied: the emptied row gives its measured value.
+            string finished = app.Run("call hipInputRow/LabelValueItem.subbtn_OnClick", "input detectFinishMgr.chestInput",
+                "call chestInputRow/LabelValueItem.submit", "call detectFinishMgr.finishBtn_OnClick", "show");
+            Assert.Contains("BdoySliderPanel/ParentRoot/bottom/valueLabel: " + (int.Parse(shown("hip")) - 1), finished);
+            Assert.Contains("BdoySliderPanel/ParentRoot/breast/valueLabel: " + shown("chest"), finished);
         }
     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -12,9 +13,19 @@ using Xunit;
 public class Jobs16Tests
 {
     /// <summary>The app with the older clothes and outfit grids built, the outfits' pictures loaded. The grids' pools,
-    /// flags and views are statics, which a new process starts afresh; a test in this one clears them first.</summary>
-    static AppSession Started()
+    /// flags and views are statics, which a new process starts afresh; a test in this one clears them first. With
+    /// noFit, no size of W1001 fits the body.</summary>
+    static AppSession Started(bool noFit = false)
     {
+        string data = Path.Combine(Path.GetTempPath(), "fittingroom-test-" + Guid.NewGuid().ToString("N"));
+        if (noFit)
+        {
+            JsonObject root = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "catalogue.json"))).AsObject();
+            foreach (JsonNode size in root["clothes"].AsArray().First(c => (string)c["itemno"] == "W1001")["clothesSizeList"].AsArray())
+                size["bodylimit"] = "0,1,0,999,0,999,0,999,0,999,0,999,0,999";
+            Directory.CreateDirectory(Path.Combine(data, "server"));
+            File.WriteAllText(Path.Combine(data, "server", "catalogue.json"), root.ToJsonString());
+        }
         CreateClothItem.IsFirstCreate = CreateMatchItem.IsFirstCreate = false;
         foreach (var pool in new[] { CreateClothItem.curManagerActiveList, CreateClothItem.curManagerFreeList, CreateMatchItem.curMatchActiveList,
             CreateMatchItem.curMatchFreeList, CreateMatchItem.curMatchBuyActiveList, CreateMatchItem.curMatchBuyFreeList })
@@ -26,7 +37,7 @@ public class Jobs16Tests
         Constant.ClothDataURL = Constant.MatchDataURL = "https://shop.example/ios/data/config/";
         Constant.AltasURL = Constant.DTAltasURL = "https://shop.example/ios/data/app_unity5_data/";
         MatchManager.G_curPreLinkFlag = Global.preLinkStateFlags.MatchStateFlg;
-        AppSession app = new AppSession();
+        AppSession app = new AppSession(data);
         Assert.True(app.Until(() => CreateClothItem.IsFirstCreate && CreateMatchItem.IsFirstCreate
             && Global.MatchItemAll[0, 0].All(card => card.GetComponent<MatchItemManager>().bundle != null)));
         return app;
@@ -161,11 +172,12 @@ public class Jobs16Tests
     [Fact]
     public void O6_TheSizeAndColourWindowDressesTheWornClothAgainInTheChosenColour()
     {
-        using (AppSession app = Started())
+        using (AppSession app = Started(true))
         {
-            app.Run("click AddCloth", "replies");
+            // "Buy outfit" first puts W1001 in the basket with no size; the strip still follows the cloth added later.
+            app.Run("call W1001_W1004/MatchItemAssetmanger.OnClick", "replies", "call main.matchbuyBtn_OnClick", "click AddCloth", "replies");
             ToBasket(app, "W1002");
-            app.Run("click ToBasketButton", "call CreateBasketItemObj/ClothItemClick.OnClick");
+            app.Run("click ToBasketButton", "call CreateBasketItemObj/Root0/W1002/ClothItemClick.OnClick");
             Assert.True(app.Until(() => FindObjMgr.getMain().getclothwww() != null && Global.mainState == 1));
 
             string window = app.Run("click menuskuBtn", "show");
@@ -176,7 +188,10 @@ public class Jobs16Tests
             app.Run("click #1/ColorPrefab(Clone)", "call main.TryCloth_OnClick");
             Assert.True(app.Until(() => Global.mainState == 1 && app.Run("show").Contains("clothwww [worn W1002_color_02")));
             Assert.Equal(1, Global.getClothfromClothItemArr("W1002").GetComponent<cloth_attribute>().selfSizeId);
-            Assert.Contains("/Main Camera/CreateBasketItemObj/Root0/W1002 [sprite 02_W1002]", app.Run("show"));
+            string dressed = app.Run("show");
+            Assert.Contains("/Main Camera/CreateBasketItemObj/Root0/W1002 [sprite 02_W1002]", dressed);
+            // Dressed again in the size chosen, the cloth is still worn: its size button stays.
+            Assert.Contains("/Main Camera/CreateBasketItemObj/Root0/W1002/SizeBtn/LabelSize: M", dressed);
         }
     }
 

@@ -268,8 +268,12 @@ public class ClothItemClick : MonoBehaviour {
     //是现实的衣服，尺码变化
     public void UpdateBasketSizeShow(int sizeindex)
     {
-        // The size index selects an entry of clothsize and must be a valid index into it.
-        this.transform.Find("SizeBtn").Find("LabelSize").GetComponent<UILabel>().text = ClothItem.GetComponent<cloth_attribute>().clothsize[sizeindex];
+        // The size index selects an entry of clothsize; a negative one (no fitting size) leaves the
+        // label as it is.
+        if (sizeindex >= 0)
+        {
+            this.transform.Find("SizeBtn").Find("LabelSize").GetComponent<UILabel>().text = ClothItem.GetComponent<cloth_attribute>().clothsize[sizeindex];
+        }
     }
 
     //记录颜色Index

@@ -239,7 +239,8 @@ public class detectFinishMgr : MonoBehaviour{
 		}
 	}
 	/// <summary>
-	/// The dress is removed first, then the model is updated from the six inputs as shown.
+	/// The dress is removed first, then the model is updated from the six inputs as shown; a row left
+	/// unreadable gives its measured value.
 	/// </summary>
 	public void finishBtn_OnClick()
 	{
@@ -252,12 +253,12 @@ public class detectFinishMgr : MonoBehaviour{
 		//update  slider data
 		float height = PlayerInfo.height;
 		float weight= PlayerInfo.weight;
-		float shoulder= float.Parse(shoulderInput.value);
-		float chest= float.Parse(chestInput.value);
-		float hip= float.Parse(hipInput.value);
-		float arm= float.Parse(ArmInput.value);
-		float leg= float.Parse(legInput.value);
-		float waist= float.Parse(waistInput.value);
+		float shoulder= float.TryParse(shoulderInput.value,out float shoulderValue) ? shoulderValue : PlayerInfo.shoulderWidth;
+		float chest= float.TryParse(chestInput.value,out float chestValue) ? chestValue : PlayerInfo.chestCircumference;
+		float hip= float.TryParse(hipInput.value,out float hipValue) ? hipValue : PlayerInfo.hipCircumference;
+		float arm= float.TryParse(ArmInput.value,out float armValue) ? armValue : PlayerInfo.armLength;
+		float leg= float.TryParse(legInput.value,out float legValue) ? legValue : PlayerInfo.legLength;
+		float waist= float.TryParse(waistInput.value,out float waistValue) ? waistValue : PlayerInfo.waistCircumference;
 
 		// Height and weight are passed along unchanged, alongside the inputs' values.
 		BodyUIManager.getInstance().setBodyInfo(GlobalData.SEX,height,weight,shoulder,chest,hip,arm,leg,waist);

@@ -683,11 +683,8 @@ public class goodsDetailSelf : MonoBehaviour
             FindObjMgr.getConstantMgr()._toastMgr.toShow("当前尺码不适合模特身材,请选择合适尺码！", -300, 2f);
             return;
         }
-        // The basket index is read before addBasket, so the label changes only on the first add.
-        // An item already in the basket is still passed to addBasket.
-        int tempIndex = FindObjMgr.getConstantMgr()._basketSKUMgr.getIndex(_goodsItemData);
-        FindObjMgr.getConstantMgr()._basketSKUMgr.addBasket(_goodsItemData);
-        if (tempIndex == -1)
+        // The label changes only when addBasket added the cloth: not for a repeat, nor at the cap of 20.
+        if (FindObjMgr.getConstantMgr()._basketSKUMgr.addBasket(_goodsItemData))
         {
             addbasketLabel.text = "已加入试衣篮";
             addbasketBg.color = myTools.getColor255To1(new Color(222f, 222f, 222f, 255f));
