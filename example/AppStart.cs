@@ -558,11 +558,12 @@ public static class AppStart
         MeshRenderer worn = go.GetComponent<MeshRenderer>();
         if (worn != null && worn.enabled && go.layer == LayerMask.NameToLayer("cloth") && worn.sharedMaterial != null && go.GetComponent<MeshFilter>() != null)
             output.WriteLine(path + " [worn " + (worn.sharedMaterial.mainTexture ?? (UnityEngine.Object)worn.sharedMaterial).name + ", " + go.GetComponent<MeshFilter>().sharedMesh.vertices.Length + " vertices]");
-        // A body model on show with its turn (a drag turns its Global bone), and an outfit's 360-degree view with the
-        // number of the frame it shows (1-18).
+        // A body model on show with its turn (a drag turns its Global bone) and its legs if hidden (under trousers), and
+        // an outfit's 360-degree view with the number of the frame it shows (1-18).
         Transform bone = go.GetComponents<ModelRoot>().Any() ? go.transform.Cast<Transform>().FirstOrDefault(t => t.name == "Global") : null;
         if (bone != null)
-            output.WriteLine(path + " [model, turned " + (int)Math.Round(bone.localEulerAngles.x) % 360 + "]");
+            output.WriteLine(path + " [model, turned " + (int)Math.Round(bone.localEulerAngles.x) % 360
+                + (go.transform.Cast<Transform>().Any(t => t.name == "leg" && !t.gameObject.activeSelf) ? ", legs hidden]" : "]"));
         foreach (frameSelf view in go.GetComponents<frameSelf>().Where(v => v._matchItemSelf != null && v._matchItemSelf._LoadMatchFrameMgr2 != null))
             output.WriteLine(path + " [frame " + (Array.FindIndex(view._matchItemSelf._LoadMatchFrameMgr2._unityDownLoads, d => d != null && d.loadTex != null && d.loadTex == view.frameTexture.mainTexture) + 1) + "]");
         foreach (Transform child in go.transform)

@@ -53,6 +53,11 @@ public class Jobs12Tests
             Assert.True(app.Until(() => !FindObjMgr.getConstantMgr()._loadMgr.gameObject.activeSelf));
             // The model on show turns.
             Assert.Contains("/ModelRoot/model_0_A(Clone) [model, turned 40]", app.Run("swipe 300 1000 340 1000", "show"));
+            // In trousers, after a visit to the older home, it keeps its legs hidden and the outfit tab brings it back to its front.
+            app.Run("call mainMgr.goodsBtn_OnClick", "replies", "call W1004/goodsItemSelf.Btn_OnClick", "replies", "call goodsDetailSelf.detailfitBtn_OnClick");
+            Assert.True(app.Until(() => FindObjMgr.getConstantMgr()._fittingMgr.kuCloth != null));
+            Assert.Contains("[model, turned 0, legs hidden]", app.Run("click HomeBtn", "call mainMgr.matchBtn_OnClick", "call mainMgr.fitBtn_OnClick",
+                "call mainMgr.matchBtn_OnClick", "call mainMgr.fitBtn_OnClick", "show"));
 
             app.Run("call mainMgr.sexBtn_OnClick", "wait 1");
             Assert.Equal(1, PlayerPrefs.GetInt("sexhistory"));

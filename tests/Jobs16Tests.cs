@@ -145,13 +145,15 @@ public class Jobs16Tests
     {
         using (AppSession app = Started())
         {
-            app.Run("click AddCloth", "replies");
+            app.Run("call FirstYSMgr.okBtn_OnClick", "click AddCloth", "replies");
             ToBasket(app, "W1002");
-            app.Run("click ToBasketButton", "call CreateBasketItemObj/ClothItemClick.OnClick");
+            // With the fitting tab opened over the home, the strip's try-on still dresses the older screens' model.
+            app.Run("click ToBasketButton", "call mainMgr.fitBtn_OnClick", "call CreateBasketItemObj/ClothItemClick.OnClick");
             Assert.True(app.Until(() => Global.mainState == 3));
             Assert.True(app.Until(() => Global.mainState == 1));
             // The older screens' model on show wears it.
             Assert.Contains("/ModelRoot/model_0_A(Clone)/Global/clothwww [worn W1002_color_01, 24 vertices]", app.Run("show"));
+            Assert.Same(FindObjMgr.getMain().Doll.transform, FindObjMgr.getMain().getclothwww().transform.parent.parent);
             // The normal map was cached beside the colour map.
             Assert.True(File.Exists(Application.persistentDataPath + "/temp/W1002/W1002_nmap.unity3d"));
             Assert.True(File.Exists(Application.persistentDataPath + "/temp/W1002/W1002_color_01.unity3d"));
@@ -233,7 +235,10 @@ public class Jobs16Tests
             Assert.False(FindObjMgr.getMain().BodyPanel.activeSelf);
             Assert.Equal(main.HomeState, FindObjMgr.getMain().curMainState);
 
-            Assert.Contains("[FacePanelManager]", app.Run("call FacePanelManager.tofaceBtn_OnClick", "show"));
+            // The face panel turns the model to its front.
+            string face = app.Run("call FacePanelManager.tofaceBtn_OnClick", "show");
+            Assert.Contains("[FacePanelManager]", face);
+            Assert.Contains("/ModelRoot/model_0_A(Clone) [model, turned 90]", face);
             Assert.Contains("DialogPanel(Clone)/CancelBtn: 不保存", app.Run("call FacePanelManager.facebackBtn_OnClick", "show"));
             Assert.DoesNotContain("[FacePanelManager]", app.Run("click CancelBtn", "show"));
             Assert.True(FindObjMgr.getMain().HomePanel.activeSelf);

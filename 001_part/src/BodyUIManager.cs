@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -28,6 +29,7 @@ public class BodyUIManager
     private GameObject headObj;
     private ShoesMgr shoesMgr;
     private Quaternion frontRotation = Quaternion.identity;
+    private Dictionary<GameObject, Quaternion> fronts = new Dictionary<GameObject, Quaternion>();
 
     public string curHeadId = string.Empty;
     public Texture2D curHeadTex;
@@ -69,7 +71,8 @@ public class BodyUIManager
 
     #region 模型
     /// <summary>
-    /// Takes the bones of a new model by name. The rotation the model arrives with is its front.
+    /// Takes the bones of a new model by name. The rotation a model arrives with the first time is
+    /// its front, kept for it when it is held again; its legs stay as its clothes left them.
     /// The model held already is kept as it is.
     /// </summary>
     public void bone_assign(GameObject model)
@@ -80,7 +83,10 @@ public class BodyUIManager
         }
         curModel = model;
         modelGlobal = findBone("Global");
-        frontRotation = modelGlobal.transform.localRotation;
+        if (!fronts.TryGetValue(model, out frontRotation))
+        {
+            fronts[model] = frontRotation = modelGlobal.transform.localRotation;
+        }
         bodymask = findBone("bodymask");
         PositionCube = findBone("PositionCube");
         DownCube = findBone("DownCube");
@@ -92,12 +98,13 @@ public class BodyUIManager
         RightCollider = findBone("RightCollider");
         LeftArmCollider2 = findBone("LeftArmCollider2");
         RightArmCollider2 = findBone("RightArmCollider2");
-        legObj = findBone("leg");
         headObj = findBone("head");
         shoesMgr = findBone("shoes").GetComponent<ShoesMgr>();
         curHeadId = string.Empty;
         curHeadTex = null;
+        legObj = null;
         applyBody();
+        legObj = findBone("leg");
     }
 
     GameObject findBone(string bonename)

@@ -630,6 +630,8 @@ public partial class main : MonoBehaviour {
             return;
         }
 
+        // The body manager may hold mainMgr's model; the older try-on dresses and turns main's.
+        BodyUIManager.getInstance().bone_assign(Doll);
         if (BodyUIManager.getInstance().getmodelGlobal() != null)
         {
             BodyUIManager.getInstance().getmodelGlobal().transform.localRotation = Quaternion.Euler(90, 90, 0);

@@ -379,6 +379,8 @@ public partial class main : MonoBehaviour
 		Doll = Instantiate(Resources.Load("model_" + sex + "_A")) as GameObject;
 		Doll.transform.parent = ModelRoot.transform;
 		Doll.transform.localScale = new Vector3(80f, 80f, 80f);
+		// It comes facing front (resetModelInfo's turn), which the body manager keeps as its front.
+		Doll.transform.Find("Global").localRotation = Quaternion.Euler(90f, 90f, 0f);
 		Doll.SetActive(curMainState == HomeState || curMainState == BodyState);
 		// The body manager is shared with mainMgr's model: a hidden model takes it when home shows it.
 		if (Doll.activeSelf)
