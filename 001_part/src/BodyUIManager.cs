@@ -28,7 +28,6 @@ public class BodyUIManager
     private GameObject legObj;
     private GameObject headObj;
     private ShoesMgr shoesMgr;
-    private Quaternion frontRotation = Quaternion.identity;
     private Dictionary<GameObject, Quaternion> fronts = new Dictionary<GameObject, Quaternion>();
 
     public string curHeadId = string.Empty;
@@ -83,9 +82,9 @@ public class BodyUIManager
         }
         curModel = model;
         modelGlobal = findBone("Global");
-        if (!fronts.TryGetValue(model, out frontRotation))
+        if (!fronts.ContainsKey(model))
         {
-            fronts[model] = frontRotation = modelGlobal.transform.localRotation;
+            fronts[model] = modelGlobal.transform.localRotation;
         }
         bodymask = findBone("bodymask");
         PositionCube = findBone("PositionCube");
@@ -98,13 +97,12 @@ public class BodyUIManager
         RightCollider = findBone("RightCollider");
         LeftArmCollider2 = findBone("LeftArmCollider2");
         RightArmCollider2 = findBone("RightArmCollider2");
+        legObj = findBone("leg");
         headObj = findBone("head");
         shoesMgr = findBone("shoes").GetComponent<ShoesMgr>();
         curHeadId = string.Empty;
         curHeadTex = null;
-        legObj = null;
-        applyBody();
-        legObj = findBone("leg");
+        scaleToHeight();
     }
 
     GameObject findBone(string bonename)
@@ -122,7 +120,7 @@ public class BodyUIManager
     {
         if (modelGlobal != null)
         {
-            modelGlobal.transform.localRotation = frontRotation;
+            modelGlobal.transform.localRotation = fronts[curModel];
         }
     }
 
@@ -146,8 +144,7 @@ public class BodyUIManager
     }
 
     /// <summary>
-    /// The model follows the measures: its size follows the height against the sex's base height
-    /// (166 or 172), and the legs show.
+    /// The model follows the measures: its size follows the height, and the legs show.
     /// </summary>
     void applyBody()
     {
@@ -155,9 +152,17 @@ public class BodyUIManager
         {
             return;
         }
+        scaleToHeight();
+        toLegShow();
+    }
+
+    /// <summary>
+    /// The model's size follows the height against the sex's base height (166 or 172).
+    /// </summary>
+    void scaleToHeight()
+    {
         float s = GlobalData.G_Height / defaultBody[GlobalData.SEX == 1 ? 1 : 0][0];
         modelGlobal.transform.localScale = new Vector3(s, s, s);
-        toLegShow();
     }
 
     public void setShoes2021(shoesItemData _shoesItemData, bool isShowLoad)

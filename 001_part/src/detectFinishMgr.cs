@@ -253,12 +253,12 @@ public class detectFinishMgr : MonoBehaviour{
 		//update  slider data
 		float height = PlayerInfo.height;
 		float weight= PlayerInfo.weight;
-		float shoulder= float.TryParse(shoulderInput.value,out float shoulderValue) ? shoulderValue : PlayerInfo.shoulderWidth;
-		float chest= float.TryParse(chestInput.value,out float chestValue) ? chestValue : PlayerInfo.chestCircumference;
-		float hip= float.TryParse(hipInput.value,out float hipValue) ? hipValue : PlayerInfo.hipCircumference;
-		float arm= float.TryParse(ArmInput.value,out float armValue) ? armValue : PlayerInfo.armLength;
-		float leg= float.TryParse(legInput.value,out float legValue) ? legValue : PlayerInfo.legLength;
-		float waist= float.TryParse(waistInput.value,out float waistValue) ? waistValue : PlayerInfo.waistCircumference;
+		float shoulder= valueOr(shoulderInput,PlayerInfo.shoulderWidth);
+		float chest= valueOr(chestInput,PlayerInfo.chestCircumference);
+		float hip= valueOr(hipInput,PlayerInfo.hipCircumference);
+		float arm= valueOr(ArmInput,PlayerInfo.armLength);
+		float leg= valueOr(legInput,PlayerInfo.legLength);
+		float waist= valueOr(waistInput,PlayerInfo.waistCircumference);
 
 		// Height and weight are passed along unchanged, alongside the inputs' values.
 		BodyUIManager.getInstance().setBodyInfo(GlobalData.SEX,height,weight,shoulder,chest,hip,arm,leg,waist);
@@ -269,6 +269,13 @@ public class detectFinishMgr : MonoBehaviour{
 
 
 		FindObjMgr.getConstant().ShowToastPanel("已修改模特身材为测量身材！",new Vector3(-0f,-300f,0f));
+	}
+	/// <summary>
+	/// An input's number, or the measured value where it is unreadable.
+	/// </summary>
+	static float valueOr(UIInput input,float measured)
+	{
+		return float.TryParse(input.value,out float value) ? value : measured;
 	}
 	public void retakeBtn_OnClick()
 	{
