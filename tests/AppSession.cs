@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.Json.Nodes;
 using ServerStandIn;
 using UnityEngine;
 
@@ -15,7 +16,7 @@ public sealed class AppSession : IDisposable
 
     public AppSession(string data = null)
     {
-        Data = data ?? Path.Combine(Path.GetTempPath(), "fittingroom-test-" + Guid.NewGuid().ToString("N"));
+        Data = data ?? NewData();
         // The render server takes the next port too; a port taken meanwhile is tried again with another.
         for (int tries = 0; Server == null; tries++)
         {
@@ -31,6 +32,20 @@ public sealed class AppSession : IDisposable
             }
         }
         Launch();
+    }
+
+    /// <summary>A new data folder for a session.</summary>
+    public static string NewData() => Path.Combine(Path.GetTempPath(), "fittingroom-test-" + Guid.NewGuid().ToString("N"));
+
+    /// <summary>A new data folder whose server holds the shipped catalogue as edit leaves it.</summary>
+    public static string Catalogue(Action<JsonObject> edit)
+    {
+        string data = NewData();
+        JsonObject root = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "catalogue.json"))).AsObject();
+        edit(root);
+        Directory.CreateDirectory(Path.Combine(data, "server"));
+        File.WriteAllText(Path.Combine(data, "server", "catalogue.json"), root.ToJsonString());
+        return data;
     }
 
     /// <summary>A loopback port free at the moment of asking.</summary>

@@ -17,7 +17,7 @@ public class Jobs11Tests
     /// <summary>A session whose server already knows Member (password 111111), consent given.</summary>
     static AppSession WithMember()
     {
-        string data = Path.Combine(Path.GetTempPath(), "fittingroom-test-" + Guid.NewGuid().ToString("N"));
+        string data = AppSession.NewData();
         Directory.CreateDirectory(Path.Combine(data, "server"));
         File.WriteAllText(Path.Combine(data, "server", "users.json"), "{\"" + Member + "\":{\"password\":\"111111\",\"created\":\"20240101000000\"}}");
         AppSession app = new AppSession(data);
@@ -60,11 +60,11 @@ public class Jobs11Tests
     [Fact]
     public void StartUpSignsInOffersTheUpdateAndRetriesTheConfigUntilTheServerAnswers()
     {
-        string data = Path.Combine(Path.GetTempPath(), "fittingroom-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Path.Combine(data, "server"));
-        string release = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "catalogue.json"))
-            .Replace("\"update_build\":\"36\"", "\"update_build\":\"37\"").Replace("\"update_url\":\"{base}/u2/download\"", "\"update_url\":\"none\"");
-        File.WriteAllText(Path.Combine(data, "server", "catalogue.json"), release);
+        string data = AppSession.Catalogue(root =>
+        {
+            root["config"]["update_build"] = "37";
+            root["config"]["update_url"] = "none";
+        });
         string temp = Path.Combine(data, "app", "persistent", "temp");
         Directory.CreateDirectory(temp);
         File.WriteAllText(Path.Combine(temp, "old.jpg"), "x");

@@ -16,10 +16,8 @@ public class Jobs12Tests
     /// women's T-shirts (W1101-W1119: 25 women's clothes, two pages).</summary>
     static AppSession Consented(bool bigCatalogue = false)
     {
-        string data = Path.Combine(Path.GetTempPath(), "fittingroom-test-" + Guid.NewGuid().ToString("N"));
-        if (bigCatalogue)
+        AppSession app = new AppSession(!bigCatalogue ? null : AppSession.Catalogue(root =>
         {
-            JsonObject root = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "catalogue.json"))).AsObject();
             JsonArray clothes = root["clothes"].AsArray();
             JsonNode tee = clothes.First(c => (string)c["itemno"] == "W1001");
             for (int i = 1; i < 20; i++)
@@ -29,10 +27,7 @@ public class Jobs12Tests
                 c["shortname"] = "T恤" + i;
                 clothes.Add(c);
             }
-            Directory.CreateDirectory(Path.Combine(data, "server"));
-            File.WriteAllText(Path.Combine(data, "server", "catalogue.json"), root.ToJsonString());
-        }
-        AppSession app = new AppSession(data);
+        }));
         Assert.True(app.Until(() => UnityEngine.Object.FindObjectOfType<FirstYSMgr>() != null));
         app.Run("call FirstYSMgr.okBtn_OnClick");
         return app;

@@ -21,19 +21,14 @@ public class Jobs13Tests
     /// women's scarf (W1007) that no outfit has.</summary>
     static AppSession Consented(bool scarf = false)
     {
-        string data = Path.Combine(Path.GetTempPath(), "fittingroom-test-" + Guid.NewGuid().ToString("N"));
-        if (scarf)
+        AppSession app = new AppSession(!scarf ? null : AppSession.Catalogue(root =>
         {
-            JsonObject root = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "catalogue.json"))).AsObject();
             JsonNode c = root["clothes"].AsArray().First(x => (string)x["itemno"] == "W1001").DeepClone();
             c["itemno"] = "W1007";
             c["shortname"] = "丝巾";
             c["tags"] = new JsonArray();
             root["clothes"].AsArray().Add(c);
-            Directory.CreateDirectory(Path.Combine(data, "server"));
-            File.WriteAllText(Path.Combine(data, "server", "catalogue.json"), root.ToJsonString());
-        }
-        AppSession app = new AppSession(data);
+        }));
         Assert.True(app.Until(() => UnityEngine.Object.FindObjectOfType<FirstYSMgr>() != null));
         app.Run("call FirstYSMgr.okBtn_OnClick", "call NoticeMgr.toClose");
         Assert.True(app.Until(() => FindObjMgr.getMainMgr()._matchMgr.matchItemList.Count == 3));

@@ -17,15 +17,11 @@ public class Jobs16Tests
     /// noFit, no size of W1001 fits the body.</summary>
     static AppSession Started(bool noFit = false)
     {
-        string data = Path.Combine(Path.GetTempPath(), "fittingroom-test-" + Guid.NewGuid().ToString("N"));
-        if (noFit)
+        string data = !noFit ? null : AppSession.Catalogue(root =>
         {
-            JsonObject root = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "catalogue.json"))).AsObject();
             foreach (JsonNode size in root["clothes"].AsArray().First(c => (string)c["itemno"] == "W1001")["clothesSizeList"].AsArray())
                 size["bodylimit"] = "0,1,0,999,0,999,0,999,0,999,0,999,0,999";
-            Directory.CreateDirectory(Path.Combine(data, "server"));
-            File.WriteAllText(Path.Combine(data, "server", "catalogue.json"), root.ToJsonString());
-        }
+        });
         CreateClothItem.IsFirstCreate = CreateMatchItem.IsFirstCreate = false;
         foreach (var pool in new[] { CreateClothItem.curManagerActiveList, CreateClothItem.curManagerFreeList, CreateMatchItem.curMatchActiveList,
             CreateMatchItem.curMatchFreeList, CreateMatchItem.curMatchBuyActiveList, CreateMatchItem.curMatchBuyFreeList })
