@@ -88,14 +88,16 @@ public static class AppStart
             foreach (GameObject model in new[] { camera.GetComponent<main>().Doll, (GameObject)Resources.Load("model_0_A"), (GameObject)Resources.Load("model_1_A") })
                 foreach (GameObject body in new[] { model.GetComponent<ModelRoot>().MainBody, model.GetComponent<ModelRoot>().MainBody_new })
                     body.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
-            // The older screens' per-sex roots (0 women, 1 men), each under the object that lays them out.
+            // The older screens' per-sex roots (0 women, 1 men), each under the object that lays them out (the clothes grid's
+            // and the outfit list's under the panel that scrolls them).
             Constant k = camera.GetComponent<Constant>();
             main m = camera.GetComponent<main>();
             CreateBasketItem strip = k.CreateBasketItemObj.GetComponent<CreateBasketItem>();
             ClothBasketShow view = k.CreateBasketViewObj.GetComponent<ClothBasketShow>();
             CreateClothItem grid = m.ClothMenu.GetComponent<CreateClothItem>();
             CreateMatchItem matches = m.MatchPanel.GetComponent<CreateMatchItem>();
-            foreach ((Component owner, Transform[] roots) in new (Component, Transform[])[] { (strip, strip.BasketRoot), (view, view.BasketViewRoot), (grid, grid.ItemRootTrans), (matches, matches.ItemRootTrans) })
+            UIPanel gridPanel = grid.GetComponent<JudgeScrollView>().scrollPanel;
+            foreach ((Component owner, Transform[] roots) in new (Component, Transform[])[] { (strip, strip.BasketRoot), (view, view.BasketViewRoot), (gridPanel, grid.ItemRootTrans), (matches.ScrollPanel, matches.ItemRootTrans) })
                 for (int i = 0; i < roots.Length; i++)
                     roots[i] = Engine.Placeholder("Root" + i, owner.transform).transform;
             // The outfit lists: the cards lie on the object that centres them, under the card scroll view; the tile
@@ -123,10 +125,10 @@ public static class AppStart
             }
             cm._matchDisPlayMgr.gameObject.SetActive(false);
             UnityEngine.Object.DestroyImmediate(cm._MatchMgr.preCenteredObject);
-            // The body row's input carries its collider (the cup row turns it off), the background quad its renderer, a
-            // background tile's tick waits hidden, and one picker object carries the head, shoes and background tabs
-            // (UIHeadMgr reaches the other two on itself), sliding up from below the screen and, back down, handing its finish
-            // to UIHeadMgr.
+            // The body row's input carries its collider (the cup row turns it off), the background quad its renderer (it lies
+            // beside the model), a background tile's tick waits hidden, and one picker object carries the head, shoes and
+            // background tabs (UIHeadMgr reaches the other two on itself), sliding up from below the screen and, back down,
+            // handing its finish to UIHeadMgr.
             ConstantMgr scene = camera.GetComponent<ConstantMgr>();
             // The scene's toggle that shows and hides the body sliders.
             GameObject sliders = camera.GetComponent<mainMgr>().BdoySliderPanel;
@@ -145,6 +147,7 @@ public static class AppStart
             foreach ((GameObject button, int i) in new[] { (oldBody.BodyStandBtn, 0), (oldBody.BodyThinBtn, 1), (oldBody.BodyFatBtn, 2) })
                 button.AddComponent<setBodyDataOnClick>().curIndex = i;
             scene._bgMgr.bgQuad.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
+            scene._bgMgr.bgQuad.transform.parent = mm.ModelRoot;
             scene._bgMgr.bgItempref.GetComponent<bgItemSelf>().DuiHao.SetActive(false);
             UIHeadMgr picker = scene._bgMgr.gameObject.AddComponent<UIHeadMgr>();
             TweenPosition pickerSlide = picker.TweenRoot.GetComponent<TweenPosition>();
@@ -228,6 +231,9 @@ public static class AppStart
                 button.name = name;
             m.ClothMenu.transform.localScale = m.MatchPanel.transform.localScale = scene._GoodsMgr.transform.localScale = Vector3.one * 2f * Screen.width / (750f * Screen.height);
             scene._GoodsMgr.ItemRootTrans.parent = scene._GoodsMgr.mUIScrollView.transform;
+            // The older grid's and outfit list's panels are scroll views, each Load All button scrolling with its tiles.
+            foreach ((UIPanel list, GameObject loadAll) in new[] { (gridPanel, grid.LoadAllBtn), (matches.ScrollPanel, matches.LoadAllBtn) })
+                loadAll.transform.parent = list.gameObject.AddComponent<UIScrollView>().transform;
             // The type button carries its menu; main has four body boxes (colliders for fitting trousers into a top); the
             // search panel waits hidden.
             m.ClothTypeBtn.AddComponent<TypeOnClick>();
@@ -424,7 +430,7 @@ public static class AppStart
         return found;
     }
 
-    /// <summary>t or an object above it is named name, or name is a run of names on t's path ("ClothMenu/Root0/W1002").</summary>
+    /// <summary>t or an object above it is named name, or name is a run of names on t's path ("scrollPanel/Root0/W1002").</summary>
     static bool Named(Transform t, string name)
     {
         string path = "/";
@@ -551,12 +557,15 @@ public static class AppStart
         if (input != null && !string.IsNullOrEmpty(input.value))
             output.WriteLine(path + " [input]: " + input.value);
         // A picture the app loaded at run time (a texture without an asset name) is shown with its size; one from a
-        // bundle (not a blank 4x4 placeholder) with its name too.
-        foreach (UITexture picture in go.GetComponents<UITexture>())
-            if (picture.mainTexture != null && picture.mainTexture.name == "")
-                output.WriteLine(path + " [picture " + picture.mainTexture.width + "x" + picture.mainTexture.height + "]");
-            else if (picture.mainTexture != null && picture.mainTexture.width > 4)
-                output.WriteLine(path + " [picture " + picture.mainTexture.name + " " + picture.mainTexture.width + "x" + picture.mainTexture.height + "]");
+        // bundle (not a blank 4x4 placeholder) with its name too; so is one on a shown mesh out of the cloth layer (the
+        // background behind the model).
+        MeshRenderer mesh = go.GetComponent<MeshRenderer>();
+        bool backdrop = mesh != null && mesh.enabled && go.layer != LayerMask.NameToLayer("cloth") && mesh.sharedMaterial != null;
+        foreach (Texture picture in go.GetComponents<UITexture>().Select(p => p.mainTexture).Append(backdrop ? mesh.sharedMaterial.mainTexture : null))
+            if (picture != null && picture.name == "")
+                output.WriteLine(path + " [picture " + picture.width + "x" + picture.height + "]");
+            else if (picture != null && picture.width > 4)
+                output.WriteLine(path + " [picture " + picture.name + " " + picture.width + "x" + picture.height + "]");
         // A sprite of an atlas the app loaded at run time (a blank atlas lists none) is shown by name.
         UISprite sprite = go.GetComponents<UISprite>().FirstOrDefault();
         if (sprite != null && sprite.atlas != null && sprite.atlas.spriteList.Contains(sprite.spriteName))

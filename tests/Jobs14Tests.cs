@@ -191,9 +191,14 @@ public class Jobs14Tests
             Assert.Equal(("bg03", "A1"), (PlayerPrefs.GetString("bgassetname"), PlayerPrefs.GetString("bgversion")));
             Material quad = FindObjMgr.getConstantMgr()._bgMgr.bgQuad.GetComponent<MeshRenderer>().sharedMaterial;
             Assert.NotNull(quad.mainTexture);
+            // The picker closed, the background stays on screen beside the model; after a restart, before the picker opens.
+            app.Run("call UIHeadMgr.XBtn_Click");
+            Assert.True(app.Until(() => !app.Run("show").Contains("[UIHeadMgr]")));
+            Assert.Contains("/Main Camera/ModelRoot/bgQuad [picture 64x64]", app.Run("show"));
 
             app.Launch();
             Assert.True(app.Until(() => FindObjMgr.getConstantMgr()._bgMgr.bgQuad.GetComponent<MeshRenderer>().sharedMaterial.mainTexture != null));
+            Assert.Contains("/Main Camera/ModelRoot/bgQuad [picture 64x64]", app.Run("show"));
             // What the launch loaded (and saved again): bg03 from its own address, not the earlier picture's.
             Assert.Equal(("bg03", string.Empty), (FindObjMgr.getConstantMgr()._bgMgr.bgAssetName, PlayerPrefs.GetString("bgurl")));
 

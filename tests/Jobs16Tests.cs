@@ -14,13 +14,30 @@ public class Jobs16Tests
 {
     /// <summary>The app with the older clothes and outfit grids built, the outfits' pictures loaded. The grids' pools,
     /// flags and views are statics, which a new process starts afresh; a test in this one clears them first. With
-    /// noFit, no size of W1001 fits the body.</summary>
-    static AppSession Started(bool noFit = false)
+    /// noFit, no size of W1001 fits the body; with more, 40 more skirts (W1101-W1140) and, before the shipped outfits,
+    /// 12 more outfits of them (W1101_W1121...), enough for the grid and the outfit list to scroll.</summary>
+    static AppSession Started(bool noFit = false, bool more = false)
     {
-        string data = !noFit ? null : AppSession.Catalogue(root =>
+        string data = !noFit && !more ? null : AppSession.Catalogue(root =>
         {
-            foreach (JsonNode size in root["clothes"].AsArray().First(c => (string)c["itemno"] == "W1001")["clothesSizeList"].AsArray())
-                size["bodylimit"] = "0,1,0,999,0,999,0,999,0,999,0,999,0,999";
+            if (noFit)
+                foreach (JsonNode size in root["clothes"].AsArray().First(c => (string)c["itemno"] == "W1001")["clothesSizeList"].AsArray())
+                    size["bodylimit"] = "0,1,0,999,0,999,0,999,0,999,0,999,0,999";
+            JsonArray clothes = root["clothes"].AsArray(), outfits = root["outfits"].AsArray();
+            for (int i = 1; more && i <= 40; i++)
+            {
+                JsonNode skirt = clothes[4].DeepClone();
+                skirt["itemno"] = "W" + (1100 + i);
+                clothes.Add(skirt);
+            }
+            for (int i = 1; more && i <= 12; i++)
+            {
+                JsonNode outfit = outfits[0].DeepClone();
+                outfit["match_ids"] = "F31" + i.ToString("00");
+                outfit["pieces"] = new JsonArray("W" + (1100 + i), "W" + (1120 + i));
+                outfit["models"] = outfit["pieces"].DeepClone();
+                outfits.Insert(i - 1, outfit);
+            }
         });
         CreateClothItem.IsFirstCreate = CreateMatchItem.IsFirstCreate = false;
         foreach (var pool in new[] { CreateClothItem.curManagerActiveList, CreateClothItem.curManagerFreeList, CreateMatchItem.curMatchActiveList,
@@ -35,7 +52,7 @@ public class Jobs16Tests
         MatchManager.G_curPreLinkFlag = Global.preLinkStateFlags.MatchStateFlg;
         AppSession app = new AppSession(data);
         Assert.True(app.Until(() => CreateClothItem.IsFirstCreate && CreateMatchItem.IsFirstCreate
-            && Global.MatchItemAll[0, 0].All(card => card.GetComponent<MatchItemManager>().bundle != null)));
+            && Global.MatchItemAll[0, 0].Where(card => card.activeSelf).All(card => card.GetComponent<MatchItemManager>().bundle != null)));
         return app;
     }
 
@@ -54,7 +71,7 @@ public class Jobs16Tests
     /// <summary>The cloth added to the basket from its detail card, the card closed again.</summary>
     static void ToBasket(AppSession app, string cloth)
     {
-        app.Run("call ClothMenu/Root0/" + cloth + "/ClothItemClick.ClothItemOnClick", "replies", "call " + cloth + "_detail/DetailToggleClick.OnClick", "click DetailBack");
+        app.Run("call ClothMenu/scrollPanel/Root0/" + cloth + "/ClothItemClick.ClothItemOnClick", "replies", "call " + cloth + "_detail/DetailToggleClick.OnClick", "click DetailBack");
     }
 
     [Fact]
@@ -62,7 +79,7 @@ public class Jobs16Tests
     {
         using (AppSession app = Started())
         {
-            Assert.Contains("/Main Camera/MatchPanel/Root0/W1001_W1004/", app.Run("show"));
+            Assert.Contains("/Main Camera/MatchPanel/ScrollPanel/Root0/W1001_W1004/", app.Run("show"));
             Assert.Empty(Under(app.Run("click HomeBtn", "show"), "MatchPanel"));
             main m = FindObjMgr.getMain();
             Assert.Equal(main.HomeState, m.curMainState);
@@ -80,25 +97,37 @@ public class Jobs16Tests
             app.Run("click matchsexBtn", "click MatchBtn", "replies");
             Assert.Equal(1, PlayerPrefs.GetInt("sexhistory"));
             string men = app.Run("show");
-            Assert.Contains("/Main Camera/MatchPanel/Root1/M2001_M2004/", men);
-            Assert.DoesNotContain("/Main Camera/MatchPanel/Root0/", men);
+            Assert.Contains("/Main Camera/MatchPanel/ScrollPanel/Root1/M2001_M2004/", men);
+            Assert.DoesNotContain("/Main Camera/MatchPanel/ScrollPanel/Root0/", men);
         }
     }
 
     [Fact]
     public void O2_ATypeAndASearchLayOutOnlyTheirClothesAndTheSearchIsKept()
     {
-        using (AppSession app = Started())
+        using (AppSession app = Started(more: true))
         {
+            // The first three rows are on screen, the sold-out W1006 moved last; drags bring the later rows on with their
+            // pictures, down to Load All's row (the tiles past it wait), and once it is tapped the rest, W1006 last.
             string all = app.Run("click AddCloth", "replies", "show");
-            Assert.Equal(5, Under(all, "ClothItemPanel/ClothMenu").Count(l => l.Contains("ClothItemPriceLabel")));
+            Assert.Equal(new[] { "W1001", "W1002", "W1003", "W1004", "W1005", "W1101" }, Under(all, "ClothItemPanel/ClothMenu").Where(l => l.Contains("Price")).Select(l => l.Split('/')[6]));
+            string grid = "ClothItemPanel/ClothMenu/scrollPanel/Root0/";
+            Assert.Contains(Under(app.Run("drag W1001 0 5000", "replies", "show"), grid + "W1119"), l => l.EndsWith("[sprite 01_W1119]"));
+            string loadAll = app.Run("drag W1119 0 6000", "replies", "show");
+            Assert.Contains(Under(loadAll, grid + "W1137"), l => l.EndsWith("[sprite 01_W1137]"));
+            Assert.Empty(Under(loadAll, grid + "W1140"));
+            Assert.InRange(FindObjMgr.getMain().ClothMenu.GetComponent<CreateClothItem>().LoadAllBtn.transform.position.y, -2f, 2f);
+            string rest = app.Run("call CreateClothItem.LoadAll_OnClick", "drag W1137 0 1500", "replies", "show");
+            Assert.Contains(Under(rest, grid + "W1140"), l => l.EndsWith("[sprite 01_W1140]"));
+            Assert.Contains(Under(rest, grid + "W1006"), l => l.EndsWith("[sprite 01_W1006]"));
+            app.Run("click HomeBtn", "click AddCloth", "replies");
 
             string trousers = app.Run("call TypeOnClick.OnClick", "click type_3", "replies", "show");
-            Assert.Equal(new[] { "/Main Camera/ClothItemPanel/ClothMenu/Root0/W1004" }, Under(trousers, "ClothItemPanel/ClothMenu").Where(l => l.Contains("Price")).Select(l => l.Substring(0, l.IndexOf("/clothitem"))));
+            Assert.Equal(new[] { "/Main Camera/ClothItemPanel/ClothMenu/scrollPanel/Root0/W1004" }, Under(trousers, "ClothItemPanel/ClothMenu").Where(l => l.Contains("Price")).Select(l => l.Substring(0, l.IndexOf("/clothitem"))));
 
             string tees = app.Run("call SearchPanelManager.ToSearch_OnClick", "input SearchPanelManager.SearchInput T恤", "call SearchPanelManager.Search_OnClick", "replies", "show");
             Assert.Contains("搜索成功!", tees);
-            Assert.Equal(new[] { "/Main Camera/ClothItemPanel/ClothMenu/Root0/W1001" }, Under(tees, "ClothItemPanel/ClothMenu").Where(l => l.Contains("Price")).Select(l => l.Substring(0, l.IndexOf("/clothitem"))));
+            Assert.Equal(new[] { "/Main Camera/ClothItemPanel/ClothMenu/scrollPanel/Root0/W1001" }, Under(tees, "ClothItemPanel/ClothMenu").Where(l => l.Contains("Price")).Select(l => l.Substring(0, l.IndexOf("/clothitem"))));
             Assert.Contains("无搜索结果!", app.Run("call SearchPanelManager.ToSearch_OnClick", "input SearchPanelManager.SearchInput 毛衣", "call SearchPanelManager.Search_OnClick", "show"));
             Assert.Equal("T恤_毛衣", PlayerPrefs.GetString("searchhistory"));
 
@@ -115,7 +144,7 @@ public class Jobs16Tests
     {
         using (AppSession app = Started())
         {
-            string card = app.Run("click AddCloth", "replies", "call ClothMenu/Root0/W1002/ClothItemClick.ClothItemOnClick", "replies", "call DetailViewShow.OnClick", "replies", "show");
+            string card = app.Run("click AddCloth", "replies", "call ClothMenu/scrollPanel/Root0/W1002/ClothItemClick.ClothItemOnClick", "replies", "call DetailViewShow.OnClick", "replies", "show");
             // The name loses its spaces, as the card's code asks.
             Assert.Contains("W1002_detail/LabelName: 条纹长袖衬衫StripedShirt", card);
             Assert.Matches("W1002_detail/LabelPrice: [¥￥] 149", card);
@@ -127,7 +156,7 @@ public class Jobs16Tests
             Assert.True(app.Until(() => Records(app).Contains("\"itemno\":\"W1002\"")));
             Assert.DoesNotContain("W1002_detail", app.Run("click DetailBack", "show"));
             // A sold-out cloth's card switches its price off, and the screen lists none.
-            Assert.DoesNotContain("W1006_detail/LabelPrice", app.Run("call ClothMenu/Root0/W1006/ClothItemClick.ClothItemOnClick", "replies", "show"));
+            Assert.DoesNotContain("W1006_detail/LabelPrice", app.Run("call ClothMenu/scrollPanel/Root0/W1006/ClothItemClick.ClothItemOnClick", "replies", "show"));
         }
     }
 
@@ -200,25 +229,30 @@ public class Jobs16Tests
     [Fact]
     public void O7_AnOutfitIsShownItsClothLinksToItsOutfitsAndBackAndItIsBookmarked()
     {
-        using (AppSession app = Started())
+        using (AppSession app = Started(more: true))
         {
             app.Run("call FirstYSMgr.okBtn_OnClick");
             app.LogIn();
             app.Run("replies");
 
             string grid = app.Run("show");
-            Assert.Contains(Under(grid, "MatchPanel/Root0/W1001_W1004"), l => l.EndsWith("/selfTexture [picture W1001_W1004 64x64]"));
-            Assert.Contains(Under(grid, "MatchPanel/Root0/W1001_W1004"), l => l.Contains("/BuyRoot/W1004_buy [picture W1004 "));
+            Assert.Contains(Under(grid, "MatchPanel/ScrollPanel/Root0/W1001_W1004"), l => l.EndsWith("/selfTexture [picture W1001_W1004 64x64]"));
+            Assert.Contains(Under(grid, "MatchPanel/ScrollPanel/Root0/W1001_W1004"), l => l.Contains("/BuyRoot/W1004_buy [picture W1004 "));
             Assert.True(File.Exists(Application.persistentDataPath + "/temp/match_icon/A1W1001_W1004.unity3d"));
+            // A drag brings the later outfits (the first of the catalogue comes last) on screen with their pictures.
+            Assert.DoesNotContain(Under(grid, "MatchPanel/ScrollPanel/Root0"), l => l.Contains("W1101_W1121"));
+            app.Run("drag W1001_W1004 0 3000");
+            Assert.True(app.Until(() => Under(app.Run("show"), "MatchPanel/ScrollPanel/Root0/W1101_W1121").Any(l => l.EndsWith("/selfTexture [picture W1101_W1121 64x64]"))));
+            app.Run("drag W1101_W1121 0 -3000");
 
             // A swatch shows its cloth's name from the shop; the buy button opens the cloth's shop page.
             app.Run("call W1002_buy/MatchBuyOnClick.OnClick");
-            Assert.True(app.Until(() => Under(app.Run("show"), "MatchPanel/Root0/W1002_W1005").Any(l => l.EndsWith("/ClothLabel: 条纹长袖衬衫 Striped Shirt"))));
+            Assert.True(app.Until(() => Under(app.Run("show"), "MatchPanel/ScrollPanel/Root0/W1002_W1005").Any(l => l.EndsWith("/ClothLabel: 条纹长袖衬衫 Striped Shirt"))));
             app.Run("call W1002_W1005/MatchItemAssetmanger.Buy_OnClick");
             Assert.Equal(app.Server.Base + "/app/pcbuy.html?goods_id=W1002", Engine.OpenedURLs.Last());
 
             // A cloth's card lists its outfits; back on the card, then Home, the outfit tab lists them all again.
-            app.Run("click AddCloth", "replies", "call ClothMenu/Root0/W1004/ClothItemClick.ClothItemOnClick", "replies", "click DetailMatchLink", "replies");
+            app.Run("click AddCloth", "replies", "call ClothMenu/scrollPanel/Root0/W1004/ClothItemClick.ClothItemOnClick", "replies", "click DetailMatchLink", "replies");
             Assert.DoesNotContain(Under(app.Run("show"), "MatchPanel"), l => l.Contains("W1002_W1005"));
             string all = app.Run("call MatchLinkManager.matchlinkback_OnClick", "click HomeBtn", "click MatchBtn", "replies", "show");
             Assert.Contains(Under(all, "MatchPanel"), l => l.Contains("/W1002_W1005/"));
