@@ -51,8 +51,11 @@ public class Jobs12Tests
             // In trousers, after a visit to the older home, it keeps its legs hidden and the outfit tab brings it back to its front.
             app.Run("call mainMgr.goodsBtn_OnClick", "replies", "call W1004/goodsItemSelf.Btn_OnClick", "replies", "call goodsDetailSelf.detailfitBtn_OnClick");
             Assert.True(app.Until(() => FindObjMgr.getConstantMgr()._fittingMgr.kuCloth != null));
-            Assert.Contains("[model, turned 0, legs hidden]", app.Run("click HomeBtn", "call mainMgr.matchBtn_OnClick", "call mainMgr.fitBtn_OnClick",
-                "call mainMgr.matchBtn_OnClick", "call mainMgr.fitBtn_OnClick", "show"));
+            Assert.Contains("[model, turned 0, legs hidden]", app.Run("click HomeBtn", "call mainMgr.matchBtn_OnClick", "call mainMgr.fitBtn_OnClick", "show"));
+            // The jeans unticked in the clothes list after a visit to the older home come off it, and its legs show.
+            string bare = app.Run("click HomeBtn", "call mainMgr.goodsBtn_OnClick", "call W1004/goodsItemSelf.toggleBtn_OnClick", "call mainMgr.fitBtn_OnClick", "show");
+            Assert.Contains("[model, turned 0]", bare);
+            Assert.DoesNotContain("W1004_K [worn", bare);
 
             app.Run("call mainMgr.sexBtn_OnClick", "wait 1");
             Assert.Equal(1, PlayerPrefs.GetInt("sexhistory"));

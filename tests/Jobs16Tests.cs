@@ -158,13 +158,24 @@ public class Jobs16Tests
         {
             app.Run("call FirstYSMgr.okBtn_OnClick", "click AddCloth", "replies");
             ToBasket(app, "W1002");
+            ToBasket(app, "W1004");
             // With the fitting tab opened over the home, the strip's try-on still dresses the older screens' model.
-            app.Run("click ToBasketButton", "call mainMgr.fitBtn_OnClick", "call CreateBasketItemObj/ClothItemClick.OnClick");
+            app.Run("click ToBasketButton", "call mainMgr.fitBtn_OnClick", "call CreateBasketItemObj/Root0/W1002/ClothItemClick.OnClick");
             Assert.True(app.Until(() => Global.mainState == 3));
             Assert.True(app.Until(() => Global.mainState == 1));
-            // The older screens' model on show wears it.
+            // The older screens' model on show wears it; a swipe then turns the fitting tab's.
             Assert.Contains("/ModelRoot/model_0_A(Clone)/Global/clothwww [worn W1002_color_01, 24 vertices]", app.Run("show"));
             Assert.Same(FindObjMgr.getMain().Doll.transform, FindObjMgr.getMain().getclothwww().transform.parent.parent);
+            Assert.Contains("[model, turned 40]", app.Run("swipe 300 1000 340 1000", "show"));
+            // Trousers tried on from the home, the fitting tab opened while they render: the older model wears both with its legs
+            // hidden, the fitting model stays bare with its legs shown, and a swipe still turns it.
+            app.Run("click HomeBtn", "call CreateBasketItemObj/Root0/W1004/ClothItemClick.OnClick", "call mainMgr.fitBtn_OnClick");
+            Assert.Equal(2, Global.mainState);
+            Assert.True(app.Until(() => Global.mainState == 1));
+            string both = app.Run("swipe 300 1000 340 1000", "show");
+            Assert.Contains("[model, turned 90, legs hidden]", both);
+            Assert.Contains("/ModelRoot/model_0_A(Clone)/Global/cube_ku [worn W1004_color_01, 24 vertices]", both);
+            Assert.Contains("[model, turned 80]", both);
             // The normal map was cached beside the colour map.
             Assert.True(File.Exists(Application.persistentDataPath + "/temp/W1002/W1002_nmap.unity3d"));
             Assert.True(File.Exists(Application.persistentDataPath + "/temp/W1002/W1002_color_01.unity3d"));
@@ -244,16 +255,24 @@ public class Jobs16Tests
     {
         using (AppSession app = Started())
         {
-            app.Run("click HomeBtn", "click bodyBtn");
+            // The fitting tab's model is turned by a swipe, then the home's; each older panel, opened over the fitting tab
+            // after another swipe, turns the home's model to its front (turned 90) and leaves the fitting model's turn.
+            string body = app.Run("call FirstYSMgr.okBtn_OnClick", "call mainMgr.fitBtn_OnClick", "swipe 300 1000 340 1000", "click HomeBtn",
+                "swipe 300 1000 360 1000", "call mainMgr.fitBtn_OnClick", "click bodyBtn", "show");
             Assert.True(FindObjMgr.getMain().BodyPanel.activeSelf);
-            app.Run("click bodyBtn");
+            Assert.Contains("[model, turned 90]", body);
+            Assert.Contains("[model, turned 40]", body);
+            string home = app.Run("swipe 300 1000 360 1000", "call mainMgr.fitBtn_OnClick", "click bodyBtn", "show");
             Assert.False(FindObjMgr.getMain().BodyPanel.activeSelf);
             Assert.Equal(main.HomeState, FindObjMgr.getMain().curMainState);
+            Assert.Contains("[model, turned 90]", home);
+            Assert.Contains("[model, turned 40]", home);
 
             // The face panel turns the model to its front.
-            string face = app.Run("call FacePanelManager.tofaceBtn_OnClick", "show");
+            string face = app.Run("swipe 300 1000 360 1000", "call mainMgr.fitBtn_OnClick", "call FacePanelManager.tofaceBtn_OnClick", "show");
             Assert.Contains("[FacePanelManager]", face);
             Assert.Contains("/ModelRoot/model_0_A(Clone) [model, turned 90]", face);
+            Assert.Contains("[model, turned 40]", face);
             Assert.Contains("DialogPanel(Clone)/CancelBtn: 不保存", app.Run("call FacePanelManager.facebackBtn_OnClick", "show"));
             Assert.DoesNotContain("[FacePanelManager]", app.Run("click CancelBtn", "show"));
             Assert.True(FindObjMgr.getMain().HomePanel.activeSelf);

@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The body model of the current sex: its measures (kept in GlobalData), the sliders that show
 /// them, the shoes and head on it, and the strings the render server and the records are sent.
-/// mainMgr and main hand it their model through bone_assign when they show it.
+/// mainMgr and main hand it their model through bone_assign when the user turns to them; main's
+/// try-on works on main's model through onModel.
 /// </summary>
 public class BodyUIManager
 {
@@ -103,6 +104,18 @@ public class BodyUIManager
         curHeadId = string.Empty;
         curHeadTex = null;
         scaleToHeight();
+    }
+
+    /// <summary>
+    /// Does work on a model that may not be the one held (main's try-on under mainMgr's fitting tab):
+    /// the model is held for the work, then the one held before is held again.
+    /// </summary>
+    public void onModel(GameObject model, System.Action work)
+    {
+        GameObject held = curModel;
+        bone_assign(model);
+        work();
+        bone_assign(held);
     }
 
     GameObject findBone(string bonename)

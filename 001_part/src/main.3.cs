@@ -50,7 +50,8 @@ public partial class main : MonoBehaviour
 				if (!IsHaveinit)
 				{
 					IsHaveinit = true;
-					initLoadObjState();
+					// The body manager may hold mainMgr's model; the older try-on dresses main's.
+					BodyUIManager.getInstance().onModel(Doll, initLoadObjState);
 				}
 				if (DownObjError)
 				{
@@ -193,7 +194,7 @@ public partial class main : MonoBehaviour
 					IsHaveinit = true;
 					try
 					{
-						initDressState();
+						BodyUIManager.getInstance().onModel(Doll, initDressState);
 					}
 					catch (Exception ex)
 					{

@@ -630,12 +630,14 @@ public partial class main : MonoBehaviour {
             return;
         }
 
-        // The body manager may hold mainMgr's model; the older try-on dresses and turns main's.
-        BodyUIManager.getInstance().bone_assign(Doll);
-        if (BodyUIManager.getInstance().getmodelGlobal() != null)
+        // The body manager may hold mainMgr's model; the older try-on turns main's.
+        BodyUIManager.getInstance().onModel(Doll, () =>
         {
-            BodyUIManager.getInstance().getmodelGlobal().transform.localRotation = Quaternion.Euler(90, 90, 0);
-        }
+            if (BodyUIManager.getInstance().getmodelGlobal() != null)
+            {
+                BodyUIManager.getInstance().getmodelGlobal().transform.localRotation = Quaternion.Euler(90, 90, 0);
+            }
+        });
 
         // Reads G_FitData, which setGlobalClothInfo sets before calling this.
         if (IsCoatCltoh(Global.G_FitData.G_curCA))

@@ -711,6 +711,11 @@ public partial class main : MonoBehaviour
 			Global.ShowBasketDelX(flag: false);
 		}
 		preMainState = curMainState;
+		// The body manager is shared with mainMgr's model: the model on show here takes it before the old state's exit turns it.
+		if (curMainState == HomeState || curMainState == BodyState)
+		{
+			BodyUIManager.getInstance().bone_assign(Doll);
+		}
 		switch (curMainState)
 		{
 		case 2:
@@ -937,6 +942,7 @@ public partial class main : MonoBehaviour
 		basketpanelToClose();
 		BasketBtnControl.IsBasketOpen = false;
 		FindObjMgr.getConstant().SKUWindow.SetActive(value: false);
+		BodyUIManager.getInstance().bone_assign(Doll);
 		BodyUIManager.getInstance().toRoateFront();
 	}
 

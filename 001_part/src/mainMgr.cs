@@ -109,6 +109,8 @@ public class mainMgr : MonoBehaviour
     /// </summary>
     void setMainState(int newstate, string msg = "")
     {
+        // The body manager is shared with main's model: this screen's takes it before the old state's exit turns it.
+        BodyUIManager.getInstance().bone_assign(Doll);
         preMainState = curMainState;
 
         switch (curMainState)
@@ -142,7 +144,6 @@ public class mainMgr : MonoBehaviour
 
     void init_FittingState()
     {
-        BodyUIManager.getInstance().bone_assign(Doll);
         _fittingMgr.toShow();
         ModelShow(true);
     }
