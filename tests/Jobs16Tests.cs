@@ -291,22 +291,24 @@ public class Jobs16Tests
         {
             // The fitting tab's model is turned by a swipe, then the home's; each older panel, opened over the fitting tab
             // after another swipe, turns the home's model to its front (turned 90) and leaves the fitting model's turn.
-            string body = app.Run("call FirstYSMgr.okBtn_OnClick", "call mainMgr.fitBtn_OnClick", "swipe 300 1000 340 1000", "click HomeBtn",
-                "swipe 300 1000 360 1000", "call mainMgr.fitBtn_OnClick", "click bodyBtn", "show");
+            string OverTheFittingTab(string tap)
+            {
+                string shown = app.Run("swipe 300 1000 360 1000", "call mainMgr.fitBtn_OnClick", tap, "show");
+                Assert.Contains("[model, turned 90]", shown);
+                Assert.Contains("[model, turned 40]", shown);
+                return shown;
+            }
+            app.Run("call FirstYSMgr.okBtn_OnClick", "call mainMgr.fitBtn_OnClick", "swipe 300 1000 340 1000", "click HomeBtn");
+            OverTheFittingTab("click bodyBtn");
             Assert.True(FindObjMgr.getMain().BodyPanel.activeSelf);
-            Assert.Contains("[model, turned 90]", body);
-            Assert.Contains("[model, turned 40]", body);
-            string home = app.Run("swipe 300 1000 360 1000", "call mainMgr.fitBtn_OnClick", "click bodyBtn", "show");
+            OverTheFittingTab("click bodyBtn");
             Assert.False(FindObjMgr.getMain().BodyPanel.activeSelf);
             Assert.Equal(main.HomeState, FindObjMgr.getMain().curMainState);
-            Assert.Contains("[model, turned 90]", home);
-            Assert.Contains("[model, turned 40]", home);
 
             // The face panel turns the model to its front.
-            string face = app.Run("swipe 300 1000 360 1000", "call mainMgr.fitBtn_OnClick", "call FacePanelManager.tofaceBtn_OnClick", "show");
+            string face = OverTheFittingTab("call FacePanelManager.tofaceBtn_OnClick");
             Assert.Contains("[FacePanelManager]", face);
             Assert.Contains("/ModelRoot/model_0_A(Clone) [model, turned 90]", face);
-            Assert.Contains("[model, turned 40]", face);
             Assert.Contains("DialogPanel(Clone)/CancelBtn: 不保存", app.Run("call FacePanelManager.facebackBtn_OnClick", "show"));
             Assert.DoesNotContain("[FacePanelManager]", app.Run("click CancelBtn", "show"));
             Assert.True(FindObjMgr.getMain().HomePanel.activeSelf);
