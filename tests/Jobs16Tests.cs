@@ -120,15 +120,18 @@ public class Jobs16Tests
             string rest = app.Run("call CreateClothItem.LoadAll_OnClick", "drag W1137 0 1500", "replies", "show");
             Assert.Contains(Under(rest, grid + "W1140"), l => l.EndsWith("[sprite 01_W1140]"));
             Assert.Contains(Under(rest, grid + "W1006"), l => l.EndsWith("[sprite 01_W1006]"));
-            app.Run("click HomeBtn", "click AddCloth", "replies");
 
+            // A type and a search, each chosen with the grid dragged down, show their hits from the grid's top.
             string trousers = app.Run("call TypeOnClick.OnClick", "click type_3", "replies", "show");
             Assert.Equal(new[] { "/Main Camera/ClothItemPanel/ClothMenu/scrollPanel/Root0/W1004" }, Under(trousers, "ClothItemPanel/ClothMenu").Where(l => l.Contains("Price")).Select(l => l.Substring(0, l.IndexOf("/clothitem"))));
+            Assert.Contains(Under(trousers, grid + "W1004"), l => l.EndsWith("[sprite 01_W1004]"));
 
-            string tees = app.Run("call SearchPanelManager.ToSearch_OnClick", "input SearchPanelManager.SearchInput T恤", "call SearchPanelManager.Search_OnClick", "replies", "show");
+            string tees = app.Run("drag W1004 0 3000", "call SearchPanelManager.ToSearch_OnClick", "input SearchPanelManager.SearchInput T恤", "call SearchPanelManager.Search_OnClick", "replies", "show");
             Assert.Contains("搜索成功!", tees);
             Assert.Equal(new[] { "/Main Camera/ClothItemPanel/ClothMenu/scrollPanel/Root0/W1001" }, Under(tees, "ClothItemPanel/ClothMenu").Where(l => l.Contains("Price")).Select(l => l.Substring(0, l.IndexOf("/clothitem"))));
-            Assert.Contains("无搜索结果!", app.Run("call SearchPanelManager.ToSearch_OnClick", "input SearchPanelManager.SearchInput 毛衣", "call SearchPanelManager.Search_OnClick", "show"));
+            string none = app.Run("call SearchPanelManager.ToSearch_OnClick", "input SearchPanelManager.SearchInput 毛衣", "call SearchPanelManager.Search_OnClick", "show");
+            Assert.Contains("无搜索结果!", none);
+            Assert.Contains(Under(none, grid + "W1001"), l => l.EndsWith("[sprite 01_W1001]"));
             Assert.Equal("T恤_毛衣", PlayerPrefs.GetString("searchhistory"));
 
             // The oldest word tapped fills the box and becomes the newest; the other's X drops it.

@@ -88,6 +88,7 @@ public class SearchPanelManager : MonoBehaviour
         CreateClothItem grid = FindObjMgr.getMain().ClothMenu.GetComponent<CreateClothItem>();
         grid.HideClothItemBySex();
         grid.resetClothItemByActiveList(found);
+        grid.GetComponent<JudgeScrollView>().PannelReset();
         FindObjMgr.getConstant().searchLabel.text = key;
         FindObjMgr.getConstant().ShowToastPanel(Constant.Toast_searchOk, new Vector3(0, -300, 0));
         CloseSearch_OnClick();

@@ -77,6 +77,7 @@ public class TypeOnClick : MonoBehaviour
         {
             FindObjMgr.getMain().ClothMenu.GetComponent<CreateClothItem>().HideClothItemBySex();
             FindObjMgr.getMain().ClothMenu.GetComponent<CreateClothItem>().resetClothItemByType(typeindex);
+            FindObjMgr.getMain().ClothMenu.GetComponent<JudgeScrollView>().PannelReset();
         }
     }
 
