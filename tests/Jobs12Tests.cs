@@ -51,7 +51,15 @@ public class Jobs12Tests
             // In trousers, after a visit to the older home, it keeps its legs hidden and the outfit tab brings it back to its front.
             app.Run("call mainMgr.goodsBtn_OnClick", "replies", "call W1004/goodsItemSelf.Btn_OnClick", "replies", "call goodsDetailSelf.detailfitBtn_OnClick");
             Assert.True(app.Until(() => FindObjMgr.getConstantMgr()._fittingMgr.kuCloth != null));
-            Assert.Contains("[model, turned 0, legs hidden]", app.Run("click HomeBtn", "call mainMgr.matchBtn_OnClick", "call mainMgr.fitBtn_OnClick", "show"));
+            // The older outfit screen's sex button builds the older model hidden; the fitting model keeps its legs hidden.
+            Assert.Contains("[model, turned 40, legs hidden]", app.Run("click matchsexBtn", "show"));
+            // That button again (back to the woman); the personal centre, opened over the older home (its model turned by a
+            // swipe), closes turning the fitting model.
+            string me = app.Run("click matchsexBtn", "click HomeBtn", "swipe 300 1000 340 1000", "call mainMgr.meBtn_OnClick", "call SetMgr.backBtn_OnClick", "show");
+            Assert.Contains("[model, turned 0, legs hidden]", me);
+            Assert.Contains("[model, turned 50]", me);
+            // Turned again, it is brought back to its front by the outfit tab after the older home.
+            Assert.Contains("[model, turned 0, legs hidden]", app.Run("swipe 300 1000 340 1000", "click HomeBtn", "call mainMgr.matchBtn_OnClick", "call mainMgr.fitBtn_OnClick", "show"));
             // The jeans unticked in the clothes list after a visit to the older home come off it, and its legs show.
             string bare = app.Run("click HomeBtn", "call mainMgr.goodsBtn_OnClick", "call W1004/goodsItemSelf.toggleBtn_OnClick", "call mainMgr.fitBtn_OnClick", "show");
             Assert.Contains("[model, turned 0]", bare);
@@ -69,6 +77,13 @@ public class Jobs12Tests
             Assert.Contains("sexLabel: 女", women);
             Assert.Contains("_goodsMgr/mUIScrollView/ItemRootTrans/W1001/nameLabel", women);
             Assert.Equal(0, PlayerPrefs.GetInt("sexhistory"));
+
+            // After the older sex button (to the man) the sex button switches the woman on show to the man; after the older
+            // one again (to the woman) the fitting tab shows the woman.
+            app.Run("click HomeBtn", "click SexButton", "call mainMgr.sexBtn_OnClick", "wait 1");
+            Assert.Equal("model_1_A(Clone)", FindObjMgr.getMainMgr().Doll.name);
+            app.Run("click SexButton", "call mainMgr.fitBtn_OnClick");
+            Assert.Equal("model_0_A(Clone)", FindObjMgr.getMainMgr().Doll.name);
         }
     }
 

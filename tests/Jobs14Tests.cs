@@ -96,10 +96,16 @@ public class Jobs14Tests
 
             app.Run("call BodyMgr.toShow", "input height/bodyInputItemSelf.valueInput 175", "call height/bodyInputItemSelf.submit", "call BodyMgr.okBtn_OnClick");
             Assert.Equal(175f, GlobalData.G_Height);
-            string loaded = app.Run("call 我的身材/bodydataItemSelf.LoadBtn_click", "show");
+            // In jeans, with the older home opened over the fitting tab, the body loaded from the personal centre shapes the
+            // fitting model, whose jeans come off and legs show, and leaves the older model's shape (175 cm).
+            app.Run("call mainMgr.goodsBtn_OnClick", "replies", "call W1004/goodsItemSelf.Btn_OnClick", "replies", "call goodsDetailSelf.detailfitBtn_OnClick");
+            Assert.True(app.Until(() => FindObjMgr.getConstantMgr()._fittingMgr.kuCloth != null));
+            string loaded = app.Run("click HomeBtn", "call mainMgr.meBtn_OnClick", "call SetMgr.setbodyBtn_OnClick", "call 我的身材/bodydataItemSelf.LoadBtn_click", "show");
             Assert.Contains("载入身材数据成功！", loaded);
             Assert.Contains("BdoySliderPanel/ParentRoot/height/valueLabel: 166", loaded);
             Assert.Contains("BdoySliderPanel/ParentRoot/shoulder/valueLabel: 34", loaded);
+            Assert.True(FindObjMgr.getMainMgr().Doll.transform.Find("leg").gameObject.activeSelf);
+            Assert.Equal(175f / 166f, FindObjMgr.getMain().Doll.transform.Find("Global").localScale.x, 3);
 
             // The slot chosen as the start body (its toggle, the second) is the body after a restart.
             Assert.Contains("身材初始值设置成功！", app.Run("click startBody1", "show"));

@@ -313,8 +313,13 @@ public class Jobs16Tests
             Assert.DoesNotContain("[FacePanelManager]", app.Run("click CancelBtn", "show"));
             Assert.True(FindObjMgr.getMain().HomePanel.activeSelf);
 
-            app.Run("click SetBtn");
+            // The body panel's thin preset, with the fitting tab opened over the panel, shapes the older model (161.25 cm).
+            app.Run("click bodyBtn", "call mainMgr.fitBtn_OnClick", "click BodyThinBtn");
+            Assert.Equal(161.25f / 166f, FindObjMgr.getMain().Doll.transform.Find("Global").localScale.x, 3);
+            app.Run("click bodyBtn", "click SetBtn");
             Assert.True(FindObjMgr.getMain().SetPanel.activeSelf);
+            // Over the settings, and after their sex button, swipes turn the fitting model (40 on to 80).
+            Assert.Contains("[model, turned 80]", app.Run("swipe 300 1000 320 1000", "click SetSexBtn", "swipe 300 1000 320 1000", "show"));
         }
     }
 

@@ -197,7 +197,8 @@ public class BasketSKUMgr : MonoBehaviour
         cardHorizontal.SetActive(true);
         myTools.setBtnSprite(showBtn, "tileshow");
         showBtn.GetComponentInChildren<UILabel>().text = "平铺式排列";
-        BodyUIManager.getInstance().toRoateFront();
+        // The body manager may hold main's model (the older home opened over the tabs); the basket turns mainMgr's.
+        BodyUIManager.getInstance().onModel(FindObjMgr.getMainMgr().Doll, BodyUIManager.getInstance().toRoateFront);
         Resources.UnloadUnusedAssets();
     }
 

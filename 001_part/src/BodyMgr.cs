@@ -79,6 +79,8 @@ public class BodyMgr : MonoBehaviour
 		// True only when opened from the body style picker; toClose uses it to decide whether to
 		// show match help.
 		IsToBodyStyle = _isfirst;
+		// The measures shape mainMgr's model and show its legs, which takes the body manager from main's as the tabs do.
+		BodyUIManager.getInstance().bone_assign(FindObjMgr.getMainMgr().Doll);
 		bool ishavecup = false;
 		if (FittingMgr.sexStr == "female")
 		{

@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The body model of the current sex: its measures (kept in GlobalData), the sliders that show
 /// them, the shoes and head on it, and the strings the render server and the records are sent.
-/// mainMgr and main hand it their model through bone_assign when the user turns to them; main's
-/// try-on works on main's model through onModel.
+/// mainMgr and main hand it their model through bone_assign when the user turns to them; a call on
+/// a model it may not hold (main's try-on, a hidden model's body, a panel's turn) goes through onModel.
 /// </summary>
 public class BodyUIManager
 {

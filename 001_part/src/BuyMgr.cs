@@ -33,7 +33,8 @@ public class BuyMgr : MonoBehaviour
 
 	public void toClose()
 	{
-		BodyUIManager.getInstance().toRoateFront();
+		// The body manager may hold main's model (the older home opened over the tabs); the buy panel turns mainMgr's.
+		BodyUIManager.getInstance().onModel(FindObjMgr.getMainMgr().Doll, BodyUIManager.getInstance().toRoateFront);
 		// Deactivation and clearing wait for TweenPosition_OnFinish, which acts only once the
 		// panel has moved below y -1000.
 		GetComponent<TweenPosition>().PlayReverse();

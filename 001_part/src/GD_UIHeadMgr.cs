@@ -52,6 +52,9 @@ public class UIHeadMgr : MonoBehaviour {
 
     public void toShow(bool isfirstpost = true)
     {
+        // The picker turns and dresses (heads, shoes) mainMgr's model, which takes the body manager from main's as the
+        // tabs do.
+        BodyUIManager.getInstance().bone_assign(FindObjMgr.getMainMgr().Doll);
         BodyUIManager.getInstance().toRoateFront();
         gameObject.SetActive(true);
         IsShow = true;

@@ -47,6 +47,9 @@ public class SetMgr : MonoBehaviour
 
     public void toShow(bool isloginok = false)
     {
+        // The body manager is shared with main's model: the personal centre (the me tab, a login prompt) works on
+        // mainMgr's, which takes it as the tabs do.
+        BodyUIManager.getInstance().bone_assign(FindObjMgr.getMainMgr().Doll);
         gameObject.SetActive(true);
 
         if (FindObjMgr.getMainMgr().curMainState == 1)

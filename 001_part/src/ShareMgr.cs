@@ -46,7 +46,8 @@ public class ShareMgr : MonoBehaviour {
     public void toClose()
     {
         gameObject.SetActive(false);
-        BodyUIManager.getInstance().toRoateFront();
+        // The body manager may hold main's model (the older home opened over the tabs); the share panel turns mainMgr's.
+        BodyUIManager.getInstance().onModel(FindObjMgr.getMainMgr().Doll, BodyUIManager.getInstance().toRoateFront);
     }
 
     public void cancelBtn_OnClick()

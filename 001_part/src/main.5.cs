@@ -382,13 +382,17 @@ public partial class main : MonoBehaviour
 		// It comes facing front (resetModelInfo's turn), which the body manager keeps as its front.
 		Doll.transform.Find("Global").localRotation = Quaternion.Euler(90f, 90f, 0f);
 		Doll.SetActive(curMainState == HomeState || curMainState == BodyState);
-		// The body manager is shared with mainMgr's model: a hidden model takes it when home shows it.
+		// The body manager is shared with mainMgr's model: a hidden model takes it when home shows it, and only for
+		// its body meanwhile.
 		if (Doll.activeSelf)
 		{
 			BodyUIManager.getInstance().bone_assign(Doll);
 		}
-		BodyUIManager.getInstance().initBodyData(sex);
-		BodyUIManager.getInstance().UpdateSliderData(sex);
+		BodyUIManager.getInstance().onModel(Doll, () =>
+		{
+			BodyUIManager.getInstance().initBodyData(sex);
+			BodyUIManager.getInstance().UpdateSliderData(sex);
+		});
 		BodyPanel.GetComponent<BodyPanelManager>().setBodyBtnShow(sex);
 		FindObjMgr.getConstant().CreateBasketItemObj.GetComponent<CreateBasketItem>().setBasketRootShow(sex);
 		FindObjMgr.getConstant().CreateBasketViewObj.GetComponent<ClothBasketShow>().setBasketViewRootShow(sex);

@@ -737,6 +737,8 @@ public partial class main : MonoBehaviour
 			exit_SetState();
 			break;
 		}
+		// Then the model on show takes it: main's on home and the body panel, else mainMgr's (its fitting tab may show it).
+		BodyUIManager.getInstance().bone_assign(newstate == HomeState || newstate == BodyState ? Doll : FindObjMgr.getMainMgr().Doll);
 		curMainState = newstate;
 		G_curMainState = curMainState;
 		switch (newstate)
@@ -884,7 +886,6 @@ public partial class main : MonoBehaviour
 		if (Doll != null)
 		{
 			Doll.SetActive(value: true);
-			BodyUIManager.getInstance().bone_assign(Doll);
 		}
 		resetModelInfo(0f);
 		FindObjMgr.getConstant().basketNumLabel.gameObject.SetActive(value: false);

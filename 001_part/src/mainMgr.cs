@@ -109,6 +109,8 @@ public class mainMgr : MonoBehaviour
     /// </summary>
     void setMainState(int newstate, string msg = "")
     {
+        // Both screens keep one sex, GlobalData.SEX, which the older screens may have changed: the tabs follow it.
+        setModelBySex(GlobalData.SEX);
         // The body manager is shared with main's model: this screen's takes it before the old state's exit turns it.
         BodyUIManager.getInstance().bone_assign(Doll);
         preMainState = curMainState;
@@ -632,7 +634,8 @@ public class mainMgr : MonoBehaviour
     {
         FindObjMgr.getConstantMgr()._loadMgr.toShow();
 
-        if (GlobalData.SEX == 0)
+        // From the model's sex: the older screens may have changed GlobalData.SEX while the model on show kept its own.
+        if (curSex == 0)
         {            
             FindObjMgr.getMainMgr().setModelBySex(1);
         }

@@ -36,7 +36,8 @@ public class setBodyDataOnClick : MonoBehaviour
     void OnClick()
     {
         //输入推荐身体数据
-        ImportBodyData(GlobalData.SEX, curIndex);
+        // The body manager may hold mainMgr's model (its tab opened over this panel); the preset shapes main's.
+        BodyUIManager.getInstance().onModel(FindObjMgr.getMain().Doll, () => ImportBodyData(GlobalData.SEX, curIndex));
     }
 
 
