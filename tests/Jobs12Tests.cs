@@ -79,11 +79,13 @@ public class Jobs12Tests
             Assert.Equal(0, PlayerPrefs.GetInt("sexhistory"));
 
             // After the older sex button (to the man) the sex button switches the woman on show to the man; after the older
-            // one again (to the woman) the fitting tab shows the woman.
+            // one again (to the woman) the fitting tab shows the woman, and after the sex button (to the man) the older home the man.
             app.Run("click HomeBtn", "click SexButton", "call mainMgr.sexBtn_OnClick", "wait 1");
             Assert.Equal("model_1_A(Clone)", FindObjMgr.getMainMgr().Doll.name);
             app.Run("click SexButton", "call mainMgr.fitBtn_OnClick");
             Assert.Equal("model_0_A(Clone)", FindObjMgr.getMainMgr().Doll.name);
+            app.Run("call mainMgr.sexBtn_OnClick", "wait 1", "click HomeBtn");
+            Assert.Equal("model_1_A(Clone)", FindObjMgr.getMain().Doll.name);
         }
     }
 

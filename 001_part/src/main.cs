@@ -883,6 +883,8 @@ public partial class main : MonoBehaviour
 	private void init_HomeState(string msg = "")
 	{
 		ClothBasket.GetComponent<JudgeScrollView>().PannelReset();
+		// Both screens keep one sex, GlobalData.SEX, which mainMgr's sex button may have changed: home shows its model.
+		setModelSex(GlobalData.SEX);
 		if (Doll != null)
 		{
 			Doll.SetActive(value: true);
