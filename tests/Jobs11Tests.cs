@@ -314,6 +314,13 @@ public class Jobs11Tests
             Assert.True(File.Exists(Path.Combine(cache, "new.unity3d")));
             Assert.True(File.Exists(Path.Combine(cache, "old.png")));
             Assert.DoesNotContain("[ClearCacheMgr]", app.Run("wait 1.2", "show"));
+
+            // After the older home's sex button the personal centre shows the man, and its own switch turns to the woman.
+            Assert.Contains("sexLabel: 男", app.Run("call mainMgr.fitBtn_OnClick", "click HomeBtn", "click SexButton", "call mainMgr.meBtn_OnClick", "show"));
+            app.Run("call SetMgr.backBtn_OnClick");
+            Assert.Equal("model_1_A(Clone)", FindObjMgr.getMainMgr().Doll.name);
+            Assert.Contains("sexLabel: 女", app.Run("call mainMgr.meBtn_OnClick", "call SetMgr.sexswitchBtn_OnClick", "show"));
+            Assert.Equal("model_0_A(Clone)", FindObjMgr.getMainMgr().Doll.name);
         }
     }
 }

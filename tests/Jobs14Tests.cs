@@ -77,6 +77,19 @@ public class Jobs14Tests
             app.Run("call BodyMgr.toShow", "input height/bodyInputItemSelf.valueInput 175", "call height/bodyInputItemSelf.submit", "call BodyMgr.okBtn_OnClick");
             Assert.True(app.Until(() => (string)User(app)["mobiledata"]?["stature_height"] == "175"));
             Assert.Equal("B", (string)User(app)["mobiledata"]["stature_cup_size"]);
+
+            // The man's measures set on the fitting tab stay when the older home follows his sex; the older body panel's stay
+            // when a tab follows the woman its sex button switched to, whose start body that button set.
+            app.Run("call mainMgr.fitBtn_OnClick", "call mainMgr.sexBtn_OnClick", "wait 1", "call BodyMgr.toShow", "input height/bodyInputItemSelf.valueInput 180",
+                "call height/bodyInputItemSelf.submit", "input abdoment/bodyInputItemSelf.valueInput 80", "call abdoment/bodyInputItemSelf.submit", "call BodyMgr.okBtn_OnClick",
+                "click HomeBtn", "call mainMgr.fitBtn_OnClick");
+            Assert.Equal("model_1_A(Clone)", FindObjMgr.getMain().Doll.name);
+            Assert.Equal((180f, 80f), (GlobalData.G_Height, GlobalData.abdomen));
+            Assert.Equal(180f / 172f, FindObjMgr.getMainMgr().Doll.transform.Find("Global").localScale.x, 3);
+            app.Run("click HomeBtn", "click SexButton");
+            Assert.Equal(166f, GlobalData.G_Height);
+            app.Run("click bodyBtn", "click BodyThinBtn", "call mainMgr.fitBtn_OnClick");
+            Assert.Equal(161.25f, GlobalData.G_Height);
         }
     }
 

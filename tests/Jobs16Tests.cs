@@ -188,7 +188,10 @@ public class Jobs16Tests
     {
         using (AppSession app = Started())
         {
-            app.Run("call FirstYSMgr.okBtn_OnClick", "click AddCloth", "replies");
+            // A try-on on the fitting tab first: the strip's first try-on still renders and dresses its own cloth.
+            app.Run("call FirstYSMgr.okBtn_OnClick", "call mainMgr.goodsBtn_OnClick", "replies", "call W1003/goodsItemSelf.Btn_OnClick", "replies", "call goodsDetailSelf.detailfitBtn_OnClick");
+            Assert.True(app.Until(() => FindObjMgr.getConstantMgr()._fittingMgr.upCloth != null));
+            app.Run("click HomeBtn", "click AddCloth", "replies");
             ToBasket(app, "W1002");
             ToBasket(app, "W1004");
             // With the fitting tab opened over the home, the strip's try-on still dresses the older screens' model.

@@ -76,6 +76,8 @@ public class FittingMgr : MonoBehaviour
             return;
         }
         IsRendering = false;
+        // Left clear, as main's own render leaves it, so that main's next render waits for its own.
+        GlobalData.renderisDone = false;
         // A render asked for before a sex switch does not fit the new model.
         if (curFitSex != GlobalData.SEX)
         {

@@ -361,7 +361,7 @@ public partial class main : MonoBehaviour
 	/// data, the body buttons, the basket roots and the two grids. The model is shown only on the
 	/// home and body screens.
 	/// </summary>
-	public void setModelSex(int sex)
+	public void setModelSex(int sex, bool isFollow = false)
 	{
 		if (sex == curSex)
 		{
@@ -390,7 +390,11 @@ public partial class main : MonoBehaviour
 		}
 		BodyUIManager.getInstance().onModel(Doll, () =>
 		{
-			BodyUIManager.getInstance().initBodyData(sex);
+			// Following the sex mainMgr switched to keeps the measures; a switch starts the sex's body.
+			if (!isFollow)
+			{
+				BodyUIManager.getInstance().initBodyData(sex);
+			}
 			BodyUIManager.getInstance().UpdateSliderData(sex);
 		});
 		BodyPanel.GetComponent<BodyPanelManager>().setBodyBtnShow(sex);

@@ -884,7 +884,7 @@ public partial class main : MonoBehaviour
 	{
 		ClothBasket.GetComponent<JudgeScrollView>().PannelReset();
 		// Both screens keep one sex, GlobalData.SEX, which mainMgr's sex button may have changed: home shows its model.
-		setModelSex(GlobalData.SEX);
+		setModelSex(GlobalData.SEX, true);
 		if (Doll != null)
 		{
 			Doll.SetActive(value: true);

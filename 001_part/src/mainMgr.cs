@@ -110,7 +110,7 @@ public class mainMgr : MonoBehaviour
     void setMainState(int newstate, string msg = "")
     {
         // Both screens keep one sex, GlobalData.SEX, which the older screens may have changed: the tabs follow it.
-        setModelBySex(GlobalData.SEX);
+        setModelBySex(GlobalData.SEX, false, true);
         // The body manager is shared with main's model: this screen's takes it before the old state's exit turns it.
         BodyUIManager.getInstance().bone_assign(Doll);
         preMainState = curMainState;
@@ -195,7 +195,7 @@ public class mainMgr : MonoBehaviour
         return (curSex == 0 ? "female" : "male");
     }
 
-    public void setModelBySex(int sexvalue, bool isFirst = false)
+    public void setModelBySex(int sexvalue, bool isFirst = false, bool isFollow = false)
     {
         // Picking the current sex does nothing, so no model or data is reloaded.
         if (sexvalue == curSex)
@@ -248,7 +248,11 @@ public class mainMgr : MonoBehaviour
 
         GlobalData.G_curPoseID = "P0";
 
-        BodyUIManager.getInstance().initBodyData(curSex);
+        // A screen that only follows the sex the other one switched to keeps the measures; a switch starts the sex's body.
+        if (!isFollow)
+        {
+            BodyUIManager.getInstance().initBodyData(curSex);
+        }
 
         resetBodyVertical();
 
