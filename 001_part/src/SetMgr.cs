@@ -47,10 +47,8 @@ public class SetMgr : MonoBehaviour
 
     public void toShow(bool isloginok = false)
     {
-        // The body manager is shared with main's model: the personal centre (the me tab, a login prompt) works on
-        // mainMgr's, which takes it, and follows the sex the older screens may have changed, as the tabs do.
-        FindObjMgr.getMainMgr().setModelBySex(GlobalData.SEX, false, true);
-        BodyUIManager.getInstance().bone_assign(FindObjMgr.getMainMgr().Doll);
+        // The personal centre (the me tab, a login prompt) works on mainMgr's model, brought up as the tabs bring it.
+        FindObjMgr.getMainMgr().followSexAndTakeBody();
         gameObject.SetActive(true);
 
         if (FindObjMgr.getMainMgr().curMainState == 1)

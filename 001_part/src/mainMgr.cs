@@ -109,10 +109,8 @@ public class mainMgr : MonoBehaviour
     /// </summary>
     void setMainState(int newstate, string msg = "")
     {
-        // Both screens keep one sex, GlobalData.SEX, which the older screens may have changed: the tabs follow it.
-        setModelBySex(GlobalData.SEX, false, true);
-        // The body manager is shared with main's model: this screen's takes it before the old state's exit turns it.
-        BodyUIManager.getInstance().bone_assign(Doll);
+        // Before the old state's exit turns the model.
+        followSexAndTakeBody();
         preMainState = curMainState;
 
         switch (curMainState)
@@ -193,6 +191,16 @@ public class mainMgr : MonoBehaviour
     {
         // Any value other than 0 reads as "male", including -1 before a model has been set.
         return (curSex == 0 ? "female" : "male");
+    }
+
+    /// <summary>
+    /// Both screens keep one sex, GlobalData.SEX, which the older screens may have changed: this screen follows it, then
+    /// its model takes the body manager it shares with main's.
+    /// </summary>
+    public void followSexAndTakeBody()
+    {
+        setModelBySex(GlobalData.SEX, false, true);
+        BodyUIManager.getInstance().bone_assign(Doll);
     }
 
     public void setModelBySex(int sexvalue, bool isFirst = false, bool isFollow = false)
