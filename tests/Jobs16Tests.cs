@@ -214,6 +214,10 @@ public class Jobs16Tests
             // The normal map was cached beside the colour map.
             Assert.True(File.Exists(Application.persistentDataPath + "/temp/W1002/W1002_nmap.unity3d"));
             Assert.True(File.Exists(Application.persistentDataPath + "/temp/W1002/W1002_color_01.unity3d"));
+            // The strip's try-on asked for its cloth's server id; a goods tab try-on after it asks for none.
+            Assert.Equal("1", GlobalData.clothinfo.Split('|')[3]);
+            app.Run("call mainMgr.goodsBtn_OnClick", "replies", "call W1001/goodsItemSelf.Btn_OnClick", "replies", "call goodsDetailSelf.detailfitBtn_OnClick");
+            Assert.Equal("W1001|0|0", string.Join("|", GlobalData.clothinfo.Split('|')[1..4]));
         }
     }
 

@@ -259,6 +259,7 @@ public class FittingMgr : MonoBehaviour
         GlobalData.sizeID = _fitInfo.sizeIndex;
         GlobalData.G_curClothKind = _fitInfo.clothKind;
         GlobalData.G_curCoat = _fitInfo.curCoat;
+        GlobalData.serverID = 0; // the current goods carry no server id: 0, as updatePriceMgr's render list sends
         GlobalData.clothinfo = BodyUIManager.getInstance().getRenderInfo();
         curObjURL = BodyUIManager.getInstance().getObjURL();
         GlobalData.renderisDone = false;
