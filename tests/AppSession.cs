@@ -115,7 +115,7 @@ public sealed class AppSession : IDisposable
     /// check) and waits until the app keeps the account.</summary>
     public void LogIn()
     {
-        Run("call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput " + Accounts.TestMobile, "call SetLoginMgr.getsmsBtn_OnClick",
+        Run("call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput " + Accounts.TestMobile, "call SetLoginMgr.getsmsBtn_OnClick", "replies",
             "input SetLoginMgr.smsInput " + Accounts.TestCode, "call SetLoginMgr.loginBtn_OnClick");
         Xunit.Assert.True(Until(() => PlayerPrefs.HasKey("curAccount")));
     }

@@ -41,6 +41,7 @@ public class Jobs11Tests
         {
             app.Run(lines);
             Assert.True(app.Until(() => console.ToString().Contains("SMS to " + mobile + ": code ")));
+            app.Replies();
         }
         finally
         {

@@ -176,7 +176,7 @@ public class Jobs12Tests
         using (AppSession app = Consented())
         {
             // The fitting screen's basket, empty, points to the list; the list then shows the basket's count.
-            string empty = app.Run("call mainMgr.fitBtn_OnClick", "call basketItemSelf.Btn_OnClick", "show");
+            string empty = app.Run("replies", "call mainMgr.fitBtn_OnClick", "call basketItemSelf.Btn_OnClick", "show");
             Assert.DoesNotContain("[BasketSKUMgr]", empty);
             Assert.True(FindObjMgr.getConstantMgr()._fittingMgr.togoodsPanel.activeSelf);
             string added = app.Run("call FittingMgr.togoodsBtn_OnClick", "replies", "call W1002/goodsItemSelf.toggleBtn_OnClick",
@@ -216,7 +216,7 @@ public class Jobs12Tests
 
             string buy = app.Run("call BasketMgr.fitbuyBtn_OnClick", "wait 1.2", "show");
             Assert.Contains("_buyMgr/Root/buyItempref(Clone)/nameLabel: 纯棉圆领T恤 Cotton Tee W1001", buy);
-            app.Run("call #0/buyItemSelf.buyBtn_click", "call BuyMgr.backBtn_OnClick", "wait 1.2");
+            app.Run("call #0/buyItemSelf.buyBtn_click", "call BuyMgr.backBtn_OnClick", "wait 1.2", "replies");
             Assert.Contains(Engine.OpenedURLs, u => u.Contains("/app/pcbuy.html?goods_id=W1001&") && u.Contains("&pos=fit_buy&") && u.Contains("&sid=L&"));
             Assert.Contains("\"position\":\"fit_buy\"", Records(app));
             Assert.DoesNotContain("[BuyMgr]", app.Run("show"));

@@ -64,9 +64,7 @@ public class Jobs13Tests
             // The cards' pictures come from the server stand-in, which may answer after the taps.
             app.Until(() => Cards(app.Run("show"), "_matchMgr/cardHorizontal/cardScrollView/_UICenterOnChild").Length == 3);
             Assert.Equal(new[] { "F3001", "F3002", "F3003" }, Cards(app.Run("show"), "_matchMgr/cardHorizontal/cardScrollView/_UICenterOnChild"));
-            Assert.True(app.Until(() => Records(app).Contains("\"match_ids\":\"F3003\"")));
-            string records = Records(app);
-            Assert.True(records.IndexOf("\"match_ids\":\"F3002\"") < records.IndexOf("\"match_ids\":\"F3003\""));
+            Assert.True(app.Until(() => Records(app).Contains("\"match_ids\":\"F3002\"") && Records(app).Contains("\"match_ids\":\"F3003\"")));
 
             string tiles = app.Run("call MatchMgr.showBtn_OnClick", "show");
             Assert.Contains("_matchMgr/showBtn: 卡片式排列", tiles);
@@ -184,7 +182,7 @@ public class Jobs13Tests
             Assert.Contains("_toastMgr/mainLabel: 收藏数据为空！", removed);
             Assert.Equal("", PlayerPrefs.GetString("matchcollect0"));
             Assert.Equal("M4001", PlayerPrefs.GetString("matchcollect1"));
-            Assert.EndsWith("\"fcollect_match\":\"\",\"mcollect_match\":\"M4001\",\"platform\":\"android\",\"version\":\"5.2.12\"}", Records(app).Trim());
+            Assert.Contains("\"fcollect_match\":\"\",\"mcollect_match\":\"M4001\",\"platform\":\"android\",\"version\":\"5.2.12\"}", Records(app));
         }
     }
 

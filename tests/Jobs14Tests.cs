@@ -235,13 +235,13 @@ public class Jobs14Tests
             app.Run("call BodyStyleMgr.okBtn_OnClick", "call BodyMgr.XBtn_OnClick", "call UIHeadMgr.toShow", "call UIHeadMgr.shoesbtn_click");
             Assert.True(app.Until(() => app.Run("show").Contains("_bgMgr/Root/1/headUITex [picture")));
             app.Run("call #1/uishoesItemSelf.ShoesBtn_Click");
-            Assert.True(app.Until(() => ModelShoes().Root_L.Find("f_shoes_2_L") != null));
+            Assert.True(app.Until(() => ModelShoes().Root_L.Find("f_shoes_2_L").GetComponent<MeshFilter>() != null));
             Assert.Equal("f_shoes_2", PlayerPrefs.GetString("shoes_female"));
             // The server's box: six faces of four corners, each corner a vertex of its own.
             Assert.Equal(24, ModelShoes().Root_L.Find("f_shoes_2_L").GetComponent<MeshFilter>().mesh.vertices.Length);
 
             app.Launch();
-            Assert.True(app.Until(() => ModelShoes().Root_L.Find("f_shoes_2_L") != null && ModelShoes().Root_R.Find("f_shoes_2_R") != null));
+            Assert.True(app.Until(() => ModelShoes().Root_L.Find("f_shoes_2_L").GetComponent<MeshFilter>() != null && ModelShoes().Root_R.Find("f_shoes_2_R").GetComponent<MeshFilter>() != null));
 
             File.WriteAllText(Path.Combine(ConstantMgr.getLocalTempFoldPath(), "shoes", "A1_f_shoes_1_L.obj"), string.Empty);
             app.Run("call UIHeadMgr.toShow", "call UIHeadMgr.shoesbtn_click");
