@@ -74,7 +74,7 @@ public class Jobs11Tests
         using (AppSession app = new AppSession(data))
         {
             Assert.True(app.Until(() => UnityEngine.Object.FindObjectOfType<PopUpdateVersion>() != null && !File.Exists(Path.Combine(temp, "old.jpg"))));
-            string screen = app.Run("show");
+            string screen = app.Run("replies", "show");
             Assert.Contains("[FirstYSMgr]", screen);
             Assert.Contains("[NoticeMgr]", screen);
             Assert.Contains("titleLabel: 发现新版本", screen);
@@ -224,7 +224,7 @@ public class Jobs11Tests
         {
             string code = Sms(app, Member, "call pwdMgr.toShow", "input pwdMgr.mobileInput " + Member, "call pwdMgr.getMsgBtn_OnClick");
             Assert.False(ForgetPassword.IsCanClicksubBtn);
-            Assert.Matches("getMsgBtnLabel: 5\\d", app.Run("wait 0.5", "show"));
+            Assert.Matches("getMsgBtnLabel: 5\\d", app.Run("show"));
             app.Run("input pwdMgr.msgcodeInput " + code, "input pwdMgr.newpasswordInput 24680", "call pwdMgr.submitBtn_OnClick");
             Assert.True(app.Until(() => UnityEngine.Object.FindObjectOfType<pwdMgr>() == null));
             Assert.Equal("24680", (string)User(app, Member)["password"]);
