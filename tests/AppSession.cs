@@ -112,7 +112,7 @@ public sealed class AppSession : IDisposable
     }
 
     /// <summary>Logs in from the personal centre as the server stand-in's test account (whose code the app does not
-    /// check) and waits until the app keeps the account.</summary>
+    /// check), the code sent once the reply to its request has come, and waits until the app keeps the account.</summary>
     public void LogIn()
     {
         Run("call mainMgr.meBtn_OnClick", "input SetLoginMgr.mobileInput " + Accounts.TestMobile, "call SetLoginMgr.getsmsBtn_OnClick", "replies",

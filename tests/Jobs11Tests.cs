@@ -31,7 +31,7 @@ public class Jobs11Tests
         return JsonNode.Parse(File.ReadAllText(Path.Combine(app.Data, "server", "users.json")))[mobile]?.AsObject();
     }
 
-    /// <summary>Carries out the lines and gives back the SMS code the server's console printed for mobile.</summary>
+    /// <summary>Carries out the lines and gives back the SMS code the server's console printed for mobile, once the app has the reply.</summary>
     static string Sms(AppSession app, string mobile, params string[] lines)
     {
         TextWriter was = Console.Out;
