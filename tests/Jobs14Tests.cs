@@ -125,6 +125,10 @@ public class Jobs14Tests
             app.Launch();
             Assert.Contains("BdoySliderPanel/ParentRoot/shoulder/valueLabel: 34", app.Run("click bodySliderBtn", "show"));
             Assert.Contains("nameLabel: 我的身材", app.Run("call mainMgr.meBtn_OnClick", "call SetMgr.setbodyBtn_OnClick", "show"));
+            // A man, whose sex has no slots yet, gets six of his own.
+            string man = app.Run("call SetMgr.sexswitchBtn_OnClick", "wait 1", "call SetMgr.setbodyBtn_OnClick", "show");
+            Assert.Contains("nameLabel: 身材数据02", man);
+            Assert.DoesNotContain("我的身材", man);
         }
     }
 
@@ -307,6 +311,11 @@ public class Jobs14Tests
         (PlayerInfo.isMan, PlayerInfo.height, PlayerInfo.bmi) = (false, 162f, 22f);
         panel.toShow(person);
         Assert.Equal((57f, 77f, "73"), (row.minLimit, row.maxLimit, panel.waistInput.value));
+        // The current result panel too: a man's waist is bounded at 99.
+        AiDetectOKMgr result = Engine.Placeholder("aiDetectOKPanel").AddComponent<AiDetectOKMgr>();
+        (PlayerInfo.isMan, PlayerInfo.height, PlayerInfo.bmi) = (true, 172f, 30f);
+        result.toShow(person);
+        Assert.Equal("99", result.bodyInputItemList[4].GetComponent<bodyInputItemSelf>().valueInput.value);
     }
 
     [Fact]

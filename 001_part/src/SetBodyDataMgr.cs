@@ -96,12 +96,16 @@ public class SetBodyDataMgr : MonoBehaviour
     public void toShow()
     {
         // One key per sex, so each sex keeps its own presets. A missing key reads as empty and the
-        // in-memory list is kept.
+        // sex has no presets yet.
         string key = PlayerPrefs.GetString("bodyjsondata" + GlobalData.SEX);
         if (key != null && key != string.Empty)
         {
             bodysaveItemAll _json = JsonUtility.FromJson<bodysaveItemAll>(key);
             bodysaveItemList = _json.bodydata;
+        }
+        else
+        {
+            bodysaveItemList = new List<bodysaveItem>();
         }
         // With no presets, six slots named 身材数据01 to 06 are made from the current measurements.
         // Saving goes through the constant manager's instance and writes that instance's list.
