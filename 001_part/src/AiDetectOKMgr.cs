@@ -299,9 +299,9 @@ public class AiDetectOKMgr : MonoBehaviour {
 		else
 			PlayerInfo.waistCircumference = Mathf.Round(2.0f * PlayerInfo.bmi + 28.83f);
 
-		// A man of 172 cm with BMI 22 gets a waist of 3.38×22 + 9.57 ≈ 84. These bounds give 62 to
-		// 84 at scale 1.
-		if (PlayerInfo.isMan)
+		// A man of 172 cm with BMI 22 gets a waist of 3.38×22 + 9.57 ≈ 84, inside his range of 55 to
+		// 99 at scale 1; a woman's is 62 to 84.
+		if (!PlayerInfo.isMan)
 		{
 			min = Mathf.Round(66 * (scale * 0.94f));
 			max = Mathf.Round(66 * (scale * 1.27f));
