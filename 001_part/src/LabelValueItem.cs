@@ -39,11 +39,10 @@ public class LabelValueItem : MonoBehaviour {
 	{
 		try{
 			float value = float.Parse(valueInput.value);
-			// This check runs before the decrement. A value just above minLimit can therefore drop
-			// below it, for example 35.5 becomes 34.5 with a minimum of 35.
+			// A value just above minLimit stops at it, for example 35.5 becomes 35 with a minimum of 35.
 			if(value>minLimit)
 			{
-				value -=1;
+				value = Mathf.Max(value-1,minLimit);
 				valueInput.value = value.ToString();
 			}
 			else
@@ -65,7 +64,7 @@ public class LabelValueItem : MonoBehaviour {
 			{
 				if(value<maxLimit)
 				{
-					value +=1;
+					value = Mathf.Clamp(value+1,minLimit,maxLimit);
 	
 				}
 				else

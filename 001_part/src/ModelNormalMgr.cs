@@ -124,6 +124,7 @@ public class baseData
         if (instance == null || curSex !=sex)
         {
             instance = new baseData(sex);
+            curSex = sex;
         }
 
         return instance;

@@ -75,15 +75,14 @@ public class OpenWebCamMgr
             TakeTexture.mainTexture = null;
             Resources.UnloadUnusedAssets();
         }
-        // Waits for the permission request to finish before checking it. On refusal, only the
-        // callback fires.
+        // Waits for the permission request to finish before checking it. On refusal, or with no
+        // camera, only the callback fires.
         yield return Application.RequestUserAuthorization(UserAuthorization.WebCam);
-        if (Application.HasUserAuthorization(UserAuthorization.WebCam))
+        if (Application.HasUserAuthorization(UserAuthorization.WebCam) && WebCamTexture.devices.Length > 0)
         {
             WebCamDevice[] devices = WebCamTexture.devices;
             CameraNum = devices.Length;
-            // Always uses the first device. With no devices, devices[0] throws
-            // IndexOutOfRangeException.
+            // Always uses the first device.
             cameraName = devices[0].name;
             CameraID = 0;
 

@@ -164,10 +164,10 @@ public class bodyInputItemSelf : MonoBehaviour {
                     return;
                 }
 
-                // The value steps by 1 and only while it is above minLimit.
+                // The value steps by 1, down to minLimit, and only while it is above minLimit.
                 if (curvalue > minLimit)
                 {
-                    curvalue--;
+                    curvalue = Mathf.Max(curvalue - 1, minLimit);
                     this.toChange(curvalue);
                 }
                 else
@@ -228,7 +228,7 @@ public class bodyInputItemSelf : MonoBehaviour {
                 {
                     if (curvalue < maxLimit)
                     {
-                        curvalue++;
+                        curvalue = Mathf.Clamp(curvalue + 1, minLimit, maxLimit);
                         this.toChange(curvalue);
                     }
                     else

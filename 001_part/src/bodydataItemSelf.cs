@@ -62,9 +62,8 @@ public class bodydataItemSelf : MonoBehaviour {
             {
                 this.savebodydata_nortevel();
             }
+            FindObjMgr.getConstantMgr()._toastMgr.toShow("保存身材数据成功！", -300f, 2f, 640, 70, UIWidget.Pivot.Center);
         }
-
-        FindObjMgr.getConstantMgr()._toastMgr.toShow("保存身材数据成功！", -300f, 2f, 640, 70, UIWidget.Pivot.Center);
     }
 
     /// <summary>

@@ -306,6 +306,7 @@ public class bodytakeMgr : MonoBehaviour
 				Stream dataStream = response.GetResponseStream();
 				StreamReader sReader = new StreamReader(dataStream, Encoding.UTF8);
 				string text = sReader.ReadToEnd().Trim();
+				sReader.Close();
 				Debug.Log("text: " + text);
 				JsonData jd = JsonMapper.ToObject(text);
 				string sex = jd["faces"][0]["attributes"]["gender"]["value"].ToString();
@@ -348,7 +349,6 @@ public class bodytakeMgr : MonoBehaviour
                     PlayerInfo.bmi = tempbmi;
                     PlayerInfo.IsChangeSex = true;
 				}
-				sReader.Close();
                 detectLoadPanel.GetComponent<detectLoadMgr>().toShow();
                 //增加视图切换后 数据滞后
                 detectLoadPanel.GetComponent<detectLoadMgr>()._detectLoadCallback = LoadTimeOutCallback;
