@@ -85,6 +85,8 @@ public class Jobs11Tests
             string records = File.ReadAllText(Path.Combine(data, "server", "records.log"));
             Assert.Contains("\tFirstSignIn\t", records);
             Assert.Contains("\tSignIn\t", records);
+            // A record's text goes into its JSON as it is, quotes, backslash and line break included.
+            Assert.Equal("a \"b\" \\ c\nd", (string)JsonNode.Parse(PhpElravexApi.getInstance().getJson_ErrorRecord("a \"b\" \\ c\nd"))["info"]);
 
             // Restarted while the server is down: the config fails, and the retry 5 s later finds it up.
             app.Server.Stop();
@@ -225,16 +227,18 @@ public class Jobs11Tests
             string code = Sms(app, Member, "call pwdMgr.toShow", "input pwdMgr.mobileInput " + Member, "call pwdMgr.getMsgBtn_OnClick");
             Assert.False(ForgetPassword.IsCanClicksubBtn);
             Assert.Matches("getMsgBtnLabel: 5\\d", app.Run("show"));
-            app.Run("input pwdMgr.msgcodeInput " + code, "input pwdMgr.newpasswordInput 24680", "call pwdMgr.submitBtn_OnClick");
+            // A password with a quote and a backslash is sent as typed.
+            const string reset = "2\"4\\680";
+            app.Run("input pwdMgr.msgcodeInput " + code, "input pwdMgr.newpasswordInput " + reset, "call pwdMgr.submitBtn_OnClick");
             Assert.True(app.Until(() => UnityEngine.Object.FindObjectOfType<pwdMgr>() == null));
-            Assert.Equal("24680", (string)User(app, Member)["password"]);
+            Assert.Equal(reset, (string)User(app, Member)["password"]);
 
             app.Run("call changPwdOnClick.toShow", "input changPwdOnClick.mobileLabel " + Member, "input changPwdOnClick.oldpasswordInput 111111",
                 "input changPwdOnClick.newpasswordInput 13579", "input changPwdOnClick.renewpasswordInput 13579", "call changPwdOnClick.ChnagePWD_onClick");
             Assert.True(app.Until(() => FindObjMgr.getConstant().ToastPanel.GetComponentInChildren<UILabel>().text == "原密码错误"));
-            Assert.Equal("24680", (string)User(app, Member)["password"]);
+            Assert.Equal(reset, (string)User(app, Member)["password"]);
             Assert.True(UnityEngine.Object.FindObjectOfType<changPwdOnClick>() != null);
-            app.Run("input changPwdOnClick.oldpasswordInput 24680", "call changPwdOnClick.ChnagePWD_onClick");
+            app.Run("input changPwdOnClick.oldpasswordInput " + reset, "call changPwdOnClick.ChnagePWD_onClick");
             Assert.True(app.Until(() => UnityEngine.Object.FindObjectOfType<changPwdOnClick>() == null));
             Assert.Equal("13579", (string)User(app, Member)["password"]);
 

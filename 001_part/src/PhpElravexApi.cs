@@ -268,7 +268,7 @@ using UnityEngine.Networking;
 
 			//调用的接口是 "success":"4006"
 			//后端增加了 platform 区分是Android 、 iOS  , version 版本 2016.4.1.76-hgFSmRe
-			json = "{ \"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"itemno\":\"" + itemno + "\",\"platform\":\"" + ConstantMgr.G_Platform + "\",\"version\":\"" + ConstantMgr.curVersion + "\",\"position\":\"" + position + "\"}";//2 为女
+			json = "{ \"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"itemno\":\"" + myTools.jsonEscape(itemno) + "\",\"platform\":\"" + ConstantMgr.G_Platform + "\",\"version\":\"" + ConstantMgr.curVersion + "\",\"position\":\"" + myTools.jsonEscape(position) + "\"}";//2 为女
 			
 			return json;
 		}
@@ -279,7 +279,7 @@ using UnityEngine.Networking;
 			string json;
 
 			//调用的接口是 "success":"4007"
-			json = "{\"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"match_ids\":\"" + match_ids + "\",\"platform\":\"" + ConstantMgr.G_Platform + "\",\"version\":\"" + ConstantMgr.curVersion + "\"}";//2 为女
+			json = "{\"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"match_ids\":\"" + myTools.jsonEscape(match_ids) + "\",\"platform\":\"" + ConstantMgr.G_Platform + "\",\"version\":\"" + ConstantMgr.curVersion + "\"}";//2 为女
 			
 			return json;
 		}
@@ -296,7 +296,7 @@ using UnityEngine.Networking;
 
 			//调用的接口是 "success":"4008"
             //后端增加了 platform 区分是Android 、 iOS  , version 版本 2016.4.1.76-hgFSmRe
-            json = "{\"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"itemno\":\"" + itemno + "\",\"color\":\"" + color + "\",\"size\":\"" + size + "\",\"position\":\"" + position +
+            json = "{\"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"itemno\":\"" + myTools.jsonEscape(itemno) + "\",\"color\":\"" + myTools.jsonEscape(color) + "\",\"size\":\"" + myTools.jsonEscape(size) + "\",\"position\":\"" + myTools.jsonEscape(position) +
 			"\",\"stature\":\"" + BodyUIManager.getInstance().getBodydata_sql() + "\",\"platform\":\"" + ConstantMgr.G_Platform + "\",\"version\":\"" + ConstantMgr.curVersion + "\"}";//2 为女
 			
 			return json;
@@ -349,7 +349,7 @@ using UnityEngine.Networking;
 
 			//调用的接口是4011
             //后端增加了 platform 区分是Android 、 iOS  , version 版本 2016.4.1.76-hgFSmRe
-            json = "{\"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"itemno\":\"" + itemno + "\",\"color\":\"" + color + "\",\"size\":\"" + size +
+            json = "{\"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"itemno\":\"" + myTools.jsonEscape(itemno) + "\",\"color\":\"" + myTools.jsonEscape(color) + "\",\"size\":\"" + myTools.jsonEscape(size) +
 			"\",\"stature\":\"" + BodyUIManager.getInstance().getBodydata_sql() + "\",\"platform\":\"" + ConstantMgr.G_Platform + "\",\"version\":\"" + ConstantMgr.curVersion + "\"}";//2 为女
 
 			return json;
@@ -369,8 +369,8 @@ using UnityEngine.Networking;
 			string json;
 
 			//调用的接口是 4012
-			json = "{\"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"clothesinfo\":\"" + clothesinfo +
-			"\",\"stature\":\"" + BodyUIManager.getInstance().getBodydata_sql() + "\",\"platform\":\"" + ConstantMgr.G_Platform + "\",\"platform_share\":\"" + platform_share + "\",\"version\":\"" + ConstantMgr.curVersion + "\"}";//2 为女
+			json = "{\"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"clothesinfo\":\"" + myTools.jsonEscape(clothesinfo) +
+			"\",\"stature\":\"" + BodyUIManager.getInstance().getBodydata_sql() + "\",\"platform\":\"" + ConstantMgr.G_Platform + "\",\"platform_share\":\"" + myTools.jsonEscape(platform_share) + "\",\"version\":\"" + ConstantMgr.curVersion + "\"}";//2 为女
 
 			return json;
 		}
@@ -381,8 +381,8 @@ using UnityEngine.Networking;
 			string json;
 
 			//调用的接口是 "success":"4013"
-			json = "{\"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"match_ids\":\"" + match_ids +
-			"\",\"stature\":\"" + BodyUIManager.getInstance().getBodydata_sql() + "\",\"platform\":\"" + ConstantMgr.G_Platform + "\",\"platform_share\":\"" + platform_share + "\",\"version\":\"" + ConstantMgr.curVersion + "\"}";//2 为女
+			json = "{\"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"match_ids\":\"" + myTools.jsonEscape(match_ids) +
+			"\",\"stature\":\"" + BodyUIManager.getInstance().getBodydata_sql() + "\",\"platform\":\"" + ConstantMgr.G_Platform + "\",\"platform_share\":\"" + myTools.jsonEscape(platform_share) + "\",\"version\":\"" + ConstantMgr.curVersion + "\"}";//2 为女
 
 			return json;
 		}
@@ -394,7 +394,7 @@ using UnityEngine.Networking;
 
 			// 4015 记录
 
-			json = "{\"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"match_ids\":\"" + match_ids + "\",\"platform\":\"" + ConstantMgr.G_Platform + "\",\"version\":\"" + ConstantMgr.curVersion + "\"}";//2 为女
+			json = "{\"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"match_ids\":\"" + myTools.jsonEscape(match_ids) + "\",\"platform\":\"" + ConstantMgr.G_Platform + "\",\"version\":\"" + ConstantMgr.curVersion + "\"}";//2 为女
 
 			return json;
 		}
@@ -413,7 +413,7 @@ using UnityEngine.Networking;
 		public string getJson_ErrorRecord(string info)
 		{
 
-			string json = "{\"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"info\":\"" + info + "\",\"platform\":\"" + ConstantMgr.G_Platform + "\",\"version\":\"" + ConstantMgr.curVersion + "\"}";//2 为女
+			string json = "{\"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"info\":\"" + myTools.jsonEscape(info) + "\",\"platform\":\"" + ConstantMgr.G_Platform + "\",\"version\":\"" + ConstantMgr.curVersion + "\"}";//2 为女
 
 			return json;
 		}
@@ -424,8 +424,8 @@ using UnityEngine.Networking;
 		public string getJson_FaceGen(string facename, string morph, int hairid,int skinid, string position)
 		{
 
-			string json = "{\"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"facename\":\"" + facename +
-			"\",\"morph\":\"" + morph + "\",\"hairid\":\"" + hairid + "\",\"skinid\":\"" + skinid + "\",\"position\":\"" + position + "\",\"stature\":\"" + BodyUIManager.getInstance().getBodydata_sql() + "\",\"platform\":\"" + ConstantMgr.G_Platform + "\",\"version\":\"" + ConstantMgr.curVersion + "\"}";//2 为女
+			string json = "{\"guid\":\"" + U3DClient.myID + "\",\"sex\":\"" + GlobalData.SEX + "\",\"username\":\"" + UserInfo.uniq_user_name + "\",\"facename\":\"" + myTools.jsonEscape(facename) +
+			"\",\"morph\":\"" + myTools.jsonEscape(morph) + "\",\"hairid\":\"" + hairid + "\",\"skinid\":\"" + skinid + "\",\"position\":\"" + myTools.jsonEscape(position) + "\",\"stature\":\"" + BodyUIManager.getInstance().getBodydata_sql() + "\",\"platform\":\"" + ConstantMgr.G_Platform + "\",\"version\":\"" + ConstantMgr.curVersion + "\"}";//2 为女
 
 			return json;
 		}

@@ -207,13 +207,13 @@ public static void init_UserInfo_2020()
 
 
     /// <summary>
-    /// Values are concatenated into the JSON unescaped, so inputs must not contain '"' or '\'. The
-    /// same holds for every getJson_ builder below.
+    /// Values are escaped as they go into the JSON (myTools.jsonEscape), here and in every getJson_
+    /// builder below.
     /// </summary>
     public static string getJson_Login(string user_name, string password)
     {
         string json = "{\"uname\":\"" + UserInfo.uname + "\",\"upass\":\"" + UserInfo.upass +
-                       "\",\"user_name\":\"" + user_name + "\",\"password\":\"" + password + "\"}";
+                       "\",\"user_name\":\"" + myTools.jsonEscape(user_name) + "\",\"password\":\"" + myTools.jsonEscape(password) + "\"}";
         return json;
     }
 
@@ -233,8 +233,8 @@ public static void init_UserInfo_2020()
         string temppass = myTools.MD5(md5Value);
 
         string json = "{\"uname\":\"" + UserInfo.uname + "\",\"upass\":\"" + UserInfo.upass + "\"" +
-                      ",\"mobileno\":\"" + mobileno + "\""+",\"smscode\":\"" + smscode + "\"" + ",\"mobileCode\":\"" + mobileCode + "\""+","+
-                      "\"timestamp\":\"" + timestamp + "\"" + ",\"temppass\":\"" + temppass + "\"" + ",\"pos\":\"" + pos + "\"}";
+                      ",\"mobileno\":\"" + myTools.jsonEscape(mobileno) + "\""+",\"smscode\":\"" + myTools.jsonEscape(smscode) + "\"" + ",\"mobileCode\":\"" + myTools.jsonEscape(mobileCode) + "\""+","+
+                      "\"timestamp\":\"" + timestamp + "\"" + ",\"temppass\":\"" + temppass + "\"" + ",\"pos\":\"" + myTools.jsonEscape(pos) + "\"}";
         return json;
     }
 
@@ -242,14 +242,14 @@ public static void init_UserInfo_2020()
     public static string getJson_CheckMobile(string mobile,string pos)
     {
         string json = "{\"uname\":\"" + UserInfo.uname + "\",\"upass\":\"" + UserInfo.upass +
-                       "\",\"mobile\":\"" + mobile + "\",\"pos\":\"" + pos + "\"}";
+                       "\",\"mobile\":\"" + myTools.jsonEscape(mobile) + "\",\"pos\":\"" + myTools.jsonEscape(pos) + "\"}";
         return json;
     }
 
     public static string getJson_Msg(string mobilenum)
     {
         string json = "{\"uname\":\"" + UserInfo.uname + "\",\"upass\":\"" + UserInfo.upass +
-                       "\",\"mobile\":\"" + mobilenum + "\"}";
+                       "\",\"mobile\":\"" + myTools.jsonEscape(mobilenum) + "\"}";
         return json;
     }
 
@@ -257,37 +257,37 @@ public static void init_UserInfo_2020()
     public static string getJson_Register(string msgcode, string mobileCode, string mobilenum, string pass, string repass, string taobaoname)
     {
         string json = "{\"uname\":\"" + UserInfo.uname + "\",\"upass\":\"" + UserInfo.upass +
-                       "\",\"very_code\":\"" + msgcode + "\",\"mobileCode\":\"" + mobileCode + "\",\"mobile\":\"" + mobilenum +
-                    "\",\"pass\":\"" + pass + "\",\"repass\":\"" + repass + "\"" +
-                    ",\"taobao_name\":\"" + taobaoname + "\"}";
+                       "\",\"very_code\":\"" + myTools.jsonEscape(msgcode) + "\",\"mobileCode\":\"" + myTools.jsonEscape(mobileCode) + "\",\"mobile\":\"" + myTools.jsonEscape(mobilenum) +
+                    "\",\"pass\":\"" + myTools.jsonEscape(pass) + "\",\"repass\":\"" + myTools.jsonEscape(repass) + "\"" +
+                    ",\"taobao_name\":\"" + myTools.jsonEscape(taobaoname) + "\"}";
         return json;
     }
 
     public static string getJson_Weather(string cityName)
     {
         string json = "{\"uname\":\"" + UserInfo.uname + "\",\"upass\":\"" + UserInfo.upass +
-                       "\",\"city\":\"" + cityName + "\"}";
+                       "\",\"city\":\"" + myTools.jsonEscape(cityName) + "\"}";
         return json;
     }
 
     public static string getJson_Pwd(string mobilenum)
     {
         string json = "{\"uname\":\"" + UserInfo.uname + "\",\"upass\":\"" + UserInfo.upass +
-                      "\",\"mobile\":\"" + mobilenum + "\"}";
+                      "\",\"mobile\":\"" + myTools.jsonEscape(mobilenum) + "\"}";
         return json;
     }
 
     public static string getJson_GoodsInfo(string clothid)
     {
         string json = "{\"uname\":\"" + UserInfo.uname + "\",\"upass\":\"" + UserInfo.upass +
-                      "\",\"cloth_id\":\"" + clothid + "\"}";
+                      "\",\"cloth_id\":\"" + myTools.jsonEscape(clothid) + "\"}";
         return json;
     }
 
     public static string getJson_Getbarcode(string barcode)
     {
         string json = "{\"uname\":\"" + UserInfo.uname + "\",\"upass\":\"" + UserInfo.upass +
-                      "\",\"barcode\":\"" + barcode + "\"}";
+                      "\",\"barcode\":\"" + myTools.jsonEscape(barcode) + "\"}";
 
         return json;
     }
@@ -295,8 +295,8 @@ public static void init_UserInfo_2020()
     public static string getJson_changePwd(string old_password, string new_password, string uniq_user_id, string mibole)
     {
         string json = "{\"uname\":\"" + UserInfo.uname + "\",\"upass\":\"" + UserInfo.upass +
-                      "\",\"old_password\":\"" + old_password + "\",\"new_password\":\"" + new_password +
-                      "\",\"uniq_user_id\":\"" + uniq_user_id + "\"" + ",\"uniq_user_name\":\"" + mibole + "\"}";
+                      "\",\"old_password\":\"" + myTools.jsonEscape(old_password) + "\",\"new_password\":\"" + myTools.jsonEscape(new_password) +
+                      "\",\"uniq_user_id\":\"" + myTools.jsonEscape(uniq_user_id) + "\"" + ",\"uniq_user_name\":\"" + myTools.jsonEscape(mibole) + "\"}";
         return json;
     }
 

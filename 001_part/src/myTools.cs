@@ -273,6 +273,20 @@ public static class myTools
         }
         return string.Empty;
     }
+
+    /// <summary>
+    /// str as the inside of a JSON string built by hand: quotes, backslashes and control
+    /// characters escaped, any other text kept as it is.
+    /// </summary>
+    public static string jsonEscape(string str)
+    {
+        StringBuilder sb = new StringBuilder();
+        foreach (char c in str ?? string.Empty)
+        {
+            sb.Append(c == '"' || c == '\\' ? "\\" + c : c < ' ' ? "\\u" + ((int)c).ToString("x4") : c.ToString());
+        }
+        return sb.ToString();
+    }
     #endregion
 
     #region 文件

@@ -266,7 +266,7 @@ using UnityEngine.Networking;
         {
             string json;
 
-            json = "{\"apiversion\":\"" + apiversion + "\",\"clientid\":\"" + clientid + "\",\"api\":\"apcf\",\"mobileno\":\"" + mobileno + "\",\"pass\":\"" + pass + "\",\"smscode\":\"" + smscode + "\",\"mobileCode\":\"" + mobileCode + "\"}";
+            json = "{\"apiversion\":\"" + apiversion + "\",\"clientid\":\"" + clientid + "\",\"api\":\"apcf\",\"mobileno\":\"" + myTools.jsonEscape(mobileno) + "\",\"pass\":\"" + myTools.jsonEscape(pass) + "\",\"smscode\":\"" + myTools.jsonEscape(smscode) + "\",\"mobileCode\":\"" + myTools.jsonEscape(mobileCode) + "\"}";
 
             return json;
         }
@@ -277,7 +277,7 @@ using UnityEngine.Networking;
 
             // sendSmsCode, checkSms and Register also send client_key and data_source. forgetPwd,
             // refreshToken, csrftoken and Login send neither.
-            json = "{\"apiversion\":\"" + apiversion + "\",\"clientid\":\"" + clientid + "\",\"client_key\":\"" + client_key + "\",\"data_source\":\"" + data_source + "\",\"api\":\"apcf\",\"mobileno\":\"" + mobileno + "\",\"pos\":\"" + pos + "\"}";
+            json = "{\"apiversion\":\"" + apiversion + "\",\"clientid\":\"" + clientid + "\",\"client_key\":\"" + client_key + "\",\"data_source\":\"" + data_source + "\",\"api\":\"apcf\",\"mobileno\":\"" + myTools.jsonEscape(mobileno) + "\",\"pos\":\"" + myTools.jsonEscape(pos) + "\"}";
             return json;
         }
 
@@ -300,7 +300,7 @@ using UnityEngine.Networking;
         {
             string json;
 
-            json = "{\"apiversion\":\"" + apiversion + "\",\"clientid\":\"" + clientid + "\",\"client_key\":\"" + client_key + "\",\"data_source\":\"" + data_source + "\",\"api\":\"apcf\",\"mobileno\":\"" + mobileno + "\",\"smscode\":\"" + smscode + "\",\"mobileCode\":\"" + mobileCode + "\",\"pos\":\"" + pos + "\"}";
+            json = "{\"apiversion\":\"" + apiversion + "\",\"clientid\":\"" + clientid + "\",\"client_key\":\"" + client_key + "\",\"data_source\":\"" + data_source + "\",\"api\":\"apcf\",\"mobileno\":\"" + myTools.jsonEscape(mobileno) + "\",\"smscode\":\"" + myTools.jsonEscape(smscode) + "\",\"mobileCode\":\"" + myTools.jsonEscape(mobileCode) + "\",\"pos\":\"" + myTools.jsonEscape(pos) + "\"}";
 
             return json;
         }
@@ -309,7 +309,7 @@ using UnityEngine.Networking;
         {
             string json;
 
-            json = "{\"apiversion\":\"" + apiversion + "\",\"clientid\":\"" + clientid + "\",\"client_key\":\"" + client_key + "\",\"data_source\":\"" + data_source + "\",\"api\":\"apcf\",\"mobileno\":\"" + mobileno + "\",\"password\":\"" + password + "\",\"smscode\":\"" + smscode + "\",\"mobileCode\":\"" + mobileCode + "\",\"pos\":\"" + pos + "\",\"timestamp\":\"" + timestamp + "\"}";
+            json = "{\"apiversion\":\"" + apiversion + "\",\"clientid\":\"" + clientid + "\",\"client_key\":\"" + client_key + "\",\"data_source\":\"" + data_source + "\",\"api\":\"apcf\",\"mobileno\":\"" + myTools.jsonEscape(mobileno) + "\",\"password\":\"" + myTools.jsonEscape(password) + "\",\"smscode\":\"" + myTools.jsonEscape(smscode) + "\",\"mobileCode\":\"" + myTools.jsonEscape(mobileCode) + "\",\"pos\":\"" + myTools.jsonEscape(pos) + "\",\"timestamp\":\"" + myTools.jsonEscape(timestamp) + "\"}";
 
             return json;
         }
@@ -322,7 +322,7 @@ using UnityEngine.Networking;
         {
             string json;
 
-            json = "{\"apiversion\":\"" + apiversion + "\",\"clientid\":\"" + clientid + "\",\"api\":\"" + api + "\",\"mobileno\":\"" + user_name + "\",\"password\":\"" + password + "\"}";
+            json = "{\"apiversion\":\"" + apiversion + "\",\"clientid\":\"" + clientid + "\",\"api\":\"" + myTools.jsonEscape(api) + "\",\"mobileno\":\"" + myTools.jsonEscape(user_name) + "\",\"password\":\"" + myTools.jsonEscape(password) + "\"}";
 
             return json;
         }
@@ -331,7 +331,7 @@ using UnityEngine.Networking;
         {
             string json;
 
-            json = "{\"apiversion\":\"" + apiversion + "\",\"apiversion\":\"" + apiversion + "\",\"clientid\":\"" + clientid + "\",\"client_key\":\"" + client_key + "\",\"api\":\"apcf\",\"mobileno\":\"" + mobileno + "\",\"smscode\":\"" + smscode + "\",\"mobileCode\":\"" + mobileCode + "\",\"pos\":\"" + pos + "\",\"timestamp\":\"" + timestamp + "\"}";
+            json = "{\"apiversion\":\"" + apiversion + "\",\"apiversion\":\"" + apiversion + "\",\"clientid\":\"" + clientid + "\",\"client_key\":\"" + client_key + "\",\"api\":\"apcf\",\"mobileno\":\"" + myTools.jsonEscape(mobileno) + "\",\"smscode\":\"" + myTools.jsonEscape(smscode) + "\",\"mobileCode\":\"" + myTools.jsonEscape(mobileCode) + "\",\"pos\":\"" + myTools.jsonEscape(pos) + "\",\"timestamp\":\"" + myTools.jsonEscape(timestamp) + "\"}";
 
             return json;
         }
@@ -340,7 +340,7 @@ using UnityEngine.Networking;
         {
             string json;
 
-            json = "{\"apiversion\":\"" + apiversion + "\",\"api\":\"apcf\",\"mobileno\":\"" + mobileno + "\"}";
+            json = "{\"apiversion\":\"" + apiversion + "\",\"api\":\"apcf\",\"mobileno\":\"" + myTools.jsonEscape(mobileno) + "\"}";
 
             return json;
         }
