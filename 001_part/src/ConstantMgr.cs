@@ -556,9 +556,9 @@ public class ConstantMgr : MonoBehaviour
                 judgeYS();
 
 
-                // Substring test: with build "36", an update_build of "36" or "35,36" shows
-                // nothing, while "37" opens the update popup; "136" would also count as a match.
-                if (!_configData.update_build.Contains(build))
+                // update_build lists the current builds, comma-separated: with build "36", an
+                // update_build of "36" or "35,36" shows nothing, while "37" or "136" opens the update popup.
+                if (Array.IndexOf(_configData.update_build.Split(','), build) < 0)
                 {
 
                     getPopUpdateVersion().toShow(_configData.update_title, _configData.update_content, _configData.update_canceldec, _configData.update_okdec, _configData.update_url,_configData.update_type);
