@@ -29,9 +29,8 @@ public class ForgetPassword : MonoBehaviour
     {
         if (msgTime > 0)
         {
-            // Counts down 5 per second, so 60 lasts about 12 seconds. The label shows the
-            // truncated value.
-            msgTime -= Time.deltaTime * 5;
+            // Counts down in seconds. The label shows the truncated value.
+            msgTime -= Time.deltaTime;
             submitBtnLabel.text = ((int)msgTime).ToString() + "";
         }
         else

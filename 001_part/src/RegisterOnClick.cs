@@ -43,7 +43,7 @@ public class RegisterOnClick : MonoBehaviour
     {
         if (msgTime > 0)
         {
-            msgTime -= Time.deltaTime * 5;
+            msgTime -= Time.deltaTime;
             getMsgBtnLabel.text = ((int)msgTime).ToString()+string.Empty;
         }
         else

@@ -67,9 +67,8 @@ public class pwdMgr : MonoBehaviour
     {
         if (msgTime > 0)
         {
-            // Counts five units per second, so 60 runs out in 12 seconds; the label shows the
-            // truncated integer.
-            msgTime -= Time.deltaTime*5;
+            // Counts down in seconds; the label shows the truncated integer.
+            msgTime -= Time.deltaTime;
             getMsgBtnLabel.text = ((int)msgTime).ToString() + string.Empty;
         }
         else
