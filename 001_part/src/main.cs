@@ -564,14 +564,14 @@ public partial class main : MonoBehaviour
 		try
 		{
 			WebRequest webRequest = WebRequest.Create("http://www.ip138.com/ips138.asp");
-			Stream responseStream = webRequest.GetResponse().GetResponseStream();
-			StreamReader streamReader = new StreamReader(responseStream, Encoding.Default);
-			string text2 = streamReader.ReadToEnd();
-			int num = text2.IndexOf("您的IP地址是：[") + 9;
-			int num2 = text2.IndexOf("]", num);
-			text = text2.Substring(num, num2 - num);
-			streamReader.Close();
-			responseStream.Close();
+			using (WebResponse webResponse = webRequest.GetResponse())
+			using (StreamReader streamReader = new StreamReader(webResponse.GetResponseStream(), Encoding.Default))
+			{
+				string text2 = streamReader.ReadToEnd();
+				int num = text2.IndexOf("您的IP地址是：[") + 9;
+				int num2 = text2.IndexOf("]", num);
+				text = text2.Substring(num, num2 - num);
+			}
 			return text;
 		}
 		catch
