@@ -338,7 +338,7 @@ public class MatchItemManager : MonoBehaviour
 				if (texture != null) {
 					matchitemass.matchbuyArr[i].GetComponent <UITexture>().mainTexture = texture;
 					matchitemass.matchbuyArr[i].SetActive(true);
-					matchitemass.matchbuyArr[i].transform.localScale = new Vector3 (0, 0, 0);
+					matchitemass.matchbuyArr[i].transform.localScale = new Vector3 (1, 1, 1);
 					matchitemass.matchbuyArr[i].transform.Find("matchbuyBtn").GetComponent<MatchBuyOnClick>().OnClick(); 
 				} else {
 					matchitemass.matchbuyArr[i].SetActive(false);
@@ -360,8 +360,12 @@ public class MatchItemManager : MonoBehaviour
 
 	public void DestroyMainTextureAsset()
 	{
-		// A combination still in the back chain keeps its bundle loaded and its item untouched.
+		// A combination still in the back chain keeps its bundle loaded; its item, which goes back
+		// to the pool, is cleared all the same.
 		if (MatchLinkManager.IsRepeatMatchlinkbackList (curMatchCA.matchname)) {
+			if (curAssetMatchItem != null) {
+				curAssetMatchItem.GetComponent<MatchItemAssetmanger>().Destroy();
+			}
 			return;
 		}
 
