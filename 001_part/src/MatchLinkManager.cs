@@ -80,6 +80,13 @@ public class MatchLinkManager : MonoBehaviour
 						MatchSKUPanel.GetComponent<MatchSKU> ().ShowMatchDetail (curclothItem, true);
 					}
 				}
+				else
+				{
+					// An outfit that is gone has nothing to show, so back goes on to the entry
+					// before it.
+					matchlinkbackList.Remove(matchlinkg);
+					matchlinkback_OnClick();
+				}
 				break;
 
 				// Leaving the chain entirely: pools and both back lists are cleared before the

@@ -280,7 +280,7 @@ public class MatchManager : MonoBehaviour
 	public void PCCopy2 (string clothall, string color = "", string bodydata = "", int faceid = -1)
 	{
 		// clothall holds underscore-joined cloth names. Colours pair with them by position and
-		// default to "00" when color is empty or the literal "null".
+		// default to "00" when color is empty or the literal "null", or has no entry there.
 		UsedClothItemClassList.Clear ();
 		curRenderClassList.Clear ();
 		string[] clothlist = clothall.Split ('_');
@@ -301,7 +301,7 @@ public class MatchManager : MonoBehaviour
 			if (item != null) {
 				// Set when at least one cloth resolves, and not reset in this method.
 				IsScanToFit = true;
-				UsedItemClss cloth = new UsedItemClss (item, colorlist [i]);
+				UsedItemClss cloth = new UsedItemClss (item, i < colorlist.Length ? colorlist [i] : "00");
 				UsedClothItemClassList.Add (cloth);
 				curRenderClassList.Add (cloth);
 				Debug.LogError ("bbbbbbbbbbbbbbbbbbbbbbbbbbb");
