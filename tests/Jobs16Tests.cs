@@ -260,6 +260,7 @@ public class Jobs16Tests
             Assert.Contains(Under(grid, "MatchPanel/ScrollPanel/Root0/W1001_W1004"), l => l.EndsWith("/selfTexture [picture W1001_W1004 64x64]"));
             Assert.Contains(Under(grid, "MatchPanel/ScrollPanel/Root0/W1001_W1004"), l => l.Contains("/BuyRoot/W1004_buy [picture W1004 "));
             Assert.True(File.Exists(Application.persistentDataPath + "/temp/match_icon/A1W1001_W1004.unity3d"));
+            Assert.All(CreateMatchItem.curMatchBuyActiveList.Where(b => b.activeSelf), b => Assert.Equal(Vector3.one, b.transform.localScale));
             // A drag brings the later outfits (the first of the catalogue comes last) on screen with their pictures.
             Assert.DoesNotContain(Under(grid, "MatchPanel/ScrollPanel/Root0"), l => l.Contains("W1101_W1121"));
             app.Run("drag W1001_W1004 0 3000");
@@ -291,6 +292,12 @@ public class Jobs16Tests
             Assert.Contains("已成功收藏！", app.Run("call MatchShowManager.matchshowCollect_OnClick", "show"));
             Assert.Equal("W1001_W1004", PlayerPrefs.GetString("matchcollect0"));
             Assert.True(app.Until(() => Records(app).Contains("\"fcollect_match\":\"W1001_W1004\"")));
+
+            // Linked again and on to all outfits, the cards back in the pool keep no buttons; a copied outfit of six cloths is put on whole.
+            app.Run("call MatchSKU.MatchLink_OnClick", "replies", "call MatchManager.LinkToMatchAllBtn_OnClick", "replies");
+            Assert.All(CreateMatchItem.curMatchFreeList, card => Assert.Equal(0, card.GetComponent<MatchItemAssetmanger>().BuyRoot.childCount));
+            app.Run("call MatchManager.PCCopy2 W1001_W1002_W1003_W1004_W1005_W1006");
+            Assert.Equal("W1006", FindObjMgr.getConstant().MatchManager.GetComponent<MatchManager>().curRenderClassList.Last().usedItem.name);
         }
     }
 
