@@ -204,6 +204,8 @@ public class Jobs13Tests
             Assert.Equal(new[] { "F3003", "F3001" }, Cards(found, "_matchDisPlayMgr"));
             Assert.DoesNotContain("[AISearchMgr]", found);
             app.Run("call MatchDisPlayMgr.backBtn_OnClick");
+            // A search reply with no results matches no outfit.
+            Assert.False(new GameObject().AddComponent<matchtakeMgr>().getSearch(new DeSearchClass()));
         }
     }
 

@@ -140,9 +140,9 @@ public class matchtakeMgr : MonoBehaviour {
 		
 		
 		// When even the best result, result[0], scores below 0.55, the threshold drops to 0.50.
-		// This assumes results are sorted by score and that the list is not empty.
+		// This assumes results are sorted by score; an empty list matches nothing.
 		float scoreLine = 0.55f;
-		if(_DeSearchClass.result[0].score<scoreLine)
+		if(_DeSearchClass.result.Count>0&&_DeSearchClass.result[0].score<scoreLine)
 		{
 			scoreLine = 0.50f;
 		}
