@@ -116,6 +116,11 @@ public class MatchShowManager : MonoBehaviour
 			string colorvalue = string.Empty;
 			float[] pointsvalue = new float[]{ 0.5f, 0.5f };
 			try {
+				colorvalue = getMatchColorFormModelColor (matchitem, matchnameArr [i]);
+				if (colorvalue == "null" && buyclolor.Length > i) {
+					colorvalue = buyclolor [i];
+					Debug.LogError ("colorvalue:" + colorvalue);
+				}
 				// An empty first point entry stops all markers from being created.
 				if (pointarr [0] == string.Empty) {
 					break;
@@ -126,13 +131,9 @@ public class MatchShowManager : MonoBehaviour
 						pointsvalue = new float[]{ float.Parse (pointstrvalue [0]), float.Parse (pointstrvalue [1]) };
 					}
 				}
-				colorvalue = getMatchColorFormModelColor (matchitem, matchnameArr [i]);
-				if (colorvalue == "null" && buyclolor.Length > i) {
-					colorvalue = buyclolor [i];
-					Debug.LogError ("colorvalue:" + colorvalue);
-				}
 			} catch (System.Exception e) {
-				// A failed entry is logged and its marker is still created, at the centre default.
+				// A failed entry is logged and its marker is still created, with its colour, at the
+				// centre default.
 				Debug.LogError ("createPointBtn>>>e.Message:" + e.Message + "  matchnameArr>>>" + i + ":" + matchnameArr [i]);
 			}
 			GameObject PointPref = Instantiate (pointpref) as GameObject;

@@ -715,6 +715,7 @@ public class matchItemSelf : MonoBehaviour
             curState = LoadErrorState;
             Debug.LogError("www.error:" + www.error);
         }
+        IsNeedDestroyUpModel = false;
         IsUpModelLoading = false;
 
     }
@@ -1067,6 +1068,7 @@ public class matchItemSelf : MonoBehaviour
             curState = LoadErrorState;
             Debug.LogError("www.error:" + www.error);
         }
+        IsNeedDestroyMatchModel = false;
         IsMatchModelLoading = false;
 
     }

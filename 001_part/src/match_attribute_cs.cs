@@ -341,6 +341,7 @@ public class match_attribute : MonoBehaviour {
         {
             FindObjMgr.getConstant().MatchManager.GetComponent<MatchManager>().curState = 3;
         }
+        IsNeedDestroyUpModel = false;
         IsUpModelLoading = false;
     }
     /// <summary>
@@ -511,6 +512,7 @@ public class match_attribute : MonoBehaviour {
         {
             FindObjMgr.getConstant().MatchManager.GetComponent<MatchManager>().curState = 3;
         }
+        IsNeedDestroyMatchModel = false;
         IsMatchModelLoading = false;
     }
     private AssetBundle matchmodelbundle;

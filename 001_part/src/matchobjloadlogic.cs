@@ -158,17 +158,25 @@ public class matchobjloadlogic
                     isCompression = true;
                 }
 
-                if (isCompression)
+                try
                 {
-                    lOBJData = unzippingObjData(bytes);
+                    if (isCompression)
+                    {
+                        lOBJData = unzippingObjData(bytes);
+                    }
+                    else
+                    {
+                        Stream stream = myTools.ByteToStream(bytes);
+                        lOBJData = OBJLoader.LoadOBJ(stream);
+                    }
                 }
-                else
+                catch (Exception)
                 {
-                    Stream stream = myTools.ByteToStream(bytes);
-                    lOBJData = OBJLoader.LoadOBJ(stream);
+                    lOBJData = null;
                 }
 
-                // A null parse result counts as a failure, the same as a failed download.
+                // A null parse result, or bytes that fail to unpack or parse, count as a failure,
+                // the same as a failed download.
                 if (lOBJData == null)
                 {
                     IsError = true;
