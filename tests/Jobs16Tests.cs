@@ -120,6 +120,9 @@ public class Jobs16Tests
             string rest = app.Run("call CreateClothItem.LoadAll_OnClick", "drag W1137 0 1500", "replies", "show");
             Assert.Contains(Under(rest, grid + "W1140"), l => l.EndsWith("[sprite 01_W1140]"));
             Assert.Contains(Under(rest, grid + "W1006"), l => l.EndsWith("[sprite 01_W1006]"));
+            // A tile turned away while over 20 price requests were out asks again once a type has cleared them.
+            string again = app.Run("call TypeOnClick.OnClick", "click type_0", "call CreateClothItem.LoadAll_OnClick", "drag W1001 0 12500", "replies", "show");
+            Assert.Contains(Under(again, grid + "W1140"), l => l.EndsWith("ClothItemPriceLabel: ￥ 159"));
 
             // A type and a search, each chosen with the grid dragged down, show their hits from the grid's top.
             string trousers = app.Run("call TypeOnClick.OnClick", "click type_3", "replies", "show");

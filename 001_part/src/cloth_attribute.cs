@@ -551,18 +551,18 @@ public class cloth_attribute : MonoBehaviour
 
     public void UpdateGoodsInfo(bool isforce = true)
     {
-        // Only one request per item is made. The flag is set before the queue-size check, so a
-        // call turned away by the 20-entry limit still blocks later calls. Only an "ERROR" reply
+        // Only one request per item is made. The flag is set after the queue-size check, so a
+        // call turned away by the 20-entry limit asks again on a later call. Only an "ERROR" reply
         // clears it.
         if (IsHaveUpdateGoodsInfo)
         {
             return;
         }
-        IsHaveUpdateGoodsInfo = true;
         if (!isforce && CreateClothItem.PhpPostList.Count > 20)
         {
             return;
         }
+        IsHaveUpdateGoodsInfo = true;
 		// Sizes starting with a big-size letter map to a "_B" file name. With more than 6
 		// characters the first character is dropped, e.g. "A123456" becomes "123456_B". Otherwise
 		// it is rewritten by getRealfirstchar, e.g. "A12345" becomes getRealfirstchar("A") +
