@@ -91,6 +91,12 @@ public class DetailItemSelfManager : MonoBehaviour
             adjustHbyMarks(90);
             return;
         }
+        // A card laid out before with no marks gets its tag row and base heights back.
+        if (!markRoot.gameObject.activeSelf)
+        {
+            markRoot.gameObject.SetActive(true);
+            adjustHbyMarks(0);
+        }
         for (int i = 0; i < marks.Length; i++)
         {
             // Despite the names, row is the position within a line and col is the line number. For
@@ -114,7 +120,7 @@ public class DetailItemSelfManager : MonoBehaviour
             }
         }
         // Counts lines beyond the first. For example, 5 marks gives (5-1)/4 = 1, so everything
-        // below moves down 60. With one to four marks, adjustHbyMarks is not called and the
+        // below moves down 60. With one to four marks, adjustHbyMarks is not called here and the
         // current base heights stay.
         int offset_index = (marks.Length - 1) / 4;
         if (offset_index > 0)
