@@ -29,7 +29,7 @@ public partial class main : MonoBehaviour {
         // cloth-layer rays cannot hit clothwww or cube_ku.
         if (clothwww.GetComponent<MeshCollider>() != null)
         {
-            Destroy(clothwww.GetComponent<MeshCollider>());
+            DestroyImmediate(clothwww.GetComponent<MeshCollider>());
         }
 
         if (clothCoat.GetComponent<MeshCollider>() == null)
@@ -39,7 +39,7 @@ public partial class main : MonoBehaviour {
 
         if (cube_ku != null && cube_ku.GetComponent<MeshCollider>() != null)
         {
-            Destroy(cube_ku.GetComponent<MeshCollider>());
+            DestroyImmediate(cube_ku.GetComponent<MeshCollider>());
         }
 
         Vector3[] topmv = wwwmesh.vertices;
@@ -234,7 +234,7 @@ public partial class main : MonoBehaviour {
                                     if (ca.clothlabel.Contains("裙"))
                                     {
 
-                                        Vector3 middlePoint = new Vector3(hit.point.x, topmv[i].y, hit.point.z);
+                                        Vector3 middlePoint = new Vector3(modelPoint.x, topmv[i].y, modelPoint.z);
                                         Vector3 tempPoint = Vector3.Lerp(middlePoint, topmv[i], Mathf.Sin((topmv[i].y - coatmesh.bounds.min.y * scalevale) / deltaHeight * 90 * Mathf.Deg2Rad) + 0.1f);
                                         topmv[i] = tempPoint;
                                     }
