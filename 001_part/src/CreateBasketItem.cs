@@ -103,6 +103,8 @@ public class CreateBasketItem : MonoBehaviour
             UIAtlas item_atlas = Global.ClothAltasAll[atr.AtlasIndex].clothAtlas;
             iconSprite.atlas = item_atlas;
             BetterList<string> sprs = item_atlas.GetListOfSprites();
+            iconSprite.spriteName = sprs[tempAtr.getColorID(atr.selfColorValue)];
+            btn.normalSprite = iconSprite.spriteName;
         
             clonetrans.transform.Find("Labelloading").gameObject.SetActive(false);
             clonetrans.GetComponent<ClothBasketManger>().IsNeedShow = false;

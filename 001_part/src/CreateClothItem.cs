@@ -167,7 +167,7 @@ public class CreateClothItem : MonoBehaviour
 
         if (Global.G_ClothArr[GlobalData.SEX][0].Count == Global.G_ClothItemArr[GlobalData.SEX][0].Count) {
             for (int i = 0; i < Global.G_ClothItemArr[GlobalData.SEX][0].Count; i++) {
-                if (i > FirstShowNum[GlobalData.SEX]
+                if (i >= FirstShowNum[GlobalData.SEX]
                      && Global.G_ClothItemArr[GlobalData.SEX][0][i].transform.GetComponent<cloth_attribute>().IsScrolControllable) {
                     Global.G_ClothItemArr[GlobalData.SEX][0][i].GetComponent<ClothItemManager>().tofalse();
                 }
