@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -104,7 +106,8 @@ public class FittingTests
 
     /// <summary>
     /// The render server: takes each registration, answers Rendering and Progress "0.5", then,
-    /// once released, Done (or Progress "Abort" with abort).
+    /// once released, Done (or Progress "Abort" with abort; or, with full, Full to the first).
+    /// Each packet goes in two pieces, as TCP may deliver it.
     /// </summary>
     class RenderServer : IDisposable
     {
@@ -113,10 +116,12 @@ public class FittingTests
         public readonly ManualResetEventSlim release = new ManualResetEventSlim(false);
         readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         readonly bool abort;
+        bool full;
 
-        public RenderServer(bool abort = false)
+        public RenderServer(bool abort = false, bool full = false)
         {
             this.abort = abort;
+            this.full = full;
             listener.Start();
             port = ((IPEndPoint)listener.LocalEndpoint).Port;
             Task.Run(serve);
@@ -144,17 +149,31 @@ public class FittingTests
                     {
                         registered.Add(register.info);
                     }
-                    send(stream, PacketType.Rendering, "");
-                    send(stream, PacketType.Progress, abort ? "Abort" : "0.5");
-                    if (!abort)
+                    if (full)
                     {
-                        release.Wait();
-                        send(stream, PacketType.Done, "Done");
+                        full = false;
+                        send(stream, PacketType.Full, "");
                     }
-                    // The client closes once it has what it needs.
+                    else
+                    {
+                        send(stream, PacketType.Rendering, "");
+                        send(stream, PacketType.Progress, abort ? "Abort" : "0.5");
+                        if (!abort)
+                        {
+                            release.Wait();
+                            send(stream, PacketType.Done, "Done");
+                        }
+                    }
+                    // The client closes once it has what it needs; anything more it sent counts as a registration.
                     try
                     {
-                        stream.Read(new byte[1], 0, 1);
+                        if (stream.Read(new byte[1], 0, 1) > 0)
+                        {
+                            lock (registered)
+                            {
+                                registered.Add("more");
+                            }
+                        }
                     }
                     catch (Exception)
                     {
@@ -176,7 +195,9 @@ public class FittingTests
         static void send(NetworkStream stream, PacketType type, string info)
         {
             byte[] bytes = new Packet(type, "R", "renderer1", "", info).ToBytes();
-            stream.Write(bytes, 0, bytes.Length);
+            stream.Write(bytes, 0, 3);
+            Thread.Sleep(50);
+            stream.Write(bytes, 3, bytes.Length - 3);
         }
 
         public void Dispose()
@@ -252,6 +273,36 @@ public class FittingTests
             Assert.Equal("Abort", GlobalData.Error);
             Assert.Null(fit.upCloth);
             Assert.Empty(server.gets.FindAll(g => g.EndsWith(".obj")));
+        }
+    }
+
+    [Fact]
+    public void ARenderGoesOnAfterAFullServerAndPastAnAddressThatFailsInACommaLocale()
+    {
+        using (AppServer server = new AppServer())
+        using (RenderServer render = new RenderServer(false, true))
+        {
+            FittingMgr fit = startApp(server, render.port);
+            // A device whose numbers take a decimal comma; the server's progress "0.5" is still half.
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                fit.goodsItemDataToFit(goods("T200", 0), FittingMgr.FitPreType.GoodsPre);
+                Assert.True(Engine.RunUntil(() => FindObjMgr.getConstantMgr()._loadMgr.contentLabel.text == "试穿中...50%", 10));
+                render.release.Set();
+                Assert.True(Engine.RunUntil(() => fit.upCloth != null, 10));
+                // Registered once to the full server and once again after it.
+                Assert.Equal(2, render.registered.Count);
+
+                // Of the render addresses, only the last answers.
+                U3DClient.webIP = Enumerable.Repeat("127.0.0.2", 99).Append("127.0.0.1").ToArray();
+                fit.goodsItemDataToFit(goods("T201", 0), FittingMgr.FitPreType.GoodsPre);
+                Assert.True(Engine.RunUntil(() => fit.upCloth.GetComponent<fitclothItemSelf>()._fitInfo.clothName == "T201", 10));
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = null;
+            }
         }
     }
 

@@ -158,9 +158,13 @@ class U3DClient
                 {
                     Debug.Log("U3DClient>>>GlobalData.clothinfo:" + GlobalData.clothinfo);
                     info = "";
-                    // Registration is sent as soon as the connection opens. Progress and result
-                    // packets are then read in RecvAndSend.
-                    U3DClient.GetInstance().SendPacket(MyServerData.PacketType.Register, GlobalData.clothinfo); //send registe server,
+                    // Registration is sent as soon as the connection opens, after a full-server
+                    // reply by the block below. Progress and result packets are then read in
+                    // RecvAndSend.
+                    if (full == false)
+                    {
+                        U3DClient.GetInstance().SendPacket(MyServerData.PacketType.Register, GlobalData.clothinfo); //send registe server,
+                    }
 
                     connected = true;
 
@@ -188,9 +192,17 @@ class U3DClient
             }
             catch (SocketException e)
             {
-                // FailCloseSocket also sets GlobalData.renderisDone. WorkThread exits once this
-                // Connect returns, even if another address succeeds.
-                FailCloseSocket(1);
+                // FailCloseSocket also sets GlobalData.renderisDone, which ends WorkThread, so only
+                // the last address's failure calls it; an earlier one closes its socket and the
+                // next address is tried.
+                if (fulltimes >= domainipall.Length - 1)
+                {
+                    FailCloseSocket(1);
+                }
+                else if (socket != null)
+                {
+                    socket.Close();
+                }
 
                 Debug.Log("Source : " + e.Source);
                 Debug.Log("Message : " + e.Message);
@@ -208,7 +220,14 @@ class U3DClient
             }
             catch (Exception e)
             {
-                FailCloseSocket(2);
+                if (fulltimes >= domainipall.Length - 1)
+                {
+                    FailCloseSocket(2);
+                }
+                else if (socket != null)
+                {
+                    socket.Close();
+                }
 
                 Debug.Log("Source : " + e.Source);
                 Debug.Log("Message : " + e.Message);
@@ -246,9 +265,9 @@ class U3DClient
             while (!GlobalData.renderisDone && full == false && connected)
             {
                 int len;
-                // Receive can return fewer bytes than asked. A short read here is treated as a
-                // lost connection.
-                if (socket.Receive(size, 2, SocketFlags.None) == 2) //
+                // Receive can return fewer bytes than asked, so ReceiveAll reads on; only a
+                // connection that ends first is treated as lost.
+                if (ReceiveAll(size, 2) == 2) //
                 {
                     len = System.BitConverter.ToInt16(size, 0);
                 }
@@ -271,7 +290,7 @@ class U3DClient
                 }
                 // get data，and parse
                 byte[] data = new byte[len];
-                if (socket.Receive(data, len, SocketFlags.None) == len)
+                if (ReceiveAll(data, len) == len)
                 {
                     Array.Copy(data, 0, bytes, 0, len);  //
                     MyServerData.Packet packet = new MyServerData.Packet(bytes);
@@ -303,6 +322,21 @@ class U3DClient
         {
             socket.Close();
         }
+    }
+
+    /// <summary>
+    /// Receives until count bytes are in buffer or the connection ends; returns the bytes received.
+    /// </summary>
+    int ReceiveAll(byte[] buffer, int count)
+    {
+        int received = 0;
+        int got = 1;
+        while (received < count && got > 0)
+        {
+            got = socket.Receive(buffer, received, count - received, SocketFlags.None);
+            received += got;
+        }
+        return received;
     }
 
     /// <summary>
@@ -372,7 +406,7 @@ class U3DClient
                     }
                     else
                     {
-                        rendProgress = float.Parse(p.info);
+                        rendProgress = float.Parse(p.info, System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
                 else
