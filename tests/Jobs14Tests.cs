@@ -186,8 +186,9 @@ public class Jobs14Tests
             LogInAndRestart(app);
             Assert.True(app.Until(() => BodyUIManager.getInstance().curHeadId == "fh2" && BodyUIManager.getInstance().curHeadTex.width == 32));
 
-            app.Run("call FacePanelManager.tofaceBtn_OnClick", "call FacePanelManager.toShowfacemainPanel", "call facemainMgr.sethairSelect 3",
-                "call facemainMgr.SetSkinSelect 5");
+            app.Run("call FacePanelManager.tofaceBtn_OnClick", "call FacePanelManager.toShowfacemainPanel", "call facemainMgr.SetSkinSelect 5",
+                "call facemainMgr.sethairSelect 3");
+            Assert.Equal((3, 5), (FacePanelManager.tempFaceDataArr[0].hairid, FacePanelManager.tempFaceDataArr[0].skinid));
             Assert.Contains("已成功保存！", app.Run("call facemainMgr.facesaveBtn_OnClick", "show"));
             Assert.True(app.Until(() => Records(app).Contains("FaceGen\t")));
             Assert.Contains("\"hairid\":\"3\",\"skinid\":\"5\",\"position\":\"save\"", Records(app));

@@ -253,6 +253,7 @@ public class facemainMgr : MonoBehaviour {
             {
                 tempFaceData temp = new tempFaceData();
                 temp.setHairID(index);
+                FacePanelManager.tempFaceDataArr[GlobalData.SEX] = temp;
             }
             else
             {
@@ -309,6 +310,7 @@ public class facemainMgr : MonoBehaviour {
             {
                 tempFaceData temp = new tempFaceData();
                 temp.setSkinID(index);
+                FacePanelManager.tempFaceDataArr[GlobalData.SEX] = temp;
             }
             else
             {
