@@ -167,6 +167,14 @@ public class Jobs12Tests
             Assert.Contains("_goodsDetailSelf/ColorRoot/colorPrefab(Clone)/selfUITex [picture", detail);
             Assert.Contains("ClothScan\t{", Records(app));
             Assert.Contains("\"itemno\":\"W1003\"", Records(app));
+
+            // Another cloth's detail shown and closed before its prices come, and this one's again: it keeps its price.
+            goodsDetailSelf view = FindObjMgr.getConstantMgr()._goodsDetailSelf;
+            view.XBtn_OnClick();
+            GameObject.Find("ItemRootTrans/W1002").GetComponent<goodsItemSelf>().Btn_OnClick();
+            view.XBtn_OnClick();
+            GameObject.Find("ItemRootTrans/W1003").GetComponent<goodsItemSelf>().Btn_OnClick();
+            Assert.Contains("_goodsDetailSelf/priceLabel: ¥ 199", app.Run("replies", "show"));
         }
     }
 

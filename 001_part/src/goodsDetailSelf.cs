@@ -267,7 +267,8 @@ public class goodsDetailSelf : MonoBehaviour
         if (!_goodsItemData.isSkuLoad)
         {
             // isSkuLoad is set only on code "1" with data. "ERROR" replies, parse errors and other
-            // codes leave it false, so the next open asks again.
+            // codes leave it false, so the next open asks again. The reply is the asked item's,
+            // which may no longer be the one shown.
             NordedexApi.getInstance().getSkuInfo("", _goodsItemData.itemno, (string result) =>
             {
                 if (result == "ERROR")
@@ -281,10 +282,13 @@ public class goodsDetailSelf : MonoBehaviour
                     DeSkuInfo mSkuInfo = JsonUtility.FromJson<DeSkuInfo>(result);
                     if (mSkuInfo.code == "1" && (mSkuInfo.data != null))
                     {
-                        _goodsItemData.skuList = mSkuInfo.data;
-                        _goodsItemData.isSkuLoad = true;
+                        tempgoodsItemData.skuList = mSkuInfo.data;
+                        tempgoodsItemData.isSkuLoad = true;
                         //刷新价格
-                        updatePrice();
+                        if (tempgoodsItemData == _goodsItemData)
+                        {
+                            updatePrice();
+                        }
                     }
                 }
                 catch (System.Exception e)
