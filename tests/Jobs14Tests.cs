@@ -225,6 +225,13 @@ public class Jobs14Tests
             Assert.Contains("/bgdescLabel: 法国-埃菲尔铁塔", app.Run("call CreateBgItem.BG_Onclick", "call #2/BgItemonClick.OnClick", "show"));
             Assert.Equal(3, PlayerPrefs.GetInt("PhotoID"));
             Assert.Same(Resources.Load("BG/BG3"), FindObjMgr.getConstant().BGPanel.GetComponent<Renderer>().sharedMaterial.mainTexture);
+
+            // The other picker (SetBgMgr) chooses from the server's list too.
+            SetBgMgr picker = Engine.Placeholder("setBgPanel").AddComponent<SetBgMgr>();
+            picker.toShow();
+            Assert.True(app.Until(() => picker.bgItemList.Count == 4));
+            picker.setSelect("bg02");
+            Assert.Equal("bg02", PlayerPrefs.GetString("bgassetname"));
         }
     }
 
