@@ -4,7 +4,7 @@ using System;
 
 /// <summary>
 /// Keyword search panel; history is kept in PlayerPrefs under "searchhistory" as one '_'-joined
-/// string, oldest first.
+/// string, oldest first ('%' and '_' in a keyword written as %25 and %5F).
 /// </summary>
 public class GoodsSearchMgr : MonoBehaviour {
 
@@ -100,7 +100,7 @@ public class GoodsSearchMgr : MonoBehaviour {
             string[] tmpstrs = data_str.Split('_');
             for (int i = 0; i < tmpstrs.Length; i++)
             {
-                historydata.Add(tmpstrs[i]);
+                historydata.Add(tmpstrs[i].Replace("%5F", "_").Replace("%25", "%"));
             }
         }
     }
@@ -115,11 +115,11 @@ public class GoodsSearchMgr : MonoBehaviour {
             {
                 if (data_str != string.Empty)
                 {
-                    data_str = data_str + "_" + historydata[i];
+                    data_str = data_str + "_" + historydata[i].Replace("%", "%25").Replace("_", "%5F");
                 }
                 else
                 {
-                    data_str += historydata[i];
+                    data_str += historydata[i].Replace("%", "%25").Replace("_", "%5F");
                 }
             }
         }

@@ -261,6 +261,7 @@ public class GoodsTypeMgr : MonoBehaviour {
         {
             Debug.LogError("DownappCatejson>>>e.Message" + e.Message);
         }
+        webrequest.Dispose();
     }
 
     /// <summary>

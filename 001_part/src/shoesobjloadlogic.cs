@@ -274,7 +274,7 @@ public class shoesobjloadlogic
 
     /// <summary>
     /// After this, getState returns "Error" unless all three parts had already loaded. The mesh
-    /// downloaders are not destroyed here.
+    /// downloaders are stopped too.
     /// </summary>
     public void toDestory()
     {
@@ -288,6 +288,14 @@ public class shoesobjloadlogic
         if (unityDownLoadTex != null)
         {
             unityDownLoadTex.toDestroy(false, true);
+        }
+        if (unityDownLoadBuffer_L != null)
+        {
+            unityDownLoadBuffer_L.toDestroy(false, true);
+        }
+        if (unityDownLoadBuffer_R != null)
+        {
+            unityDownLoadBuffer_R.toDestroy(false, true);
         }
     }
     #endregion
