@@ -190,8 +190,9 @@ public class Jobs14Tests
             LogInAndRestart(app);
             Assert.True(app.Until(() => BodyUIManager.getInstance().curHeadId == "fh2" && BodyUIManager.getInstance().curHeadTex.width == 32));
 
-            app.Run("call FacePanelManager.tofaceBtn_OnClick", "call FacePanelManager.toShowfacemainPanel", "call facemainMgr.sethairSelect 3",
-                "call facemainMgr.SetSkinSelect 5");
+            app.Run("call FacePanelManager.tofaceBtn_OnClick", "call FacePanelManager.toShowfacemainPanel", "call facemainMgr.SetSkinSelect 5",
+                "call facemainMgr.sethairSelect 3");
+            Assert.Equal((3, 5), (FacePanelManager.tempFaceDataArr[0].hairid, FacePanelManager.tempFaceDataArr[0].skinid));
             Assert.Contains("已成功保存！", app.Run("call facemainMgr.facesaveBtn_OnClick", "show"));
             Assert.True(app.Until(() => Records(app).Contains("FaceGen\t")));
             Assert.Contains("\"hairid\":\"3\",\"skinid\":\"5\",\"position\":\"save\"", Records(app));
@@ -228,6 +229,13 @@ public class Jobs14Tests
             Assert.Contains("/bgdescLabel: 法国-埃菲尔铁塔", app.Run("call CreateBgItem.BG_Onclick", "call #2/BgItemonClick.OnClick", "show"));
             Assert.Equal(3, PlayerPrefs.GetInt("PhotoID"));
             Assert.Same(Resources.Load("BG/BG3"), FindObjMgr.getConstant().BGPanel.GetComponent<Renderer>().sharedMaterial.mainTexture);
+
+            // The other picker (SetBgMgr) chooses from the server's list too.
+            SetBgMgr picker = Engine.Placeholder("setBgPanel").AddComponent<SetBgMgr>();
+            picker.toShow();
+            Assert.True(app.Until(() => picker.bgItemList.Count == 4));
+            picker.setSelect("bg02");
+            Assert.Equal("bg02", PlayerPrefs.GetString("bgassetname"));
         }
     }
 
