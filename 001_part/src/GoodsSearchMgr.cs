@@ -113,13 +113,14 @@ public class GoodsSearchMgr : MonoBehaviour {
         {
             for (int i = 0; i < historydata.Count; i++)
             {
+                string keyword = historydata[i].Replace("%", "%25").Replace("_", "%5F");
                 if (data_str != string.Empty)
                 {
-                    data_str = data_str + "_" + historydata[i].Replace("%", "%25").Replace("_", "%5F");
+                    data_str = data_str + "_" + keyword;
                 }
                 else
                 {
-                    data_str += historydata[i].Replace("%", "%25").Replace("_", "%5F");
+                    data_str += keyword;
                 }
             }
         }
