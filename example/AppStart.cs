@@ -37,9 +37,9 @@ public static class AppStart
             camera.AddComponent<main>();
             camera.AddComponent<mainMgr>();
             camera.AddComponent<ConstantMgr>();
-            // Scene panels no code makes (the share panel and background strip, the AR panel and its recorder) and
-            // the UI root's "Anchor" that dialogs hang under.
-            foreach (Type t in new[] { typeof(ShareMgr), typeof(SharePanelManager), typeof(EasyARMgr), typeof(ARVideoMgr) })
+            // Scene panels no code makes (the share panel and background strip, the AR panel and its recorder, the
+            // settings' background picker) and the UI root's "Anchor" that dialogs hang under.
+            foreach (Type t in new[] { typeof(ShareMgr), typeof(SharePanelManager), typeof(EasyARMgr), typeof(ARVideoMgr), typeof(SetBgMgr) })
                 new GameObject(t.Name, t).transform.SetParent(camera.transform);
             new GameObject("Anchor").transform.SetParent(camera.transform);
         }, () =>
@@ -126,9 +126,9 @@ public static class AppStart
             cm._matchDisPlayMgr.gameObject.SetActive(false);
             UnityEngine.Object.DestroyImmediate(cm._MatchMgr.preCenteredObject);
             // The body row's input carries its collider (the cup row turns it off), the background quad its renderer (it lies
-            // beside the model), a background tile's tick waits hidden, and one picker object carries the head, shoes and
-            // background tabs (UIHeadMgr reaches the other two on itself), sliding up from below the screen and, back down,
-            // handing its finish to UIHeadMgr.
+            // beside the model), both background pickers' tiles keep their ticks hidden, and one picker object carries the
+            // head, shoes and background tabs (UIHeadMgr reaches the other two on itself), sliding up from below the screen
+            // and, back down, handing its finish to UIHeadMgr.
             ConstantMgr scene = camera.GetComponent<ConstantMgr>();
             // The scene's toggle that shows and hides the body sliders.
             GameObject sliders = camera.GetComponent<mainMgr>().BdoySliderPanel;
@@ -148,7 +148,8 @@ public static class AppStart
                 button.AddComponent<setBodyDataOnClick>().curIndex = i;
             scene._bgMgr.bgQuad.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
             scene._bgMgr.bgQuad.transform.parent = mm.ModelRoot;
-            scene._bgMgr.bgItempref.GetComponent<bgItemSelf>().DuiHao.SetActive(false);
+            foreach (GameObject tile in new[] { scene._bgMgr.bgItempref, camera.GetComponentInChildren<SetBgMgr>(true).bgItempref })
+                tile.GetComponent<bgItemSelf>().DuiHao.SetActive(false);
             UIHeadMgr picker = scene._bgMgr.gameObject.AddComponent<UIHeadMgr>();
             TweenPosition pickerSlide = picker.TweenRoot.GetComponent<TweenPosition>();
             (pickerSlide.from, pickerSlide.to) = (new Vector3(0f, -2000f, 0f), Vector3.zero);

@@ -230,12 +230,11 @@ public class Jobs14Tests
             Assert.Equal(3, PlayerPrefs.GetInt("PhotoID"));
             Assert.Same(Resources.Load("BG/BG3"), FindObjMgr.getConstant().BGPanel.GetComponent<Renderer>().sharedMaterial.mainTexture);
 
-            // The other picker (SetBgMgr) chooses from the server's list too.
-            SetBgMgr picker = Engine.Placeholder("setBgPanel").AddComponent<SetBgMgr>();
-            picker.toShow();
-            Assert.True(app.Until(() => picker.bgItemList.Count == 4));
-            picker.setSelect("bg02");
-            Assert.Equal("bg02", PlayerPrefs.GetString("bgassetname"));
+            // The settings' picker (SetBgMgr) lists the server's backgrounds too, the last first; a tap on a tile chooses it.
+            app.Run("call SetBgMgr.toShow");
+            Assert.True(app.Until(() => app.Run("show").Split('\n').Count(l => l.Contains("/SetBgMgr/Root/bgItempref(Clone) [picture")) == 4));
+            app.Run("call SetBgMgr/bgItemSelf.toggleBtn_click");
+            Assert.Equal(("bg04", "/upload/bg/bg04_photo.jpg"), (PlayerPrefs.GetString("bgassetname"), new Uri(PlayerPrefs.GetString("bgurl")).AbsolutePath));
         }
     }
 

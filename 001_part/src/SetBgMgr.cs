@@ -200,7 +200,7 @@ public class SetBgMgr : MonoBehaviour
             item.transform.parent = Root;
             item.transform.localScale = new Vector3(1, 1, 1);
             item.transform.localPosition = new Vector3(-230 + (lie * 230), 0 - hang * 390, 0f);
-            item.GetComponent<bgItemSelf>().toInit2(_BgDataList[i], null);
+            item.GetComponent<bgItemSelf>().toInit2(_BgDataList[i], null, this);
             if (_BgDataList[i].assetname == this.bgAssetName)
             {
                 item.GetComponent<bgItemSelf>().setSelect(true);

@@ -8,6 +8,8 @@ public class bgItemSelf : MonoBehaviour {
 
     public int index;
     public bgMgr curBgMgr;
+    [HideInInspector]
+    public SetBgMgr curSetBgMgr;
     public GameObject DuiHao;
     public bgData curBgData;
     bool isShowToggle;
@@ -25,10 +27,11 @@ public class bgItemSelf : MonoBehaviour {
 	void Update () {
 	
 	}
-    public void toInit2(bgData _bgData, bgMgr _bgMgr)
+    public void toInit2(bgData _bgData, bgMgr _bgMgr, SetBgMgr _setBgMgr = null)
     {
         curBgData = _bgData;
         curBgMgr = _bgMgr;
+        curSetBgMgr = _setBgMgr;
         index = curBgData.index;
 
 		loadctr();
@@ -41,14 +44,18 @@ public class bgItemSelf : MonoBehaviour {
     }
 
     /// <summary>
-    /// Tapping an already selected tile does nothing. Selection goes through bgMgr by assetname, so
-    /// bgMgr decides which tiles show DuiHao.
+    /// Tapping an already selected tile does nothing. Selection goes through the tile's picker (bgMgr
+    /// or SetBgMgr) by assetname, so that picker decides which tiles show DuiHao.
     /// </summary>
     public void toggleBtn_click()
     {
         if (!DuiHao.activeSelf && curBgMgr != null)
         {
             curBgMgr.setSelect(curBgData.assetname);
+        }
+        else if (!DuiHao.activeSelf && curSetBgMgr != null)
+        {
+            curSetBgMgr.setSelect(curBgData.assetname);
         }
         else
         {
