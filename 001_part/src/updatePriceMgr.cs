@@ -1,27 +1,35 @@
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 
+
 /// <summary>
-/// Fetches the catalogue for one gender, gathers one render-info string per garment size and writes
-/// them all as JSON to a text file under StreamingAssets.
+/// Updates shop prices one garment at a time. Update drives a small state machine, so only one
+/// request is pending at once.
 /// </summary>
-public class getRenderInfo : MonoBehaviour
+public class updatePriceMgr : MonoBehaviour
 {
-    List<goodsItemData> clothesDataList;
+    public List<goodsItemData> clothesDataList;
+
+    public const int normalState = 0;
+    public const int doingState = 1;
+    public const int finishState = 2;
+    public const int errorState = 3;
+    public singleGoodsInfo _singleGoodsInfo;
+    private string sexstr = "male";
     /// <summary>
-    /// One entry per garment size across every garment, in catalogue order.
+    /// At -1 no case matches, so mainUpdate does nothing until the catalogue has loaded.
     /// </summary>
-    List<string> Allrenderinfolist = new List<string>();
+    public int curState = -1;
 
     private void Start()
     {
-        getinfo("male");
+        getinfo(sexstr);
     }
 
     // Update is called once per frame
     void Update()
     {
+        mainUpdate();
 
     }
 
@@ -32,103 +40,107 @@ public class getRenderInfo : MonoBehaviour
         {
             Debug.Log("clothesDataforserver>>>clothesData:" + result);
             DeClothesData mydata = JsonUtility.FromJson<DeClothesData>(result);
-            // Only code 1 goes on. Any other code writes no file.
             if (mydata.code == 1)
             {
                 clothesDataList = mydata.data;
                 Debug.LogError("clothesDataList.Count:" + clothesDataList.Count);
-                getinfoList(clothesDataList, sexstr);
+                setState(normalState);
             }
         });
     }
 
 
-    private void getinfoList(List<goodsItemData> _clothesDataList, string sex)
+
+
+    public void setState(int newstate)
     {
-        for (int i = 0; i < _clothesDataList.Count; i++)
+        curState = newstate;
+    }
+
+    public void mainUpdate()
+    {
+        switch (curState)
         {
-            goodsItemData tmp = _clothesDataList[i];
-            string itemname = tmp.itemno;
-            // Only "female" maps to "0". Every other value, including an empty one, maps to "1".
-            string sexstr = tmp.sex == "female" ? "0" : "1";
-            int iskid = tmp.up == 1 ? 1 : 0;
-            List<sizeItemData> mysizeList = tmp.clothesSizeList;
-
-            for (int j = 0; j < mysizeList.Count; j++)
-            {
-                // The size's position in clothesSizeList is passed on, so the list order decides
-                // which size is rendered.
-                int selconsizeindex = j;
-                string sizestr = mysizeList[j].sizedesc;
-                int sizeIndex = 0;
-
-                if (sizestr.Contains("3XL") | sizestr.Contains("4XL") | j > 5)
-                {//普通尺码正常，大号,大象尺码保留，3xl特大码
+            case normalState:
+                // Taking the head and switching to doingState keeps later frames idle until the
+                // price callback sets normalState again.
+                if (clothesDataList.Count > 0)
+                {//get a print,set a state
+                    mainLogic(clothesDataList[0]);
+                    clothesDataList.RemoveAt(0);
+                    setState(doingState);
                 }
+                else
+                {
+                    // Reached once every garment has been sent. After that nothing more happens.
+                    setState(finishState);
 
-                string renderinfotmp = BodyUIManager.getInstance().getRenderInfoForServer(itemname, selconsizeindex, sizeIndex, sexstr, iskid);
-                Allrenderinfolist.Add(renderinfotmp);
-            }
+                }
+                break;
+            case doingState:
+
+                break;
+
+            case finishState:
+
+                break;
+            case errorState:
+
+                break;
         }
-
-        // clothcount counts garments and count counts sizes. For example, 3 garments with 4 sizes
-        // each gives clothcount 3 and count 12.
-        renderinfoClass _renderinfoClass = new renderinfoClass(Allrenderinfolist, sex, _clothesDataList.Count);
-        string jsonstr = JsonUtility.ToJson(_renderinfoClass);
-        // This produces, for example, "renderdata_male.txt", and each run replaces it.
-        SaveText("renderdata_" + sex, jsonstr);
-
     }
 
 
-    /// <summary>
-    /// The second argument is the file content. Exceptions are logged and never rethrown.
-    /// </summary>
-    public static void SaveText(string filename, string errormsg = "")
+    private void mainLogic(goodsItemData _goodsItemData)
     {
-        try
-        {
-            string resPath = Application.streamingAssetsPath + "/";
 
-            if (!FilesHelper.DirectoryIsExists(resPath))
+
+        string info = UserInfo.getJson_GoodsInfo(_goodsItemData.itemno);
+        NordedexApi.getInstance(this).getPdByProductCodeSix(_goodsItemData.itemno, (result) =>
+        {
+            Debug.Log("getPdByProductCodeSix>>>result:" + result);
+            _singleGoodsInfo = JsonUtility.FromJson<singleGoodsInfo>(result);
+            string code = _singleGoodsInfo.code;
+            // Here the code is compared as the string "1", while the catalogue code is compared as
+            // the int 1.
+            if (code == "1")
             {
-                Debug.LogWarning("errorPath:" + resPath);
-                FilesHelper.CreateDirectory(resPath);
+                // Only the first entry's price is used. float.ToString follows the current
+                // culture.
+                string resultstr = _singleGoodsInfo.data[0].price.ToString();
+                NordedexApi.getInstance(this).updateprice(sexstr, _goodsItemData.itemno, resultstr, (result2) =>
+                {
+                    Debug.Log("updateprice>>>itemno:" + _goodsItemData.itemno + " result2:" + result2);
+                    setState(normalState);
+                });
             }
+            else
+            {
+                // A failed lookup still reports a price of "0" and moves on to the next garment.
+                NordedexApi.getInstance(this).updateprice(sexstr, _goodsItemData.itemno, "0", (result2) =>
+                {
+                    Debug.LogError("updateprice>>>itemno:" + _goodsItemData.itemno + " result2:" + result2);
+                    setState(normalState);
+                });
+            }
+        });
 
-            // FileMode.Create truncates any existing file.
-            FileStream file = new FileStream(resPath + filename + ".txt", FileMode.Create, FileAccess.ReadWrite);
-            string content = errormsg;
-            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(content);
-            file.Write(bytes, 0, bytes.Length);
-            file.Flush();
-            file.Close();
-        }
-        catch (System.Exception ee)
-        {
-            Debug.LogError("WriteError>>>e.Message" + ee.Message);
-        }
     }
 
 }
 
+[System.Serializable]
+public class singleGoodsInfo
+{
+    public string code = string.Empty;
+    public string msg = string.Empty;
+    public List<singleGoodsInfo2> data = new List<singleGoodsInfo2>();
+}
+
+
 
 [System.Serializable]
-public class renderinfoClass
+public class singleGoodsInfo2
 {
-    public string sex = string.Empty;
-    public string time;
-    public int clothcount;
-    public int count;
-    public List<string> renderinfolist;
-
-    public renderinfoClass(List<string> _renderinfolist, string _sex = "", int _clothcount = 0)
-    {
-        renderinfolist = _renderinfolist;
-        count = _renderinfolist.Count;
-        // Local time in the current culture's format.
-        time = System.DateTime.Now.ToString();
-        sex = _sex;
-        clothcount = _clothcount;
-    }
+    public float price;
 }
