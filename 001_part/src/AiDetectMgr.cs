@@ -1,4 +1,4 @@
-using ServerData;
+using MyServerData;
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ServerData;
+using MyServerData;
 using UnityEngine;
 /// <summary>
 /// The constructor copies the current GlobalData body values. Caculate overwrites only what

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using ServerData;
+using MyServerData;
 using LitJson;
 
 /// <summary>

@@ -3,7 +3,7 @@ using System.Text;
 using UnityEngine;
 using LitJson;
 using System.Security.Cryptography;
-using ServerData;
+using MyServerData;
 using System.Runtime.InteropServices;
 
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ServerData;
+using MyServerData;
 
 public class SearchPanelManager : MonoBehaviour
 {

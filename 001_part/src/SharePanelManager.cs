@@ -1,5 +1,5 @@
 using UnityEngine;
-using ServerData;
+using MyServerData;
 
 public class SharePanelManager : MonoBehaviour
 {

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using LitJson;
 using System.Security.Cryptography;
-using ServerData;
+using MyServerData;
 
 
 public class YS2Mgr : MonoBehaviour

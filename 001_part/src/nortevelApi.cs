@@ -497,4 +497,3 @@ using UnityEngine.Networking;
             return string.Empty;
         }
     }
-namespace ServerData { }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using LitJson;
 using System.Security.Cryptography;
-using ServerData;
+using MyServerData;
 
 
 public class setYSMgr : MonoBehaviour
