@@ -781,24 +781,24 @@ public partial class main : MonoBehaviour
     /// </summary>
     int getclothnum()
     {
-        int num = 0;
+        int clothNum = 0;
         List<UsedItemClss> ul = FindObjMgr.getConstant().MatchManager.GetComponent<MatchManager>().curRenderClassList;
         if (ul.Count > 0)
         {
-            num = ul.Count + 1;
+            clothNum = ul.Count + 1;
         }
         else
         {
             if (IsSuit)
             {
-                num = 2;
+                clothNum = 2;
             }
             else
             {
-                num = 1;
+                clothNum = 1;
             }
         }
-        return num;
+        return clothNum;
     }
     /// <summary>
     /// Solider returns false, and NY, YZ and KSNY return true. KS returns false, and any other flag

@@ -491,15 +491,15 @@ public partial class main : MonoBehaviour
 
 	private bool getIsNeedStatusBar()
 	{
-		string text = SystemInfo.deviceModel;
+		string deviceModel = SystemInfo.deviceModel;
 		// A HUAWEI device with IsIPX set is checked before the brand list, so it still gets the
 		// status bar. Contains is case-sensitive.
-		if (text.Contains("HUAWEI") && FindObjMgr.getConstant().IsIPX)
+		if (deviceModel.Contains("HUAWEI") && FindObjMgr.getConstant().IsIPX)
 		{
 			return true;
 		}
 		// Every other device gets the status bar unless it matches one of these brands.
-		if (text.Contains("LG") | text.Contains("HUAWEI") | text.Contains("HTC") | text.Contains("SONY"))
+		if (deviceModel.Contains("LG") | deviceModel.Contains("HUAWEI") | deviceModel.Contains("HTC") | deviceModel.Contains("SONY"))
 		{
 			return false;
 		}
@@ -545,10 +545,10 @@ public partial class main : MonoBehaviour
 			if (match.Success && match.Groups.Count > 1)
 			{
 				text = webClient.UploadString(match.Groups[1].Value, string.Empty);
-				string[] array = text.Split("[".ToCharArray());
-				text = array[1];
-				string[] array2 = text.Split("]".ToCharArray());
-				text = array2[0];
+				string[] openParts = text.Split("[".ToCharArray());
+				text = openParts[1];
+				string[] closeParts = text.Split("]".ToCharArray());
+				text = closeParts[0];
 				Debug.LogError("response:" + text);
 			}
 		}
@@ -560,23 +560,23 @@ public partial class main : MonoBehaviour
 
 	private static string GetIP2()
 	{
-		string text = string.Empty;
+		string ip = string.Empty;
 		try
 		{
 			WebRequest webRequest = WebRequest.Create("http://www.ip138.com/ips138.asp");
 			using (WebResponse webResponse = webRequest.GetResponse())
 			using (StreamReader streamReader = new StreamReader(webResponse.GetResponseStream(), Encoding.Default))
 			{
-				string text2 = streamReader.ReadToEnd();
-				int num = text2.IndexOf("您的IP地址是：[") + 9;
-				int num2 = text2.IndexOf("]", num);
-				text = text2.Substring(num, num2 - num);
+				string page = streamReader.ReadToEnd();
+				int start = page.IndexOf("您的IP地址是：[") + 9;
+				int end = page.IndexOf("]", start);
+				ip = page.Substring(start, end - start);
 			}
-			return text;
+			return ip;
 		}
 		catch
 		{
-			return text;
+			return ip;
 		}
 	}
 
@@ -638,18 +638,18 @@ public partial class main : MonoBehaviour
 		// -1 matches neither SexFemale (0) nor SexMale (1), so the first setModelSex call always
 		// sees a different sex.
 		curSex = -1;
-		int num = 0;
+		int sex = 0;
 		if (PlayerPrefs.HasKey("sexhistory"))
 		{
-			num = PlayerPrefs.GetInt("sexhistory");
+			sex = PlayerPrefs.GetInt("sexhistory");
 			// A stored value other than 0 or 1 falls back to female, so SexnameStr and the per-sex
 			// arrays are never indexed out of range.
-			if (num != 0 && num != 1)
+			if (sex != 0 && sex != 1)
 			{
-				num = 0;
+				sex = 0;
 			}
 		}
-		setModelSex(num);
+		setModelSex(sex);
 		GlobalData.renderisDone = false;
 		Global.Done = false;
 		GlobalData.Error = "connect";
@@ -820,9 +820,9 @@ public partial class main : MonoBehaviour
 		{
 			FindObjMgr.getConstant().HelpPanel.GetComponent<HelpPanelManager>().ShowBodyHelp();
 		}
-		updateMobileDatajsonClass updateMobileDatajsonClass = new updateMobileDatajsonClass();
-		string text = JsonUtility.ToJson(updateMobileDatajsonClass);
-		Debug.LogError("updateMobileDatajsonClassjson:" + text);
+		updateMobileDatajsonClass mobileData = new updateMobileDatajsonClass();
+		string json = JsonUtility.ToJson(mobileData);
+		Debug.LogError("updateMobileDatajsonClassjson:" + json);
 	}
 
 	public void exit_BodyState()
@@ -855,24 +855,24 @@ public partial class main : MonoBehaviour
 	{
 		if (clothwww != null)
 		{
-			string clothName = clothwww.GetComponent<cloth_attribute>().clothName;
-			if (tempclothName == clothName)
+			string topName = clothwww.GetComponent<cloth_attribute>().clothName;
+			if (tempclothName == topName)
 			{
 				return true;
 			}
 		}
 		if (cube_ku != null)
 		{
-			string clothName2 = cube_ku.GetComponent<cloth_attribute>().clothName;
-			if (tempclothName == clothName2)
+			string kuName = cube_ku.GetComponent<cloth_attribute>().clothName;
+			if (tempclothName == kuName)
 			{
 				return true;
 			}
 		}
 		if (clothCoat != null)
 		{
-			string clothName3 = clothCoat.GetComponent<cloth_attribute>().clothName;
-			if (tempclothName == clothName3)
+			string coatName = clothCoat.GetComponent<cloth_attribute>().clothName;
+			if (tempclothName == coatName)
 			{
 				return true;
 			}
@@ -923,8 +923,8 @@ public partial class main : MonoBehaviour
 			// not a number is caught and logged.
 			if (msg != string.Empty)
 			{
-				int num = int.Parse(msg);
-				GameObject basketItem = Global.getBasketItem(num);
+				int clothId = int.Parse(msg);
+				GameObject basketItem = Global.getBasketItem(clothId);
 				if (basketItem != null)
 				{
 					basketItem.GetComponent<ClothItemClick>().BasketItemOnClick();
