@@ -276,12 +276,12 @@ public partial class main : MonoBehaviour
 				DestroyKu();
 				clothwww.GetComponent<MeshFilter>().mesh.uv2 = clothwww.GetComponent<MeshFilter>().mesh.uv;
 				clothwww.GetComponent<MeshRenderer>().enabled = true;
-				Material material = Global.G_FitData.getMaterial("ku");
+				Material dressMaterial = Global.G_FitData.getMaterial("ku");
 				if (IsDressAssetOK())
 				{
-					material = assign_TEX_new(material, bundle, bundle_normal);
+					dressMaterial = assign_TEX_new(dressMaterial, bundle, bundle_normal);
 				}
-				clothwww.GetComponent<MeshRenderer>().material = material;
+				clothwww.GetComponent<MeshRenderer>().material = dressMaterial;
 				if (getIsNeedRender())
 				{
 					// Keeps the unfitted vertices. The fitting calls below change the mesh, and
@@ -300,12 +300,12 @@ public partial class main : MonoBehaviour
 				Global.cloth_dress = true;
 				DestroyKu();
 				clothwww.GetComponent<MeshRenderer>().enabled = true;
-				Material material2 = Global.G_FitData.getMaterial("ku");
+				Material dressMaterial = Global.G_FitData.getMaterial("ku");
 				if (IsDressAssetOK())
 				{
-					material2 = assign_TEX_new(material2, bundle, bundle_normal);
+					dressMaterial = assign_TEX_new(dressMaterial, bundle, bundle_normal);
 				}
-				clothwww.GetComponent<MeshRenderer>().material = material2;
+				clothwww.GetComponent<MeshRenderer>().material = dressMaterial;
 				if (getIsNeedRender())
 				{
 					tempCloth = clothwww.GetComponent<MeshFilter>().mesh.vertices;
@@ -316,10 +316,10 @@ public partial class main : MonoBehaviour
 		{
 			if ((bool)clothwww)
 			{
-				cloth_attribute component = clothwww.GetComponent<cloth_attribute>();
+				cloth_attribute topAttr = clothwww.GetComponent<cloth_attribute>();
 				// Trousers replace a one-piece garment. The coat is cloned and hidden so it can be
 				// dressed again once the trousers are done; see the IsKS branch below.
-				if ((component.clothType.Contains("连衣裙") | component.clothlabel.Contains("连衣裙")) | component.clothlabel.Contains("连体"))
+				if ((topAttr.clothType.Contains("连衣裙") | topAttr.clothlabel.Contains("连衣裙")) | topAttr.clothlabel.Contains("连体"))
 				{
 					DestroyWWW();
 					if (clothCoat != null)
@@ -342,12 +342,12 @@ public partial class main : MonoBehaviour
 			}
 			cube_ku.GetComponent<MeshRenderer>().enabled = true;
 			cube_ku.GetComponent<MeshFilter>().mesh.uv2 = cube_ku.GetComponent<MeshFilter>().mesh.uv;
-			Material material3 = Global.G_FitData.getMaterial("ku");
+			Material kuMaterial = Global.G_FitData.getMaterial("ku");
 			if (IsDressAssetOK())
 			{
-				material3 = assign_TEX_new(material3, bundle, bundle_normal);
+				kuMaterial = assign_TEX_new(kuMaterial, bundle, bundle_normal);
 			}
-			cube_ku.GetComponent<MeshRenderer>().material = material3;
+			cube_ku.GetComponent<MeshRenderer>().material = kuMaterial;
 			// Records the trousers' unfitted vertices on the first pass or whenever rendering is
 			// needed.
 			if (getIsNeedRender() | (tempVerticals == null))
@@ -357,20 +357,20 @@ public partial class main : MonoBehaviour
 		}
 		else if (clothCoat != null)
 		{
-			cloth_attribute component2 = curCloth.GetComponent<cloth_attribute>();
-			if (component2.curTypeFlag == Global.TypeFlags.KS | component2.curTypeFlag == Global.TypeFlags.KSNY)
+			cloth_attribute curClothAttr = curCloth.GetComponent<cloth_attribute>();
+			if (curClothAttr.curTypeFlag == Global.TypeFlags.KS | curClothAttr.curTypeFlag == Global.TypeFlags.KSNY)
 			{
 				clothCoat.GetComponent<MeshRenderer>().enabled = true;
 				clothCoat.GetComponent<MeshFilter>().mesh.uv2 = clothCoat.GetComponent<MeshFilter>().mesh.uv;
-				Material material4 = Global.G_FitData.getMaterial("layer2");
+				Material coatMaterial = Global.G_FitData.getMaterial("layer2");
 				if (IsDressAssetOK())
 				{
-					material4 = assign_TEX_new(material4, bundle, bundle_normal);
+					coatMaterial = assign_TEX_new(coatMaterial, bundle, bundle_normal);
 				}
-				clothCoat.GetComponent<MeshRenderer>().material = material4;
+				clothCoat.GetComponent<MeshRenderer>().material = coatMaterial;
 				if (clothCoatCopy != null)
 				{
-					clothCoatCopy.GetComponent<MeshRenderer>().material = new Material(material4);
+					clothCoatCopy.GetComponent<MeshRenderer>().material = new Material(coatMaterial);
 					clothCoatCopy.GetComponent<MeshRenderer>().material.shader = Shader.Find("Marmoset/Mobile/Transparent/Bumped Specular IBL_2SIDES_layer2_mask");
 				}
 				if (getIsNeedRender())
@@ -379,8 +379,8 @@ public partial class main : MonoBehaviour
 					// The top is reset to its unfitted vertices before the coat is fitted over it.
 					clothwww.GetComponent<MeshFilter>().mesh.vertices = tempCloth;
 					clothwww.GetComponent<MeshFilter>().mesh = coatINtop_toOne_old(clothCoat.GetComponent<MeshFilter>().mesh, clothwww.GetComponent<MeshFilter>().mesh, 0.01f);
-					cloth_attribute component3 = clothwww.GetComponent<cloth_attribute>();
-					if ((component3.clothType.Contains("连衣裙") | component3.clothlabel.Contains("连衣裙")) | component3.clothlabel.Contains("连体"))
+					cloth_attribute topAttr = clothwww.GetComponent<cloth_attribute>();
+					if ((topAttr.clothType.Contains("连衣裙") | topAttr.clothlabel.Contains("连衣裙")) | topAttr.clothlabel.Contains("连体"))
 					{
 						BodyUIManager.getInstance().toLegLess();
 					}
@@ -390,26 +390,26 @@ public partial class main : MonoBehaviour
 			{
 				clothwww.GetComponent<MeshRenderer>().enabled = true;
 				clothwww.GetComponent<MeshFilter>().mesh.uv2 = clothwww.GetComponent<MeshFilter>().mesh.uv;
-				Material material5 = Global.G_FitData.getMaterial(string.Empty);
+				Material topMaterial = Global.G_FitData.getMaterial(string.Empty);
 				if (IsDressAssetOK())
 				{
 					try
 					{
-						material5 = assign_TEX_new(material5, bundle, bundle_normal);
+						topMaterial = assign_TEX_new(topMaterial, bundle, bundle_normal);
 					}
-					catch (Exception ex2)
+					catch (Exception ex)
 					{
-						Debug.LogError("main xxx>>>:" + ex2.Message);
+						Debug.LogError("main xxx>>>:" + ex.Message);
 					}
 				}
-				clothwww.GetComponent<MeshRenderer>().material = material5;
+				clothwww.GetComponent<MeshRenderer>().material = topMaterial;
 				if (getIsNeedRender())
 				{
 					tempCloth = clothwww.GetComponent<MeshFilter>().mesh.vertices;
 					clothCoat.GetComponent<MeshFilter>().mesh.vertices = coatVerticals;
 					clothwww.GetComponent<MeshFilter>().mesh = coatINtop_toOne_old(clothCoat.GetComponent<MeshFilter>().mesh, clothwww.GetComponent<MeshFilter>().mesh, 0.01f);
-					cloth_attribute component4 = clothwww.GetComponent<cloth_attribute>();
-					if ((component4.clothType.Contains("连衣裙") | component4.clothlabel.Contains("连衣裙")) | component4.clothlabel.Contains("连体"))
+					cloth_attribute topAttr = clothwww.GetComponent<cloth_attribute>();
+					if ((topAttr.clothType.Contains("连衣裙") | topAttr.clothlabel.Contains("连衣裙")) | topAttr.clothlabel.Contains("连体"))
 					{
 						BodyUIManager.getInstance().toLegLess();
 					}
@@ -423,19 +423,19 @@ public partial class main : MonoBehaviour
 				DestroyKu();
 			}
 			clothwww.GetComponent<MeshRenderer>().enabled = true;
-			Material material6 = Global.G_FitData.getMaterial(string.Empty);
+			Material topMaterial = Global.G_FitData.getMaterial(string.Empty);
 			if (IsDressAssetOK())
 			{
 				try
 				{
-					material6 = assign_TEX_new(material6, bundle, bundle_normal);
+					topMaterial = assign_TEX_new(topMaterial, bundle, bundle_normal);
 				}
-				catch (Exception ex3)
+				catch (Exception ex)
 				{
-					Debug.LogError("main xxx>>>:" + ex3.Message);
+					Debug.LogError("main xxx>>>:" + ex.Message);
 				}
 			}
-			clothwww.GetComponent<MeshRenderer>().material = material6;
+			clothwww.GetComponent<MeshRenderer>().material = topMaterial;
 			if (getIsNeedRender())
 			{
 				tempCloth = clothwww.GetComponent<MeshFilter>().mesh.vertices;
@@ -608,8 +608,8 @@ public partial class main : MonoBehaviour
 		List<UsedItemClss> curRenderClassList = FindObjMgr.getConstant().MatchManager.GetComponent<MatchManager>().curRenderClassList;
 		for (int i = 0; i < curRenderClassList.Count; i++)
 		{
-			cloth_attribute component = curRenderClassList[i].usedItem.GetComponent<cloth_attribute>();
-			if (component.GetComponent<cloth_attribute>().getInitLimitSizeId() < 0)
+			cloth_attribute itemAttr = curRenderClassList[i].usedItem.GetComponent<cloth_attribute>();
+			if (itemAttr.GetComponent<cloth_attribute>().getInitLimitSizeId() < 0)
 			{
 				if (i < curRenderClassList.Count - 1)
 				{
@@ -625,12 +625,12 @@ public partial class main : MonoBehaviour
 			}
 			if ((bool)clothwww)
 			{
-				cloth_attribute component2 = clothwww.GetComponent<cloth_attribute>();
+				cloth_attribute topAttr = clothwww.GetComponent<cloth_attribute>();
 				// While a one-piece garment is worn, only a KS or KSNY item may follow. Anything
 				// else stops the walk without being removed.
-				if ((component2.clothType.Contains("连衣裙") | component2.clothlabel.Contains("连衣裙")) | component2.clothlabel.Contains("连体"))
+				if ((topAttr.clothType.Contains("连衣裙") | topAttr.clothlabel.Contains("连衣裙")) | topAttr.clothlabel.Contains("连体"))
 				{
-					if (component.curTypeFlag == Global.TypeFlags.KS | component.curTypeFlag == Global.TypeFlags.KSNY)
+					if (itemAttr.curTypeFlag == Global.TypeFlags.KS | itemAttr.curTypeFlag == Global.TypeFlags.KSNY)
 					{
 						return curRenderClassList[i];
 					}
@@ -638,7 +638,7 @@ public partial class main : MonoBehaviour
 				}
 			}
 			// A second pair of trousers is skipped while trousers are already shown.
-			if (component.IsKu() && cube_ku != null)
+			if (itemAttr.IsKu() && cube_ku != null)
 			{
 				if (i < curRenderClassList.Count - 1)
 				{
@@ -648,7 +648,7 @@ public partial class main : MonoBehaviour
 				}
 				return null;
 			}
-			if (component.curTypeFlag == Global.TypeFlags.KS | component.curTypeFlag == Global.TypeFlags.KSNY)
+			if (itemAttr.curTypeFlag == Global.TypeFlags.KS | itemAttr.curTypeFlag == Global.TypeFlags.KSNY)
 			{
 				if ((bool)clothwww)
 				{
@@ -869,10 +869,10 @@ public partial class main : MonoBehaviour
 		normalTexture = null;
 		backnormalTexture = null;
 		occTexture_ = null;
-		string text = GlobalData.clothName;
+		string clothName = GlobalData.clothName;
 		string selfColorValue = Global.getClothfromClothItemArr(Global.G_FitData.realclothName).GetComponent<cloth_attribute>().selfColorValue;
-		string assetName = text + GlobalData.G_curCoat + "_color_" + selfColorValue;
-		string assetName2 = text + GlobalData.G_curCoat + "_color_b_" + selfColorValue;
+		string assetName = clothName + GlobalData.G_curCoat + "_color_" + selfColorValue;
+		string backAssetName = clothName + GlobalData.G_curCoat + "_color_b_" + selfColorValue;
 		// The tints are reset on every call, so colours set earlier on this material do not carry
 		// over.
 		_myMaterial.color = Color.white;
@@ -885,9 +885,9 @@ public partial class main : MonoBehaviour
 		if (diffTexture_ != null)
 		{
 			_myMaterial.SetTexture("_MainTex", diffTexture_);
-			if (bundle.LoadAsset(assetName2))
+			if (bundle.LoadAsset(backAssetName))
 			{
-				backTexture_ = (Texture)bundle.LoadAsset(assetName2);
+				backTexture_ = (Texture)bundle.LoadAsset(backAssetName);
 				_myMaterial.SetTexture("_MainTexBack", backTexture_);
 			}
 			else
@@ -905,18 +905,18 @@ public partial class main : MonoBehaviour
 		// unchanged.
 		if (bundlenormal != null)
 		{
-			string assetName3 = text + GlobalData.G_curCoat + "_nmap";
-			string assetName4 = text + GlobalData.G_curCoat + "_nmap_b";
-			if (bundlenormal.LoadAsset(assetName3))
+			string normalAssetName = clothName + GlobalData.G_curCoat + "_nmap";
+			string backNormalAssetName = clothName + GlobalData.G_curCoat + "_nmap_b";
+			if (bundlenormal.LoadAsset(normalAssetName))
 			{
-				normalTexture = (Texture)bundlenormal.LoadAsset(assetName3);
+				normalTexture = (Texture)bundlenormal.LoadAsset(normalAssetName);
 			}
 			if (normalTexture != null)
 			{
 				_myMaterial.SetTexture("_BumpMap", normalTexture);
-				if (bundlenormal.LoadAsset(assetName4))
+				if (bundlenormal.LoadAsset(backNormalAssetName))
 				{
-					backnormalTexture = (Texture)bundlenormal.LoadAsset(assetName4);
+					backnormalTexture = (Texture)bundlenormal.LoadAsset(backNormalAssetName);
 					_myMaterial.SetTexture("_BumpMapBack", backnormalTexture);
 				}
 				else

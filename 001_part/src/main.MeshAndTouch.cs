@@ -491,15 +491,15 @@ public partial class main : MonoBehaviour {
             // This pass works in mesh units; only the box tests and the coat raycast are scaled to
             // world. Vertices above the bottom's top edge, or outside all four body boxes, stay
             // put.
-            for (int num = 0; num < topmv.Length; num++)
+            for (int i = 0; i < topmv.Length; i++)
             {
-                float bottommaxhig = topmv[num].y;
-                float dis = bottommesh.bounds.max.y - topmv[num].y;
+                float bottommaxhig = topmv[i].y;
+                float dis = bottommesh.bounds.max.y - topmv[i].y;
                 float pixels = 0.02f;
                 topsub = new Vector3(bottommesh.bounds.center.x, bottommaxhig, bottommesh.bounds.center.z);
-                if (topmv[num].y <= bottommesh.bounds.max.y)
+                if (topmv[i].y <= bottommesh.bounds.max.y)
                 {
-                    if (BodysplineBounds1.Contains(topmv[num] * scalevale) || BodysplineBounds2.Contains(topmv[num] * scalevale) || BodysplineBounds3.Contains(topmv[num] * scalevale) || BodysplineBounds4.Contains(topmv[num] * scalevale))
+                    if (BodysplineBounds1.Contains(topmv[i] * scalevale) || BodysplineBounds2.Contains(topmv[i] * scalevale) || BodysplineBounds3.Contains(topmv[i] * scalevale) || BodysplineBounds4.Contains(topmv[i] * scalevale))
                     {
                         if (clothCoat == null)
                         {
@@ -508,13 +508,13 @@ public partial class main : MonoBehaviour {
                             // target. The vertex is pushed out from the bottom's centre line by 2%
                             // of its depth below the bottom's top edge, so 40 mesh units below
                             // gives a 0.8-unit push.
-                            topmv[num] = Vector3.MoveTowards(topmv[num], topsub, -dis * pixels);
+                            topmv[i] = Vector3.MoveTowards(topmv[i], topsub, -dis * pixels);
 
                         }
                         else
                         {
-                            Vector3 testvertor = (topmv[num]);
-                            Vector3 moveses = Vector3.MoveTowards(topmv[num], topsub, -dis * pixels);
+                            Vector3 testvertor = (topmv[i]);
+                            Vector3 moveses = Vector3.MoveTowards(topmv[i], topsub, -dis * pixels);
                             float movedis = Vector3.Distance(testvertor, moveses) * scalevale;
                             Vector3 testvector = moveses - testvertor;
                             // With a coat present, the push is kept unless a cloth ray cast back
@@ -524,21 +524,21 @@ public partial class main : MonoBehaviour {
                             {
                                 if (!hit.transform.name.Contains("coat"))
                                 {
-                                    topmv[num] = moveses;
+                                    topmv[i] = moveses;
                                     // These editor lines last 200 s: green means moved past other
                                     // cloth, red means held back by the coat, blue means moved
                                     // with nothing hit.
-                                    Debug.DrawLine(((topmv[num]) * scalevale), ((testvertor) * scalevale), Color.green, 200f);
+                                    Debug.DrawLine(((topmv[i]) * scalevale), ((testvertor) * scalevale), Color.green, 200f);
                                 }
                                 else
                                 {
-                                    Debug.DrawLine(((topmv[num]) * scalevale), ((testvertor) * scalevale), Color.red, 200f);
+                                    Debug.DrawLine(((topmv[i]) * scalevale), ((testvertor) * scalevale), Color.red, 200f);
                                 }
                             }
                             else
                             {
-                                topmv[num] = moveses;
-                                Debug.DrawLine(((topmv[num]) * scalevale), ((testvertor) * scalevale), Color.blue, 200f);
+                                topmv[i] = moveses;
+                                Debug.DrawLine(((topmv[i]) * scalevale), ((testvertor) * scalevale), Color.blue, 200f);
                             }
 
 
