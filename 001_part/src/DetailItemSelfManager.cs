@@ -181,8 +181,8 @@ public class DetailItemSelfManager : MonoBehaviour
 
             int row = i % xnum_PreLine;
             int col = i / xnum_PreLine;
-            GameObject mark = Object.Instantiate(SizePrefab) as GameObject;
-            SizeBtnManager child = mark.transform.GetComponent<SizeBtnManager>();
+            GameObject sizeBtn = Object.Instantiate(SizePrefab) as GameObject;
+            SizeBtnManager child = sizeBtn.transform.GetComponent<SizeBtnManager>();
             // setSelectSize matches buttons by this position in sizeBtnData.
             child.index_num = i;
             child.Labelself.text = sizeBtnData[i];
@@ -191,12 +191,12 @@ public class DetailItemSelfManager : MonoBehaviour
             child.DetailItem        = this.gameObject;
             // setSelectSize finds these children by the "SizeBtn_" prefix, so the name and that
             // check must stay in step.
-            mark.transform.name = "SizeBtn_" + sizeBtnData[i];
-            mark.transform.parent = SizeRoot;
-            mark.transform.localScale = new Vector3(1f, 1f, 1f);
+            sizeBtn.transform.name = "SizeBtn_" + sizeBtnData[i];
+            sizeBtn.transform.parent = SizeRoot;
+            sizeBtn.transform.localScale = new Vector3(1f, 1f, 1f);
             if (IsMutipleLine)
             {
-                mark.GetComponent<UISprite>().width = 120; 
+                sizeBtn.GetComponent<UISprite>().width = 120; 
                 if (sizeBtnData[i].Length>7)
                 {
                     child.GetComponentInChildren<UILabel>().fontSize = 16;
@@ -207,10 +207,10 @@ public class DetailItemSelfManager : MonoBehaviour
                 }
                 // Wide buttons are 120 px wide at a 130 px pitch. Narrow ones sit at an 85 px
                 // pitch.
-                mark.transform.localPosition = new Vector3(138 + row * 130, -col * 70, 0);
+                sizeBtn.transform.localPosition = new Vector3(138 + row * 130, -col * 70, 0);
                 
             }else{
-                mark.transform.localPosition = new Vector3(112 + row * 85, -col * 70, 0);
+                sizeBtn.transform.localPosition = new Vector3(112 + row * 85, -col * 70, 0);
             }
 
         }

@@ -48,8 +48,7 @@ public class largeClassSelf : MonoBehaviour
 
     public void setBeSelect(bool isSelect)
     {
-        bool flag = isSelect;
-        if (flag)
+        if (isSelect)
         {
             this.line.SetActive(true);
 
