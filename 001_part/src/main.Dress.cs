@@ -14,7 +14,7 @@ public partial class main : MonoBehaviour
     void clickHandler(GameObject button)
     {
         Debug.Log("clickHandler>>>GameObject " + button.name + "  curMainState:" + curMainState);
-        if (GlobalState != 1) return;
+        if (GlobalState != NormalState) return;
 
         switch (button.name)
         {
@@ -121,7 +121,7 @@ public partial class main : MonoBehaviour
                     MatchLinkManager.matchlinkbackList.Clear();
                     CreateMatchItem.MatchMoveActiveListToFreelist();
                     // Only state 7 converts the match into a fitting.
-                    if (curMainState == 7)
+                    if (curMainState == SetState)
                     {
                         SetMatchToFit();
                     }
@@ -166,7 +166,7 @@ public partial class main : MonoBehaviour
                 matchX_OnClick();
                 break;
             case "SetBtn":
-                setMainState(7, string.Empty);
+                setMainState(SetState, string.Empty);
                 break;
             case "matchmenubgBtn":
                 FindObjMgr.getConstant().PhotoPanel.SetActive(true);
@@ -245,7 +245,7 @@ public partial class main : MonoBehaviour
             // The slider reset needs the doll, but the texture reset below runs regardless.
             BodyUIManager.getInstance().UpdateSliderData(curSex);
         }
-        if (GlobalData.SEX == 0)
+        if (GlobalData.SEX == SexFemale)
         {
             setWomenUp();
             setWomenDown();
@@ -266,7 +266,7 @@ public partial class main : MonoBehaviour
         Global.G_curRenderInfo_www = string.Empty;
         if (clothwww != null)
         {
-            if (GlobalData.SEX == 0)
+            if (GlobalData.SEX == SexFemale)
             {
                 setWomenUp();
                 if (clothwww.GetComponent<cloth_attribute>().clothlabel.Contains("连体"))
@@ -315,7 +315,7 @@ public partial class main : MonoBehaviour
             IsCreateclothK = false;
             // The default lower texture is restored first, then cleared again when the remaining
             // top passes IsLTYZ.
-            if (GlobalData.SEX == 0)
+            if (GlobalData.SEX == SexFemale)
             {
                 setWomenDown();
                 if (clothwww != null)
@@ -410,7 +410,7 @@ public partial class main : MonoBehaviour
         {
             clothwww.SetActive(isActive);
             cloth_attribute www_ca = clothwww.GetComponent<cloth_attribute>();
-            if (GlobalData.SEX == 0)
+            if (GlobalData.SEX == SexFemale)
             {
                 if (isActive)
                 {
@@ -437,7 +437,7 @@ public partial class main : MonoBehaviour
         {
             cube_ku.SetActive(isActive);
             cloth_attribute ku_ca = cube_ku.GetComponent<cloth_attribute>();
-            if (GlobalData.SEX == 0)
+            if (GlobalData.SEX == SexFemale)
             {
                 if (isActive)
                 {
@@ -609,7 +609,7 @@ public partial class main : MonoBehaviour
             // compare the G_preRenderInfo_ fields against it.
             Global.G_curRenderInfo_www = BodyUIManager.getInstance().getRenderInfo();
 
-            if (GlobalData.SEX == 0)
+            if (GlobalData.SEX == SexFemale)
             {
                 if (IsYZ(Global.G_FitData.G_curCA))
                 {
@@ -659,7 +659,7 @@ public partial class main : MonoBehaviour
 
             Global.G_cureRenderInfo_ku = BodyUIManager.getInstance().getRenderInfo();
 
-            if (GlobalData.SEX == 0)
+            if (GlobalData.SEX == SexFemale)
             {
                 if (IsYZ(Global.G_FitData.G_curCA))
                 {

@@ -16,7 +16,7 @@ public partial class main : MonoBehaviour
 		DebugPanel.ERROR1 = "MainRun >>> GlobalState:" + GlobalState;
 		switch (GlobalState)
 		{
-		case 1:
+		case NormalState:
 			if (!IsHaveinit)
 			{
 				IsHaveinit = true;
@@ -29,7 +29,7 @@ public partial class main : MonoBehaviour
 				maskRoot.GetComponent<maskLookAt>().updatePosbyBody();
 			}
 			break;
-		case 2:
+		case LoadObjState:
 			if (CloseCurtain())
 			{
 				if (!getIsNeedRender())
@@ -167,7 +167,7 @@ public partial class main : MonoBehaviour
 				}
 			}
 			break;
-		case 3:
+		case DressState:
 			if (LoadobjWWW != null)
 			{
 				ObjProgress = (int)(LoadobjWWW.progress * 100f);
@@ -218,13 +218,13 @@ public partial class main : MonoBehaviour
 				StopCoroutine("DownloadAsset");
 				StopCoroutine("DownloadAsset_Normal");
 				DestroyAllDress();
-				setGlobalState(1, "asseterror");
+				setGlobalState(NormalState, "asseterror");
 				// Cleared so that state 2 does not act on a completed render left over from this
 				// attempt.
 				GlobalData.renderisDone = false;
 			}
 			break;
-		case 4:
+		case DoubleRenderState:
 			DoubleRenderLogic();
 			break;
 		}
@@ -488,7 +488,7 @@ public partial class main : MonoBehaviour
 			Global.G_FitData.clothType = "套装牛仔裤";
 			Global.G_FitData.clothName = GlobalData.clothName;
 			Global.curMaterial = getMaterialByID(GlobalData.clothName);
-			setGlobalState(2, string.Empty);
+			setGlobalState(LoadObjState, string.Empty);
 		}
 		else if (IsChangepose)
 		{
@@ -499,7 +499,7 @@ public partial class main : MonoBehaviour
 			}
 			else
 			{
-				setGlobalState(1, string.Empty);
+				setGlobalState(NormalState, string.Empty);
 			}
 		}
 		else if (curRenderClassList.Count > 0)
@@ -512,7 +512,7 @@ public partial class main : MonoBehaviour
 				// A null result means nothing left in the queue can be shown, so the whole queue
 				// is dropped.
 				FindObjMgr.getConstant().MatchManager.GetComponent<MatchManager>().curRenderClassList.Clear();
-				setGlobalState(1, "curUsedItemClss == null");
+				setGlobalState(NormalState, "curUsedItemClss == null");
 				return;
 			}
 			canusedItemClss.usedItem.GetComponent<cloth_attribute>().resetdata();
@@ -540,7 +540,7 @@ public partial class main : MonoBehaviour
 		}
 		else
 		{
-			setGlobalState(1, string.Empty);
+			setGlobalState(NormalState, string.Empty);
 		}
 		// Every shown garment ends up with a MeshCollider.
 		if (clothwww != null && clothwww.GetComponent<MeshCollider>() == null)
@@ -569,7 +569,7 @@ public partial class main : MonoBehaviour
 		if (canusedItemClss == null)
 		{
 			FindObjMgr.getConstant().MatchManager.GetComponent<MatchManager>().curRenderClassList.Clear();
-			setGlobalState(1, "DoubleRenderLogic");
+			setGlobalState(NormalState, "DoubleRenderLogic");
 		}
 		else if (JudgeBasketRenderState(canusedItemClss.usedItem) == 0)
 		{

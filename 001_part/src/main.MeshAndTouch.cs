@@ -649,7 +649,7 @@ public partial class main : MonoBehaviour {
             GlobalData.G_curCoat = string.Empty;
         }
 
-        setGlobalState(2, string.Empty);
+        setGlobalState(LoadObjState, string.Empty);
         IsCreateclothW = false;
         IsCreateclothK = false;
         IsCreateclothC = false;
@@ -899,8 +899,8 @@ public partial class main : MonoBehaviour {
         }
 
         // Holding is only checked in main state 3 with GlobalState 1.
-        if (!(curMainState == 3) ||
-            !(GlobalState == 1))
+        if (!(curMainState == HomeState) ||
+            !(GlobalState == NormalState))
         {
             return;
         }
@@ -1051,7 +1051,7 @@ public partial class main : MonoBehaviour {
     {
         if (Input.touchCount > 1)
         {
-            if (curMainState != 3 && curMainState != 6)
+            if (curMainState != HomeState && curMainState != MatchState)
             {
                 return;
             }
@@ -1073,7 +1073,7 @@ public partial class main : MonoBehaviour {
                 if (offset > 0)//第一种方式放大缩小控制摄像头
                 {
                     //第二种方式放大缩小控制摄像头
-                    if (curMainState == 6)
+                    if (curMainState == MatchState)
                     {
                         if (ModelCamera.GetComponent<SmoothFollow_torneno>().distance - offset > 1.5f)
                         {

@@ -144,7 +144,7 @@ public partial class main : MonoBehaviour
 		if (curMatchManager.curRenderClassList.Count > 0)
 		{
 			DestroyAllDress();
-			setGlobalState(4, "Home_OnClick");
+			setGlobalState(DoubleRenderState, "Home_OnClick");
 		}
 	}
 
@@ -458,7 +458,7 @@ public partial class main : MonoBehaviour
 		once = true;
 		onceA = true;
 		RefreshColletShow();
-		setGlobalState(3, "DownObjSuccess");
+		setGlobalState(DressState, "DownObjSuccess");
 	}
 
 	/// <summary>
@@ -484,7 +484,7 @@ public partial class main : MonoBehaviour
 		GlobalData.renderisDone = false;
 		FindObjMgr.getConstant().ShowToastPanel("加载失败，请重试！", new Vector3(0f, -300f, 0f));
 		DestroyAllDress();
-		setGlobalState(1, "DownObjFail");
+		setGlobalState(NormalState, "DownObjFail");
 	}
 
 	/// <summary>
@@ -500,7 +500,7 @@ public partial class main : MonoBehaviour
 		}
 		PhpElravexApi.getInstance().ErrorRecord(PhpElravexApi.getInstance().getJson_ErrorRecord(info));
 		DestroyAllDress();
-		setGlobalState(1, "StartErrorThread");
+		setGlobalState(NormalState, "StartErrorThread");
 	}
 
 	/// <summary>

@@ -398,7 +398,7 @@ public partial class main : MonoBehaviour
 		}
 		// Only the home screen dims the worn clothes to 210 of 255 in AR. DestroyARScene sets them
 		// back to full 255 only if the screen is still home.
-		if (curMainState == 3)
+		if (curMainState == HomeState)
 		{
 			Color color = myTools.getColor255To1(new Color(210f, 210f, 210f, 255f));
 			if (clothwww != null)
@@ -437,7 +437,7 @@ public partial class main : MonoBehaviour
 				{
 					maskRoot.GetComponent<maskLookAt>().ARBack();
 				}
-				if (curMainState == 3)
+				if (curMainState == HomeState)
 				{
 					if (clothwww != null)
 					{
@@ -630,23 +630,23 @@ public partial class main : MonoBehaviour
 	{
 		// curMainState is still 0 on the first call, so no exit handler runs. preMainState is then
 		// forced to -1 over the 0 that setMainState stored.
-		setMainState(6);
+		setMainState(MatchState);
 		preMainState = -1;
-		setGlobalState(1, string.Empty);
+		setGlobalState(NormalState, string.Empty);
 		initListener();
 		State1 = true;
 		// -1 matches neither SexFemale (0) nor SexMale (1), so the first setModelSex call always
 		// sees a different sex.
 		curSex = -1;
-		int sex = 0;
+		int sex = SexFemale;
 		if (PlayerPrefs.HasKey("sexhistory"))
 		{
 			sex = PlayerPrefs.GetInt("sexhistory");
 			// A stored value other than 0 or 1 falls back to female, so SexnameStr and the per-sex
 			// arrays are never indexed out of range.
-			if (sex != 0 && sex != 1)
+			if (sex != SexFemale && sex != SexMale)
 			{
-				sex = 0;
+				sex = SexFemale;
 			}
 		}
 		setModelSex(sex);
@@ -718,22 +718,22 @@ public partial class main : MonoBehaviour
 		}
 		switch (curMainState)
 		{
-		case 2:
+		case BodyState:
 			exit_BodyState();
 			break;
-		case 3:
+		case HomeState:
 			exit_HomeState();
 			break;
-		case 4:
+		case ClothState:
 			exit_ClothState(ResetMenu: true, msg);
 			break;
-		case 5:
+		case ColloctState:
 			exit_ColloctState();
 			break;
-		case 6:
+		case MatchState:
 			exit_MatchState(newstate);
 			break;
-		case 7:
+		case SetState:
 			exit_SetState();
 			break;
 		}
@@ -743,22 +743,22 @@ public partial class main : MonoBehaviour
 		G_curMainState = curMainState;
 		switch (newstate)
 		{
-		case 2:
+		case BodyState:
 			init_BodyState();
 			break;
-		case 3:
+		case HomeState:
 			init_HomeState(msg);
 			break;
-		case 4:
+		case ClothState:
 			init_ClothState();
 			break;
-		case 5:
+		case ColloctState:
 			init_ColloctState();
 			break;
-		case 6:
+		case MatchState:
 			init_MatchState();
 			break;
-		case 7:
+		case SetState:
 			init_SetState();
 			break;
 		}
@@ -767,7 +767,7 @@ public partial class main : MonoBehaviour
 
 	public void setSetState()
 	{
-		setMainState(7);
+		setMainState(SetState);
 	}
 
 	private void init_SexState()
@@ -776,14 +776,14 @@ public partial class main : MonoBehaviour
 		// button sprite is picked from curSex as it stands after the call.
 		switch (curSex)
 		{
-		case 0:
-			setModelSex(1);
+		case SexFemale:
+			setModelSex(SexMale);
 			break;
-		case 1:
-			setModelSex(0);
+		case SexMale:
+			setModelSex(SexFemale);
 			break;
 		}
-		setMainBtnBg(SetSexBtn, (curSex == 0) ? "female3" : "male3");
+		setMainBtnBg(SetSexBtn, (curSex == SexFemale) ? "female3" : "male3");
 	}
 
 	private void exit_SexState()
