@@ -558,7 +558,7 @@ public partial class main : MonoBehaviour
 		}
 	}
 
-	private static string GetIP2()
+	private static string GetPublicIP()
 	{
 		string ip = string.Empty;
 		try
@@ -580,7 +580,7 @@ public partial class main : MonoBehaviour
 		}
 	}
 
-	private IEnumerator debugaa()
+	private IEnumerator waitFiveSeconds()
 	{
 		yield return new WaitForSeconds(5f);
 	}
