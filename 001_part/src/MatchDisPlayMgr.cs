@@ -207,24 +207,24 @@ public class MatchDisPlayMgr : MonoBehaviour, IMatchMgrInterface
         for (; i < tempmatchDataList.Count; i++)
         {
             matchItemData _matchItemData = tempmatchDataList[i];
-            GameObject gameObject = Instantiate(matchItemprefab);
-            gameObject.transform.parent = cardRoot;
-            gameObject.name = _matchItemData.match_ids;
+            GameObject card = Instantiate(matchItemprefab);
+            card.transform.parent = cardRoot;
+            card.name = _matchItemData.match_ids;
             // Cards use scale 2.1 and tiles use scale 1. resetPos reapplies these when switching.
-            gameObject.transform.localScale = new Vector3(2.1f, 2.1f, 2.1f);
+            card.transform.localScale = new Vector3(2.1f, 2.1f, 2.1f);
             // Cards are 760 units apart on local x, so item 3 sits at 2280. delayCenterOnTarget
             // relies on this spacing.
-            gameObject.transform.localPosition = new Vector3(760 * i, 0f, 0f);
-            gameObject.GetComponent<matchItemSelf>().toInit2021(_matchItemData, i, MatchMgr.MatchShowStyle.CARD, this);
-            gameObject.GetComponent<matchItemSelf>().uIScrollView_card = cardScrollView;
+            card.transform.localPosition = new Vector3(760 * i, 0f, 0f);
+            card.GetComponent<matchItemSelf>().toInit2021(_matchItemData, i, MatchMgr.MatchShowStyle.CARD, this);
+            card.GetComponent<matchItemSelf>().uIScrollView_card = cardScrollView;
             if (i > 0)
             {
                 // Linking to the previous card reads matchItemList[i - 1], so the list must hold
                 // only this call's cards in order. Callers run clearcardRoot first, which empties
                 // it.
-                matchItemList[i - 1].GetComponent<matchItemSelf>().setNextmatchItemSelf(gameObject.GetComponent<matchItemSelf>());
+                matchItemList[i - 1].GetComponent<matchItemSelf>().setNextmatchItemSelf(card.GetComponent<matchItemSelf>());
             }
-            matchItemList.Add(gameObject);
+            matchItemList.Add(card);
         }
     }
 
@@ -232,34 +232,34 @@ public class MatchDisPlayMgr : MonoBehaviour, IMatchMgrInterface
     {
         for (int i = 0; i < matchItemList.Count; i++)
         {
-            GameObject gameObject = matchItemList[i];
+            GameObject matchItem = matchItemList[i];
             if (_style == MatchMgr.MatchShowStyle.CARD)
             {
-                gameObject.GetComponent<matchItemSelf>().setShowStyle(_style);
+                matchItem.GetComponent<matchItemSelf>().setShowStyle(_style);
                 _UICenterOnChild.onFinished = OnCenterFinish;
-                gameObject.transform.parent = cardRoot;
-                gameObject.transform.localScale = new Vector3(2.1f, 2.1f, 2.1f);
-                gameObject.transform.localPosition = new Vector3(760 * i, 0f, 0f);
+                matchItem.transform.parent = cardRoot;
+                matchItem.transform.localScale = new Vector3(2.1f, 2.1f, 2.1f);
+                matchItem.transform.localPosition = new Vector3(760 * i, 0f, 0f);
             }
             else
             {
-                gameObject.GetComponent<matchItemSelf>().setShowStyle(_style);
+                matchItem.GetComponent<matchItemSelf>().setShowStyle(_style);
                 _UICenterOnChild.onFinished = null;
-                gameObject.transform.parent = tileRoot;
+                matchItem.transform.parent = tileRoot;
                 // The tile grid has two columns. Item 5 falls in row 2 (y = -1000) and column 1 (x
                 // = 180).
-                int num = i / 2;
-                int num2 = i % 2;
-                gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameObject.transform.localPosition = new Vector3((num2 == 0) ? (-180) : 180, 0 - num * Dis_H, 0f);
+                int row = i / 2;
+                int col = i % 2;
+                matchItem.transform.localScale = new Vector3(1f, 1f, 1f);
+                matchItem.transform.localPosition = new Vector3((col == 0) ? (-180) : 180, 0 - row * Dis_H, 0f);
             }
         }
         if (_style == MatchMgr.MatchShowStyle.TILE)
         {
             // The end marker sits on the last tile row. With 5 items it is (5-1)/2 = row 2, at y =
             // -1000. With no items, -1/2 truncates to 0 in C#, so it sits at y = 0.
-            int num3 = (matchItemList.Count - 1) / 2;
-            endSprite.transform.localPosition = new Vector3(0f, 0 - num3 * Dis_H, 0f);
+            int lastRow = (matchItemList.Count - 1) / 2;
+            endSprite.transform.localPosition = new Vector3(0f, 0 - lastRow * Dis_H, 0f);
         }
         closeAllModelShow();
         FindObjMgr.getConstantMgr().setMatchCameraActive(false);
@@ -267,17 +267,17 @@ public class MatchDisPlayMgr : MonoBehaviour, IMatchMgrInterface
 
     public void closeAllModelShow()
     {
-        Transform transform = cardRoot;
+        Transform root = cardRoot;
         // This acts on the root that is currently visible. Callers set the container's active
         // state before resetPos, so it matches the root the items were just moved to.
         if (tileVertical.activeSelf)
         {
-            transform = tileRoot;
+            root = tileRoot;
         }
-        foreach (Transform item in transform)
+        foreach (Transform item in root)
         {
-            matchItemSelf component = item.GetComponent<matchItemSelf>();
-            component.backIcon();
+            matchItemSelf itemSelf = item.GetComponent<matchItemSelf>();
+            itemSelf.backIcon();
         }
         if (_matchItemSelf != null)
         {

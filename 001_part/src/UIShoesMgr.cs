@@ -161,13 +161,13 @@ public class UIShoesMgr : MonoBehaviour {
         for (int i = 0; i < _shoesItemDataList.Count; i++)
         {
             // Same two-row grid as the heads.
-            int id1 = i / 2;
-            int id2 = i % 2;
+            int col = i / 2;
+            int row = i % 2;
             GameObject uiobj = Instantiate(uishoesprefab) as GameObject;
             uiobj.name = i.ToString();
             uiobj.transform.parent = Root;
             uiobj.transform.localScale = new Vector3(1f, 1f, 1f);
-            uiobj.transform.localPosition = new Vector3(id1 * 170, -90 - id2 * 170, 0);
+            uiobj.transform.localPosition = new Vector3(col * 170, -90 - row * 170, 0);
             uiobj.GetComponent<uishoesItemSelf>().toInit2021(_shoesItemDataList[i], i, this);
 
             uishoesItemList.Add(uiobj);
