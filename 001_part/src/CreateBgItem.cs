@@ -57,14 +57,14 @@ public class CreateBgItem : MonoBehaviour {
 
         for (int i = 0; i < BgTexture.Length; i++)
         {
-            var clonetrans = GameObject.Instantiate(BgitemPref) as GameObject;
-            clonetrans.transform.parent = Root;
-            clonetrans.transform.localPosition = new Vector3(160 * i, 40, 0);
-            clonetrans.transform.localScale = new Vector3(1,1,1);
-            clonetrans.GetComponent<BgItemonClick>().index = i;
+            var bgItem = GameObject.Instantiate(BgitemPref) as GameObject;
+            bgItem.transform.parent = Root;
+            bgItem.transform.localPosition = new Vector3(160 * i, 40, 0);
+            bgItem.transform.localScale = new Vector3(1,1,1);
+            bgItem.GetComponent<BgItemonClick>().index = i;
             // Textures load from Resources as BG/BG1, BG/BG2 and so on; BgTexture only sets how
             // many are made, spaced 160 apart.
-            clonetrans.GetComponent<BgItemonClick>().curUITexture.mainTexture = Resources.Load("BG/BG"+(i+1)) as Texture;
+            bgItem.GetComponent<BgItemonClick>().curUITexture.mainTexture = Resources.Load("BG/BG"+(i+1)) as Texture;
         }
     }
     public void ClearBGitem()
@@ -73,8 +73,8 @@ public class CreateBgItem : MonoBehaviour {
         // indices.
         for (int i =Root.childCount-1; i >=0 ; i--)
         {
-                GameObject obj = Root.GetChild(i).gameObject;
-                Object.DestroyImmediate(obj);
+                GameObject child = Root.GetChild(i).gameObject;
+                Object.DestroyImmediate(child);
               
         }
         // Frees the background textures that the destroyed items no longer reference.

@@ -311,9 +311,9 @@ public class FittingMgr : MonoBehaviour
             string mapname = getMapName(_fitInfo);
             string localPath = ConstantMgr.getLocalTempFoldPath() + "clothes/" + _goodsItemData.getAssetVersion() + _goodsItemData.itemno + "_map_" + mapname;
             string url = ConstantMgr.url_assets + "clothes/" + _goodsItemData.itemno + "/map/" + mapname;
-            mapDownLoad.toStartLoadTex(this, localPath, url, (UnityDownLoad.LoadStateType result2, Texture2D mapTex) =>
+            mapDownLoad.toStartLoadTex(this, localPath, url, (UnityDownLoad.LoadStateType mapResult, Texture2D mapTex) =>
             {
-                if (result2 != UnityDownLoad.LoadStateType.LoadSuccess)
+                if (mapResult != UnityDownLoad.LoadStateType.LoadSuccess)
                 {
                     fitFail("试穿失败，请重试！");
                     return;

@@ -97,10 +97,10 @@ public class SetBodyDataMgr : MonoBehaviour
     {
         // One key per sex, so each sex keeps its own presets. A missing key reads as empty and the
         // sex has no presets yet.
-        string key = PlayerPrefs.GetString("bodyjsondata" + GlobalData.SEX);
-        if (key != null && key != string.Empty)
+        string jsonText = PlayerPrefs.GetString("bodyjsondata" + GlobalData.SEX);
+        if (jsonText != null && jsonText != string.Empty)
         {
-            bodysaveItemAll _json = JsonUtility.FromJson<bodysaveItemAll>(key);
+            bodysaveItemAll _json = JsonUtility.FromJson<bodysaveItemAll>(jsonText);
             bodysaveItemList = _json.bodydata;
         }
         else
@@ -155,8 +155,8 @@ public class SetBodyDataMgr : MonoBehaviour
         if (bodysaveItemList.Count > 0)
         {
             bodysaveItemAll _json = new bodysaveItemAll(GlobalData.SEX, bodysaveItemList);
-            string key = JsonUtility.ToJson(_json);
-            PlayerPrefs.SetString("bodyjsondata" + GlobalData.SEX, key);
+            string jsonText = JsonUtility.ToJson(_json);
+            PlayerPrefs.SetString("bodyjsondata" + GlobalData.SEX, jsonText);
         }
     }
 
