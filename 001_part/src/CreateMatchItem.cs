@@ -333,7 +333,7 @@ public class CreateMatchItem : MonoBehaviour
 			setloadAllBtnLocalPos(new Vector3(180f, ((curColnum != 3) ? 0 : 60) - (float)lastRow * (float)Dis_H * scale - 10f - (float)Dis_H, 0f), sexindex);
 		}
 
-		if ((UnityEngine.Object)end11 != (UnityEngine.Object)null)
+		if (end11 != null)
 		{
 			setend11LocalPos(new Vector3(100f, ((curColnum != 3) ? 0 : 60) - (float)lastRow * (float)Dis_H * scale - 120f - (float)Dis_H + endYasjust, 0f), sexindex);
 		}
@@ -378,7 +378,7 @@ public class CreateMatchItem : MonoBehaviour
 		{
 			LoadAllBtn.transform.localPosition = new Vector3(180f, ((curColnum != 3) ? 0 : 60) - (float)lastRow * (float)Dis_H * scale - 10f - (float)Dis_H, 0f);
 		}
-		if ((UnityEngine.Object)end11 != (UnityEngine.Object)null)
+		if (end11 != null)
 		{
 			end11.transform.localPosition = new Vector3(100f, ((curColnum != 3) ? 0 : 60) - (float)lastRow * (float)Dis_H * scale - 120f - (float)Dis_H + endYasjust, 0f);
 		}
@@ -446,7 +446,7 @@ public class CreateMatchItem : MonoBehaviour
 				{
 					color = attribute.buycolor[i];
 				}
-				if ((UnityEngine.Object)cloth != (UnityEngine.Object)null)
+				if (cloth != null)
 				{
 					UsedItemClss usedItem = new UsedItemClss(cloth, color);
 					attribute.UsedItemClssList.Add(usedItem);
@@ -474,7 +474,7 @@ public class CreateMatchItem : MonoBehaviour
 					// The first time through, end11 is still null, so setShowLoadAll skips the end
 					// marker and it is created and placed just below.
 					setShowLoadAll(sexIndex);
-					if ((UnityEngine.Object)end11 == (UnityEngine.Object)null)
+					if (end11 == null)
 					{
 						end11 = UnityEngine.Object.Instantiate(matchItemPref_end);
 						end11.transform.parent = ItemRootTrans[sexIndex].parent;
@@ -830,7 +830,7 @@ public class CreateMatchItem : MonoBehaviour
 	{
 		MatchMoveActiveListToFreelist();
 		HideMatchItemBySex();
-		SetMatchType(3, true);
+		SetMatchType(G_SearchmatchFlag.matchSearch, true);
 	}
 
 	public void ToMatchLink()
@@ -838,28 +838,28 @@ public class CreateMatchItem : MonoBehaviour
 
 		MatchMoveActiveListToFreelist();
 		HideMatchItemBySex();
-		SetMatchType(2, true);
+		SetMatchType(G_SearchmatchFlag.matchLink, true);
 	}
 
 	public void toSetMatch(bool isresetScroll = false)
 	{
 		MatchMoveActiveListToFreelist();
 		HideMatchItemBySex();
-		SetMatchType(1, isresetScroll);
+		SetMatchType(G_SearchmatchFlag.matchCollect, isresetScroll);
 		base.gameObject.SetActive(true);
 
 	}
 
 	public void setMatchBack()
 	{
-		SetMatchType(0);
+		SetMatchType(G_SearchmatchFlag.match);
 		base.gameObject.SetActive(false);
 	}
 
 	private void matchcolbtn_OnClick()
 	{
 		// Column switching is ignored in the search view.
-		if (matchType == 3)
+		if (matchType == G_SearchmatchFlag.matchSearch)
 		{
 			return;
 		}
