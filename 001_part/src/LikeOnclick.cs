@@ -97,9 +97,9 @@ public class LikeOnclick : MonoBehaviour {
              DuiHao.SetActive(false);
              // On main state 7 the outfit list is rebuilt with SetMatchType(1, true) after a
              // removal.
-             if (FindObjMgr.getMain().curMainState == 7)
+             if (FindObjMgr.getMain().curMainState == main.SetState)
             {
-                FindObjMgr.getMain().MatchPanel.GetComponent<CreateMatchItem>().SetMatchType(1,true);
+                FindObjMgr.getMain().MatchPanel.GetComponent<CreateMatchItem>().SetMatchType(CreateMatchItem.G_SearchmatchFlag.matchCollect,true);
             }
              FindObjMgr.getConstant().ShowToastPanel("已取消收藏！", new Vector3(-0f, -300f, 0f));
          }

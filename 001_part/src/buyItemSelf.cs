@@ -170,7 +170,7 @@ public class buyItemSelf : MonoBehaviour
         }
         string _pos = "match_buy";
         // curMainState 1 marks the purchase as "fit_buy". Every other state reports "match_buy".
-        if (FindObjMgr.getMainMgr().curMainState == 1)
+        if (FindObjMgr.getMainMgr().curMainState == mainMgr.FittingState)
         {
             _pos = "fit_buy";
         }
