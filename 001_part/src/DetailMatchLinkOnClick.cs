@@ -20,7 +20,7 @@ public class DetailMatchLinkOnClick : MonoBehaviour
         string ClothName = DetailItem.GetComponent<cloth_attribute>().clothName;
         if (FindObjMgr.getConstant().MatchManager.GetComponent<MatchManager>().setMatchLink(ClothName))
         {
-            FindObjMgr.getMain().curMainState = 6;
+            FindObjMgr.getMain().curMainState = main.MatchState;
             FindObjMgr.getConstant().DetailPanel.SetActive(false);               //set DetailPanel false
             FindObjMgr.getConstant().ClothItemPanel.SetActive(false);            //set ClothItemPanel false
             FindObjMgr.getConstant().ClothPanel.SetActive(false);                //set ClothPanel false

@@ -104,8 +104,8 @@ public class MatchLinkManager : MonoBehaviour
 				FindObjMgr.getConstant ().DetailPanel.SetActive (true);
 				FindObjMgr.getConstant ().ClothItemPanel.SetActive (true);
 				FindObjMgr.getConstant ().ClothPanel.SetActive (true);
-				FindObjMgr.getMain ().curMainState = 4;
-				FindObjMgr.getMain ().exit_MatchState (4);
+				FindObjMgr.getMain ().curMainState = main.ClothState;
+				FindObjMgr.getMain ().exit_MatchState (main.ClothState);
 				break;
 			}
 
