@@ -195,8 +195,8 @@ public class cloth_attribute : MonoBehaviour
 		}
 		if(Global.ClothAltasAll[AtlasIndex].clothAtlas != null)
 		{
-			UIAtlas temp = Global.ClothAltasAll[AtlasIndex].clothAtlas;
-			BetterList<string> templist = temp.GetListOfSprites();
+			UIAtlas atlas = Global.ClothAltasAll[AtlasIndex].clothAtlas;
+			BetterList<string> templist = atlas.GetListOfSprites();
 			// Colour ids index straight into the atlas sprite list, so colorArr must follow the
 			// atlas sprite order.
 			int colorid = getColorID(colorvalue);
@@ -208,8 +208,8 @@ public class cloth_attribute : MonoBehaviour
             
 			if(GetComponent<UIButton>() != null)
 			{
-                UIButton iconsprite = GetComponent<UIButton>();
-				iconsprite.normalSprite = templist[colorid];
+                UIButton iconbutton = GetComponent<UIButton>();
+				iconbutton.normalSprite = templist[colorid];
 			}
 		}
 	}
@@ -272,13 +272,13 @@ public class cloth_attribute : MonoBehaviour
             }
             else if (Sex == "male")
             {
-                for (int i2 = 1; i2 < Global.G_menu_name[1].Count - 1; i2++)
+                for (int i = 1; i < Global.G_menu_name[1].Count - 1; i++)
                 {
-                    for (int j2 = 0; j2 < tags.Length; j2++)
+                    for (int j = 0; j < tags.Length; j++)
                     {
-                        if (tags[j2] == Global.G_menu_id[1][i2].ToString())
+                        if (tags[j] == Global.G_menu_id[1][i].ToString())
                         {
-                            ret = i2;
+                            ret = i;
                             return ret;
                         }
                     }
@@ -458,9 +458,9 @@ public class cloth_attribute : MonoBehaviour
             string[] temparr = new string[templist.Length * 2];
             for (int i = 0; i < templist.Length; i++)
             {
-                string[] tempiiii = templist[i].Split(new char[1] { ':' });
-                temparr[i * 2] = tempiiii[0];
-                temparr[i * 2 + 1] = tempiiii[1];
+                string[] keyValue = templist[i].Split(new char[1] { ':' });
+                temparr[i * 2] = keyValue[0];
+                temparr[i * 2 + 1] = keyValue[1];
             }
             return temparr;
         }
@@ -496,8 +496,8 @@ public class cloth_attribute : MonoBehaviour
 
     public bool getUpdateAssetVale()
     {
-        string huixin = getLodicArrValue(updateArr, "updateasset");
-        if (huixin == "true")
+        string updateasset = getLodicArrValue(updateArr, "updateasset");
+        if (updateasset == "true")
         {
             return true;
         }
@@ -506,10 +506,10 @@ public class cloth_attribute : MonoBehaviour
 
     public string getAssetVersion()
     {
-        string temp = getLodicArrValue(updateArr, "assetversion");
-        if (temp != "null")
+        string assetversion = getLodicArrValue(updateArr, "assetversion");
+        if (assetversion != "null")
         {
-            return temp;
+            return assetversion;
         }
         // "A0" is used when no asset version is recorded.
         return "A0";
@@ -517,8 +517,8 @@ public class cloth_attribute : MonoBehaviour
 
     public bool getHideFlag()
     {
-        string huixin = getLodicArrValue(logicidArr, "typeflag");
-        if (huixin == "true")
+        string typeflag = getLodicArrValue(logicidArr, "typeflag");
+        if (typeflag == "true")
         {
             return true;
         }
@@ -568,18 +568,18 @@ public class cloth_attribute : MonoBehaviour
 		// it is rewritten by getRealfirstchar, e.g. "A12345" becomes getRealfirstchar("A") +
 		// "12345_B". In the big-size case the w/m stripping is replaced. An empty clothName
 		// throws.
-		string td = clothName.Substring(0,1);
+		string firstchar = clothName.Substring(0,1);
         string tempfile = clothName;
 		tempfile = tempfile.Replace("w",string.Empty);
 		tempfile = tempfile.Replace("m",string.Empty);
-		if(IsBigSize(td))
+		if(IsBigSize(firstchar))
 		{
-			string aftertd = clothName.Substring(1,clothName.Length - 1);
+			string afterfirst = clothName.Substring(1,clothName.Length - 1);
 			if(clothName.Length>6)
 			{
-				tempfile = aftertd+"_B";
+				tempfile = afterfirst+"_B";
 			}else{
-				tempfile = myTools.getRealfirstchar(td) + aftertd +"_B";
+				tempfile = myTools.getRealfirstchar(firstchar) + afterfirst +"_B";
 			}
 		}
         string md5Str =UserInfo.getJson_GoodsInfo(tempfile);
@@ -597,13 +597,13 @@ public class cloth_attribute : MonoBehaviour
                 IsHaveUpdateGoodsInfo = false;
                 return;
             }
-            DeGoodsInfo temp = JsonUtility.FromJson<DeGoodsInfo>(goodsInfoString);
-            string backcode = temp.code;
+            DeGoodsInfo goodsInfo = JsonUtility.FromJson<DeGoodsInfo>(goodsInfoString);
+            string backcode = goodsInfo.code;
             if (backcode == "1")
             {
-                string sortString = temp.approve_status;
-                string pricestring = temp.price;
-                string urlstring = temp.url;
+                string sortString = goodsInfo.approve_status;
+                string pricestring = goodsInfo.price;
+                string urlstring = goodsInfo.url;
                 urlstring = urlstring.Replace("OLD_AFFILIATE_PID", "AFFILIATE_PID");
                 if (pricestring != string.Empty && pricestring != "null")
                 {
@@ -635,7 +635,7 @@ public class cloth_attribute : MonoBehaviour
                         }
                     }
                 }
-                string wordstring = temp.word;
+                string wordstring = goodsInfo.word;
                 // Marks are replaced only when the reply carries words. Otherwise the previous
                 // marks stay.
                 if (wordstring != string.Empty)
@@ -668,7 +668,7 @@ public class cloth_attribute : MonoBehaviour
 
             else if (backcode == "0")
             {
-                string msgData = temp.msg;
+                string msgData = goodsInfo.msg;
             }
         }
         catch (Exception e)
