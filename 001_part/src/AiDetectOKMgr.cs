@@ -351,17 +351,17 @@ public class AiDetectOKMgr : MonoBehaviour {
 
 		// This undoes the display offset from getShowShoulder, so the stored shoulder carries no
 		// +6.
-		float tmpshoulder = tmpShoulder;
+		float storedShoulder = tmpShoulder;
 		if (GlobalData.SEX == 1)
-			tmpshoulder = tmpShoulder - 6;
+			storedShoulder = tmpShoulder - 6;
 		// The body is applied, dresses are rebuilt and data is uploaded only when some value
 		// differs from the snapshot taken in toShow. The comparison is on exact floats, so any
 		// change counts.
-		if (judgeBodyChange(tmpHeight, tmpWeight, tmpshoulder, tmpBreast, tmpCup, tmpAbdoment, tmpHip, tmpLeg))
+		if (judgeBodyChange(tmpHeight, tmpWeight, storedShoulder, tmpBreast, tmpCup, tmpAbdoment, tmpHip, tmpLeg))
 		{
 			PhpElravexApi.getInstance().BodyRecord();
 			Debug.LogError("hip:" + tmpHip);
-			BodyUIManager.getInstance().setBodyInfo_new(GlobalData.SEX, tmpHeight,tmpWeight,tmpshoulder,tmpBreast,tmpCup,tmpAbdoment, tmpHip, tmpLeg);
+			BodyUIManager.getInstance().setBodyInfo_new(GlobalData.SEX, tmpHeight,tmpWeight,storedShoulder,tmpBreast,tmpCup,tmpAbdoment, tmpHip, tmpLeg);
 			BodyUIManager.getInstance().UpdateSliderData(GlobalData.SEX);
 			FindObjMgr.getConstantMgr()._fittingMgr.BodyChang_DestroyAllDress(true);
 			Debug.Log("GlobalData.hip:" + GlobalData.hip);

@@ -120,8 +120,8 @@ public class ClothItemClick : MonoBehaviour {
         // empty second argument.
         if (attr != null)
         {
-            string url = PhpElravexApi.getInstance().getJson_ClothScan(attr.clothName, string.Empty);
-            PhpElravexApi.getInstance().ClothScan(url);
+            string scanJson = PhpElravexApi.getInstance().getJson_ClothScan(attr.clothName, string.Empty);
+            PhpElravexApi.getInstance().ClothScan(scanJson);
         }
 
     }

@@ -164,8 +164,8 @@ public class GoodsTypeMgr : MonoBehaviour {
         string curPath = myTools.getFileProtocol() + localpath;
         curPath = localpath;
         string localpath_p = Application.persistentDataPath + "/" + filename + ".json";
-        System.IO.FileInfo t = new System.IO.FileInfo(localpath_p);
-        if (t.Exists)
+        System.IO.FileInfo savedFile = new System.IO.FileInfo(localpath_p);
+        if (savedFile.Exists)
         {
             curPath = myTools.getFileProtocol() + localpath_p;
         }
@@ -193,10 +193,10 @@ public class GoodsTypeMgr : MonoBehaviour {
 
                 // The "全部" groups are built before insertion so they are not merged into
                 // themselves. Each parse gives new lists, so one "全部" is added per parse.
-                largeClass large1 = getlargeClassAll(curTypeCate.male);
-                largeClass large2 = getlargeClassAll(curTypeCate.female);
-                curTypeCate.female.Insert(0, large2);
-                curTypeCate.male.Insert(0, large1);
+                largeClass maleAll = getlargeClassAll(curTypeCate.male);
+                largeClass femaleAll = getlargeClassAll(curTypeCate.female);
+                curTypeCate.female.Insert(0, femaleAll);
+                curTypeCate.male.Insert(0, maleAll);
                 generateLargeClass(FittingMgr.sexStr);
             }
             catch (Exception e)
@@ -239,10 +239,10 @@ public class GoodsTypeMgr : MonoBehaviour {
                         if (curTypeCate == null || _TypeCate.version != curTypeCate.version)
                         {
                             curTypeCate = _TypeCate;
-                            largeClass large1 = getlargeClassAll(curTypeCate.male);
-                            largeClass large2 = getlargeClassAll(curTypeCate.female);
-                            curTypeCate.female.Insert(0, large2);
-                            curTypeCate.male.Insert(0, large1);
+                            largeClass maleAll = getlargeClassAll(curTypeCate.male);
+                            largeClass femaleAll = getlargeClassAll(curTypeCate.female);
+                            curTypeCate.female.Insert(0, femaleAll);
+                            curTypeCate.male.Insert(0, maleAll);
                             generateLargeClass(FittingMgr.sexStr);
                         }
                     }

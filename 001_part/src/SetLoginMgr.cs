@@ -102,11 +102,11 @@ public class SetLoginMgr : MonoBehaviour
         string mobilestr = mobileInput.value;
         if (mobilestr.ToCharArray().Length == 13)
         {
-            string tstr = mobilestr.Substring(0, 2);
-            if (tstr == "86")
+            string prefix = mobilestr.Substring(0, 2);
+            if (prefix == "86")
             {
-                string tstr2 = mobilestr.Substring(2, 11);
-                mobileInput.value = tstr2;
+                string localNumber = mobilestr.Substring(2, 11);
+                mobileInput.value = localNumber;
             }
         }
     }
@@ -116,11 +116,11 @@ public class SetLoginMgr : MonoBehaviour
         string msgcodestr = smsInput.value;
         if (msgcodestr.ToCharArray().Length == 13)
         {
-            string tstr = msgcodestr.Substring(0, 2);
-            if (tstr == "86")
+            string prefix = msgcodestr.Substring(0, 2);
+            if (prefix == "86")
             {
-                string tstr2 = msgcodestr.Substring(2, 11);
-                smsInput.value = tstr2;
+                string localNumber = msgcodestr.Substring(2, 11);
+                smsInput.value = localNumber;
             }
         }
     }

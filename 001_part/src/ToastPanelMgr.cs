@@ -28,12 +28,12 @@ public class ToastPanelMgr : MonoBehaviour {
         mainLabel.gameObject.SetActive(true);
         toastPosition = newpos;
         // Hosted on ConstantMgr, like ToastMgr.
-        MonoBehaviour monoBheaviourTester = FindObjMgr.getConstantMgr();
+        MonoBehaviour host = FindObjMgr.getConstantMgr();
         if (toastCoroutine != null)
         {
-            monoBheaviourTester.StopCoroutine(toastCoroutine);
+            host.StopCoroutine(toastCoroutine);
         }
-        toastCoroutine = monoBheaviourTester.StartCoroutine(StartShowToastPanel(showtext));
+        toastCoroutine = host.StartCoroutine(StartShowToastPanel(showtext));
     }
 
     //显示的文本

@@ -80,9 +80,9 @@ public class basketskuItemSelf : MonoBehaviour
             cc = ctrans.InverseTransformPoint(panelCenter);
             InverseTransPoint = (cp - cc);
 
-            float xx = Mathf.Abs(InverseTransPoint.x);
+            float distX = Mathf.Abs(InverseTransPoint.x);
 
-            float scalef = 0.9f + ((DisW - xx) / DisW) * 0.1f;
+            float scalef = 0.9f + ((DisW - distX) / DisW) * 0.1f;
             this.transform.localScale = new Vector3(scalef, scalef, scalef);
         }
         catch (Exception e)
