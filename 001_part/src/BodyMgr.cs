@@ -46,26 +46,26 @@ public class BodyMgr : MonoBehaviour
 	private void toInit(bool ishavecup)
 	{
 		clearbodyInputItems();
-		bodyItemData bodyItemData = new bodyItemData("\u8eab\u9ad8", "height", (int)GlobalData.G_Height, "CM");
-		bodyItemData bodyItemData2 = new bodyItemData("\u4f53\u91cd", "weight", (int)GlobalData.G_Weight, "KG");
-		bodyItemData bodyItemData3 = new bodyItemData("\u80a9\u5bbd", "shoulder", (int)GlobalData.getShowShoulder(), "CM");
-		bodyItemData bodyItemData4 = new bodyItemData("\u80f8\u56f4", "breast", (int)GlobalData.breast, "CM");
-		bodyItemData bodyItemData5 = new bodyItemData("\u7f69\u676f", "cup", GlobalData.cup, string.Empty, true);
-		bodyItemData bodyItemData6 = new bodyItemData("\u8170\u56f4", "abdoment", (int)GlobalData.abdomen, "CM");
-		bodyItemData bodyItemData7 = new bodyItemData("\u81c0\u56f4", "hip", (int)GlobalData.hip, "CM");
-		bodyItemData bodyItemData8 = new bodyItemData("\u817f\u957f", "leg", (int)GlobalData.leg, "CM");
-		bodyItemDataList.Add(bodyItemData);
-		bodyItemDataList.Add(bodyItemData2);
-		bodyItemDataList.Add(bodyItemData3);
-		bodyItemDataList.Add(bodyItemData4);
+		bodyItemData heightItem = new bodyItemData("\u8eab\u9ad8", "height", (int)GlobalData.G_Height, "CM");
+		bodyItemData weightItem = new bodyItemData("\u4f53\u91cd", "weight", (int)GlobalData.G_Weight, "KG");
+		bodyItemData shoulderItem = new bodyItemData("\u80a9\u5bbd", "shoulder", (int)GlobalData.getShowShoulder(), "CM");
+		bodyItemData breastItem = new bodyItemData("\u80f8\u56f4", "breast", (int)GlobalData.breast, "CM");
+		bodyItemData cupItem = new bodyItemData("\u7f69\u676f", "cup", GlobalData.cup, string.Empty, true);
+		bodyItemData abdomenItem = new bodyItemData("\u8170\u56f4", "abdoment", (int)GlobalData.abdomen, "CM");
+		bodyItemData hipItem = new bodyItemData("\u81c0\u56f4", "hip", (int)GlobalData.hip, "CM");
+		bodyItemData legItem = new bodyItemData("\u817f\u957f", "leg", (int)GlobalData.leg, "CM");
+		bodyItemDataList.Add(heightItem);
+		bodyItemDataList.Add(weightItem);
+		bodyItemDataList.Add(shoulderItem);
+		bodyItemDataList.Add(breastItem);
 		// The cup row exists only for female. Without it, okBtn_OnClick passes a cup value of 0.
 		if (ishavecup)
 		{
-			bodyItemDataList.Add(bodyItemData5);
+			bodyItemDataList.Add(cupItem);
 		}
-		bodyItemDataList.Add(bodyItemData6);
-		bodyItemDataList.Add(bodyItemData7);
-		bodyItemDataList.Add(bodyItemData8);
+		bodyItemDataList.Add(abdomenItem);
+		bodyItemDataList.Add(hipItem);
+		bodyItemDataList.Add(legItem);
 		generabodyInputItem(bodyItemDataList);
 	}
 
@@ -135,7 +135,7 @@ public class BodyMgr : MonoBehaviour
 	/// </summary>
 	private bool judgeBodyChange(float _height, float _weight, float _shoulder, float _breast, float _cup, float _abdomen, float _hip, float _leg)
 	{
-		float[] array = new float[10]
+		float[] curBodyData = new float[10]
 		{
 			_height,
 			_weight,
@@ -150,7 +150,7 @@ public class BodyMgr : MonoBehaviour
 		};
 		for (int i = 0; i < PreBodyData.Length; i++)
 		{
-			if (PreBodyData[i] != array[i])
+			if (PreBodyData[i] != curBodyData[i])
 			{
 				return true;
 			}
@@ -170,13 +170,13 @@ public class BodyMgr : MonoBehaviour
 		for (int i = 0; i < _bodyIttemDataList.Count; i++)
 		{
 			bodyItemData bodyItemData = _bodyIttemDataList[i];
-			GameObject gameObject = UnityEngine.Object.Instantiate(bodyInputItempref);
-			gameObject.transform.parent = Root;
+			GameObject inputItem = UnityEngine.Object.Instantiate(bodyInputItempref);
+			inputItem.transform.parent = Root;
 			// Rows stack 120 units downward, so the fourth row sits at y = -360.
-			gameObject.transform.localPosition = new Vector3(0f, 0f - (float)i * 120f, 0f);
-			gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-			gameObject.GetComponent<bodyInputItemSelf>().toInit(bodyItemData, BodyItemType.mainbody);
-			bodyInputItemList.Add(gameObject);
+			inputItem.transform.localPosition = new Vector3(0f, 0f - (float)i * 120f, 0f);
+			inputItem.transform.localScale = new Vector3(1f, 1f, 1f);
+			inputItem.GetComponent<bodyInputItemSelf>().toInit(bodyItemData, BodyItemType.mainbody);
+			bodyInputItemList.Add(inputItem);
 		}
 	}
 
@@ -184,8 +184,8 @@ public class BodyMgr : MonoBehaviour
 	{
 		for (int i = 0; i < bodyInputItemList.Count; i++)
 		{
-			bodyInputItemSelf component = bodyInputItemList[i].GetComponent<bodyInputItemSelf>();
-			component.updateLimit();
+			bodyInputItemSelf inputItem = bodyInputItemList[i].GetComponent<bodyInputItemSelf>();
+			inputItem.updateLimit();
 		}
 	}
 
@@ -193,8 +193,8 @@ public class BodyMgr : MonoBehaviour
 	{
 		for (int i = 0; i < bodyInputItemList.Count; i++)
 		{
-			bodyInputItemSelf component = bodyInputItemList[i].GetComponent<bodyInputItemSelf>();
-			component.updateDataFromGlobal();
+			bodyInputItemSelf inputItem = bodyInputItemList[i].GetComponent<bodyInputItemSelf>();
+			inputItem.updateDataFromGlobal();
 		}
 	}
 
@@ -203,63 +203,63 @@ public class BodyMgr : MonoBehaviour
 		// Closing first does not lose the values, because bodyItemDataList is cleared only by
 		// clearbodyInputItems.
 		toClose();
-		float num = 0f;
-		float num2 = 0f;
-		float num3 = 0f;
-		float num4 = 0f;
-		float num5 = 0f;
-		float num6 = 0f;
-		float num7 = 0f;
-		float num8 = 0f;
+		float height = 0f;
+		float weight = 0f;
+		float shownShoulder = 0f;
+		float breast = 0f;
+		float hip = 0f;
+		float abdomen = 0f;
+		float cup = 0f;
+		float leg = 0f;
 		for (int i = 0; i < bodyItemDataList.Count; i++)
 		{
 			bodyItemData bodyItemData = bodyItemDataList[i];
 			if (bodyItemData.name_en == "height")
 			{
-				num = bodyItemData.value;
+				height = bodyItemData.value;
 			}
 			else if (bodyItemData.name_en == "weight")
 			{
-				num2 = bodyItemData.value;
+				weight = bodyItemData.value;
 			}
 			else if (bodyItemData.name_en == "shoulder")
 			{
-				num3 = bodyItemData.value;
+				shownShoulder = bodyItemData.value;
 			}
 			else if (bodyItemData.name_en == "breast")
 			{
-				num4 = bodyItemData.value;
+				breast = bodyItemData.value;
 			}
 			else if (bodyItemData.name_en == "cup")
 			{
-				num7 = bodyItemData.value;
+				cup = bodyItemData.value;
 			}
 			else if (bodyItemData.name_en == "abdoment")
 			{
-				num6 = bodyItemData.value;
+				abdomen = bodyItemData.value;
 			}
 			else if (bodyItemData.name_en == "hip")
 			{
-				num5 = bodyItemData.value;
+				hip = bodyItemData.value;
 			}
 			else if (bodyItemData.name_en == "leg")
 			{
-				num8 = bodyItemData.value;
+				leg = bodyItemData.value;
 			}
 		}
 		// For SEX 1 the shown shoulder is reduced by 6 before comparing with the stored value: 46
 		// becomes 40.
-		float num9 = num3;
+		float shoulder = shownShoulder;
 		if (GlobalData.SEX == 1)
 		{
-			num9 -= 6f;
+			shoulder -= 6f;
 		}
-		if (judgeBodyChange(num, num2, num9, num4, num7, num6, num5, num8))
+		if (judgeBodyChange(height, weight, shoulder, breast, cup, abdomen, hip, leg))
 		{
 			// The record, reshape, worn-item removal and save all run only when a value changed.
 			PhpElravexApi.getInstance().BodyRecord();
-			Debug.LogError("hip:" + num5);
-			BodyUIManager.getInstance().setBodyInfo_new(GlobalData.SEX, num, num2, num9, num4, num7, num6, num5, num8);
+			Debug.LogError("hip:" + hip);
+			BodyUIManager.getInstance().setBodyInfo_new(GlobalData.SEX, height, weight, shoulder, breast, cup, abdomen, hip, leg);
 			BodyUIManager.getInstance().UpdateSliderData(GlobalData.SEX);
 			FindObjMgr.getConstantMgr()._fittingMgr.setLeg();
 			FindObjMgr.getConstantMgr()._fittingMgr.BodyChang_DestroyAllDress(true);
@@ -278,12 +278,12 @@ public class BodyMgr : MonoBehaviour
 	/// </summary>
 	private void savebodydata_nortevel()
 	{
-		updateMobileDatajsonClass obj = new updateMobileDatajsonClass
+		updateMobileDatajsonClass request = new updateMobileDatajsonClass
 		{
 			accesstoken = nortevelApi.accesstoken,
 			pos = "changebodydata"
 		};
-		string requestJson = JsonUtility.ToJson(obj);
+		string requestJson = JsonUtility.ToJson(request);
 		nortevelApi.getInstance().updateMobileData(requestJson, delegate(string result)
 		{
 			try
