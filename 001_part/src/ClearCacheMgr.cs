@@ -34,10 +34,10 @@ public class ClearCacheMgr : MonoBehaviour
 	{
 		// Drops by deltaTime times 1 to 3 each frame, since the int Range excludes its max. Going
 		// from 100 to 0 takes about a third of a second to one second.
-		float num = Time.deltaTime * (float)UnityEngine.Random.Range(1, 4);
-		if (curVale - num > 0f)
+		float step = Time.deltaTime * (float)UnityEngine.Random.Range(1, 4);
+		if (curVale - step > 0f)
 		{
-			curVale -= num;
+			curVale -= step;
 		}
 		else
 		{
@@ -73,20 +73,20 @@ public class ClearCacheMgr : MonoBehaviour
 		try
 		{
 			Debug.LogError("DelelFileByDurTime>>>>>>");
-			int num = 30;
+			int maxDays = 30;
 			DateTime now = DateTime.Now;
 			string[] files = System.IO.Directory.GetFiles(Application.persistentDataPath);
-			foreach (string text in files)
+			foreach (string filePath in files)
 			{
-				if (text.Contains("unity3d") | text.Contains("assetbundle"))
+				if (filePath.Contains("unity3d") | filePath.Contains("assetbundle"))
 				{
-					DateTime lastAccessTime = System.IO.File.GetLastAccessTime(text);
-					if (Mathf.Abs((now - lastAccessTime).Days) > num)
+					DateTime lastAccessTime = System.IO.File.GetLastAccessTime(filePath);
+					if (Mathf.Abs((now - lastAccessTime).Days) > maxDays)
 					{
-						Debug.LogError("fileName2:" + text);
+						Debug.LogError("fileName2:" + filePath);
 						// Clearing attributes lets read-only files be deleted.
-						System.IO.File.SetAttributes(text, System.IO.FileAttributes.Normal);
-						System.IO.File.Delete(text);
+						System.IO.File.SetAttributes(filePath, System.IO.FileAttributes.Normal);
+						System.IO.File.Delete(filePath);
 					}
 				}
 			}

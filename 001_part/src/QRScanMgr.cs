@@ -36,11 +36,11 @@ public class QRScanMgr : MonoBehaviour
             return;
         }
         scanTime = 0f;
-        string text = decodeQR(cameraTexture.GetPixels32(), cameraTexture.width, cameraTexture.height);
-        if (text != null)
+        string code = decodeQR(cameraTexture.GetPixels32(), cameraTexture.width, cameraTexture.height);
+        if (code != null)
         {
             StopQRScanner();
-            toGoodsByCode(text);
+            toGoodsByCode(code);
         }
     }
 
