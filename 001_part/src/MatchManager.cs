@@ -194,7 +194,7 @@ public class MatchManager : MonoBehaviour
 		matchPanel.SetActive (false);
 		FindObjMgr.getConstant ().MatchShowPanel.GetComponent<MatchShowManager> ().toBack ();
 
-		if (FindObjMgr.getMain ().curMainState == 7) {
+		if (FindObjMgr.getMain ().curMainState == main.SetState) {
 			MatchCollectItem.IsMatchCollectToShow = false;
 			FindObjMgr.getConstant ().SetMatchCollectPanel.GetComponent<setMatchCollectPanel> ().toFalse ();
 		} 
@@ -213,7 +213,7 @@ public class MatchManager : MonoBehaviour
 		matchshowPanel.GetComponent<MatchShowManager> ().setbasketViewRoot ();
 		matchbackPanel.SetActive (false);
 		matchshowPanel.SetActive (true);
-		if (FindObjMgr.getMain ().curMainState == 7) {
+		if (FindObjMgr.getMain ().curMainState == main.SetState) {
 			MatchCollectItem.IsMatchCollectToShow = false;
 		} 
 	}
@@ -259,7 +259,7 @@ public class MatchManager : MonoBehaviour
 		matchshowPanel.SetActive (false);
 		matchbackPanel.SetActive (true);
 		matchshowPanel.GetComponent<MatchShowManager> ().BacksetbasketViewRoot ();
-		if (FindObjMgr.getMain ().curMainState == 7) {
+		if (FindObjMgr.getMain ().curMainState == main.SetState) {
 			MatchCollectItem.IsMatchCollectToShow = true;
 		} 
 		// LoadMatchCloth always sets curState to 1, so with a current item the help is offered by
