@@ -72,8 +72,8 @@ public class goodsItemSelf : MonoBehaviour
     /// </summary>
     public void refreshBasketMark()
     {
-        int index = FindObjMgr.getConstantMgr()._basketSKUMgr.getIndex(this._goodsItemData);
-        if (index == -1)
+        int basketIndex = FindObjMgr.getConstantMgr()._basketSKUMgr.getIndex(this._goodsItemData);
+        if (basketIndex == -1)
         {
             this.DuiHao.SetActive(false);
         }
@@ -90,16 +90,13 @@ public class goodsItemSelf : MonoBehaviour
     public void refeshLoad()
     {
         this.poss = base.transform.position;
-        bool flag = this._transform == null;
-        if (flag)
+        if (this._transform == null)
         {
             this._transform = base.transform;
         }
-        bool flag2 = this._transform.position.y > -2.3f;
-        if (flag2)
+        if (this._transform.position.y > -2.3f)
         {
-            bool flag3 = this._transform.position.y < 2f;
-            if (flag3)
+            if (this._transform.position.y < 2f)
             {
                 this.loadctr();
             }
@@ -119,8 +116,7 @@ public class goodsItemSelf : MonoBehaviour
         }
         else
         {
-            bool flag3 = this._transform.position.y > 1.5f | this._transform.position.y < -1.5f;
-            if (flag3)
+            if (this._transform.position.y > 1.5f | this._transform.position.y < -1.5f)
             {
                 this.destroyTex(true);
             }
@@ -130,10 +126,9 @@ public class goodsItemSelf : MonoBehaviour
     private void updateview()
     {
         this.poss = base.transform.position;
-        Vector3 vector = FindObjMgr.getConstantMgr().UICamera.WorldToViewportPoint(base.transform.position);
+        Vector3 viewportPos = FindObjMgr.getConstantMgr().UICamera.WorldToViewportPoint(base.transform.position);
         // Viewport edges 0 and 1 count as visible.
-        bool flag = vector.x < 0f | vector.x > 1f | vector.y < 0f | vector.y > 1f;
-        if (flag)
+        if (viewportPos.x < 0f | viewportPos.x > 1f | viewportPos.y < 0f | viewportPos.y > 1f)
         {
             this.IsLook = false;
         }
@@ -192,8 +187,7 @@ public class goodsItemSelf : MonoBehaviour
         string imgURL = ConstantMgr.url_data + "clothes/" + this._goodsItemData.itemno + "/icons/" + this._goodsItemData.mainIcon;
         this.unityDownLoadTex.toStartLoadTex(constantMgr, localImgPath, imgURL, delegate (UnityDownLoad.LoadStateType result, Texture2D loadTex)
         {
-            bool flag5 = result == UnityDownLoad.LoadStateType.LoadSuccess;
-            if (flag5)
+            if (result == UnityDownLoad.LoadStateType.LoadSuccess)
             {
                 // A full white tint shows the texture unchanged (255 maps to 1). On failure the
                 // grey placeholder stays.
@@ -206,13 +200,11 @@ public class goodsItemSelf : MonoBehaviour
     public void destroyTex(bool IsDestroyImmediate = true)
     {
         this.IsActive = false;
-        bool flag = this.unityDownLoadTex != null;
-        if (flag)
+        if (this.unityDownLoadTex != null)
         {
             this.unityDownLoadTex.toDestroy(false,true);
         }
-        bool flag2 = IsDestroyImmediate;
-        if (flag2)
+        if (IsDestroyImmediate)
         {
             this.mainTex.mainTexture = null;
             this.mainTex.mainTexture = FindObjMgr.getConstantMgr().whiteTex;
@@ -225,8 +217,7 @@ public class goodsItemSelf : MonoBehaviour
     {
         // The checkmark doubles as the basket state. Removing also takes off a worn garment with
         // the same full name. Adding does not dress the model.
-        bool flag = this.DuiHao.activeSelf == true;
-        if (flag)
+        if (this.DuiHao.activeSelf == true)
         {
             FindObjMgr.getConstantMgr()._basketSKUMgr.removeBasket(this._goodsItemData);
             GameObject upCloth = FindObjMgr.getConstantMgr()._fittingMgr.upCloth;
@@ -236,8 +227,8 @@ public class goodsItemSelf : MonoBehaviour
             {
                 if (kuCloth != null)
                 {
-                    goodsItemData _goodsItemData = kuCloth.GetComponent<fitclothItemSelf>()._fitInfo._goodsItemData;
-                    if (_goodsItemData.getFullName() == this._goodsItemData.getFullName())
+                    goodsItemData wornItemData = kuCloth.GetComponent<fitclothItemSelf>()._fitInfo._goodsItemData;
+                    if (wornItemData.getFullName() == this._goodsItemData.getFullName())
                     {
                         FindObjMgr.getConstantMgr()._fittingMgr.DestroyKuCloth();
                     }
@@ -247,8 +238,8 @@ public class goodsItemSelf : MonoBehaviour
             {
                 if (upCloth != null)
                 {
-                    goodsItemData _goodsItemData = upCloth.GetComponent<fitclothItemSelf>()._fitInfo._goodsItemData;
-                    if (_goodsItemData.getFullName() == this._goodsItemData.getFullName())
+                    goodsItemData wornItemData = upCloth.GetComponent<fitclothItemSelf>()._fitInfo._goodsItemData;
+                    if (wornItemData.getFullName() == this._goodsItemData.getFullName())
                     {
                         FindObjMgr.getConstantMgr()._fittingMgr.DestroyUpCloth(true);
                     }
