@@ -62,16 +62,16 @@ public class BuyMgr : MonoBehaviour
 	public void generatebuyItem(List<goodsItemData> _basketDataList)
 	{
 		clearbuyItems();
-		int num = 0;
+		int lastIndex = 0;
 		for (int i = 0; i < _basketDataList.Count; i++)
 		{
-			num = i;
-			GameObject gameObject = UnityEngine.Object.Instantiate(buyItempref);
-			gameObject.transform.parent = Root;
-			gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+			lastIndex = i;
+			GameObject buyItem = UnityEngine.Object.Instantiate(buyItempref);
+			buyItem.transform.parent = Root;
+			buyItem.transform.localScale = new Vector3(1f, 1f, 1f);
 			// Rows stack 280 units downward; the third item sits at y = -560.
-			gameObject.transform.localPosition = new Vector3(0f, 0f - (float)i * 280f, 0f);
-			gameObject.GetComponent<buyItemSelf>().toInit(_basketDataList[i], i);
+			buyItem.transform.localPosition = new Vector3(0f, 0f - (float)i * 280f, 0f);
+			buyItem.GetComponent<buyItemSelf>().toInit(_basketDataList[i], i);
 		}
 	}
 
