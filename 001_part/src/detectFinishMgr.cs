@@ -63,7 +63,7 @@ public class detectFinishMgr : MonoBehaviour{
 			personinfoClass personinfo = _DeDetectClass.person_info[0];
 			bodypartsClass bodyparts = personinfo.body_parts;
 			//算出肩宽
-			float ratio = (float)PlayerInfo.height/(personinfo.location.height*0.92f);
+			float ratio = PlayerInfo.height/(personinfo.location.height*0.92f);
 
 			PlayerInfo.shoulderWidth = posClass.Distance(bodyparts.left_shoulder,bodyparts.right_shoulder)*ratio;
 			if(PlayerInfo.isMan)
@@ -80,13 +80,13 @@ public class detectFinishMgr : MonoBehaviour{
 			float minValue=0f,maxValue=0f;
 			if(!PlayerInfo.isMan)
 			{
-				minValue = Mathf.Round((float)PlayerInfo.height/162f*37f-4f);
-				maxValue = Mathf.Round((float)PlayerInfo.height/162f*37f+5f);
+				minValue = Mathf.Round(PlayerInfo.height/162f*37f-4f);
+				maxValue = Mathf.Round(PlayerInfo.height/162f*37f+5f);
 			}
 			else
 			{
-				minValue = Mathf.Round((float)PlayerInfo.height/172f*38f-4f);
-				maxValue = Mathf.Round((float)PlayerInfo.height/172f*38f+5f);
+				minValue = Mathf.Round(PlayerInfo.height/172f*38f-4f);
+				maxValue = Mathf.Round(PlayerInfo.height/172f*38f+5f);
 			}
 
 			// The same bounds are also written to the parent LabelValueItem, so later manual edits
@@ -103,22 +103,22 @@ public class detectFinishMgr : MonoBehaviour{
 
 			if(PlayerInfo.isMan)
 			{
-				PlayerInfo.legLength = Mathf.Round(PlayerInfo.legLength+(float)PlayerInfo.height*0.05f);
+				PlayerInfo.legLength = Mathf.Round(PlayerInfo.legLength+PlayerInfo.height*0.05f);
 			}
 			else
 			{
-				PlayerInfo.legLength = Mathf.Round(PlayerInfo.legLength + (float)PlayerInfo.height*0.05f);
+				PlayerInfo.legLength = Mathf.Round(PlayerInfo.legLength + PlayerInfo.height*0.05f);
 			}
 
 			if(!PlayerInfo.isMan)
 			{
-				minValue = Mathf.Round(72.98f*((float)PlayerInfo.height/162f));
-				maxValue = Mathf.Round(86.92f*((float)PlayerInfo.height/162f));
+				minValue = Mathf.Round(72.98f*(PlayerInfo.height/162f));
+				maxValue = Mathf.Round(86.92f*(PlayerInfo.height/162f));
 			}
 			else
 			{
-				minValue = Mathf.Round(70.31f*((float)PlayerInfo.height/172f));
-				maxValue = Mathf.Round(82.95f*((float)PlayerInfo.height/172f));
+				minValue = Mathf.Round(70.31f*(PlayerInfo.height/172f));
+				maxValue = Mathf.Round(82.95f*(PlayerInfo.height/172f));
 			}
 
 			PlayerInfo.legLength = Mathf.Clamp(PlayerInfo.legLength,minValue,maxValue);
@@ -140,14 +140,14 @@ public class detectFinishMgr : MonoBehaviour{
 			}
 			if(!PlayerInfo.isMan)
 			{
-				minValue = Mathf.Round((float)PlayerInfo.height/162f*18f);
-				maxValue = Mathf.Round((float)PlayerInfo.height/162f*32f);
+				minValue = Mathf.Round(PlayerInfo.height/162f*18f);
+				maxValue = Mathf.Round(PlayerInfo.height/162f*32f);
 			}
 			else
 			{
 				// The male arm range divides by 162, not 172.
-				minValue = Mathf.Round((float)PlayerInfo.height/162f*18.5f);
-				maxValue = Mathf.Round((float)PlayerInfo.height/162f*35f);
+				minValue = Mathf.Round(PlayerInfo.height/162f*18.5f);
+				maxValue = Mathf.Round(PlayerInfo.height/162f*35f);
 			}
 
 			PlayerInfo.armLength = Mathf.Clamp(PlayerInfo.armLength,minValue,maxValue);
@@ -168,13 +168,13 @@ public class detectFinishMgr : MonoBehaviour{
 			}
 			if(!PlayerInfo.isMan)
 			{
-				minValue = Mathf.Round((float)PlayerInfo.height/162f*80f);
-				maxValue = Mathf.Round((float)PlayerInfo.height/162f*94f);
+				minValue = Mathf.Round(PlayerInfo.height/162f*80f);
+				maxValue = Mathf.Round(PlayerInfo.height/162f*94f);
 			}
 			else
 			{
-				minValue = Mathf.Round((float)PlayerInfo.height/172f*82f);
-				maxValue = Mathf.Round((float)PlayerInfo.height/172f*99f);
+				minValue = Mathf.Round(PlayerInfo.height/172f*82f);
+				maxValue = Mathf.Round(PlayerInfo.height/172f*99f);
 			}
 
 			PlayerInfo.hipCircumference = Mathf.Clamp(PlayerInfo.hipCircumference,minValue,maxValue);
@@ -187,23 +187,23 @@ public class detectFinishMgr : MonoBehaviour{
 
 				// Example: a BMI of 22 and a height of 170 give round(16.5+56.67+30)=103 before
 				// clamping.
-				PlayerInfo.chestCircumference = Mathf.Round(0.75f*PlayerInfo.bmi+(float)PlayerInfo.height/3f+30f);
+				PlayerInfo.chestCircumference = Mathf.Round(0.75f*PlayerInfo.bmi+PlayerInfo.height/3f+30f);
 
 			}
 			else
 			{
-				PlayerInfo.chestCircumference = Mathf.Round(1.541f*PlayerInfo.bmi+(float)PlayerInfo.height/3f + 3f);
+				PlayerInfo.chestCircumference = Mathf.Round(1.541f*PlayerInfo.bmi+PlayerInfo.height/3f + 3f);
 
 			}
 			if(!PlayerInfo.isMan)
 			{
-				minValue = Mathf.Round((float)PlayerInfo.height/162f*73f);
-				maxValue = Mathf.Round((float)PlayerInfo.height/162f*90f);
+				minValue = Mathf.Round(PlayerInfo.height/162f*73f);
+				maxValue = Mathf.Round(PlayerInfo.height/162f*90f);
 			}
 			else
 			{
-				minValue = Mathf.Round((float)PlayerInfo.height/172f*76f);
-				maxValue = Mathf.Round((float)PlayerInfo.height/172f*103f);
+				minValue = Mathf.Round(PlayerInfo.height/172f*76f);
+				maxValue = Mathf.Round(PlayerInfo.height/172f*103f);
 			}
 			PlayerInfo.chestCircumference = Mathf.Clamp(PlayerInfo.chestCircumference,minValue,maxValue);
 			chestInput.transform.parent.GetComponent<LabelValueItem>().minLimit = minValue;
@@ -223,13 +223,13 @@ public class detectFinishMgr : MonoBehaviour{
 			if(!PlayerInfo.isMan)
 			{
 				// The female waist range is 94% to 127% of 61, scaled by height/162.
-				minValue = Mathf.Round(61f*((float)PlayerInfo.height/162f*0.94f));
-				maxValue = Mathf.Round(61f*((float)PlayerInfo.height/162f*1.27f));
+				minValue = Mathf.Round(61f*(PlayerInfo.height/162f*0.94f));
+				maxValue = Mathf.Round(61f*(PlayerInfo.height/162f*1.27f));
 			}
 			else
 			{
-				minValue = Mathf.Round((float)PlayerInfo.height/172f*55f);
-				maxValue = Mathf.Round((float)PlayerInfo.height/172f*99f);
+				minValue = Mathf.Round(PlayerInfo.height/172f*55f);
+				maxValue = Mathf.Round(PlayerInfo.height/172f*99f);
 			}
 			PlayerInfo.waistCircumference = Mathf.Clamp(PlayerInfo.waistCircumference,minValue,maxValue);
 			waistInput.transform.parent.GetComponent<LabelValueItem>().minLimit = minValue;
