@@ -59,7 +59,7 @@ public class CreateClothItem : MonoBehaviour
     {
         CreateUpdate();
 
-        if (main.G_curMainState == 4 || main.IsShowCollect)
+        if (main.G_curMainState == main.ClothState || main.IsShowCollect)
         {
             UpdateClothItemActive();
         }
@@ -110,7 +110,7 @@ public class CreateClothItem : MonoBehaviour
 
     void LateUpdate()
     {
-        if (main.G_curMainState == 4 || main.IsShowCollect)
+        if (main.G_curMainState == main.ClothState || main.IsShowCollect)
         {
             GameObject.Find("Main Camera").GetComponent<Global>().UpdateActiveClothItemAltas();
         }
@@ -208,18 +208,18 @@ public class CreateClothItem : MonoBehaviour
         if (count != 0)
         {
             allcount = count;
-            int aa;
+            int row;
             if (FindObjMgr.getConstant().IsPad) {
-                aa = (allcount - 1) / 3;
-                LoadAllBtn.transform.localPosition = new Vector3(500f, -aa * Dis_H - 600, 0);
+                row = (allcount - 1) / 3;
+                LoadAllBtn.transform.localPosition = new Vector3(500f, -row * Dis_H - 600, 0);
             } else {
-                aa = (allcount - 1) / 2;
-                LoadAllBtn.transform.localPosition = new Vector3(180f, -105-aa * Dis_H - 400, 0);
+                row = (allcount - 1) / 2;
+                LoadAllBtn.transform.localPosition = new Vector3(180f, -105-row * Dis_H - 400, 0);
             }
 
             if (end11!=null)
             {
-                end11.transform.localPosition = new Vector3(0, -105-aa * Dis_H-500, 0);
+                end11.transform.localPosition = new Vector3(0, -105-row * Dis_H-500, 0);
             }
         }
         UpdateClothItemFalse();
@@ -240,16 +240,16 @@ public class CreateClothItem : MonoBehaviour
     {
         LoadAllBtn.SetActive(false);
         FirstShowNum[GlobalData.SEX] = Global.G_ClothArr[GlobalData.SEX][0].Count;
-        int aa;
+        int row;
         if (FindObjMgr.getConstant().IsPad) {
-            aa = (FirstShowNum[GlobalData.SEX] - 1) / 3;
+            row = (FirstShowNum[GlobalData.SEX] - 1) / 3;
         } else {
-            aa = (FirstShowNum[GlobalData.SEX] - 1) / 2;
+            row = (FirstShowNum[GlobalData.SEX] - 1) / 2;
         }
 
         if (end11 != null)
         {
-            end11.transform.localPosition = new Vector3(0, -105 - aa * Dis_H - 500, 0);
+            end11.transform.localPosition = new Vector3(0, -105 - row * Dis_H - 500, 0);
         }
     }
     /// <summary>
@@ -261,36 +261,36 @@ public class CreateClothItem : MonoBehaviour
     {
         int curIndex = 0;
         for (int i = 0; i < Global.G_ClothArr[sexIndex][0].Count; i++) {
-            int aa = curIndex / 2;
-            int kk = curIndex % 2;
+            int row = curIndex / 2;
+            int column = curIndex % 2;
 
             if (FindObjMgr.getConstant().IsPad) {
-                aa = curIndex / 3;
-                kk = curIndex % 3;
+                row = curIndex / 3;
+                column = curIndex % 3;
             }
-            ClothData WomanCD = Global.G_ClothArr[sexIndex][0][i];
+            ClothData clothData = Global.G_ClothArr[sexIndex][0][i];
             GameObject obj = Instantiate(ClothItemprefab) as GameObject;
             obj.transform.parent = ItemRootTrans[sexIndex];
             if (FindObjMgr.getConstant().IsPad) {
                 obj.transform.localScale = new Vector3(1.32F, 1.32F, 1.32F);
-                obj.transform.localPosition = new Vector3(kk *500f, -aa * Dis_H, 0);
+                obj.transform.localPosition = new Vector3(column *500f, -row * Dis_H, 0);
             } else {
                 obj.transform.localScale = new Vector3(1, 1, 1);
-                obj.transform.localPosition = new Vector3(kk * Dis_W, -105-aa * Dis_H, 0);
+                obj.transform.localPosition = new Vector3(column * Dis_W, -105-row * Dis_H, 0);
             }
             
             cloth_attribute att = obj.GetComponent<cloth_attribute>();
-            att.colorNum = WomanCD.color_id;
-            att.clothType = WomanCD.clothtype;
-            att.realclothType = WomanCD.clothtype;
-            att.clothlabel = WomanCD.clothlabel;           // 标签名
-            att.clothURL = WomanCD.clothhttp;
-            att.serverID = WomanCD.server_id;
-            att.body_limited = WomanCD.bodylimit;
-            att.clothsize = WomanCD.clothsize;
-            att.sizeDetail = WomanCD.sizedesc;
-            att.materialData = WomanCD.material_data;
-            att.IsHide = WomanCD.IsHide;
+            att.colorNum = clothData.color_id;
+            att.clothType = clothData.clothtype;
+            att.realclothType = clothData.clothtype;
+            att.clothlabel = clothData.clothlabel;           // 标签名
+            att.clothURL = clothData.clothhttp;
+            att.serverID = clothData.server_id;
+            att.body_limited = clothData.bodylimit;
+            att.clothsize = clothData.clothsize;
+            att.sizeDetail = clothData.sizedesc;
+            att.materialData = clothData.material_data;
+            att.IsHide = clothData.IsHide;
             
             // Hidden items still get a tile and join every list. They are deactivated and do not
             // advance curIndex.
@@ -302,25 +302,25 @@ public class CreateClothItem : MonoBehaviour
                 obj.SetActive(false);
             }
             // Logic ids and asset versions are parsed only when the data string is non-empty.
-            if (WomanCD.logic_id != string.Empty)
+            if (clothData.logic_id != string.Empty)
             {
-                att.logicidArr = att.getlogicArr(WomanCD.logic_id);
+                att.logicidArr = att.getlogicArr(clothData.logic_id);
                 att.curTypeFlag = att.getClothTypeFlag();
             }
-            if (WomanCD.assetversion != string.Empty)
+            if (clothData.assetversion != string.Empty)
             {
-                att.updateArr = att.getlogicArr(WomanCD.assetversion);    // 更新
+                att.updateArr = att.getlogicArr(clothData.assetversion);    // 更新
                 att.AssetVersion = att.getAssetVersion();
             }
 
-            att.Sex = WomanCD.sex;
-            att.clothName = WomanCD.cloth_id;
-            att.realclothName = WomanCD.cloth_id;
-            obj.name = WomanCD.cloth_id;
-            att.AtlasIndex = WomanCD.index;
-            att.pricelabel = WomanCD.pricelabel;
-            att.isonsale = WomanCD.isonsale;
-            att.tags = WomanCD.tags;
+            att.Sex = clothData.sex;
+            att.clothName = clothData.cloth_id;
+            att.realclothName = clothData.cloth_id;
+            obj.name = clothData.cloth_id;
+            att.AtlasIndex = clothData.index;
+            att.pricelabel = clothData.pricelabel;
+            att.isonsale = clothData.isonsale;
+            att.tags = clothData.tags;
             att.IsScrolControllable = true;
             att.clothAtlas = Global.ClothAltasAll[att.AtlasIndex].clothAtlas;
             /*贴图*/
@@ -376,26 +376,26 @@ public class CreateClothItem : MonoBehaviour
                         end11.transform.parent = ItemRootTrans[sexIndex].parent;
                         if (FindObjMgr.getConstant().IsPad) {
                             end11.transform.localScale = new Vector3(1, 1, 1);
-                            end11.transform.localPosition = new Vector3(0, -20 - aa * Dis_H - 600, 0);
+                            end11.transform.localPosition = new Vector3(0, -20 - row * Dis_H - 600, 0);
                         } else {
                             end11.transform.localScale = new Vector3(1, 1, 1);
-                            end11.transform.localPosition = new Vector3(0, -105 - aa * Dis_H - 500, 0);
+                            end11.transform.localPosition = new Vector3(0, -105 - row * Dis_H - 500, 0);
                         }
                     }
                 }
                 // This placement overrides the one set when the marker was created.
                 if (end11 != null) {
                     if (FindObjMgr.getConstant().IsPad) {
-                        end11.transform.localPosition = new Vector3(0,  - aa * Dis_H - 600, 0);
+                        end11.transform.localPosition = new Vector3(0,  - row * Dis_H - 600, 0);
                     } else {
-                        end11.transform.localPosition = new Vector3(0, -105 - aa * Dis_H - 500, 0);
+                        end11.transform.localPosition = new Vector3(0, -105 - row * Dis_H - 500, 0);
                     }
                 }
 
                 if (FindObjMgr.getConstant().IsPad) {
-                    LoadAllBtn.transform.localPosition = new Vector3(500f, -aa * Dis_H - 600, 0);
+                    LoadAllBtn.transform.localPosition = new Vector3(500f, -row * Dis_H - 600, 0);
                 } else {
-                    LoadAllBtn.transform.localPosition = new Vector3(180f, -105-aa * Dis_H - 400, 0);
+                    LoadAllBtn.transform.localPosition = new Vector3(180f, -105-row * Dis_H - 400, 0);
                 }
                 LoadAllBtn.SetActive(true);
             }
@@ -498,8 +498,8 @@ public class CreateClothItem : MonoBehaviour
         }
         
         renderinfoClass rc = new renderinfoClass(list, string.Empty, 0);
-        var a = JsonUtility.ToJson(rc);
-        SaveText("renderdata_" + sex, a);
+        var json = JsonUtility.ToJson(rc);
+        SaveText("renderdata_" + sex, json);
     }
 
     /// <summary>
@@ -620,11 +620,11 @@ public class CreateClothItem : MonoBehaviour
             int count = Global.LineShowNum[GlobalData.SEX];
             int criticalCounter = 0;
             for (int i = 0; i < Global.G_ClothItemArr[GlobalData.SEX][typeIndex].Count; i++) {
-                int aa = criticalCounter / 2;
-                int kk = criticalCounter % 2;
+                int row = criticalCounter / 2;
+                int column = criticalCounter % 2;
                 if (FindObjMgr.getConstant().IsPad) {
-                    aa = criticalCounter / 3;
-                    kk = criticalCounter % 3;
+                    row = criticalCounter / 3;
+                    column = criticalCounter % 3;
                 }
                 GameObject temp = Global.G_ClothItemArr[GlobalData.SEX][typeIndex][i];
                 temp.transform.GetComponent<cloth_attribute>().IsScrolControllable = true;
@@ -632,7 +632,7 @@ public class CreateClothItem : MonoBehaviour
                 // while the main state is 7.
                 if (Global.G_TypeIndex == Global.G_menu_name[GlobalData.SEX].Count - 1
                   && (temp.GetComponent<ClothItemManager>().curAssetClothItem != null)
-                  && (FindObjMgr.getMain().curMainState == 7)) {
+                  && (FindObjMgr.getMain().curMainState == main.SetState)) {
                     temp.GetComponent<ClothItemManager>().curAssetClothItem.GetComponent<ClothItemAssetManager>().DeletCollectbtn.SetActive(true);
                 }
                 if (temp.GetComponent<cloth_attribute>().IsHide) {
@@ -649,9 +649,9 @@ public class CreateClothItem : MonoBehaviour
                 }
 
                 if (FindObjMgr.getConstant().IsPad) {
-                    temp.transform.localPosition = new Vector3(kk * 500, -aa * Dis_H, 0);
+                    temp.transform.localPosition = new Vector3(column * 500, -row * Dis_H, 0);
                 } else {
-                    temp.transform.localPosition = new Vector3(kk * Dis_W, -105 - aa * Dis_H, 0);
+                    temp.transform.localPosition = new Vector3(column * Dis_W, -105 - row * Dis_H, 0);
                 }
         }
             // Only category 0 is cut off with Load All. Other categories show everything and put
@@ -693,11 +693,11 @@ public class CreateClothItem : MonoBehaviour
         PhpPostList.Clear();
         for (int i = 0; i < ActiveIdList.Count; i++)
         {
-            int aa = i / 2;
-            int kk = i % 2;
+            int row = i / 2;
+            int column = i % 2;
             if (FindObjMgr.getConstant().IsPad) {
-                aa = i / 3;
-                kk = i % 3;
+                row = i / 3;
+                column = i % 3;
             }
             for (int j = 0; j < Global.G_ClothItemArr[GlobalData.SEX][0].Count; j++)
             {
@@ -707,9 +707,9 @@ public class CreateClothItem : MonoBehaviour
                     Global.G_ClothItemArr[GlobalData.SEX][0][j].transform.GetComponent<cloth_attribute>().IsBeSearch = true;
                     Global.G_ClothItemArr[GlobalData.SEX][0][j].SetActive(true);
                     if (FindObjMgr.getConstant().IsPad) {
-                        Global.G_ClothItemArr[GlobalData.SEX][0][j].transform.localPosition = new Vector3(kk * 500, -aa * Dis_H, 0);
+                        Global.G_ClothItemArr[GlobalData.SEX][0][j].transform.localPosition = new Vector3(column * 500, -row * Dis_H, 0);
                     } else {
-                        Global.G_ClothItemArr[GlobalData.SEX][0][j].transform.localPosition = new Vector3(kk * Dis_W, -105 - aa * Dis_H, 0);
+                        Global.G_ClothItemArr[GlobalData.SEX][0][j].transform.localPosition = new Vector3(column * Dis_W, -105 - row * Dis_H, 0);
                     }
                     Global.G_TypeIndex = -1;
                 }

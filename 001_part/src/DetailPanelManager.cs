@@ -93,7 +93,7 @@ public class DetailPanelManager : MonoBehaviour
             DetailItem.transform.localPosition      = new Vector3(0, 485, 0);
         } else {
             DetailItem.transform.localScale         = new Vector3(1f, 1f, 1f);
-            if (FindObjMgr.getMain().curMainState == 4) {
+            if (FindObjMgr.getMain().curMainState == main.ClothState) {
                 DetailItem.transform.localPosition = new Vector3(0, 350, 0);
             } else if (FindObjMgr.getConstantMgr().IsIPX) {
                 DetailItem.transform.localPosition = new Vector3(0, 240, 0);

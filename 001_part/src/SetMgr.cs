@@ -51,7 +51,7 @@ public class SetMgr : MonoBehaviour
         FindObjMgr.getMainMgr().followSexAndTakeBody();
         gameObject.SetActive(true);
 
-        if (FindObjMgr.getMainMgr().curMainState == 1)
+        if (FindObjMgr.getMainMgr().curMainState == mainMgr.FittingState)
         {
             FindObjMgr.getMainMgr().Doll.SetActive(false);
         }
@@ -71,7 +71,7 @@ public class SetMgr : MonoBehaviour
 
     public void toClose()
     {
-        if (FindObjMgr.getMainMgr().curMainState == 1)
+        if (FindObjMgr.getMainMgr().curMainState == mainMgr.FittingState)
         {
             FindObjMgr.getMainMgr().Doll.SetActive(true);
         }
@@ -101,8 +101,8 @@ public class SetMgr : MonoBehaviour
         if (username.Length == 11)
         {
             //转换手机号(格式：123****4567)
-            string tt = username.Substring(0, 3) + "****" + username.Substring(7, 4);
-            usernameLabel.text = tt;
+            string maskedMobile = username.Substring(0, 3) + "****" + username.Substring(7, 4);
+            usernameLabel.text = maskedMobile;
         }
         else
         {
@@ -131,16 +131,16 @@ public class SetMgr : MonoBehaviour
             _matchdataByIds.matchidsData = _list;
 
             string pardata = JsonUtility.ToJson(_matchdataByIds);
-            NordedexApi.getInstance().getMatchDataByIds(FittingMgr.sexStr, pardata, (result2) =>
+            NordedexApi.getInstance().getMatchDataByIds(FittingMgr.sexStr, pardata, (result) =>
             {
                 try
                 {
                     FindObjMgr.getConstantMgr()._loadMgr.toClose();
-                    if (result2 == "ERROR")
+                    if (result == "ERROR")
                     {
                         return;
                     }
-                    DeMatchData _deMatchData = JsonUtility.FromJson<DeMatchData>(result2);
+                    DeMatchData _deMatchData = JsonUtility.FromJson<DeMatchData>(result);
                     if (_deMatchData.code == 1)
                     {
 

@@ -85,14 +85,14 @@ public class matchItemSelf : MonoBehaviour
             case LoadFrameState:
                 if (_LoadMatchFrameMgr2 != null)
                 {
-                    if (_LoadMatchFrameMgr2.getState() == 2)
+                    if (_LoadMatchFrameMgr2.getState() == LoadMatchFrameMgr.finishState)
                     {
                         frameIndex = 0;
                         BodyUIManager.getInstance().toRoateFront();//旋转人物模型
                         setFrameShow(_LoadMatchFrameMgr2._unityDownLoads[frameIndex].loadTex);
                         curState = LoadOKState;
                     }
-                    else if (_LoadMatchFrameMgr2.curState == 3)
+                    else if (_LoadMatchFrameMgr2.curState == LoadMatchFrameMgr.errorState)
                     {
                         curState = LoadErrorState;
                     }
@@ -124,13 +124,13 @@ public class matchItemSelf : MonoBehaviour
                 {
                     // frameIndex is reset so the preview opens on the first frame, matching
                     // toRotateFrame's isfront.
-                    if(_LoadMatchFrameMgr2.getState() == 2) {
+                    if(_LoadMatchFrameMgr2.getState() == LoadMatchFrameMgr.finishState) {
                         frameIndex = 0;
                         BodyUIManager.getInstance().toRoateFront();//旋转人物模型
                         setFrameShow(_LoadMatchFrameMgr2._unityDownLoads[frameIndex].loadTex);
                         curState = LoadOKState;
                     }
-                    else if (_LoadMatchFrameMgr2.curState == 3)
+                    else if (_LoadMatchFrameMgr2.curState == LoadMatchFrameMgr.errorState)
                     {
                         curState = LoadErrorState;
                     }   
@@ -171,7 +171,7 @@ public class matchItemSelf : MonoBehaviour
                 else {
                     return;
                 }
-                int num = 0;
+                int okCount = 0;
                 // An "Error" piece is never counted, so the all-OK comparison below cannot
                 // override the error state set here. An empty list counts as complete straight
                 // away.
@@ -184,10 +184,10 @@ public class matchItemSelf : MonoBehaviour
                     }
                     else if (matchobjloadlogicList[i].getState() == "OK")
                     {
-                        num++;
+                        okCount++;
                     }
                 }
-                if (num == matchobjloadlogicList.Count)
+                if (okCount == matchobjloadlogicList.Count)
                 {
                     curState = LoadZipJudgeState;
                 }
