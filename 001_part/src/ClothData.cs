@@ -228,9 +228,9 @@ public class ClothData
             string[] temparr = new string[templist.Length * 2];
             for (int i = 0; i < templist.Length; i++)
             {
-                string[] tempiiii = templist[i].Split(new char[1] { ':' });
-                temparr[i * 2] = tempiiii[0];
-                temparr[i * 2 + 1] = tempiiii[1];
+                string[] keyValue = templist[i].Split(new char[1] { ':' });
+                temparr[i * 2] = keyValue[0];
+                temparr[i * 2 + 1] = keyValue[1];
             }
             return temparr;
         }

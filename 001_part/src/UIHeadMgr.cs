@@ -142,26 +142,26 @@ public class UIHeadMgr : MonoBehaviour {
         {
             // Two rows, filling columns: i/2 is the column and i%2 the row. Item 5 sits at (340,
             // -260).
-            int id1 = i / 2;
-            int id2 = i % 2;
+            int column = i / 2;
+            int row = i % 2;
             GameObject uiobj = Instantiate(uiheadprefab) as GameObject;
             uiobj.transform.parent = Root;
             uiobj.transform.localScale = new Vector3(1f, 1f, 1f);
-            uiobj.transform.localPosition = new Vector3(id1 * 170, -90 - id2 * 170, 0);
+            uiobj.transform.localPosition = new Vector3(column * 170, -90 - row * 170, 0);
             uiobj.GetComponent<uiheadItemSelf>().toInit_2021(_headMapDataList[i], i, this);
             uiheadItemList.Add(uiobj);
         }
 
         // Keys look like "head0". If either value is missing, the first item is used. Shown
         // callers pass only non-empty lists, so item 0 exists.
-        string _value = getData("head", sex);
+        string _headId = getData("head", sex);
         string _headmap = getData("headmap", sex);
-        if (_value == string.Empty | _headmap == string.Empty)
+        if (_headId == string.Empty | _headmap == string.Empty)
         {
-            _value = uiheadItemList[0].GetComponent<uiheadItemSelf>().curHeadMapData.head_id;
+            _headId = uiheadItemList[0].GetComponent<uiheadItemSelf>().curHeadMapData.head_id;
             _headmap = uiheadItemList[0].GetComponent<uiheadItemSelf>().curHeadMapData.headmap;
         }
-        setSelect(_value, _headmap);
+        setSelect(_headId, _headmap);
     }
     /// <summary>
     /// Both values are saved before highlighting, under GlobalData.SEX. Exceptions are logged and
