@@ -200,13 +200,13 @@ public class bgMgr : MonoBehaviour
         Debug.Log("bgAssetName:" + bgAssetName);
         for (int dataIndex = 0; dataIndex < _BgDataList.Count; dataIndex++)
         {
-            int row = dataIndex / 2;
-            int col = dataIndex % 2;
+            int col = dataIndex / 2;
+            int row = dataIndex % 2;
             GameObject bgItem = GameObject.Instantiate(bgItempref);
             bgItem.transform.parent = Root;
             bgItem.transform.localScale = new Vector3(1, 1, 1);
-            // row drives x and col drives y, so index 3 lands at (130, -190).
-            bgItem.transform.localPosition = new Vector3(row * 130, -col * 190, 0);
+            // Two tiles a column, so index 3 lands at (130, -190).
+            bgItem.transform.localPosition = new Vector3(col * 130, -row * 190, 0);
             bgItem.GetComponent<bgItemSelf>().toInit2(_BgDataList[dataIndex], this);
             if (_BgDataList[dataIndex].assetname == bgAssetName)
             {

@@ -31,8 +31,8 @@ public class configData
 
     public string upimgstuff = string.Empty;
     /// <summary>
-    /// Compared by substring against ConstantMgr.build; this default contains it, so it raises no
-    /// update popup.
+    /// Split on commas and each build compared with ConstantMgr.build; this default holds it, so it
+    /// raises no update popup.
     /// </summary>
     public string update_build = "36";//更新版本
     public string update_title = "发现新版本";//更新标题
